@@ -1,0 +1,15 @@
+/*
+ * Passes any touch on this seat to its ToyBallPit.
+ */
+using UnityEngine;
+
+public class BallPitSeat : MonoBehaviour, ITouchable
+{
+    public ToyBallPit ballPit;
+    public int index;
+
+    public void OnTouch(NorriLia touch)
+    {
+        ballPit.OnTouch(touch);
+    }
+}

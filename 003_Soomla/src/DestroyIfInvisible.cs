@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyIfInvisible : MonoBehaviour
+{
+    private void OnBecameInvisible()
+    {
+        Destroy(gameObject);
+    }
+}

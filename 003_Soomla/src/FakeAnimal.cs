@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Spine.Unity;
+using Spine;
+
+public class FakeAnimal : MonoBehaviour
+{
+	public Collider2D myCollider;
+	public SkeletonAnimation spineObj;
+	public SpineAnimationsController animController;
+	public ToyBase toy;
+	public bool isInteracting = false;
+	private int repeatCount = 3;
+
+	private NorriLia touch;
+
+	private TrackEntry trackEntry;
+
+	public AnimationReferenceAsset[] animsRef;
+	public AnimationReferenceAsset[] idleAnimsRef;
+
+	private List<SpineAni> anims;
+	private List<SpineAni> idleAnims;
+
+	int repeatCounter = 0;
+
+	public void ActivateWithData(AnimalBehaviour _animal)
+	{
+		isInteracting = false;
+		spineObj.Skeleton.SetSkin(_animal.animalData.type.ToString());
+		spineObj.Skeleton.SetSlotsToSetupPose();
+		spineObj.AnimationState.Apply(spineObj.Skeleton);
+
+		if(animController == null)
+        {
+			animController = new SpineAnimationsController(spineObj);
+		}
+		InitAnims();
+		PlayAnimation(AnimationDirection.None);
+	}
+
+	private void InitAnims()
+    {
+		if(anims != null && idleAnims != null)
+        {
+			return;
+        }
+
+        anims = new List<SpineAni>();
+		var anim1 = animController.AddRef(animsRef[0]);
+		var anim2 = animController.AddRef(animsRef[1]);
+		var anim3 = animController.AddRef(animsRef[2]);
+		anims.Add(anim1);
+		anims.Add(anim2);
+		anims.Add(anim3);
+
+		idleAnims = new List<SpineAni>();
+		var anim0 = animController.AddRef(idleAnimsRef[0]);
+		idleAnims.Add(anim0);
+	}
+
+	void PlayIdleAnimations()
+	{
+		animController.PlayAnimation(idleAnims[0], true);
+	}
+
+	public void PlayAnimation(AnimationDirection _dir = AnimationDirection.None)
+	{
+		if(isInteracting == false)
+        {
+			PlayIdleAnimations();
+			return;
+		}
+
+		if (trackEntry != null)
+		{
+			return;
+		}
+
+		switch (_dir)
+		{
+			case AnimationDirection.None:
+				//Heart animation
+				trackEntry = animController.PlayAnimation(anims[Random.Range(0, anims.Count)], true);
+				repeatCount = Random.Range(1, 3);
+				repeatCounter = 0;
+				break;
+			case AnimationDirection.Left:
+				//Paw Left animation
+				trackEntry = animController.PlayAnimation(anims[0], false);
+				break;
+			case AnimationDirection.Center:
+				//Paw Center animation
+				trackEntry = animController.PlayAnimation(anims[1], false);
+				break;
+			case AnimationDirection.Right:
+				//Paw Right animation
+				trackEntry = animController.PlayAnimation(anims[2], false);
+				break;
+		}
+	}
+
+	public void OnTouch(NorriLia _touch)
+	{
+		touch = _touch;
+	}
+
+	void Update()
+	{
+		if(trackEntry != null && trackEntry.IsComplete)
+        {
+			repeatCounter++;
+			if (repeatCounter >= repeatCount)
+			{
+				isInteracting = false;
+				trackEntry = null;
+				PlayAnimation();
+			}
+		}
+
+		if (touch != null && touch.gesture == TouchGesture.Swipe)
+		{
+			toy.BeginRemove();
+			touch = null;
+		}
+	}
+}

@@ -1,0 +1,174 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using System.Collections.Generic;
+
+public class InputManager : MonoBehaviour {
+
+    public static InputManager instance;
+    public GameObject canvas;
+
+    public GameType gameType;
+
+    private GraphicRaycaster uiRaycaster;
+    private EventSystem uiEventSystem;
+    public CameraMovement camMov;
+
+    public Camera gameCamera;
+
+    private List<NorriLia> touches;
+
+    void Start() {
+        instance = this;
+        touches = new List<NorriLia>();
+        uiRaycaster = canvas.GetComponent<GraphicRaycaster>();
+        uiEventSystem = canvas.GetComponent<EventSystem>();
+        camMov = (CameraMovement) Camera.main.GetComponent(typeof(CameraMovement));
+
+    }
+
+    void Update() {
+        ManageTouches();
+    }
+
+    void ManageTouches() {
+
+        if(gameType == GameType.HomeGame)
+        {
+            if (World.instance.popupActive)
+            {
+                return;
+            }
+        }
+
+        if(Input.touchCount > 0) {
+
+            foreach(Touch touch in Input.touches) {
+
+                PointerEventData touchData = new PointerEventData(uiEventSystem) {
+                    position = touch.position
+                };
+
+                List<RaycastResult> results = new List<RaycastResult>();
+
+                if(touch.phase == TouchPhase.Began) {
+
+                    if (gameType == GameType.HatDecoration) {
+                        PostcardController.instance.TryActivateScroll();
+                    }
+
+                    uiRaycaster.Raycast(touchData, results);
+                    if(results.Count > 0) {
+
+                        NorriLia tut = new NorriLia(touch,gameCamera);
+                        if(matchObject(results[0].gameObject,tut)) {
+                            touches.Add(tut);
+                        }
+
+                        
+                    } else {
+                        Collider2D coll;
+                        if(raycast(touch.position,out coll)) {
+                            NorriLia tut = new NorriLia(touch,gameCamera);
+                            if(coll.GetComponent<Collideable>() != null) {
+                                if(camMov != null) {
+                                    camMov.BeginDragging(tut);
+                                }
+
+                                ITouchable touchable = RaycastAll(touch.position);
+                                if(touchable != null) {
+                                    touchable.OnTouch(tut);
+                                }
+                                touches.Add(tut);
+                            } else {
+                                if(matchObject(coll.gameObject,tut)) 
+                                    touches.Add(tut);
+                            }
+                        } else if(camMov != null) {
+                            NorriLia tut = new NorriLia(touch,gameCamera);
+                            camMov.BeginDragging(tut);
+                            touches.Add(tut);
+                        }
+                    }
+
+
+                }
+            }
+
+        }
+
+
+        for(int i= 0;i < touches.Count;i++) {
+
+            NorriLia tut = touches[i];
+            Touch t = tut.touch;
+            foreach(Touch touch in Input.touches) {
+                if(t.fingerId == touch.fingerId) {
+
+                    tut.touch = touch;
+                    tut.updatePos();
+
+                }
+            }
+
+            if(!tut.active) {
+                touches.RemoveAt(i);
+                i--;
+            } else {
+
+                if(tut.touch.phase == TouchPhase.Ended) {
+                    tut.active = false;
+                }
+
+            }
+        }
+    }
+
+    bool matchObject(GameObject obj,NorriLia touch) {
+
+        ITouchable item = obj.GetComponent<ITouchable>();
+        if(item != null) {
+
+            item.OnTouch(touch);
+            return true;
+        } 
+
+        item = obj.GetComponentInParent<ITouchable>();
+        if(item != null) {
+
+            item.OnTouch(touch);
+            return true;
+        }
+        return false;
+    }
+
+    public ITouchable RaycastAll(Vector3 pos) {
+
+        Collider2D[] colls2d = Physics2D.OverlapPointAll(gameCamera.ScreenToWorldPoint(pos));
+
+        ITouchable iTouch;
+
+        for (int i = 0; i < colls2d.Length; i++) {
+            Collider2D c2d = colls2d[i];
+            iTouch = c2d.gameObject.GetComponent<ITouchable>();
+            if (iTouch != null) {
+                return iTouch;
+            }
+            else {
+                iTouch = c2d.gameObject.GetComponentInParent<ITouchable>();
+                return iTouch;
+            }
+        }
+
+
+        return null;
+    }
+
+    public bool raycast(Vector3 pos,out Collider2D coll) {
+
+        Vector3 realPos = gameCamera.ScreenToWorldPoint(pos);
+        coll = Physics2D.OverlapPoint(realPos);
+        return coll != null;
+    }
+
+}

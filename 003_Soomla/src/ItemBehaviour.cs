@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class ItemBehaviour : MonoBehaviour, ITouchable {
+
+    public ItemState state;
+
+    [HideInInspector]
+    public NorriLia touch;
+    [HideInInspector]
+    public Vector3 initialPos;
+
+    [HideInInspector]
+    public bool dragging;
+    [HideInInspector]
+    public float timer;
+
+    public Image img;
+
+    public virtual void Awake() {
+    }
+
+    public virtual void CancelInteraction() {
+        if(state != ItemState.None) {
+            state = ItemState.Returning;
+            timer = 0;
+            touch = null;
+        }
+    }
+
+    public virtual void OnTouch(NorriLia _touch) {
+        touch = _touch;
+        state = ItemState.Dragging;
+
+    }
+
+}

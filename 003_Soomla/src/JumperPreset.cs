@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class JumperPreset : MonoBehaviour
+{
+	public int startChunk;
+
+	public int endChunk;
+}

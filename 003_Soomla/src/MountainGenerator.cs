@@ -1,0 +1,150 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MountainGenerator : MonoBehaviour
+{
+    public static MountainGenerator instance;
+
+    public Material matMountain;
+    public Transform tPlayer;
+    public PlayerController player;
+
+    Mesh[] meshes;
+    Vector2[][] points;
+
+    public float vertSize = 0.2f;
+    public float turnSpeed = 1f;
+    public int resolution = 1024;
+    public int chunkCount = 4;
+
+    public Vector2 pos;
+    public int score;
+
+    public Vector2 angleLimit;
+    float angle = -45f;
+    int turnLength;
+    public int turnMinLength;
+    public int turnMaxLength;
+
+    GameObject[] chunks;
+    int chunkIndex;
+
+    public Text textScore;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void Update()
+    {
+        textScore.text = (Mathf.FloorToInt(player.bodyTransform.position.x) + score).ToString();
+    }
+
+    void FixedUpdate()
+    {
+        if (tPlayer.position.x + vertSize * resolution * 3 > pos.x)
+        {
+            GenerateChunk();
+            RepositionChunks();
+        }
+    }
+
+    void RepositionChunks()
+    {
+        float tran = vertSize * resolution;
+        for (int i = 0; i < chunkCount; ++i)
+        {
+            Vector3[] vertices = meshes[i].vertices;
+            for (int v = 0, vertexCount = vertices.Length; v < vertexCount; ++v)
+            {
+                vertices[v].x -= tran;
+            }
+            meshes[i].vertices = vertices;
+            meshes[i].RecalculateBounds();
+
+            for (int j = 0; j < resolution; ++j)
+            {
+                points[i][j].x -= tran;
+            }
+            chunks[i].GetComponent<EdgeCollider2D>().points = points[i];
+        }
+        tPlayer.position += Vector3.left * tran;
+        player.bodyTransform.position += Vector3.left * tran;
+        player.previousPosition.x -= tran;
+        pos.x -= tran;
+
+        score += Mathf.FloorToInt(tran);
+    }
+
+    void Start()
+    {
+        chunks = new GameObject[chunkCount];
+        meshes = new Mesh[chunkCount];
+        points = new Vector2[chunkCount][];
+
+        for (int i = 0; i < chunkCount; ++i)
+        {
+            points[i] = new Vector2[resolution];
+            GenerateChunk();
+        }
+    }
+
+    void GenerateChunk()
+    {
+        float dir = Random.Range(0, 2) == 0 ? -turnSpeed : turnSpeed;
+        Vector3[] verts = new Vector3[resolution * 2];
+        int[] tris = new int[resolution * 6];
+        int pt = 0;
+        int ti = 0;
+        for (int j = 0; j < resolution; ++j)
+        {
+            if (j > 0)
+            {
+                turnLength--;
+                if (turnLength <= 0 || (dir < 0f && angle < angleLimit.x) || (dir > 0f && angle > angleLimit.y))
+                {
+                    turnLength = Random.Range(turnMinLength, turnMaxLength);
+                    dir = -dir;
+                }
+
+                angle += dir;
+                pos += (Vector2)(Quaternion.Euler(0f, 0f, angle) * Vector3.up) * vertSize;
+            }
+
+            points[chunkIndex][j] = pos;
+
+            if (j < resolution - 1)
+            {
+                tris[ti++] = pt;
+                tris[ti++] = pt + 2;
+                tris[ti++] = pt + 1;
+                tris[ti++] = pt + 1;
+                tris[ti++] = pt + 2;
+                tris[ti++] = pt + 3;
+            }
+
+            verts[pt++] = pos;
+            verts[pt++] = new Vector3(pos.x, 0f, 0f);
+        }
+
+        if (chunks[chunkIndex] == null)
+        {
+            meshes[chunkIndex] = new Mesh();
+
+            GameObject o = new GameObject("Chunk");
+            o.AddComponent<EdgeCollider2D>().points = points[chunkIndex];
+            o.AddComponent<MeshRenderer>().sharedMaterial = matMountain;
+            o.AddComponent<MeshFilter>().mesh = meshes[chunkIndex];
+            chunks[chunkIndex] = o;
+        }
+        else
+            chunks[chunkIndex].GetComponent<EdgeCollider2D>().points = points[chunkIndex];
+
+        meshes[chunkIndex].vertices = verts;
+        meshes[chunkIndex].triangles = tris;
+        meshes[chunkIndex].RecalculateBounds();
+        chunkIndex++;
+        chunkIndex %= chunkCount;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PictureDrawArea : MonoBehaviour
+{
+    public Collider2D drawAreaCollider;
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class SeesawSeat : MonoBehaviour
+{
+    public ToySeesaw seesaw;
+    public int index;
+    public BoxCollider2D myCollider;
+
+    public void SnapAnimal(AnimalBehaviour animal)
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+
+    public void OnTouch(NorriLia touch)
+    {
+        
+    }
+}

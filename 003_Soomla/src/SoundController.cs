@@ -1,0 +1,174 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class CustomAudioSource
+{
+    public AudioSource src;
+    public string identifier;
+    public GameObject gameObject;
+}
+
+public class SoundController : MonoBehaviour
+{
+	public static SoundController instance;
+	public AudioSource source;
+	public GameObject prefabSound;
+	public Sound[] sounds;
+	public List<CustomAudioSource> loopingSounds;
+
+	private void Awake()
+	{
+		if ( instance != null && instance != this )
+		{
+			Destroy( this );
+			return;
+		}
+
+		instance = this;
+		DontDestroyOnLoad( instance );
+		loopingSounds = new List<CustomAudioSource>();
+	}
+
+	public void StopLoopSound(Sounds sound)
+	{
+		string s = sound.ToString();
+		CustomAudioSource s1 = null;
+
+		foreach (CustomAudioSource s2 in loopingSounds)
+		{
+			if (s2.identifier == s)
+			{
+				loopingSounds.Remove(s2);
+				s1 = s2;
+				break;
+			}
+		}
+
+		if (s1 != null)
+		{
+			Destroy(s1.src.gameObject);
+			Destroy(s1.gameObject);
+		}
+	}
+
+	public void StopSourceSound()
+	{
+		source.Stop();
+	}
+
+	public void StopLoopSound(AudioSource src)
+	{
+		CustomAudioSource s1 = null;
+
+		foreach (CustomAudioSource s2 in loopingSounds)
+		{
+			if (s2.src == src)
+			{
+				loopingSounds.Remove(s2);
+				src.Stop();
+				src.volume = 0.0f;
+				s1 = s2;
+				break;
+			}
+		}
+
+		if (s1 != null)
+		{
+			Destroy(s1.src.gameObject);
+			Destroy(s1.gameObject);
+		}
+	}
+
+	public AudioSource PlayLoopSound(Sounds sound, bool isSpatial = false, float positionX = 0.0f, float _volume = 1.0f)
+	{
+		AudioClip clip = sounds[(int)sound].clips[Random.Range(0, sounds[(int)sound].clips.Length)];
+
+		AudioSource source = Instantiate(
+			prefabSound, new Vector3(positionX, 2.2f, -6.0f), Quaternion.identity).GetComponent<AudioSource>();
+
+		source.gameObject.GetComponent<SoundSource>().enabled = false;
+		source.pitch = Random.Range(0.95f, 1.05f);
+		source.clip = clip;
+		source.Play();
+		source.loop = true;
+		source.volume = _volume;
+
+		CustomAudioSource a = new CustomAudioSource();
+		
+		a.src = source;
+		a.identifier = sound.ToString();
+		
+		loopingSounds.Add(a);
+
+		return source;
+	}
+
+	public AudioSource PlaySound(AudioClip clip, bool isSpatial = false, float positionX = 0.0f)
+	{
+		source.pitch = Random.Range(0.95f, 1.05f);
+		source.PlayOneShot(clip);
+		return source;
+	}
+
+	public AudioSource PlaySound(AudioClip[] clip, bool isSpatial = false, float positionX = 0.0f)
+	{
+		source.pitch = Random.Range(0.95f, 1.05f);
+		source.PlayOneShot(clip[Random.Range(0,clip.Length)]);
+		return source;
+	}
+
+	public void PlaySoundCustomPitch(AudioClip clip, float _customPitch, float delay = 0.0f, float positionX = 0.0f)
+	{
+		AudioSource s = Instantiate(prefabSound, new Vector3(positionX, 2.2f, -6.0f), Quaternion.identity).GetComponent<AudioSource>();
+
+		s.pitch = _customPitch;
+		s.clip = clip;
+
+		if (delay > 0.0f)
+		{
+			s.PlayDelayed(delay);
+		}
+		else
+		{
+			s.Play();
+			s.GetComponent<SoundSource>().canDestroy = true;
+		}
+	}
+
+	public void PlaySoundCustomPitch(Sounds sound, float _customPitch)
+	{
+		source.pitch = _customPitch;
+		source.PlayOneShot(sounds[(int) sound].clips[0]);
+	}
+
+	public AudioSource PlaySound(
+		Sounds sound, float volume = 1.0f, bool isSpatial = false, float positionX = 0.0f, float delay = 0.0f)
+	{
+		if (isSpatial)
+		{
+			AudioSource s = Instantiate(prefabSound, new Vector3(positionX, 2.2f, -6.0f), Quaternion.identity)
+				.GetComponent<AudioSource>();
+			s.pitch = Random.Range(0.95f, 1.05f);
+			s.clip = sounds[(int) sound].clips[Random.Range(0, sounds[(int) sound].clips.Length)];
+
+			if (delay > 0.0f)
+			{
+				s.PlayDelayed(delay);
+			}
+			else
+			{
+				s.Play();
+				s.GetComponent<SoundSource>().canDestroy = true;
+			}
+
+			return s;
+		}
+		else
+		{
+			source.pitch = Random.Range(0.95f, 1.05f);
+			source.PlayOneShot(sounds[(int) sound].clips[Random.Range(0, sounds[(int) sound].clips.Length)], volume);
+			return source;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+// Token: 0x020007EE RID: 2030
+public class ToyDrums : ToyXylophone
+{
+}

@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TrashBehaviour : MonoBehaviour, ITouchable
+{
+    public TrashData trashData;
+
+    public void OnTouch(NorriLia _touch)
+    {
+        World.coinsBar.AddCoins(trashData.coinAmount , transform.position);
+        if ((int)trashData.type == 1 || (int)trashData.type == 6)
+            SoundController.instance.PlaySound(Sounds.PickUpPaperTrash);
+        else
+            SoundController.instance.PlaySound(Sounds.PickUpWetTrash);
+        World.instance.listTrash.list.Remove(trashData);
+        World.instance.SaveTrash();
+
+        GameObject go = (GameObject)Instantiate(World.instance.poofFX);
+        go.transform.position = gameObject.transform.position;
+        Destroy(gameObject);
+    }
+}

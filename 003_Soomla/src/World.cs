@@ -1,0 +1,1641 @@
+using Spine;
+using Spine.Unity;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class World : MonoBehaviour
+{
+	[SerializeField]
+	private List<AnimalSpawnlData> animalsData;
+
+	[SerializeField]
+	private int maxTrash = 30;
+
+	public List<Decoration> decorations = new List<Decoration>();
+
+	private bool skipSound = true;
+
+	public float roomWidthLeft = 20;
+
+	public float roomWidthRight = 20;
+
+	public List<GameObject> toys = new List<GameObject>();
+
+	private float fade = 1f;
+
+	public TrashList listTrash = new TrashList();
+
+	public GiftList listGifts = new GiftList();
+
+	public List<GameObject> beds = new List<GameObject>();
+
+	public List<AnimalBehaviour> animals = new List<AnimalBehaviour>();
+
+	public List<AnimalBabyBehaviour> newborns = new List<AnimalBabyBehaviour>();
+
+	public List<AnimalBabyBehaviour> newbornsHatched = new List<AnimalBabyBehaviour>();
+
+	public List<AnimalBabyBehaviour> babyAnimals = new List<AnimalBabyBehaviour>();
+
+	public float _timeBetweenAnimalInteraction = 1f;
+
+	public static bool tutorialMode = false;
+
+	public static int toyCount = 19;
+
+	public static int newPainting = -1;
+
+	public static World instance;
+
+	[SerializeField]
+	private PopupsManager popupsManager;
+
+	private static float animalInteractionCountdown;
+
+	private static float timeBetweenAnimalInteraction;
+
+	public GameObject draggingObject;
+
+	public AnimationCurve[] animationCurves;
+
+	public GameObject emergencyDebugExit;
+
+	public Transform transformPlayButton;
+
+	public ToyBall ball;
+
+	public Material matPostcard;
+
+	public GameObject prefabFXStars;
+
+	public Painting[] paintings;
+
+	public GameObject prefabAnimalBaby;
+
+	public GameObject prefabAnimal;
+
+	public GameObject initAnimalSkeleton;
+
+	public SkeletonDataAsset smallSkeletonData;
+
+	public SkeletonDataAsset tallSkeletonData;
+
+	public SkeletonDataAsset flyingSkeletonData;
+
+	public GameObject prefabStarExplode;
+
+	public GameObject uiGames;
+
+	public MusicController musicController;
+
+	public Transform uiShopButton;
+
+	public Transform leftWall;
+
+	public Transform rightWall;
+
+	public GameObject prefabMatchingMachine;
+
+	public AudioSource sourceSFX;
+
+	public AudioMixer mixer;
+
+	public Canvas canvas;
+
+	public Foreground foreground;
+
+	public Toggle toggleSFX;
+
+	public Toggle toggleMusic;
+
+	public static int recipientAnimal = -1;
+
+	public static bool inGame = false;
+
+	public static bool gameStarted;
+
+	private int playScene = -1;
+
+	private float saveTimeTimer = 1f;
+
+	public bool goBack;
+
+	public int animalId = 0;
+
+	public static bool firstRun = true;
+
+	public GameObject uiMenu;
+
+	public GameObject uiGame;
+
+	public ShopItemData[] shopItems;
+
+	public ShopItemData[] selectedShopItems;
+
+	private bool matchingMachineUnlocked;
+
+	public CanvasGroup matchingMachineShopGroup;
+
+	public GameObject matchingMachineShopButton;
+
+	public Image imgFade;
+
+	public bool isDraggingObject;
+
+	public static GameObject uiContainer;
+
+	public LayerMask groundMask;
+
+	public ItemBehaviour uiFoodBox;
+
+	public ItemBehaviour uiMilkBottle;
+
+	public float[] timersEggHatch;
+
+	public int[] coinsAfterSleep;
+
+	public static float sceneDepth;
+
+	public static float sceneLength;
+
+	public static float sideWallAngleTan;
+
+	public static float sideWallAngleRads;
+
+	public static CoinsBar coinsBar;
+
+	public Transform gameParent;
+
+	public GameObject prefabGiftCoins;
+
+	public float[] eggPositions;
+
+	public Camera gameCamera;
+
+	public CameraMovement camMovement;
+
+	public Machine machine;
+
+	public DemaskingMachine demaskingMachine;
+
+	public CoinsBar _coinsBar;
+
+	public GameObject _uiContainer;
+
+	public CanvasGroup uiNoDecorateGroup;
+
+	public CanvasGroup uiCoinsBar;
+
+	public GameObject[] prefabsTrash;
+
+	public GameObject prefabCoin;
+
+	public PopupMatchingScheme machineSchemePopup;
+
+	public GameObject uiNoDecorate;
+
+	public GameObject uiDecorate;
+
+	public bool popupActive;
+
+	private const int COIN_REWARD_AFTER_TIME = 3600;
+
+	[SerializeField]
+	private ShopController shopController;
+
+	public GamesManager gamesManager;
+
+	public Trophies trophies;
+
+	public PopupController privacyPolicy;
+
+	public bool unlockAll;
+
+	[SerializeField]
+	private PortalController portalController;
+
+	public GameObject restorePurchase;
+
+	public GameObject iapShopParticles;
+
+	public InputField debugPass;
+
+	public GameObject debugObj;
+
+	public GameObject poofFX;
+
+	public GameObject toyInteractFX;
+
+	public Skeleton[] skeletons;
+
+	public int skeletonIndex;
+
+	public GameObject ClothesRack;
+
+	public GameObject moreGameButton;
+
+	public GameObject healthNotice;
+
+	public GameObject logo_Fluvsies, logo_Fenrefen;
+
+	public PortalController PortalController => portalController;
+
+    public void TrackPurchase()
+    {
+
+    }
+
+	public void PlayPostcard()
+	{
+		popupsManager.GetPopup(Popups.Games).gameObject.SetActive(false);
+		playScene = 5;
+		PlayerPrefs.SetInt(GamesList.Postcard.ToString() + "_isPlayed", 1);
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+	}
+
+	public void PlayJumperV2()
+	{
+		popupsManager.GetPopup(Popups.Games).gameObject.SetActive(false);
+		PlayerDataManager.Instance.SelectedAnimalForJumper = AnimalTypes.None;
+		playScene = 2;
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+		MusicController.instance.DisableMainTrack();
+		PlayerPrefs.SetInt(GamesList.Jumper + "_isPlayed", 1);
+	}
+
+	public bool CanAddTrash => listTrash.list.Count < maxTrash;
+
+	public void PlayJumperPortal()
+	{
+		popupsManager.GetPopup(Popups.Games).gameObject.SetActive(false);
+		playScene = 6;
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+		MusicController.instance.DisableMainTrack();
+		PlayerPrefs.SetInt(GamesList.Jumper + "_isPlayed", 1);
+	}
+
+	public void PlayDrawing()
+	{
+		popupsManager.GetPopup(Popups.Games).gameObject.SetActive(false);
+		playScene = 3;
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+		PlayerPrefs.SetInt(GamesList.Drawing + "_isPlayed", 1);
+	}
+
+	public void PlaySequence()
+	{
+	}
+
+	public void PlayBasketball()
+	{
+		playScene = 4;
+		PlayerPrefs.SetInt(GamesList.Basketball + "_isPlayed", 1);
+		popupsManager.GetPopup(Popups.Games).gameObject.SetActive(false);
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+		MusicController.instance.DisableMainTrack();
+	}
+
+	public void GamesOpen()
+	{
+		popupsManager.ShowPopup(Popups.Games);
+		gamesManager.ActivateGameList();
+		DeactivateNoDecorateGroup();
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+	}
+
+	public void RefreshShop()
+	{
+		shopController.RefreshShop(animalsData);
+	}
+
+	public void GamesClose()
+	{
+		popupsManager.GetPopup(Popups.Games).gameObject.SetActive(false);
+		ActivateNoDecorateGroup();
+		popupActive = false;
+	}
+
+	public void ShowPopup(Popups _popupType)
+	{
+		PopupController popupController = popupsManager.ShowPopup(_popupType);
+		if (_popupType == Popups.AdToSkipMatching)
+		{
+			((PopupSkipMatchable)popupController).machine = machine;
+		}
+	}
+
+	public float GetEggXPos(int _index = -1)
+	{
+		if (_index != -1)
+		{
+			return eggPositions[_index];
+		}
+		int num = eggPositions.Length;
+		for (int i = 0; i < num; i++)
+		{
+			bool flag = true;
+			int num2 = newborns.Count;
+			for (int j = 0; j < num2; j++)
+			{
+				if (Mathf.Abs(eggPositions[i] - newborns[j].transform.position.x) < 1f)
+				{
+					flag = false;
+					break;
+				}
+			}
+			if (flag)
+			{
+				return eggPositions[i];
+			}
+		}
+		return 0f;
+	}
+
+	public void Youtube()
+	{
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+	}
+
+	public void MoreGames()
+	{
+		
+	}
+
+	public void PrivacyPolicy()
+	{
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+		privacyPolicy.gameObject.SetActive(value: true);
+	}
+
+	public void StartGame()
+	{
+		if (PlayerPrefs.GetInt("tutorialMode", 0) == 0)
+		{
+			tutorialMode = true;
+		}
+		gameStarted = true;
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+		if (PlayerPrefs.GetInt("Music") == 1)
+		{
+			MusicController.instance.ActivateMainTrack();
+		}
+	}
+
+	public void StartGameSave()
+	{
+		gameStarted = true;
+	}
+
+	public void CheckForItemsToBuy()
+	{
+		shopController.CanPurchaseNewEgg();
+	}
+
+	public void Shop()
+	{
+		popupsManager.ShowPopup(Popups.Shop);
+		DeactivateNoDecorateGroup();
+		shopController.RefreshShop(animalsData);
+		shopController.newItemNotification.HidePermanent();
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+	}
+
+	public void TryShowShopNotification()
+	{
+		shopController.CanPurchaseNewEgg();
+	}
+
+	public void ShopClose()
+	{
+		popupsManager.GetPopup(Popups.Shop).gameObject.SetActive(value: false);
+		ActivateNoDecorateGroup();
+		popupActive = false;
+		shopController.RefreshShop(animalsData);
+		shopController.CanPurchaseNewEgg();
+	}
+
+	private void ResetDraggableItems()
+	{
+		uiFoodBox.CancelInteraction();
+		uiMilkBottle.CancelInteraction();
+	}
+
+	private void SetDraggableItemsInitPos()
+	{
+		uiFoodBox.initialPos = uiFoodBox.transform.localPosition;
+		uiMilkBottle.initialPos = uiMilkBottle.transform.localPosition;
+	}
+
+	public void ToggleMusic()
+	{
+		if (!skipSound)
+		{
+			SoundController.instance.PlaySound(Sounds.ButtonClick);
+		}
+		mixer.SetFloat("MusicVolume", toggleMusic.isOn ? 0f : -80f);
+		PlayerPrefs.SetInt("Music", toggleMusic.isOn ? 1 : 0);
+	}
+
+	public void ToggleSFX()
+	{
+		if (!skipSound)
+		{
+			SoundController.instance.PlaySound(Sounds.ButtonClick);
+		}
+		mixer.SetFloat("SFXVolume", toggleSFX.isOn ? 0f : -80f);
+		PlayerPrefs.SetInt("SFX", toggleSFX.isOn ? 1 : 0);
+	}
+
+	public void Back()
+	{
+		if (inGame)
+		{
+			goBack = true;
+			SoundController.instance.PlaySound(Sounds.ButtonExit);
+			MusicController.instance.DisableMainTrack();
+			MusicController.instance.ActivateIntroMusic();
+		}
+	}
+
+	public AnimalBehaviour FindAnimalByID(int id)
+	{
+		int count = animals.Count;
+		for (int i = 0; i < count; i++)
+		{
+			if (animals[i].animalData.id == id)
+			{
+				return animals[i];
+			}
+		}
+		return null;
+	}
+
+	public AnimalLifeTypes GetAnimalLifeType(AnimalTypes _skin)
+	{
+		AnimalLifeTypes result = AnimalLifeTypes.Null;
+		foreach (AnimalBehaviour animal in animals)
+		{
+			if (animal.animalData != null && animal.animalData.type == _skin)
+			{
+				result = animal.animalData.lifeType;
+				break;
+			}
+		}
+		foreach (AnimalBabyBehaviour babyAnimal in babyAnimals)
+		{
+			if (babyAnimal.animalData.type == _skin)
+			{
+				result = babyAnimal.animalData.lifeType;
+				break;
+			}
+		}
+		return result;
+	}
+
+	public bool AnimalExists(AnimalTypes _skin)
+	{
+		bool flag = false;
+		foreach (AnimalBehaviour animal in animals)
+		{
+			if (animal.animalData != null && animal.animalData.type == _skin)
+			{
+				flag = true;
+				break;
+			}
+		}
+		foreach (AnimalBabyBehaviour babyAnimal in babyAnimals)
+		{
+			if (babyAnimal.animalData.type == _skin)
+			{
+				flag = true;
+				break;
+			}
+		}
+		return flag;
+	}
+
+	public bool IsSkinActive(string _skin)
+	{
+		bool result = false;
+		foreach (AnimalBehaviour animal in animals)
+		{
+			if (animal.animalData.type.ToString() == _skin)
+			{
+				result = animal.animalData.lifeType == AnimalLifeTypes.Adult;
+				break;
+			}
+		}
+		return result;
+	}
+
+	public void CreateGift(GiftboxType type, bool isCustomPos, Vector3 customPos)
+	{
+		Vector3 position = customPos;
+		if (!isCustomPos)
+		{
+			position.x = gameCamera.transform.position.x;
+		}
+		int num = PlayerPrefs.GetInt("ToyGiftIndex");
+		if (type == GiftboxType.ItemLevel)
+		{
+			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(num - 1);
+			if ((bool)displayItemByLevel)
+			{
+				position.x = displayItemByLevel.transform.GetChild(0).position.x;
+				position.z = displayItemByLevel.transform.GetChild(0).position.z;
+				position.y = displayItemByLevel.transform.GetChild(0).position.y;
+				ExtendRoom();
+				if (ItemsDisplay.instance.sort)
+				{
+					num = ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
+					num++;
+				}
+			}
+			else
+			{
+				return;
+			}
+		}
+		else
+		{
+			position.z = 1.5f;
+			position.y = GetYFromZ(position.z);
+		}
+		if (type == GiftboxType.Coins)
+		{
+			PlayerPrefs.SetInt("CoinGiftActive", 1);
+			if (babyAnimals.Count > 0)
+			{
+				position.x = 8f;
+			}
+			position.z = -0.5f;
+			position.y = GetYFromZ(position.z);
+		}
+		GameObject obj = UnityEngine.Object.Instantiate(prefabGiftCoins, position, Quaternion.identity, gameParent);
+		GiftData giftData = new GiftData(position.x, position.z, (byte)type, (byte)((type == GiftboxType.Coins) ? 10 : 0), (byte)(num - 1));
+		switch (type)
+		{
+		case GiftboxType.Portal:
+			giftData.go = portalController.gameObject;
+			break;
+		case GiftboxType.ClothesRack:
+			giftData.go = demaskingMachine.gameObject;
+			break;
+		}
+		listGifts.list.Add(giftData);
+		SaveGifts();
+		Giftbox component = obj.GetComponent<Giftbox>();
+		component.type = type;
+		component.giftData = giftData;
+		component.giftCoinsAmount = 10;
+		SoundController.instance.PlaySound(Sounds.GiftAppear);
+		ExtendRoom();
+	}
+
+	public void SpawnAnimal(AnimalTypes _animalType, bool _specialSpawn = false)
+	{
+		Vector3 zero = Vector3.zero;
+		if (_specialSpawn)
+		{
+			SoundController.instance.PlaySound(Sounds.AnimalEggAppear);
+			zero = GetSpecialSpawnPosition();
+		}
+		else
+		{
+            SoundController.instance.PlaySound(Sounds.Buy);
+            zero.x = gameCamera.transform.position.x;
+			zero.x = GetEggXPos();
+			zero.z = UnityEngine.Random.Range(-3f, -1f);
+		}
+		GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, zero, Quaternion.identity, gameParent);
+		AnimalData animalData = new AnimalData();
+		animalData.Init(_animalType, AnimalLifeTypes.Egg);
+		if (_specialSpawn)
+		{
+			PlayerPrefs.SetInt(_animalType + "Number", animalData.id);
+		}
+		else
+		{
+			PlayerPrefs.SetInt(_animalType + "Number", animalId);
+			animalData.id = animalId++;
+			PlayerPrefs.SetInt("AnimalId", animalId);
+			float num = gameCamera.orthographicSize * gameCamera.aspect;
+			Vector3 position = gameCamera.transform.position;
+			position.x = Mathf.Clamp(zero.x, 0f - roomWidthLeft + num, roomWidthRight - num);
+			gameCamera.transform.position = position;
+		}
+		gameObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+	}
+
+	public Vector3 GetSpecialSpawnPosition()
+	{
+		Vector3 zero = Vector3.zero;
+		zero.x = gameCamera.transform.position.x;
+		zero.x = GetEggXPos(18);
+		zero.z = -2f;
+		return zero;
+	}
+
+	public float GetYFromZ(float z)
+	{
+		return z / 2.7475f;
+	}
+
+	private void Awake()
+	{
+		instance = this;
+		imgFade.color = new UnityEngine.Color(0f, 0f, 0f, fade);
+		coinsBar = _coinsBar;
+		uiContainer = _uiContainer;
+
+		if (WJUtils.GetChannelName() == "HUAWEI_GAME")
+        {
+			logo_Fluvsies.SetActive(false);
+			logo_Fenrefen.SetActive(true);
+			return;
+		}
+		logo_Fluvsies.SetActive(true);
+		logo_Fenrefen.SetActive(false);
+	}
+
+	public static void AddNewAnimal(AnimalBehaviour _animal)
+	{
+		instance.animals.Add(_animal);
+		instance.shopController.CanPurchaseNewEgg();
+		instance.gamesManager.TryShowNotification();
+		if ((bool)instance.machine)
+		{
+			instance.machine.matchingHint.TryShowHint();
+			instance.machine.SetMachineIdleAnim();
+		}
+	}
+
+	public void SavePosition(string key, Vector3 pos)
+	{
+		PlayerPrefs.SetString(key + "x", pos.x.ToString("0.00"));
+		PlayerPrefs.SetString(key + "z", pos.z.ToString("0.00"));
+	}
+
+	public Vector3 GetPosition(string key)
+	{
+		return new Vector3(float.Parse(PlayerPrefs.GetString(key + "x", "0")), 0f, float.Parse(PlayerPrefs.GetString(key + "z", "0")));
+	}
+
+	public void SaveTrash()
+	{
+		PlayerDataManager.Instance.SetAsJson("TrashList", listTrash);
+	}
+
+	public void SaveGifts()
+	{
+		PlayerDataManager.Instance.SetAsJson("GiftList", listGifts);
+	}
+
+	public void ExtendRoomWidth(float x)
+	{
+		ExtendRoom();
+		float num = 6f;
+		if (x - num < 0f - roomWidthLeft)
+		{
+			roomWidthLeft = 0f - x + num;
+			leftWall.localPosition = new Vector3(0f - roomWidthLeft + 1f, 2.1f, 5f);
+		}
+		else if (x + num > roomWidthRight)
+		{
+			roomWidthRight = x + num;
+			rightWall.localPosition = new Vector3(roomWidthRight - 1f, 2.1f, 5f);
+		}
+	}
+
+	public void SetCameraX(float _x)
+	{
+		float num = gameCamera.orthographicSize * gameCamera.aspect;
+		Vector3 position = gameCamera.transform.position;
+		position.x = Mathf.Clamp(_x, 0f - roomWidthLeft + num, roomWidthRight - num);
+		gameCamera.transform.position = position;
+	}
+
+	public void ExtendRoom()
+	{
+		float num = 6f;
+		Vector2 roomWidth = GetRoomWidth();
+		roomWidthLeft = roomWidth.x + num;
+		roomWidthRight = roomWidth.y + num;
+		leftWall.localPosition = new Vector3(0f - roomWidthLeft + 1f, 2.1f, 5f);
+		rightWall.localPosition = new Vector3(roomWidthRight - 1f, 2.1f, 5f);
+	}
+
+	private Vector2 GetPaintingsMinMax()
+	{
+		float num = 0f;
+		float num2 = 0f;
+		Painting[] array = paintings;
+		foreach (Painting painting in array)
+		{
+			if ((bool)painting && !painting.willDestroy)
+			{
+				if (painting.transform.position.x < num)
+				{
+					num = painting.transform.position.x;
+				}
+				if (painting.transform.position.x > num2)
+				{
+					num2 = painting.transform.position.x;
+				}
+			}
+		}
+		return new Vector2(num, num2);
+	}
+
+	private Vector2 GetClothingRackMinMax()
+	{
+		float num = 0f;
+		float num2 = 0f;
+		if (ClothesRack.activeSelf)
+		{
+			num = ClothesRack.transform.position.x;
+		}
+		return new Vector2(num, num2);
+	}
+
+	private Vector2 GetGiftsMinMax()
+	{
+		float num = 0f;
+		float num2 = 0f;
+		foreach (GiftData gift in listGifts.list)
+		{
+			if ((bool)gift.go)
+			{
+				if (gift.go.transform.position.x < num)
+				{
+					num = gift.go.transform.position.x;
+				}
+				if (gift.go.transform.position.x > num2)
+				{
+					num2 = gift.go.transform.position.x;
+				}
+			}
+		}
+		return new Vector2(num, num2);
+	}
+
+	private Vector2 GetRoomWidth()
+	{
+		Vector2 minMax = ItemsDisplay.instance.GetMinMax();
+		Vector2 minMax2 = trophies.GetMinMax();
+		Vector2 paintingsMinMax = GetPaintingsMinMax();
+		Vector2 giftsMinMax = GetGiftsMinMax();
+		Vector2 clothingRackMinMax = GetClothingRackMinMax();
+		Vector2 minMaxPosition = portalController.GetMinMaxPosition();
+		int[] source = new int[7]
+		{
+			(int)minMaxPosition.x,
+			(int)minMax.x,
+			(int)minMax2.x,
+			(int)paintingsMinMax.x,
+			(int)giftsMinMax.x,
+			(int)clothingRackMinMax.x,
+			-12
+		};
+		int[] source2 = new int[7]
+		{
+			(int)minMaxPosition.y,
+			(int)minMax.y,
+			(int)minMax2.y,
+			(int)paintingsMinMax.y,
+			(int)giftsMinMax.y,
+			(int)clothingRackMinMax.y,
+			8
+		};
+		return new Vector2(Mathf.Abs(source.Min()), Mathf.Abs(source2.Max()));
+	}
+
+	private void LoadData()
+	{
+		listTrash = PlayerDataManager.Instance.GetFromJson<TrashList>("TrashList");
+		int count = listTrash.list.Count;
+		for (int i = 0; i < count; i++)
+		{
+			Vector3 zero = Vector3.zero;
+			zero.x = listTrash.list[i].x;
+			zero.z = listTrash.list[i].z;
+			if (listTrash.list[i].type != 3)
+			{
+				zero.y = GetYFromZ(zero.z);
+			}
+			else
+			{
+				zero.y = listTrash.list[i].y;
+			}
+			if (zero.x >= -60f && zero.x <= -40f)
+			{
+				zero.y = UnityEngine.Random.Range(0.24f, 1.25f);
+				zero.z = instance.GetYFromZ(zero.z);
+			}
+			GameObject gameObject = UnityEngine.Object.Instantiate(prefabsTrash[listTrash.list[i].type], zero, Quaternion.identity, gameParent);
+			gameObject.GetComponent<TrashBehaviour>().trashData = listTrash.list[i];
+			listTrash.list[i].go = gameObject;
+		}
+		ItemsDisplay.instance.DisplayItems();
+		if (newPainting > -1)
+		{
+			Vector3 zero2 = Vector3.zero;
+			zero2.x = paintings[newPainting].transform.position.x;
+		}
+		int count2 = decorations.Count;
+		for (int j = 0; j < count2; j++)
+		{
+			if ((bool)decorations[j])
+			{
+				decorations[j].Init();
+			}
+		}
+		listGifts = PlayerDataManager.Instance.GetFromJson<GiftList>("GiftList");
+		count = listGifts.list.Count;
+		for (int k = 0; k < count; k++)
+		{
+			Vector3 zero3 = Vector3.zero;
+			zero3.x = listGifts.list[k].x;
+			zero3.z = listGifts.list[k].z;
+			zero3.y = GetYFromZ(zero3.z);
+			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(listGifts.list[k].giftIndex);
+			if ((bool)displayItemByLevel && listGifts.list[k].type == 1)
+			{
+				zero3.x = displayItemByLevel.transform.GetChild(0).position.x;
+				zero3.z = displayItemByLevel.transform.GetChild(0).position.z;
+				zero3.y = displayItemByLevel.transform.GetChild(0).position.y;
+				if (ItemsDisplay.instance.sort)
+				{
+					listGifts.list[k].giftIndex = (byte)ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
+				}
+			}
+			else if (listGifts.list[k].type == 2)
+			{
+				zero3.x = 0f;
+				zero3.z = 3f;
+				zero3.y = GetYFromZ(zero3.z);
+			}
+			else if (zero3.x == 0f && (bool)displayItemByLevel)
+			{
+				zero3.x = displayItemByLevel.transform.GetChild(0).position.x;
+				zero3.z = displayItemByLevel.transform.GetChild(0).position.z;
+				zero3.y = displayItemByLevel.transform.GetChild(0).position.y + GetYFromZ(displayItemByLevel.transform.position.z);
+			}
+			GameObject obj = UnityEngine.Object.Instantiate(prefabGiftCoins, zero3, Quaternion.identity, gameParent);
+			Giftbox component = obj.GetComponent<Giftbox>();
+			component.type = (GiftboxType)listGifts.list[k].type;
+			component.giftCoinsAmount = listGifts.list[k].coinAmount;
+			component.giftData = listGifts.list[k];
+			listGifts.list[k].go = obj;
+			ExtendRoom();
+			SetCameraX(zero3.x);
+		}
+		animalId = PlayerPrefs.GetInt("AnimalId");
+		uiGames.SetActive(PlayerPrefs.GetInt("GamesUnlocked") == 1);
+		shopController.RefreshShop(animalsData);
+		ShopItemData[] array = instance.selectedShopItems;
+		foreach (ShopItemData shopItemData in array)
+		{
+			if (PlayerPrefs.GetInt("Shop" + shopItemData.name) == 1)
+			{
+				if ((bool)shopItemData.priceButton)
+				{
+					shopItemData.priceButton.gameObject.SetActive(false);
+				}
+				shopItemData.owned = true;
+			}
+		}
+		coinsBar.value = PlayerPrefs.GetInt("Coins");
+		coinsBar.text.text = coinsBar.value.ToString();
+		int length = Enum.GetNames(typeof(AnimalTypes)).Length;
+		for (int l = 0; l < length; l++)
+		{
+			SpawnSingleAnimal((AnimalTypes)l);
+		}
+		portalController.TrySpawnPortalGift(false);
+		ExtendRoom();
+		if (PlayerPrefs.GetInt("MatchingMachine", 0) == 1)
+		{
+			Vector3 position = GetPosition("MatchingMachine");
+			position.z = 2f;
+			position.y = GetYFromZ(position.z);
+			GameObject gameObject2 = UnityEngine.Object.Instantiate(prefabMatchingMachine, position, Quaternion.identity, gameParent);
+			machine = gameObject2.GetComponent<Machine>();
+			Saveable saveable = gameObject2.AddComponent<Saveable>();
+			saveable.key = "MatchingMachine";
+		}
+		DateTime d = DateTime.Parse(PlayerPrefs.GetString("LastTime", DateTime.Now.ToString()));
+		int num = 5;
+		if (animals.Count == 2)
+		{
+			num = 8;
+		}
+		else if (animals.Count == 3)
+		{
+			num = 10;
+		}
+		else if (animals.Count >= 4)
+		{
+			num = animals.Count + 8;
+		}
+		int num2 = Mathf.Min(num, Mathf.FloorToInt((float)(DateTime.Now.Subtract(d).TotalSeconds / 300.0)) * animals.Count) - listTrash.list.Count;
+		for (int m = 0; m < num2; m++)
+		{
+			int num3 = UnityEngine.Random.Range(0, prefabsTrash.Length - 1);
+			if (num3 >= 3)
+			{
+				num3++;
+			}
+			Vector3 position2 = new Vector3(UnityEngine.Random.Range(0f - roomWidthLeft + 1f, roomWidthRight - 1f), 0f, UnityEngine.Random.Range(-4f, 1f));
+			position2.y = GetYFromZ(position2.z);
+			if (position2.x >= -60f && position2.x <= -40f)
+			{
+				position2.y = UnityEngine.Random.Range(0.24f, 1.25f);
+				position2.z = instance.GetYFromZ(position2.z);
+			}
+			GameObject gameObject3 = UnityEngine.Object.Instantiate(prefabsTrash[num3], position2, Quaternion.identity, gameParent);
+			TrashData trashData = new TrashData(gameObject3.transform.position.x, gameObject3.transform.position.z, (byte)num3);
+			gameObject3.GetComponent<TrashBehaviour>().trashData = trashData;
+			listTrash.list.Add(trashData);
+			SaveTrash();
+		}
+		PlayerPrefs.SetString("LastTime", DateTime.Now.ToString());
+		TryInitClothesRack();
+		ExtendRoom();
+	}
+
+	private void SpawnSingleAnimal(AnimalTypes animalType, bool forceSpawn = false)
+	{
+		AnimalLifeTypes animalLifeType = PlayerDataManager.Instance.GetAnimalLifeType(animalType);
+		if (animalLifeType == AnimalLifeTypes.Null && forceSpawn)
+		{
+			animalLifeType = AnimalLifeTypes.Egg;
+		}
+		if (animalLifeType != AnimalLifeTypes.Null)
+		{
+			Vector3 position = GetPosition(animalType.ToString());
+			if (position.x >= -60f && position.x <= -40f)
+			{
+				position.z = 2f;
+			}
+			else
+			{
+				position.z = Mathf.Clamp(position.z, -4f, 0f);
+			}
+			position.y = GetYFromZ(position.z);
+			if (animalLifeType >= AnimalLifeTypes.Baby)
+			{
+				Vector2 roomWidth = GetRoomWidth();
+				GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimal, new Vector3(Mathf.Clamp(position.x, 0f - roomWidth.x, roomWidth.y), position.y, position.z), Quaternion.identity, gameParent);
+				Saveable saveable = gameObject.AddComponent<Saveable>();
+				saveable.key = animalType.ToString();
+				AnimalBehaviour component = gameObject.GetComponent<AnimalBehaviour>();
+				component.forceInit = true;
+                component.initAs = animalType;
+                component.lifeType = animalLifeType;
+                component.InitStart();
+                AddNewAnimal(component);
+                ExtendRoom();
+                if (recipientAnimal == (int)animalType)
+                {
+                    float num = gameCamera.orthographicSize * gameCamera.aspect;
+                    Vector3 position2 = gameCamera.transform.position;
+                    position2.x = Mathf.Clamp(position.x, 0f - roomWidthLeft + num, roomWidthRight - num);
+                    gameCamera.transform.position = position2;
+                    recipientAnimal = -1;
+                    component.ShowHatReceiveFX();
+                }
+            }
+            else
+			{
+				AnimalData animalData = new AnimalData();
+				animalData.Init(animalType, animalLifeType);
+				animalData.id = PlayerPrefs.GetInt(animalType + "Number");
+				GameObject gameObject2 = UnityEngine.Object.Instantiate(prefabAnimalBaby, position, Quaternion.identity, gameParent);
+				gameObject2.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+				Saveable saveable2 = gameObject2.AddComponent<Saveable>();
+				saveable2.key = animalType.ToString();
+			}
+		}
+	}
+
+	public void TryInitClothesRack()
+	{
+		ClothesRack.SetActive(false);
+		if (PlayerPrefs.GetInt("ClothesRackOwned", 0) == 1)
+		{
+			ClothesRack.SetActive(true);
+			return;
+		}
+		foreach (AnimalBehaviour animal in animals)
+		{
+			if (animal.DoesHatExist())
+			{
+				InitClothesRackGift();
+				break;
+			}
+		}
+	}
+
+	private void InitClothesRackGift()
+	{
+		if (PlayerPrefs.GetInt("ClothesRackUnlocked", 0) == 0)
+		{
+			PlayerPrefs.SetInt("ClothesRackUnlocked", 1);
+			CreateGift(GiftboxType.ClothesRack, true, ClothesRack.transform.GetChild(0).position);
+			GiftData giftData = listGifts.list.Find((GiftData c) => c.type == 3);
+			SetCameraX(giftData.go.transform.position.x);
+		}
+	}
+
+	public GameObject CreateCoinInstance(Vector3 pos)
+	{
+		int num = 3;
+		GameObject obj = UnityEngine.Object.Instantiate(prefabsTrash[num], pos, Quaternion.identity, gameParent);
+		TrashData trashData = new TrashData(obj.transform.position.x, obj.transform.position.z, (byte)num);
+		trashData.y = pos.y;
+		obj.GetComponent<TrashBehaviour>().trashData = trashData;
+		listTrash.list.Add(trashData);
+		SaveTrash();
+		return obj;
+	}
+
+	public void DebugExit()
+	{
+		Application.Quit();
+	}
+
+	public void DebugClick()
+	{
+		
+	}
+
+	public void DebugGetGold()
+	{
+		PlayerPrefs.SetInt("Coins", 99999);
+	}
+
+	public void DebugResetHatchTimes()
+	{
+		for (int i = 0; i < timersEggHatch.Length; i++)
+		{
+			timersEggHatch[i] = 0f;
+		}
+		Array values = Enum.GetValues(typeof(AnimalTypes));
+		foreach (int item in values)
+		{
+			string key = "Egg" + item;
+			DateTime minValue = DateTime.MinValue;
+			PlayerPrefs.SetString(key, minValue.ToString());
+		}
+	}
+
+	public void UnlockAllTrophies()
+	{
+		for (int i = 0; i < 10; i++)
+		{
+			PlayerPrefs.SetInt("trophie" + i + "owned", 1);
+		}
+		PlayerDataManager.Instance.TrophieLevel = 10;
+	}
+
+	public void DebugCheckPass()
+	{
+		if (debugPass.text == "")
+		{
+			DebugMode(_value: true);
+			return;
+		}
+		debugPass.gameObject.SetActive(false);
+		DebugMode(_value: false);
+	}
+
+	public void DebugMode(bool _value)
+	{
+		debugObj.SetActive(_value);
+		debugPass.gameObject.SetActive(value: false);
+	}
+
+	private void Start()
+	{
+		LocalNotification.ClearNotifications();
+		if (Debug.isDebugBuild)
+		{
+			emergencyDebugExit.SetActive(true);
+		}
+		if (WJUtils.GetChannelName() == "HUAWEI" || WJUtils.GetChannelName() == "HUAWEI_GAME")
+		{
+			healthNotice.SetActive(false);
+		}
+		SetDraggableItemsInitPos();
+		firstRun = false;
+		selectedShopItems = shopItems;
+		uiMenu.SetActive(value: true);
+		InitializeAnimationSkeletons();
+		if (inGame)
+		{
+			gameStarted = true;
+			GameStarted();
+		}
+		ScaleByZ.offs = 0;
+		Application.targetFrameRate = 60;
+		timeBetweenAnimalInteraction = _timeBetweenAnimalInteraction;
+		animalInteractionCountdown = timeBetweenAnimalInteraction;
+		toggleMusic.isOn = PlayerPrefs.GetInt("Music", 1) == 1;
+		toggleSFX.isOn = PlayerPrefs.GetInt("SFX", 1) == 1;
+		matchingMachineUnlocked = PlayerPrefs.GetInt("MatchingMachineUnlocked", 0) == 1;
+		skipSound = false;
+	}
+
+	private void InitializeAnimationSkeletons()
+	{
+		SkeletonData[] array = new SkeletonData[3]
+		{
+			smallSkeletonData.GetSkeletonData(quiet: true),
+			tallSkeletonData.GetSkeletonData(quiet: true),
+			flyingSkeletonData.GetSkeletonData(quiet: true)
+		};
+		int num = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
+		skeletons = new Skeleton[num];
+		for (int i = 0; i < num; i++)
+		{
+			skeletons[i] = new Skeleton(array[(int)AnimalData.GetUnicornTypeFromAnimalType((AnimalTypes)(i + 1))]);
+		}
+	}
+
+	public void CheckIfGiftExists()
+	{
+		int childCount = gameParent.childCount;
+		for (int i = 0; i < childCount; i++)
+		{
+			Giftbox component = gameParent.GetChild(i).GetComponent<Giftbox>();
+			if ((bool)component && component.type == GiftboxType.Coins && PlayerPrefs.GetInt("CoinGiftActive") != 1)
+			{
+				PlayerPrefs.SetInt("CoinGiftActive", 1);
+			}
+		}
+	}
+
+	private int GetTime()
+	{
+		DateTime d = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		return (int)(DateTime.UtcNow - d).TotalSeconds;
+	}
+
+	private void OnApplicationQuit()
+	{
+		AddHatchNotification();
+		PlayerPrefs.SetInt("appExitTime", GetTime());
+		PlayerPrefs.Save();
+	}
+
+	public void ClearData()
+	{
+		PlayerPrefs.DeleteAll();
+		for (int i = 0; i < 4; i++)
+		{
+			string text = Application.persistentDataPath + "/Picture" + i + ".png";
+			if (File.Exists(text))
+			{
+				File.Delete(text);
+			}
+		}
+	}
+
+	private void GameStopped()
+	{
+		PlayerPrefs.Save();
+		uiDecorate.SetActive(value: false);
+		uiNoDecorate.SetActive(value: true);
+		gameParent.gameObject.SetActive(value: true);
+		int childCount = gameParent.childCount;
+		for (int i = 0; i < childCount; i++)
+		{
+			UnityEngine.Object.Destroy(gameParent.GetChild(i).gameObject);
+		}
+		uiMenu.SetActive(value: true);
+		uiGame.SetActive(value: false);
+		SoundController.instance.StopSourceSound();
+		SceneManager.LoadScene(1);
+	}
+
+	private void GameStarted()
+	{
+		BannerLogic.ShowBanner(Common.AdsPosition.Top);
+		moreGameButton.transform.SetParent(uiGame.transform);
+		if (PlayerPrefs.GetInt("gameLaunched") != 1)
+		{
+			PlayerPrefs.SetInt("gameLaunched", 1);
+		}
+		Vector3 zero = Vector3.zero;
+		zero.x = gameCamera.transform.position.x;
+		zero.z = 0f;
+		zero.y = GetYFromZ(zero.z);
+		uiMenu.SetActive(value: false);
+		uiGame.SetActive(value: true);
+		trophies.InitTrophies();
+		if (PlayerPrefs.GetInt("scrollToTrophy", 0) == 1)
+		{
+			float num = gameCamera.orthographicSize * gameCamera.aspect;
+			Vector3 position = gameCamera.transform.position;
+			position.x = Mathf.Clamp(trophies.trophies[trophies.trophieLevel - 1].transform.position.x, 0f - roomWidthLeft + num, roomWidthRight - num);
+			gameCamera.transform.position = position;
+			UnityEngine.Object.Instantiate(prefabFXStars, trophies.trophies[trophies.trophieLevel - 1].transform.position, Quaternion.identity);
+			PlayerPrefs.SetInt("scrollToTrophy", 0);
+			SoundController.instance.PlaySound(Sounds.BoxOpen);
+		}
+		Painting[] array = paintings;
+		foreach (Painting painting in array)
+		{
+			painting.InitPainting();
+		}
+		LoadData();
+		TryCreateCoinRewardGift();
+		if (newPainting > -1)
+		{
+			float num2 = gameCamera.orthographicSize * gameCamera.aspect;
+			Vector3 position2 = gameCamera.transform.position;
+			position2.x = Mathf.Clamp(paintings[newPainting].transform.position.x, 0f - roomWidthLeft + num2, roomWidthRight - num2);
+			gameCamera.transform.position = position2;
+			UnityEngine.Object.Instantiate(prefabFXStars, new Vector3(paintings[newPainting].transform.position.x, 3.4f, 6f), Quaternion.identity);
+			newPainting = -1;
+			SoundController.instance.PlaySound(Sounds.BoxOpen);
+		}
+		if (babyAnimals.Count == 0 && animals.Count == 0)
+		{
+			GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, zero, Quaternion.identity, gameParent);
+			AnimalData animalData = new AnimalData();
+			animalData.Init(AnimalTypes.PinkyHeart, AnimalLifeTypes.Egg);
+			PlayerPrefs.SetInt("catNumber", animalId);
+			AnimalData animalData2 = animalData;
+			World world = this;
+			int num3 = animalId;
+			world.animalId = num3 + 1;
+			animalData2.id = num3;
+			PlayerPrefs.SetInt("AnimalId", animalId);
+			gameObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+		}
+		portalController.Init();
+	}
+
+	private void TryCreateCoinRewardGift()
+	{
+		CheckIfGiftExists();
+		int time = GetTime();
+		int num = PlayerPrefs.GetInt("appExitTime", time);
+		if (time - num >= 3600 && PlayerPrefs.GetInt("CoinGiftActive") != 1)
+		{
+			CreateGift(GiftboxType.Coins, isCustomPos: false, Vector3.zero);
+			PlayerPrefs.SetInt("appExitTime", GetTime());
+		}
+	}
+
+	private bool FadeOut()
+	{
+		if (GlobalMessage.IsActive())
+		{
+			GlobalMessage.Hide();
+		}
+		popupsManager.HideAll();
+		fade += Time.deltaTime * 2f;
+		imgFade.color = new UnityEngine.Color(0f, 0f, 0f, fade);
+		if (fade >= 1f)
+		{
+			return true;
+		}
+		return false;
+	}
+
+	public void OpenWatchAdGetCoinsPopUp()
+	{
+		if (Common.IsAdsRemoved())
+		{
+			return;
+		}
+		popupsManager.ShowPopup(Popups.WatchAdGetCoins);
+		PrepareSceneForPopup();
+	}
+
+	public void PrepareSceneForPopup()
+	{
+		SoundController.instance.PlaySound(Sounds.ButtonClick);
+		imgFade.transform.SetAsLastSibling();
+		DeactivateNoDecorateGroup();
+	}
+
+	public void OpenWatchAdToSpeedUpPopUp(AnimalBabyBehaviour _egg)
+	{
+		if (!Common.IsAdsRemoved())
+		{
+			PopupController popup = popupsManager.ShowPopup(Popups.AdSkipEggHatching);
+			PrepareSceneForPopup();
+			((PopupSpeedUpAdItem)popup).SetAnimalBaby(_egg);
+		}
+	}
+
+	public void DeactivateNoDecorateGroup()
+	{
+		ResetDraggableItems();
+		shopController.newItemNotification.Hide();
+		gamesManager.gamesNotification.Hide();
+	}
+
+	public void ActivateNoDecorateGroup()
+	{
+		shopController.CanPurchaseNewEgg();
+		gamesManager.TryShowNotification();
+	}
+
+	public void ActivateMilkBottleUI()
+	{
+		if (newbornsHatched.Count > 0)
+		{
+			uiMilkBottle.GetComponent<ItemMilkBottle>().ShowWithDelay();
+		}
+		else
+		{
+			uiMilkBottle.GetComponent<ItemMilkBottle>().Hide();
+		}
+	}
+
+	public static void SetBabyCollidersActive(bool _value)
+	{
+		foreach (AnimalBabyBehaviour babyAnimal in instance.babyAnimals)
+		{
+			CircleCollider2D componentInChildren = babyAnimal.GetComponentInChildren<CircleCollider2D>();
+			if ((bool)componentInChildren)
+			{
+				componentInChildren.enabled = _value;
+			}
+		}
+	}
+
+	private void AddHatchNotification()
+	{
+		bool flag = false;
+		TimeSpan value = default;
+		int count = newborns.Count;
+		for (int i = 0; i < count; i++)
+		{
+			if (newborns[i].timer.showing)
+			{
+				TimeSpan timeSpan = newborns[i].timer.targetTime - DateTime.Now;
+				if (timeSpan < value || !flag)
+				{
+					flag = true;
+					value = timeSpan;
+				}
+			}
+		}
+		if (flag)
+		{
+			LocalNotification.SendNotification(value, "Fluvsies", "Egg is ready!");
+		}
+	}
+
+	private void Update()
+	{
+		if (inGame)
+		{
+			saveTimeTimer -= Time.deltaTime;
+			if (saveTimeTimer <= 0f)
+			{
+				saveTimeTimer = 1f;
+				PlayerPrefs.SetString("LastTime", DateTime.Now.ToString());
+			}
+		}
+		else
+		{
+			transformPlayButton.localScale = Vector3.one * (1f + Mathf.Sin(Time.time * 4f) * 0.1f);
+		}
+		int length = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
+		int num = 0;
+		bool flag;
+		for (int i = 0; i < length; i++)
+		{
+			if (!AnimalExists((AnimalTypes)i))
+			{
+				num++;
+			}
+		}
+		flag = animals.Count >= 2 && num > 0;
+		if (!matchingMachineUnlocked && flag)
+		{
+			matchingMachineUnlocked = true;
+			PlayerPrefs.SetInt("MatchingMachineUnlocked", 1);
+			CreateGift(GiftboxType.MatchingMachine, true, Vector3.zero);
+		}
+		animalInteractionCountdown -= Time.deltaTime;
+		uiFoodBox.gameObject.SetActive(animals.Count > 0);
+		if (goBack)
+		{
+			if (FadeOut())
+			{
+                WJUtils.HideAds();
+				inGame = false;
+				goBack = false;
+				gameStarted = false;
+				GameStopped();
+			}
+		}
+		else if (playScene > 0)
+		{
+			if (FadeOut())
+			{
+                WJUtils.HideAds();
+                SoundController.instance.StopSourceSound();
+				SceneManager.LoadScene(playScene);
+				if (PlayerPrefs.GetInt("tutorialMode", 0) == 0)
+				{
+					tutorialMode = false;
+					PlayerPrefs.SetInt("tutorialMode", 1);
+				}
+			}
+		}
+		else if (!inGame && gameStarted)
+		{
+			if (FadeOut())
+			{
+				inGame = true;
+				gameStarted = false;
+				GameStarted();
+			}
+		}
+		else
+		{
+			if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyUp(KeyCode.AndroidBack))
+			{
+				WJUtils.CallAction_Void(16, "");
+			}
+			if (fade > 0f)
+			{
+				fade -= Time.deltaTime * 2f;
+			}
+			imgFade.color = new UnityEngine.Color(0f, 0f, 0f, fade);
+		}
+	}
+
+	public static bool AnimalsCanInteract()
+	{
+		if (animalInteractionCountdown <= 0f)
+		{
+			animalInteractionCountdown = timeBetweenAnimalInteraction;
+			return true;
+		}
+		return false;
+	}
+
+	public static bool ObjIsInCameraArea(GameObject obj)
+	{
+		float num = Camera.main.orthographicSize * Camera.main.aspect;
+		return (obj.transform.position.x >= Camera.main.transform.position.x - num && obj.transform.position.x <= Camera.main.transform.position.x + num) ? true : false;
+	}
+
+	public static Vector2 newDestinationForAnimal(AnimalBehaviour animal)
+	{
+		if ((bool)instance.ball && instance.ball.interestTimer > 0f && Vector3.Distance(instance.ball.transform.position, animal.transform.position) < 4f)
+		{
+			return new Vector2(instance.ball.transform.position.x, instance.ball.transform.position.z);
+		}
+		return new Vector2(UnityEngine.Random.Range(0f - instance.roomWidthLeft + 2f, instance.roomWidthRight - 2f), UnityEngine.Random.Range(-2f, 1.85f));
+	}
+
+	public static Vector3 Parabola(Vector3 start, Vector3 end, float height, float t)
+	{
+		Vector3 vector = Vector3.Lerp(start, end, t);
+		return new Vector3(vector.x, ParabolaHelper(t, height) + Mathf.Lerp(start.y, end.y, t), vector.z);
+	}
+
+	private static float ParabolaHelper(float x, float height)
+	{
+		return (0f - 4f * height) * x * x + 4f * height * x;
+	}
+
+	public static void OnAnimalRelease(AnimalBehaviour animal, NorriLia _touch)
+	{
+		if (!animal.CanInteract())
+		{
+			return;
+		}
+		animal.touchableCollider.enabled = false;
+		GameObject collisionObject = GetCollisionObject(animal.gameObject, _touch.pos);
+		animal.touchableCollider.enabled = true;
+		if (!collisionObject)
+		{
+			return;
+		}
+		if ((bool)instance.machine && instance.machine.gameObject.activeSelf && collisionObject.CompareTag("MachinePod") && animal.lifeType == AnimalLifeTypes.Adult)
+		{
+			if (collisionObject.name == "pod1_snap")
+			{
+				if (!instance.machine.isPod1Ocupied())
+				{
+					instance.machine.putAnimalInPod1(animal);
+				}
+			}
+			else if (collisionObject.name == "pod2_snap" && !instance.machine.isPod2Ocupied())
+			{
+				instance.machine.putAnimalInPod2(animal);
+			}
+		}
+		if ((bool)instance.demaskingMachine && instance.demaskingMachine.gameObject.activeSelf && collisionObject.CompareTag("MachinePod") && animal.lifeType == AnimalLifeTypes.Adult && collisionObject.name == "pod_snap" && !instance.demaskingMachine.IsPodOcupied())
+		{
+			instance.demaskingMachine.PutAnimalInPod(animal);
+		}
+		if (instance.portalController.CheckCollision(collisionObject.name))
+		{
+			instance.PlayJumperPortal();
+			animal.transform.LeanScale(Vector3.zero, 0.3f);
+			PlayerDataManager.Instance.SelectedAnimalForJumper = animal.initAs;
+		}
+		else
+		{
+			if (TryEquipItemNew(collisionObject.GetComponent<Collideable>(), animal))
+			{
+				return;
+			}
+			TryEquipItemOld(collisionObject.GetComponentInParent<ITouchable>(), animal);
+		}
+	}
+
+	private static bool TryEquipItemNew(Collideable _collidable, AnimalBehaviour _animal)
+	{
+		if (!_collidable)
+		{
+			return false;
+		}
+		ToyBase toy = _collidable.toy;
+		if ((bool)toy)
+		{
+			return toy.EquipToy(_animal);
+		}
+		BedBehaviour bed = _collidable.bed;
+		if ((bool)bed)
+		{
+			int num = bed.timers.Length;
+			for (int i = 0; i < num; i++)
+			{
+				if (bed.IsSeatEmpty(i))
+				{
+					_animal.InitBedSeatData(i, _value: true, _checkItems: false);
+					bed.BeginEquip(_animal);
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	private static void TryEquipItemOld(ITouchable _touchable, AnimalBehaviour _animal)
+	{
+		if (_touchable == null)
+		{
+			return;
+		}
+		ToyBase x = _touchable as ToyBase;
+		if ((bool)x)
+		{
+			((ToyBase)_touchable).EquipToy(_animal);
+		}
+		BedBehaviour x2 = _touchable as BedBehaviour;
+		if ((bool)x2)
+		{
+			int num = ((BedBehaviour)_touchable).timers.Length;
+			for (int i = 0; i < num; i++)
+			{
+				if (((BedBehaviour)_touchable).IsSeatEmpty(i))
+				{
+					_animal.InitBedSeatData(i, _value: true, _checkItems: false);
+					((BedBehaviour)_touchable).BeginEquip(_animal);
+					break;
+				}
+			}
+		}
+	}
+
+	public static GameObject GetCollisionObject(GameObject obj, Vector3 pos)
+	{
+		Collider2D collider2D = Physics2D.OverlapPoint(pos);
+		if (collider2D == null)
+		{
+			return null;
+		}
+		return collider2D.gameObject;
+	}
+
+	public static GameObject GetOverlapBoxObj(GameObject _obj)
+	{
+		Collider2D collider2D = Physics2D.OverlapBox(instance.gameCamera.ScreenToWorldPoint(_obj.transform.position), _obj.transform.localScale, 0f);
+		if (collider2D == null)
+		{
+			return null;
+		}
+		return collider2D.gameObject;
+	}
+}
