@@ -1,0 +1,28 @@
+// The Player's scene builders: only the objects and values the scripts use, with blank art.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player.Scenes
+{
+    public static partial class Build
+    {
+        /// <summary>Every scene of Scenes.cs, by build index and name.</summary>
+        public static void RegisterAll()
+        {
+            SceneManager.Register((int)global::Scenes.CalneNor, nameof(global::Scenes.CalneNor), Splash);
+            foreach (global::Scenes s in Enum.GetValues<global::Scenes>())
+                if (s != global::Scenes.CalneNor) SceneManager.Register((int)s, s.ToString(), null);
+        }
+
+        /// <summary>A GameObject with components, under a parent (null: a root of the scene).</summary>
+        public static GameObject Make(string name, Transform parent, params Type[] components)
+        {
+            var go = new GameObject(name, components);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        public static AudioClip Clip(string name, float seconds = 1f) => AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
+    }
+}
