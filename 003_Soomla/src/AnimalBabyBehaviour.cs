@@ -176,7 +176,7 @@ public class AnimalBabyBehaviour : MonoBehaviour, ITouchable
         eggSpine.gameObject.SetActive(false);
         newbornSpine.gameObject.SetActive(false);
 
-        if (PlayerDataManager.Instance.GetAnimalLifeType(animalData.type) == AnimalLifeTypes.Idle)
+        if (PlayerDataManager.Instance.GetAnimalLifeType(animalData.type) == AnimalLifeTypes.None)
         {
             Instantiate(prefabFXEgg, transform.position, Quaternion.identity);
             SoundController.instance.PlaySound(Sounds.AnimalEggAppear);

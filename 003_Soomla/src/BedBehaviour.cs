@@ -86,7 +86,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
                         {
                             // equipLoad true makes BeginEquip set the state straight to Equipped,
                             // so Update skips the jump and only watches the timer.
-                            animal.InitBedSeatData(bedSeat, true);
+                            animal.InitBedSeatData(bedSeat, true, false);
                             BeginEquip(animal, true);
                             animal.animController.PlayAnimation(animal.animList.Lay, true, Direction.Left);
                             animal.animController.PlayAnimation(animal.animList.EyesClose, false, Direction.Left);

@@ -61,7 +61,7 @@ public class PortalController : MonoBehaviour {
         if (!IsPortalAvailable && !HasPortalGift && HasAlreadyRequiredPetToUnlockPortal && HasRequiredAmountOfUnlockedPets) {
             World.instance.CreateGift(GiftboxType.Portal, true, transform.position);
             if (_moveCameraTo) {
-                World.instance.camMovement.MoveCameraTo(transform.position.x - 5f);
+                World.instance.camMovement.MoveCameraTo(transform.position.x - 5f, 1.5f);
             }
         }
     }
@@ -99,7 +99,7 @@ public class PortalController : MonoBehaviour {
         } else if ((PlayerDataManager.Instance.PortalState == PortalStates.SpawnStar || PlayerDataManager.Instance.PortalState == PortalStates.SpawnCoins) && PlayerDataManager.Instance.HasStars) {
             starsController.Init();
         } else if (PlayerDataManager.Instance.PortalState == PortalStates.SpawnCoins && PlayerDataManager.Instance.AnimalExists(portalData.SpawnEgg, out _) == false) {
-            World.instance.SpawnAnimal(portalData.SpawnEgg, forceSpawn: true);
+            World.instance.SpawnAnimal(portalData.SpawnEgg, _specialSpawn: true);
             World.instance.camMovement.MoveCameraTo(World.instance.GetSpecialSpawnPosition().x, 1.5f);
         }
 

@@ -30,7 +30,7 @@ public class TrashData
     /// <summary>
     /// y is left at 0 here.
     /// </summary>
-    public TrashData(float x, float z, byte type, byte coinAmount)
+    public TrashData(float x, float z, byte type, byte coinAmount = 1)
     {
         this.x = x;
         this.z = z;

@@ -1583,7 +1583,7 @@ public class World : MonoBehaviour
 			{
 				if (bed.IsSeatEmpty(i))
 				{
-					_animal.InitBedSeatData(i, _value: true, _checkItems: false);
+					_animal.InitBedSeatData(i, true, false);
 					bed.BeginEquip(_animal);
 					return true;
 				}
@@ -1611,7 +1611,7 @@ public class World : MonoBehaviour
 			{
 				if (((BedBehaviour)_touchable).IsSeatEmpty(i))
 				{
-					_animal.InitBedSeatData(i, _value: true, _checkItems: false);
+					_animal.InitBedSeatData(i, true, false);
 					((BedBehaviour)_touchable).BeginEquip(_animal);
 					break;
 				}

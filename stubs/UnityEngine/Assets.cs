@@ -34,6 +34,8 @@ namespace UnityEngine
             m_Pixels = new Color32[width * height];
         }
 
+        internal override void AfterClone() => m_Pixels = (Color32[])m_Pixels.Clone();
+
         public TextureFormat format { get; }
         public bool isReadable => true;
         public static Texture2D blackTexture => Filled(Color.black);
@@ -63,23 +65,72 @@ namespace UnityEngine
             m_Pixels = new Color32[width * height];
             return true;
         }
+
+        public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);
+
+        /// <summary>Copies a block of RenderTexture.active (rows bottom first, as Unity) into this texture; blank when none is active.</summary>
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            RenderTexture rt = RenderTexture.active;
+            Color32[] src = rt != null ? rt.Buffer() : null;
+            int sx = (int)source.x, sy = (int)source.y, w = (int)source.width, h = (int)source.height;
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                {
+                    int tx = destX + x, ty = destY + y, rx = sx + x, ry = sy + y;
+                    if (tx < 0 || ty < 0 || tx >= width || ty >= height) continue;
+                    bool inside = src != null && rx >= 0 && ry >= 0 && rx < rt.width && ry < rt.height;
+                    m_Pixels[ty * width + tx] = inside ? src[ry * rt.width + rx] : new Color32(0, 0, 0, 0);
+                }
+        }
     }
 
     public class RenderTexture : Texture
     {
         internal Color32[] m_Pixels;
+        bool m_Created;
+
+        static RenderTexture()
+        {
+            Host.Resetting += () => active = null;
+            Camera.Rendered += cam =>
+            {
+                RenderTexture rt = cam.targetTexture;
+                if (rt != null && (cam.clearFlags == CameraClearFlags.SolidColor || cam.clearFlags == CameraClearFlags.Skybox))
+                    Array.Fill(rt.Buffer(), (Color32)cam.backgroundColor);
+            };
+        }
+
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
+            this.depth = depth;
+            this.format = format;
             m_Pixels = new Color32[width * height];
         }
 
+        public int depth { get; set; }
+        public RenderTextureFormat format { get; set; }
         public static RenderTexture active { get; set; }
-        public bool IsCreated() => true;
-        public bool Create() => true;
-        public void Release() { }
+        public bool IsCreated() => m_Created;
+        public bool Create() => m_Created = true;
+
+        /// <summary>Frees the contents; the texture is made again on its next use.</summary>
+        public void Release()
+        {
+            m_Created = false;
+            Array.Clear(m_Pixels);
+        }
+
+        /// <summary>The pixel buffer (rows bottom first), made to the current size on use.</summary>
+        internal Color32[] Buffer()
+        {
+            m_Created = true;
+            if (m_Pixels == null || m_Pixels.Length != width * height) m_Pixels = new Color32[width * height];
+            return m_Pixels;
+        }
     }
 
     public class Sprite : Object
@@ -112,11 +163,17 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
-        readonly HashSet<string> m_Keywords = new HashSet<string>();
+        Dictionary<string, object> m_Props = new Dictionary<string, object>();
+        HashSet<string> m_Keywords = new HashSet<string>();
 
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-        public Material(Material source) : this(source.shader) { CopyPropertiesFromMaterial(source); name = source.name; }
+        public Material(Material source) : this(source.shader) { CopyPropertiesFromMaterial(source); name = source.name; renderQueue = source.renderQueue; }
+
+        internal override void AfterClone()
+        {
+            m_Props = new Dictionary<string, object>(m_Props);
+            m_Keywords = new HashSet<string>(m_Keywords);
+        }
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = -1;
@@ -146,7 +203,12 @@ namespace UnityEngine
         public void EnableKeyword(string keyword) => m_Keywords.Add(keyword);
         public void DisableKeyword(string keyword) => m_Keywords.Remove(keyword);
         public bool IsKeywordEnabled(string keyword) => m_Keywords.Contains(keyword);
-        public bool SetPass(int pass) => true;
+        /// <summary>Makes this the material GL quads are drawn with.</summary>
+        public bool SetPass(int pass)
+        {
+            GL.s_Material = this;
+            return true;
+        }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {

@@ -24,8 +24,12 @@ namespace UnityEngine
         {
             var copy = (Object)MemberwiseClone();
             copy.m_InstanceId = ++s_NextId;
+            copy.AfterClone();
             return copy;
         }
+
+        /// <summary>Lets a cloned asset take its own copy of the data it holds.</summary>
+        internal virtual void AfterClone() { }
 
         public static implicit operator bool(Object o) => o is not null && !o.m_Destroyed;
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// Anything that reacts to a touch routed by InputManager (pets, eggs, toys, items, gifts, ...).
+/// </summary>
+public interface ITouchable
+{
+	void OnTouch(NorriLia touch);
+}
