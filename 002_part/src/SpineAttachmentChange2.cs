@@ -235,7 +235,7 @@ public class SpineAttachmentChange2 : MonoBehaviour
         CompareFunction maskFunction)
     {
         var atlasData = MonoSingleton<DynamicAssetManager>.Instance;
-        var texture = atlasData.GetTexture(data.path);
+        var texture = atlasData.GetTexture(data.path, false);
         var offset = data.IsTrimValid ? data.trimInfo.trimRect.min : Vector2.zero;
         AtlasRegion region = new AtlasRegion
         {

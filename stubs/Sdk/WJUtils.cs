@@ -46,8 +46,10 @@ public static class WJUtils
     public static void PlayGetFreeRewardVideo(string key, bool isVideo = false)
     {
         SdkSettings.Say("reward video " + key);
+        int frame = Time.frameCount;
         void Close()
         {
+            if (Time.frameCount == frame) return;
             Host.AfterUpdate -= Close;
             SetGetFreeUnlocked(key, true);
             OnGetFreeRewardVideoClose?.Invoke(key, 1);
