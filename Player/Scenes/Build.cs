@@ -7,13 +7,21 @@ namespace Player.Scenes
 {
     public static partial class Build
     {
-        /// <summary>Every scene of Scenes.cs, by build index and name.</summary>
+        /// <summary>Every scene of Scenes.cs, by build index and name, and the Resources prefabs the code loads.</summary>
         public static void RegisterAll()
         {
             SceneManager.Register((int)global::Scenes.CalneNor, nameof(global::Scenes.CalneNor), Splash);
             foreach (global::Scenes s in Enum.GetValues<global::Scenes>())
                 if (s != global::Scenes.CalneNor) SceneManager.Register((int)s, s.ToString(), null);
+            RegisterModulePanels();
+            RegisterPromotion();
         }
+
+        /// <summary>Resources prefabs of the 001_MoreGame panels.</summary>
+        static partial void RegisterModulePanels();
+
+        /// <summary>Resources assets of the more-games promotion and the 002_part modules.</summary>
+        static partial void RegisterPromotion();
 
         /// <summary>A GameObject with components, under a parent (null: a root of the scene).</summary>
         public static GameObject Make(string name, Transform parent, params Type[] components)
