@@ -148,17 +148,23 @@ namespace UnityEngine
             if (s_Methods.TryGetValue((type, name), out MethodInfo m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                     .FirstOrDefault(x => x.Name == name && !x.IsGenericMethodDefinition);
+                     .Where(x => x.Name == name && !x.IsGenericMethodDefinition && x.GetParameters().Length <= 1)
+                     .OrderBy(x => x.GetParameters().Length).FirstOrDefault();
             return s_Methods[(type, name)] = m;
         }
 
-        static object Call(object target, string method) => Invoke(target, FindMethod(target.GetType(), method), null);
+        static object Call(object target, string method)
+        {
+            MethodInfo m = FindMethod(target.GetType(), method);
+            return m == null || m.GetParameters().Length > 0 ? null : Invoke(target, m, null);
+        }
 
         static object Invoke(object target, MethodInfo m, object[] args)
         {
             if (m == null) return null;
             try { return m.Invoke(target, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
+            catch (ArgumentException e) { Debug.LogError(m.Name + ": " + e.Message); return null; }
         }
 
         /// <summary>The fields a scene or prefab would store for an object of this type (the serialization rules).</summary>
@@ -169,8 +175,7 @@ namespace UnityEngine
         {
             MethodInfo m = FindMethod(target.GetType(), method);
             if (m == null) return false;
-            var ps = m.GetParameters();
-            Invoke(target, m, ps.Length == 0 ? null : ps.Length == 1 ? new[] { value } : null);
+            Invoke(target, m, m.GetParameters().Length == 0 ? null : new[] { value });
             return true;
         }
 
