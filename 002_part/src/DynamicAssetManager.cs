@@ -37,7 +37,7 @@ public class DynamicAssetManager : MonoSingleton<DynamicAssetManager>
         public IEnumerator Dispose()
         {
             yield return null;
-            Dispose();
+            Dispose(false);
         }
     }
     #endregion

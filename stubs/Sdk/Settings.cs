@@ -43,6 +43,6 @@ namespace TORVILOR
     {
         public enum ChartboostLevel { outGame, inGame, resume }
 
-        public static void ShowChartboost(ChartboostLevel level) => SdkSettings.Say("interstitial " + level);
+        public static void ShowChartboost(ChartboostLevel level) => WJUtils.ShowInterstitial(level.ToString());
     }
 }

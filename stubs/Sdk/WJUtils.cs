@@ -1,6 +1,6 @@
 // Stand-in for the publisher's ad/platform SDK: WJUtils. Reward videos are always ready and close rewarded on the
-// next frame; purchases answer not purchased; banners and interstitials only record their state; links, dialogs
-// and reports print one line. Nothing is sent anywhere.
+// next frame; purchases answer not purchased; banners and interstitials record their state and raise their events;
+// links, dialogs and reports print one line. Nothing is sent anywhere.
 using System;
 using System.Collections.Generic;
 using TORVILOR;
@@ -83,6 +83,21 @@ public static class WJUtils
         if (s_BannerShown) SdkSettings.Say("banner hidden");
         s_BannerShown = false;
         OnBannerHide?.Invoke();
+    }
+
+    /// <summary>An interstitial shows: the start event now, the stop event on the next frame (it is closed at once).</summary>
+    internal static void ShowInterstitial(string where)
+    {
+        SdkSettings.Say("interstitial " + where);
+        OnInterstitialStart?.Invoke();
+        int frame = Time.frameCount;
+        void Stop()
+        {
+            if (Time.frameCount == frame) return;
+            Host.AfterUpdate -= Stop;
+            OnInterstitialStop?.Invoke();
+        }
+        Host.AfterUpdate += Stop;
     }
 
     public static bool IsAdsReallyVisible() => s_BannerShown;
