@@ -20,8 +20,10 @@ namespace Player.Scenes
                 Resources.Register("InterstitialPanelPic_" + side, () => Interstitial("InterstitialPanelPic_" + side, typeof(InterstitialPicPanel)));
                 Resources.Register("InterstitialPanelVid_" + side, () => Interstitial("InterstitialPanelVid_" + side, typeof(InterstitialVideoPanel)));
             }
+            // the drawing board's brush and clearing texture: white, tinted by the paint colour
+            Resources.Register("Textures/none_texture", () => Filled(32, 32, Color.white, "none_texture"));
             // DynamicAssetManager reads PNG bytes from TextAssets ("hat.png.bytes" in a bundle, "hat.png" in Resources)
-            Resources.Register("Cloth/hat.png", () => new TextAsset(Png(8, 8, new Color(1f, 0f, 0f, 1f))) { name = "hat.png" });
+            Resources.Register("Cloth/hat.png", () => new TextAsset(Filled(8, 8, Color.red, "hat").EncodeToPNG()) { name = "hat.png" });
         }
 
         /// <summary>An interstitial panel template: the panel and a RawImage child showing the promoted game's banner.</summary>
@@ -32,14 +34,14 @@ namespace Player.Scenes
             return Host.MakePrefab(go);
         }
 
-        /// <summary>A PNG of one colour.</summary>
-        public static byte[] Png(int width, int height, Color color)
+        /// <summary>A texture of one colour.</summary>
+        public static Texture2D Filled(int width, int height, Color color, string name)
         {
-            var tex = new Texture2D(width, height);
+            var tex = new Texture2D(width, height) { name = name };
             var pixels = new Color[width * height];
             System.Array.Fill(pixels, color);
             tex.SetPixels(pixels);
-            return tex.EncodeToPNG();
+            return tex;
         }
 
         /// <summary>
