@@ -10,7 +10,6 @@ using Spine;
 using Spine.Unity;
 using Spine.Unity.AttachmentTools;
 using UnityEngine;
-using UnityEngine.Networking;
 using Xunit;
 using Build = Player.Scenes.Build;
 
