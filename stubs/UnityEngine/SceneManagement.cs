@@ -77,6 +77,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void RaiseLoaded() => sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single);
 
-        internal static void Reset() { s_Active = default; s_Pending = null; }
+        internal static void Reset() { s_Active = default; s_Pending = null; sceneLoaded = null; }
     }
 }
