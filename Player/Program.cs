@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Player
@@ -48,6 +49,7 @@ namespace Player
                         Vector2 from = Point(a, 1, out int next), to = Point(a, next, out next);
                         Drag(from, to, a.Length > next ? float.Parse(a[next], Inv) : 0.5f);
                         break;
+                    case "type": TypeText(a[1], string.Join(" ", a.Skip(2))); break;
                     case "key":
                         var key = Enum.Parse<KeyCode>(a[1], true);
                         Input.FeedKey(key, true); Host.Frame();
@@ -93,6 +95,15 @@ namespace Player
         {
             Input.FeedTouch(p, TouchPhase.Began); Host.Frame();
             Input.FeedTouch(p, TouchPhase.Ended); Host.Frame();
+        }
+
+        /// <summary>Sets the text of an active object's InputField, as typing it would, and runs a frame.</summary>
+        static void TypeText(string name, string text)
+        {
+            InputField field = GameObject.Find(name)?.GetComponent<InputField>();
+            if (field == null) throw new ArgumentException("no active input field named " + name);
+            field.text = text;
+            Host.Frame();
         }
 
         static void Drag(Vector2 from, Vector2 to, float seconds)

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Networking): UnityWebRequest over HttpClient, finished on the main thread.
+// Stand-in for the Unity engine (UnityEngine.Networking): UnityWebRequest over HttpClient, finished on the main thread;
+// PLAYER_REDEEM_URL points the redeem server's fixed address at the redeem stand-in server.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,11 +70,19 @@ namespace UnityEngine.Networking
             m_Cancel = new CancellationTokenSource();
             byte[] upload = uploadHandler?.m_Data;
             var headers = m_Headers.ToArray();
-            string address = url, verb = method ?? "GET";
+            string address = Redirect(url), verb = method ?? "GET";
             CancellationToken token = m_Cancel.Token;
             m_Task = Task.Run(() => Run(address, verb, upload, headers, token));
             s_Running.Add(this);
             return m_Operation;
+        }
+
+        /// <summary>PLAYER_REDEEM_URL: requests to the redeem server's fixed address go to this base URL (the redeem stand-in server).</summary>
+        static string Redirect(string address)
+        {
+            const string redeemHost = "https://redeem.example";
+            string target = Environment.GetEnvironmentVariable("PLAYER_REDEEM_URL");
+            return !string.IsNullOrEmpty(target) && address.StartsWith(redeemHost, StringComparison.Ordinal) ? target.TrimEnd('/') + address.Substring(redeemHost.Length) : address;
         }
 
         async Task Run(string address, string verb, byte[] upload, KeyValuePair<string, string>[] headers, CancellationToken token)
