@@ -55,7 +55,8 @@ namespace Game.Tests
             star.url = "market://details?id=rate.me";
             int finished = 0;
             star.OnFinishRate = () => finished++;
-            Do("wait 0.5\ntap FiveStar\npause\nresume");
+            Vector3 at = star.transform.position;
+            Do(FormattableString.Invariant($"wait 0.5\ntap {at.x} {at.y}\npause\nresume"));
             Assert.Contains("SDK: OpenURL market://details?id=rate.me", Log);
             Assert.Equal(0, finished);
             Thread.Sleep(5200);
