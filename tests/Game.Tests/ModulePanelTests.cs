@@ -18,17 +18,11 @@ namespace Game.Tests
     [Collection("Engine")]
     public sealed class ModulePanelTests : IDisposable
     {
-        readonly string m_Data = Path.Combine(Path.GetTempPath(), "player-test-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter m_Log = new StringWriter();
-        readonly TextWriter m_Out = Console.Out;
+        readonly InProcessGame m_Game = new InProcessGame();
         readonly Canvas m_Canvas;
 
         public ModulePanelTests()
         {
-            Environment.SetEnvironmentVariable("PLAYER_DATA", m_Data);
-            Console.SetOut(m_Log);
-            Program.Boot();
-            Host.Run(3.5f);
             m_Canvas = Build.Make("PanelCanvas", null, typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster)).GetComponent<Canvas>();
             m_Canvas.sortingOrder = 100;
             if (EventSystem.current == null) Build.Make("EventSystem", null, typeof(EventSystem));
@@ -36,12 +30,11 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            Console.SetOut(m_Out);
-            foreach (string setting in new[] { "PLAYER_DATA", "PLAYER_LANGUAGE", "PLAYER_REDEEM_URL" }) Environment.SetEnvironmentVariable(setting, null);
-            try { Directory.Delete(m_Data, true); } catch (IOException) { }
+            foreach (string setting in new[] { "PLAYER_LANGUAGE", "PLAYER_REDEEM_URL" }) Environment.SetEnvironmentVariable(setting, null);
+            m_Game.Dispose();
         }
 
-        string Log => m_Log.ToString();
+        string Log => m_Game.Log;
 
         static void Do(string commands)
         {
@@ -116,7 +109,7 @@ namespace Game.Tests
         [Fact]
         public void J53_RedeemAsksTheServerAndTellsEachAnswer()
         {
-            string codes = Path.Combine(m_Data, "codes.txt");
+            string codes = Path.Combine(Application.persistentDataPath, "codes.txt");
             File.WriteAllLines(codes, new[] { "123456", "654321 used" });
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
