@@ -140,9 +140,12 @@ namespace Player
             return w.ToString();
         }
 
+        static string Mixer(UnityEngine.Audio.AudioMixer m, string name) => m.GetFloat(name, out float v) ? " " + name + "=" + v.ToString(Inv) : "";
+
         static string Show(object v) => v switch
         {
             null => "null",
+            UnityEngine.Audio.AudioMixer m => m.name + Mixer(m, "MusicVolume") + Mixer(m, "SFXVolume"),
             Object o => o ? o.name : "null",
             string s => "\"" + s + "\"",
             IEnumerable e => "[" + string.Join(", ", e.Cast<object>().Take(20).Select(Show)) + "]",

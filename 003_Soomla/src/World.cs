@@ -381,7 +381,7 @@ public class World : MonoBehaviour
 		}
 		gameStarted = true;
 		SoundController.instance.PlaySound(Sounds.ButtonClick);
-		if (PlayerPrefs.GetInt("Music") == 1)
+		if (PlayerPrefs.GetInt("Music", 1) == 1)
 		{
 			MusicController.instance.ActivateMainTrack();
 		}
@@ -973,11 +973,11 @@ public class World : MonoBehaviour
 	private void SpawnSingleAnimal(AnimalTypes animalType, bool forceSpawn = false)
 	{
 		AnimalLifeTypes animalLifeType = PlayerDataManager.Instance.GetAnimalLifeType(animalType);
-		if (animalLifeType == AnimalLifeTypes.Null && forceSpawn)
+		if (animalLifeType == AnimalLifeTypes.None && forceSpawn)
 		{
 			animalLifeType = AnimalLifeTypes.Egg;
 		}
-		if (animalLifeType != AnimalLifeTypes.Null)
+		if (animalLifeType != AnimalLifeTypes.None)
 		{
 			Vector3 position = GetPosition(animalType.ToString());
 			if (position.x >= -60f && position.x <= -40f)

@@ -12,7 +12,7 @@ namespace Player.Scenes
         {
             SceneManager.Register((int)global::Scenes.CalneNor, nameof(global::Scenes.CalneNor), Splash);
             foreach (global::Scenes s in Enum.GetValues<global::Scenes>())
-                if (s != global::Scenes.CalneNor) SceneManager.Register((int)s, s.ToString(), null);
+                if (s != global::Scenes.CalneNor) SceneManager.Register((int)s, s.ToString(), s == global::Scenes.Game ? Game : null);
             RegisterModulePanels();
             RegisterPromotion();
         }

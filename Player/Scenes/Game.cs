@@ -1,0 +1,137 @@
+// Scene 1 (Game): the room hub — World with its cameras, room, singletons and templates; the UI is in GameUi.cs, the
+// templates World instantiates in GameTemplates.cs.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Audio;
+
+namespace Player.Scenes
+{
+    public static partial class Build
+    {
+        static void Game()
+        {
+            LayerMask.SetLayerName(8, "Ground");
+            var cam = Make("Main Camera", null, typeof(Camera), typeof(AudioListener), typeof(CameraMovement));
+            cam.tag = "MainCamera";
+            var camera = cam.GetComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = 5f;
+            cam.transform.position = new Vector3(0f, 2.5f, -10f);
+
+            var world = Make("World", null, typeof(World), typeof(AudioSource)).GetComponent<World>();
+            world.gameCamera = camera;
+            world.camMovement = cam.GetComponent<CameraMovement>();
+            world.sourceSFX = world.GetComponent<AudioSource>();
+            world.mixer = new AudioMixer { name = "Mixer" };
+            world.gameParent = Make("GameParent", null).transform;
+            world.groundMask = LayerMask.GetMask("Ground");
+            Room(world);
+            Singletons(world);
+            Ui(world, camera);
+            Templates(world);
+            world.timersEggHatch = new float[] { 60f, 1800f, 3600f, 7200f, 10800f, 14400f };
+            world.coinsAfterSleep = new[] { 1, 2, 3, 4, 5, 6 };
+            world.eggPositions = new float[19];
+            for (int i = 0; i < 18; i++) world.eggPositions[i] = i % 2 == 0 ? -i : i + 1;
+            world.eggPositions[18] = -8f;
+            world.animationCurves = new[] { AnimationCurve.Linear(0f, 0f, 1f, 1f) };
+        }
+
+        /// <summary>Floor, walls, trophies shelf, room items, paintings and the clothes rack.</summary>
+        static void Room(World world)
+        {
+            var floor = Make("Floor", null, typeof(BoxCollider));
+            floor.tag = "Bottom";
+            floor.layer = 8;
+            floor.transform.position = new Vector3(0f, -0.5f, 0f);
+            floor.GetComponent<BoxCollider>().size = new Vector3(200f, 1f, 20f);
+            world.leftWall = Wall("LeftWall", -19f);
+            world.rightWall = Wall("RightWall", 19f);
+
+            var trophies = Make("Trophies", null, typeof(Trophies)).GetComponent<Trophies>();
+            trophies.trophies = new GameObject[10];
+            for (int i = 0; i < 10; i++)
+            {
+                trophies.trophies[i] = Make("Trophy" + i, trophies.transform);
+                trophies.trophies[i].transform.position = new Vector3(10f + i * 0.8f, 3f, 5f);
+            }
+            world.trophies = trophies;
+
+            var items = Make("ItemsDisplay", null, typeof(ItemsDisplay)).GetComponent<ItemsDisplay>();
+            items.gameObjects = new GameObject[6];
+            for (int i = 0; i < items.gameObjects.Length; i++)
+            {
+                var item = Make("Item" + i, items.transform);
+                item.transform.position = new Vector3(-14f + i * 5f, 0f, 2f);
+                Make("GiftSpot", item.transform).transform.localPosition = new Vector3(0f, 0.5f, -1f);
+                items.gameObjects[i] = item;
+            }
+            items.sortedObjects = items.gameObjects;
+
+            world.paintings = new Painting[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var p = Make("Painting" + i, null, typeof(Painting)).GetComponent<Painting>();
+                p.transform.position = new Vector3(-9f + i * 6f, 3.4f, 6f);
+                p.rend = Make("Canvas", p.transform, typeof(MeshRenderer), typeof(MeshFilter)).GetComponent<MeshRenderer>();
+                p.pictureIndex = i;
+                p.scale = 0.5f;
+                world.paintings[i] = p;
+            }
+            world.ClothesRack = Make("ClothesRack", null);
+            world.ClothesRack.transform.position = new Vector3(-16f, 0f, 2f);
+            Make("RackGiftSpot", world.ClothesRack.transform).transform.localPosition = new Vector3(0f, 0.5f, -1f);
+        }
+
+        static Transform Wall(string name, float x)
+        {
+            var wall = Make(name, null, typeof(BoxCollider));
+            wall.tag = "Bounds";
+            wall.transform.position = new Vector3(x, 2.1f, 5f);
+            wall.GetComponent<BoxCollider>().size = new Vector3(1f, 10f, 20f);
+            return wall.transform;
+        }
+
+        /// <summary>The objects kept across scenes: SoundController (a clip per Sounds value), MusicController and MainGameMusic, GlobalMessage.</summary>
+        static void Singletons(World world)
+        {
+            var sound = Make("SoundController", null, typeof(SoundController), typeof(AudioSource)).GetComponent<SoundController>();
+            sound.source = sound.GetComponent<AudioSource>();
+            var oneShot = Make("Sound", null, typeof(AudioSource), typeof(SoundSource));
+            sound.prefabSound = Host.MakePrefab(oneShot);
+            string[] names = Enum.GetNames(typeof(Sounds));
+            sound.sounds = new Sound[names.Length];
+            for (int i = 0; i < names.Length; i++) sound.sounds[i] = new Sound { name = names[i], clips = new[] { Clip(names[i], 0.5f) } };
+
+            var music = Make("MusicController", null, typeof(MusicController), typeof(AudioSource)).GetComponent<MusicController>();
+            music.sourceMusic = music.GetComponent<AudioSource>();
+            music.introMusic = Clip("intro", 60f);
+            music.jumper = Clip("jumper", 60f);
+            music.basketball = new[] { Clip("basketball1", 60f), Clip("basketball2", 60f) };
+            var main = Make("MainGameMusic", null, typeof(MainGameMusic)).GetComponent<MainGameMusic>();
+            foreach (string group in new[] { "gardenMusic", "roomMusic", "beachMusic" })
+            {
+                var src = Make(group, main.transform, typeof(AudioSource)).GetComponent<AudioSource>();
+                src.clip = Clip(group, 60f);
+                src.loop = true;
+                var mv = new MusicAndVolume();
+                Set(mv, "sources", new System.Collections.Generic.List<AudioSource> { src });
+                Set(main, group, mv);
+            }
+            music.mainMusic = main;
+            world.musicController = music;
+        }
+
+        /// <summary>Sets a field by name, private serialized ones too, as a scene file does.</summary>
+        static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+    }
+}

@@ -1,0 +1,235 @@
+// Scene 1 (Game): the templates World instantiates (egg, adult pet, gift, trash, coin, FX), the pets' Spine data and
+// the portal.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Spine;
+using Spine.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player.Scenes
+{
+    public static partial class Build
+    {
+        static readonly string[] PetSkins = Enum.GetNames(typeof(AnimalTypes)).Skip(1).ToArray();
+
+        static void Templates(World world)
+        {
+            world.poofFX = Fx("PoofFX");
+            world.prefabStarExplode = Fx("StarExplodeFX");
+            world.prefabFXStars = Fx("StarsFX");
+            world.toyInteractFX = Fx("ToyInteractFX");
+            world.prefabCoin = Host.MakePrefab(Rect("Coin", null, 0, 0, 80, 80, typeof(Image), typeof(Coin)).gameObject);
+            world.matPostcard = new Material(Shader.Find("Sprites/Default")) { name = "Postcard" };
+
+            string[] pets = PetClips(typeof(AnimalAnimationsList));
+            world.smallSkeletonData = SpineData("PetsSmall", new[] { "hat" }, pets);
+            world.tallSkeletonData = SpineData("PetsTall", new[] { "hat" }, pets);
+            world.flyingSkeletonData = SpineData("PetsFlying", new[] { "hat" }, pets);
+            world.prefabAnimalBaby = Egg(world);
+            world.prefabAnimal = Adult(world);
+
+            var gift = Make("Gift", null, typeof(Giftbox), typeof(BoxCollider2D), typeof(SpriteRenderer));
+            gift.GetComponent<Giftbox>().scaleSmoothTime = 0.2f;
+            var variants = Make("Variants", gift.transform);
+            foreach (string v in new[] { "Coins", "ItemLevel1", "ItemLevel2", "MatchingMachine", "ClothesRackOrPortal" })
+                Make(v, variants.transform, typeof(SpriteRenderer)).SetActive(false);
+            world.prefabGiftCoins = Host.MakePrefab(gift);
+
+            world.prefabsTrash = new GameObject[7];
+            for (int i = 0; i < world.prefabsTrash.Length; i++)
+                world.prefabsTrash[i] = Host.MakePrefab(Make(i == 3 ? "TrashCoin" : "Trash" + i, null, typeof(TrashBehaviour), typeof(CircleCollider2D), typeof(SpriteRenderer)));
+            Portal(world);
+        }
+
+        /// <summary>The animation names of a list's *Ref fields (AnimationReferenceAsset), without "Ref".</summary>
+        static string[] PetClips(Type list)
+            => list.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(AnimationReferenceAsset))
+                   .Select(f => f.Name.EndsWith("Ref") ? f.Name.Substring(0, f.Name.Length - 3) : f.Name).ToArray();
+
+        /// <summary>Skeleton data with a skin per pet, the slots and 1.5 s animations of the given names.</summary>
+        static SkeletonDataAsset SpineData(string name, string[] slots, string[] clips)
+        {
+            var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            asset.name = name;
+            asset.skeletonData = SkeletonData.Create(name, PetSkins, slots, clips.Select(c => (c, 1.5f)).ToArray());
+            return asset;
+        }
+
+        static AnimationReferenceAsset Clip(SkeletonDataAsset data, string animation)
+        {
+            var r = ScriptableObject.CreateInstance<AnimationReferenceAsset>();
+            r.name = animation;
+            r.skeletonDataAsset = data;
+            r.animationName = animation;
+            return r;
+        }
+
+        /// <summary>Sets every *Ref field of an animation list to the clip of that name.</summary>
+        static void Clips(Component list, SkeletonDataAsset data)
+        {
+            foreach (FieldInfo f in list.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(AnimationReferenceAsset)))
+                f.SetValue(list, Clip(data, f.Name.EndsWith("Ref") ? f.Name.Substring(0, f.Name.Length - 3) : f.Name));
+        }
+
+        static SkeletonAnimation SpineObject(string name, Transform parent, SkeletonDataAsset data)
+        {
+            var s = Make(name, parent, typeof(MeshRenderer), typeof(MeshFilter), typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>();
+            s.skeletonDataAsset = data;
+            return s;
+        }
+
+        /// <summary>Egg/newborn template: spines (egg slot "cracks"), hatch timer, mind bubble, FX.</summary>
+        static GameObject Egg(World world)
+        {
+            var egg = Make("Egg", null, typeof(AnimalBabyBehaviour), typeof(AudioSource), typeof(CircleCollider2D));
+            egg.tag = "Baby";
+            var b = egg.GetComponent<AnimalBabyBehaviour>();
+            b.source = egg.GetComponent<AudioSource>();
+            b.tapToHatchCount = 3;
+            b.feedToGrowCount = 3;
+            b.minEatTime = 4f; b.maxEatTime = 6f;
+            b.minSleepTime = 5f; b.maxSleepTime = 10f;
+            var eggData = SpineData("Egg", new[] { "cracks" }, new[] { "idle", "hatch" });
+            b.eggSpine = SpineObject("EggSpine", egg.transform, eggData);
+            b.eggIdle = Clip(eggData, "idle");
+            b.eggHatch = Clip(eggData, "hatch");
+            var newbornData = SpineData("Newborn", null, new[] { "awake", "eat", "sleep", "eat_end", "sleep_end" });
+            b.newbornSpine = SpineObject("NewbornSpine", egg.transform, newbornData);
+            b.newbornAwake = Clip(newbornData, "awake");
+            b.newbornEat = Clip(newbornData, "eat");
+            b.newbornSleep = Clip(newbornData, "sleep");
+            b.newbornEatEnd = Clip(newbornData, "eat_end");
+            b.newbornSleepEnd = Clip(newbornData, "sleep_end");
+            b.timer = Timer(egg.transform);
+            b.mindBubble = Bubble(egg.transform);
+            b.mindBubble.animalBaby = b;
+            b.mindBubble.tag = "MindBubble";
+            b.FXStarExplosion = Make("StarExplosion", egg.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            b.prefabFXEgg = Fx("EggFX");
+            return Host.MakePrefab(egg);
+        }
+
+        /// <summary>Adult pet template: AnimalBehaviour and its animation list on one object, bodies, bubble, hat.</summary>
+        static GameObject Adult(World world)
+        {
+            var pet = Make("Pet", null, typeof(AnimalBehaviour), typeof(AnimalAnimationsList), typeof(Rigidbody), typeof(SphereCollider), typeof(CircleCollider2D), typeof(AudioSource));
+            pet.tag = "Animal";
+            var a = pet.GetComponent<AnimalBehaviour>();
+            var pivot = Make("Pivot", pet.transform);
+            a.spineObject = pivot;
+            a.skeletonAnimation = SpineObject("Spine", pivot.transform, null);
+            a.spineAnimationGO = a.skeletonAnimation.gameObject;
+            a.animList = pet.GetComponent<AnimalAnimationsList>();
+            Clips(a.animList, world.smallSkeletonData);
+            a.rb = pet.GetComponent<Rigidbody>();
+            a.sphereCollider = pet.GetComponent<SphereCollider>();
+            a.sphereCollider.radius = 0.5f;
+            a.touchableCollider = pet.GetComponent<CircleCollider2D>();
+            a.source = pet.GetComponent<AudioSource>();
+            a.coolDownTimer = pet.AddComponent<CoolDownTimer>();
+            a.coolDownTimer.time = 2.5f;
+            a.mindBubble = Bubble(pet.transform);
+            a.mindBubble.animal = a;
+            a.mindBubble.goPostcard = Make("Postcard", a.mindBubble.transform, typeof(SpriteRenderer));
+            a.hat = Make("Hat", pivot.transform, typeof(MeshRenderer), typeof(MeshFilter));
+            a.hat.SetActive(false);
+            a.matPostcard = world.matPostcard;
+            a.pMat = new PhysicMaterial("Pet");
+            a.pMatRagdoll = new PhysicMaterial("PetRagdoll");
+            a.pMat2D = new PhysicsMaterial2D("Pet2D");
+            a.pMat2DSlide = new PhysicsMaterial2D("Pet2DSlide");
+            a.trashTimeMin = 60f; a.trashTimeMax = 120f;
+            a.jumpHeight = 2f;
+            Set(a, "walkStuckTimeout", 8f);
+            Set(a, "walkStuckSpeedThreshold", 0.1f);
+            return Host.MakePrefab(pet);
+        }
+
+        /// <summary>A Timer two levels deep (its Awake moves it to the grandparent): text, box and progress bar.</summary>
+        static Timer Timer(Transform owner)
+        {
+            var holder = Make("TimerHolder", owner);
+            var t = Make("Timer", holder.transform, typeof(Timer)).GetComponent<Timer>();
+            t.transform.localPosition = new Vector3(0f, 1.5f, -1f);
+            t.timerText = Make("TimerText", t.transform, typeof(MeshRenderer), typeof(TextMeshPro)).GetComponent<TextMeshPro>();
+            t.box = Make("Box", t.transform, typeof(SpriteRenderer));
+            t.progressBar = Make("Progress", Make("ProgressBar", t.transform).transform, typeof(SpriteRenderer)).transform;
+            return t;
+        }
+
+        static MindBubble Bubble(Transform owner)
+        {
+            var m = Make("MindBubble", owner, typeof(MindBubble), typeof(BoxCollider2D)).GetComponent<MindBubble>();
+            m.transform.localPosition = new Vector3(0f, 1.5f, -3f);
+            m.boxCollider2D = m.GetComponent<BoxCollider2D>();
+            m.iconPlaceholder = Make("Icon", m.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            m.icons = Enumerable.Range(0, 7).Select(i => Art("BubbleIcon" + i)).ToArray();
+            m.communicateIcons = new[] { Art("Emoji0"), Art("Emoji1") };
+            m.displayTime = 3f;
+            return m;
+        }
+
+        static GameObject Fx(string name) => Host.MakePrefab(Make(name, null, typeof(ParticleSystem)));
+
+        /// <summary>The portal (opened by its gift), with its star quest controller inactive and the portal data.</summary>
+        static void Portal(World world)
+        {
+            var data = ScriptableObject.CreateInstance<PortalData>();
+            data.name = "PortalData";
+            Set(data, "unlockAfterAnimals", new List<AnimalTypes> { AnimalTypes.PinkyHeart });
+            Set(data, "unlockAfterAnimalLifeType", AnimalLifeTypes.Adult);
+            Set(data, "spawnEgg", AnimalTypes.SkyDancer);
+            Set(data, "timesInitialPortalCooldown", 3);
+            Set(data, "initialPortalCooldownTime", 300);
+            Set(data, "portalCooldownTime", 3600);
+            Set(data, "unlockAfterAnimalsCount", 2);
+            Set(data, "initialPortalJumperDifficultyLevel", 1);
+            Set(data, "initialPortalJumperStarDifficultyLevel", 3);
+            Set(data, "jumperDifficultyIncreasePerWin", 1);
+            Set(data, "jumperDifficultyDecreasePerLose", 1);
+            Set(data, "spawnStarInBasketballLevel", 3);
+            Set(data, "spawnEggInPictureIndexes", new List<int> { 2 });
+
+            var root = Make("Portal", null, typeof(PortalController), typeof(ScaleByZ));
+            root.transform.position = new Vector3(-24f, 0f, 2f);
+            var p = root.GetComponent<PortalController>();
+            var manager = (PopupsManager)typeof(World).GetField("popupsManager", Flags).GetValue(world);
+            Set(p, "popupsManager", manager);
+            Set(p, "portalData", data);
+            Set(p, "scaler", root.GetComponent<ScaleByZ>());
+            Set(p, "timer", Timer(root.transform));
+            var stars = Make("StarsController", null, typeof(CollectableStarsController)).GetComponent<CollectableStarsController>();
+            Set(stars, "starSpots", Enumerable.Range(0, 5).Select(i => { var s = Make("StarSpot" + i, stars.transform); s.transform.position = new Vector3(-30f + i * 12f, 1f, 1f); return s; }).ToList());
+            Set(stars, "mainCamera", world.gameCamera);
+            Set(stars, "portalData", data);
+            Set(stars, "popupManager", manager);
+            Set(stars, "cameraMovement", world.camMovement);
+            stars.gameObject.SetActive(false);
+            Set(p, "starsController", stars);
+            var portal = Make("PortalGate", root.transform, typeof(BoxCollider2D));
+            portal.SetActive(false);
+            Set(p, "portal", portal);
+            foreach (string f in new[] { "portalShadow", "portalGlow", "gates", "bulbs", "monitor", "adButton" })
+                Set(p, f, Make(f, portal.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            foreach (string f in new[] { "doorLeft", "doorRight", "fill", "insideFillBack" })
+                Set(p, f, Make(f, portal.transform).transform);
+            Set(p, "particles", Make("particles", portal.transform, typeof(ParticleSystem)));
+            Set(p, "gate", Make("gate", portal.transform));
+            foreach (string f in new[] { "openGates", "closedGates", "eggImage", "coinImage", "happyFace", "sadFace", "starImage" })
+                Set(p, f, Art(f));
+            Set(p, "doorOpenX", 1f);
+            Set(p, "openYMinMax", new Vector2(0.2f, 0.4f));
+            Set(p, "floatTime", 2f);
+            Set(p, "openTime", 1f);
+            Set(p, "closeTime", 1f);
+            foreach (string f in new[] { "eggImageScale", "coinImageScale", "starImageScale", "watchAdImageScale" })
+                Set(p, f, 1f);
+            Set(p, "popupTime", Rect("PortalTime", manager.transform.parent, 0, 200, 300, 80, typeof(TextMeshPro)).GetComponent<TextMeshPro>());
+            Set(world, "portalController", p);
+        }
+    }
+}
