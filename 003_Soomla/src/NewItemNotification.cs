@@ -74,7 +74,7 @@ public class NewItemNotification : MonoBehaviour {
 			disabledTimer += Time.deltaTime;
 			if (disabledTimer >= disabledTime) {
 				state = NotificationState.CanBeEnabled;
-				if (notificationType == NotificationType.Shop) {
+				if (notificationType != NotificationType.NewGame) {
 					World.instance.TryShowShopNotification();
 				}
 				if (World.instance.gamesManager.gamesNotification.state == NotificationState.CanBeEnabled) {

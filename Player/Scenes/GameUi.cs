@@ -231,12 +231,12 @@ namespace Player.Scenes
             int n = 0;
             foreach (GamesList g in Enum.GetValues<GamesList>())
             {
-                var tile = Rect("Game" + g, popup, -600 + n++ * 400, 0, 300, 400, typeof(Image), typeof(CanvasGroup), typeof(GameListGame), typeof(LerpScale), typeof(LerpColor));
+                var tile = Rect("Game" + g, popup, -600 + n++ * 400, 0, 300, 400, typeof(GameListGame), typeof(LerpScale), typeof(LerpColor));
                 var t = tile.GetComponent<GameListGame>();
-                t.background = tile.GetComponent<CanvasGroup>();
+                t.background = Rect("Background" + g, tile, 0, 0, 300, 400, typeof(Image), typeof(CanvasGroup)).GetComponent<CanvasGroup>();
                 t.inactiveScaleFeedback = tile.GetComponent<LerpScale>();
                 t.inactiveColorFeedback = tile.GetComponent<LerpColor>();
-                t.inactiveColorFeedback.image = tile.GetComponent<Image>();
+                t.inactiveColorFeedback.image = t.background.GetComponent<Image>();
                 t.animal = Rect("Animal" + g, tile, 0, 80, 200, 200, typeof(Image), typeof(CanvasGroup)).GetComponent<CanvasGroup>();
                 t.animalEgg = Rect("AnimalEgg" + g, tile, 0, 80, 200, 200, typeof(Image), typeof(CanvasGroup)).GetComponent<CanvasGroup>();
                 t.play = Btn("Play" + g, tile, 0, -120, world, unlock[g].Item2).gameObject.AddComponent<CanvasGroup>();
