@@ -19,6 +19,14 @@ namespace Player.Scenes
             camera.orthographicSize = 5f;
             cam.transform.position = new Vector3(0f, 2.5f, -10f);
 
+            foreach (var (name, x) in new[] { ("NavLeft", -8.3f), ("NavRight", 8.3f) })
+            {
+                var nav = Make(name, cam.transform, typeof(NavBtn), typeof(BoxCollider2D));
+                nav.transform.localPosition = new Vector3(x, 0f, 10f);
+                nav.GetComponent<BoxCollider2D>().size = new Vector2(1f, 2f);
+                nav.GetComponent<NavBtn>().speed = x < 0 ? -10f : 10f;
+            }
+
             var world = Make("World", null, typeof(World), typeof(AudioSource)).GetComponent<World>();
             world.gameCamera = camera;
             world.camMovement = cam.GetComponent<CameraMovement>();

@@ -40,7 +40,8 @@ public static class WJUtils
     /// <summary>148: the rate-us reward settings as JSON.</summary>
     public static string CallAction_Retstr(int id, string arg) => id == 148 ? "{\"ifButtShow\":true,\"buttCloseCountdown\":5}" : "";
 
-    public static bool IsGetFreeRewardVideoReady(bool isCheckVideo = true, string key = "") => true;
+    /// <summary>Ready unless offline (PLAYER_NETWORK=0), when no video can load.</summary>
+    public static bool IsGetFreeRewardVideoReady(bool isCheckVideo = true, string key = "") => IsNetworkAvailable();
 
     /// <summary>Plays the video: on the next frame the key is unlocked and the close event says rewarded.</summary>
     public static void PlayGetFreeRewardVideo(string key, bool isVideo = false)
