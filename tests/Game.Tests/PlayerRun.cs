@@ -14,13 +14,15 @@ namespace Game.Tests
 
         public PlayerRun() => Directory.CreateDirectory(Data);
 
-        public string Run(string commands)
+        /// <summary>Runs the commands (then quit) with the given extra settings; returns standard output.</summary>
+        public string Run(string commands, params (string Name, string Value)[] settings)
         {
             var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
             };
             psi.Environment["PLAYER_DATA"] = Data;
+            foreach (var (name, value) in settings) psi.Environment[name] = value;
             using var p = Process.Start(psi);
             p.StandardInput.Write(commands.Replace("\r", "") + "\nquit\n");
             p.StandardInput.Close();
