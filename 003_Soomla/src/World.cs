@@ -1419,7 +1419,7 @@ public class World : MonoBehaviour
 		bool flag;
 		for (int i = 0; i < length; i++)
 		{
-			if (!AnimalExists((AnimalTypes)i))
+			if (!AnimalExists((AnimalTypes)(i + 1)))
 			{
 				num++;
 			}

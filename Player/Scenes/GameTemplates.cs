@@ -43,6 +43,38 @@ namespace Player.Scenes
             for (int i = 0; i < world.prefabsTrash.Length; i++)
                 world.prefabsTrash[i] = Host.MakePrefab(Make(i == 3 ? "TrashCoin" : "Trash" + i, null, typeof(TrashBehaviour), typeof(CircleCollider2D), typeof(SpriteRenderer)));
             Portal(world);
+            world.prefabMatchingMachine = MatchingMachine();
+        }
+
+        /// <summary>Matching machine template (its gift opens it): pods, timer, clouds, spine with slot "eggs", hint popup; and the scheme.</summary>
+        static GameObject MatchingMachine()
+        {
+            Make("MatchingScheme", null, typeof(MatchingScheme));
+            var go = Make("MatchingMachine", null, typeof(Machine), typeof(BoxCollider2D));
+            var m = go.GetComponent<Machine>();
+            var data = SpineData("Machine", new[] { "eggs" }, new[] { "idle", "idle-question-mark", "correct", "wrong", "processing" });
+            m.machineSpineObj = SpineObject("MachineSpine", go.transform, data);
+            m.machineIdle = Clip(data, "idle");
+            m.machineIdleQuestionMark = Clip(data, "idle-question-mark");
+            m.machineCorrect = Clip(data, "correct");
+            m.machineWrong = Clip(data, "wrong");
+            m.machineProcessing = Clip(data, "processing");
+            m.timer = Timer(go.transform);
+            foreach (var (name, x) in new[] { ("pod1_snap", -1f), ("pod2_snap", 1f) })
+            {
+                var pod = Make(name, go.transform, typeof(BoxCollider2D));
+                pod.tag = "MachinePod";
+                pod.transform.localPosition = new Vector3(x, 1f, 0f);
+                if (x < 0) m.pod1Snap = pod.transform; else m.pod2Snap = pod.transform;
+            }
+            m.transformClouds = Make("Clouds", go.transform).transform;
+            m.matchingHint = Make("MatchingHint", go.transform, typeof(PopupMatchingHint)).GetComponent<PopupMatchingHint>();
+            var hint = Make("HintObject", m.matchingHint.transform, typeof(MatchingHintObject)).GetComponent<MatchingHintObject>();
+            hint.animal1 = Make("Animal1", hint.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            hint.animal2 = Make("Animal2", hint.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            hint.result = Make("Result", hint.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            m.matchingHint.hintObject = hint;
+            return Host.MakePrefab(go);
         }
 
         /// <summary>The animation names of a list's *Ref fields (AnimationReferenceAsset), without "Ref".</summary>

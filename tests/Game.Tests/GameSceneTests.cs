@@ -166,13 +166,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_GiftsOpenToRoomItemClothesRackAndPortal()
+        public void J10_GiftsOpenToRoomItemMachineClothesRackAndPortal()
         {
             using var run = new PlayerRun();
             Saved(run, "", ",\"GiftList\":" + Json("{\"list\":[{\"x\":0.0,\"z\":1.0,\"type\":1,\"coinAmount\":0,\"giftIndex\":0}," +
-                "{\"x\":-2.0,\"z\":-0.5,\"type\":3,\"coinAmount\":0,\"giftIndex\":0},{\"x\":-6.0,\"z\":-0.5,\"type\":4,\"coinAmount\":0,\"giftIndex\":0}]}"));
-            string output = Play(run, Enter + "dump\ntap Gift(Clone)\nwait 0.5\ntap Gift(Clone)\nwait 0.5\ntap Gift(Clone)\nwait 1.6\ndump\nprefs");
-            Assert.Equal(3, Regex.Matches(After(output, "dump"), @"    Gift\(Clone\) \[Giftbox").Count);
+                "{\"x\":-2.0,\"z\":-0.5,\"type\":3,\"coinAmount\":0,\"giftIndex\":0},{\"x\":-4.0,\"z\":-0.5,\"type\":2,\"coinAmount\":0,\"giftIndex\":0},{\"x\":-6.0,\"z\":-0.5,\"type\":4,\"coinAmount\":0,\"giftIndex\":0}]}"));
+            string output = Play(run, Enter + "dump\ntap Gift(Clone)\nwait 0.5\ntap Gift(Clone)\nwait 0.5\ntap Gift(Clone)\nwait 0.5\ntap Gift(Clone)\nwait 1.6\ndump\nprefs");
+            Assert.Equal(4, Regex.Matches(After(output, "dump"), @"    Gift\(Clone\) \[Giftbox").Count);
             string opened = After(output, "wait 1.6");
             Assert.DoesNotContain("Gift(Clone)", opened);
             Assert.Contains("  Item0 []", opened);
@@ -180,8 +180,28 @@ namespace Game.Tests
             Assert.Contains("    PortalGate [BoxCollider2D]", opened);
             Assert.Contains("ItemUnlocked0 = 1", opened);
             Assert.Contains("ClothesRackOwned = 1", opened);
+            Assert.Contains("    MatchingMachine(Clone) [Machine", opened);
+            Assert.Contains("MatchingMachine = 1", opened);
             Assert.Contains("Portal = 1", opened);
             Assert.Contains("GiftList = {\"list\":[]}", opened);
+        }
+
+        [Fact]
+        public void J10_MachineGiftComesWithTwoAdultsOnlyWhileSomeKindIsMissing()
+        {
+            using var some = new PlayerRun();
+            Saved(some, ",\"StrawberryFluff\":3,\"StrawberryFluffNumber\":1,\"animalId 1_first_time_appear\":1,\"AnimalId\":2", ",\"StrawberryFluffx\":\"-3.00\",\"StrawberryFluffz\":\"-1.00\"");
+            string output = Play(some, Enter + "prefs");
+            Assert.Contains("MatchingMachineUnlocked = 1", output);
+            Assert.Contains("\"type\":2", output);
+
+            using var all = new PlayerRun();
+            string[] others = Enum.GetNames(typeof(AnimalTypes)).Skip(2).ToArray();
+            Saved(all, string.Concat(others.Select((p, i) => $",\"{p}\":3,\"{p}Number\":{i + 1},\"animalId {i + 1}_first_time_appear\":1")),
+                string.Concat(others.Select((p, i) => $",\"{p}x\":\"{i - 14}.00\",\"{p}z\":\"-1.00\"")));
+            output = Play(all, Enter + "prefs");
+            Assert.DoesNotContain("MatchingMachineUnlocked", output);
+            Assert.DoesNotContain("\"type\":2", output);
         }
 
         [Fact]
