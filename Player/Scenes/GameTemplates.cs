@@ -54,11 +54,7 @@ namespace Player.Scenes
             var m = go.GetComponent<Machine>();
             var data = SpineData("Machine", new[] { "eggs" }, new[] { "idle", "idle-question-mark", "correct", "wrong", "processing" });
             m.machineSpineObj = SpineObject("MachineSpine", go.transform, data);
-            m.machineIdle = Clip(data, "idle");
-            m.machineIdleQuestionMark = Clip(data, "idle-question-mark");
-            m.machineCorrect = Clip(data, "correct");
-            m.machineWrong = Clip(data, "wrong");
-            m.machineProcessing = Clip(data, "processing");
+            Clips(m, data, ("machineIdle", "idle"), ("machineIdleQuestionMark", "idle-question-mark"), ("machineCorrect", "correct"), ("machineWrong", "wrong"), ("machineProcessing", "processing"));
             m.timer = Timer(go.transform);
             foreach (var (name, x) in new[] { ("pod1_snap", -1f), ("pod2_snap", 1f) })
             {
@@ -100,6 +96,12 @@ namespace Player.Scenes
             return r;
         }
 
+        /// <summary>Sets clip fields of a component to the named animations.</summary>
+        static void Clips(Component target, SkeletonDataAsset data, params (string field, string animation)[] clips)
+        {
+            foreach (var (field, animation) in clips) Set(target, field, Clip(data, animation));
+        }
+
         /// <summary>Sets every *Ref field of an animation list to the clip of that name.</summary>
         static void Clips(Component list, SkeletonDataAsset data)
         {
@@ -127,15 +129,10 @@ namespace Player.Scenes
             b.minSleepTime = 5f; b.maxSleepTime = 10f;
             var eggData = SpineData("Egg", new[] { "cracks" }, new[] { "idle", "hatch" });
             b.eggSpine = SpineObject("EggSpine", egg.transform, eggData);
-            b.eggIdle = Clip(eggData, "idle");
-            b.eggHatch = Clip(eggData, "hatch");
+            Clips(b, eggData, ("eggIdle", "idle"), ("eggHatch", "hatch"));
             var newbornData = SpineData("Newborn", null, new[] { "awake", "eat", "sleep", "eat_end", "sleep_end" });
             b.newbornSpine = SpineObject("NewbornSpine", egg.transform, newbornData);
-            b.newbornAwake = Clip(newbornData, "awake");
-            b.newbornEat = Clip(newbornData, "eat");
-            b.newbornSleep = Clip(newbornData, "sleep");
-            b.newbornEatEnd = Clip(newbornData, "eat_end");
-            b.newbornSleepEnd = Clip(newbornData, "sleep_end");
+            Clips(b, newbornData, ("newbornAwake", "awake"), ("newbornEat", "eat"), ("newbornSleep", "sleep"), ("newbornEatEnd", "eat_end"), ("newbornSleepEnd", "sleep_end"));
             b.timer = Timer(egg.transform);
             b.mindBubble = Bubble(egg.transform);
             b.mindBubble.animalBaby = b;
