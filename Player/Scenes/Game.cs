@@ -49,11 +49,16 @@ namespace Player.Scenes
         /// <summary>Floor, walls, trophies shelf, room items, paintings and the clothes rack.</summary>
         static void Room(World world)
         {
-            var floor = Make("Floor", null, typeof(BoxCollider));
-            floor.tag = "Bottom";
-            floor.layer = 8;
-            floor.transform.position = new Vector3(0f, -0.5f, 0f);
-            floor.GetComponent<BoxCollider>().size = new Vector3(200f, 1f, 20f);
+            var room = Make("Foreground", null, typeof(Foreground)).GetComponent<Foreground>();
+            room.sceneLength = 8f;
+            room.bottomCollider = Make("Floor", room.transform, typeof(BoxCollider));
+            room.bottomCollider.tag = "Bottom";
+            room.bottomCollider.layer = 8;
+            room.backCollider = Make("BackCollider", room.transform, typeof(BoxCollider));
+            room.leftCollider = Make("LeftCollider", room.transform, typeof(BoxCollider));
+            room.rightCollider = Make("RightCollider", room.transform, typeof(BoxCollider));
+            room.leftCollider.tag = room.rightCollider.tag = "Bounds";
+            world.foreground = room;
             world.leftWall = Wall("LeftWall", -19f);
             world.rightWall = Wall("RightWall", 19f);
 
