@@ -54,7 +54,7 @@ namespace Game.Tests
         public void J03_TheRoomIsRestoredWithTrashForTimeAway()
         {
             using var run = new PlayerRun();
-            Saved(run, ",\"Coins\":120", ",\"LastTime\":" + Json(DateTime.Now.AddHours(-1).ToString()) +
+            Saved(run, ",\"Coins\":120,\"ItemUnlocked1\":1", ",\"LastTime\":" + Json(DateTime.Now.AddHours(-1).ToString()) +
                 ",\"TrashList\":" + Json("{\"list\":[{\"x\":2.0,\"z\":-1.0,\"y\":0.0,\"type\":1,\"coinAmount\":1}]}") +
                 ",\"GiftList\":" + Json("{\"list\":[{\"x\":-4.0,\"z\":-0.5,\"type\":0,\"coinAmount\":10,\"giftIndex\":0}]}"));
             string first = Play(run, Enter + "dump");
@@ -63,10 +63,10 @@ namespace Game.Tests
             Assert.Contains("CoinsText [Text \"120\"]", first);
             int trash = Regex.Matches(first, @"Trash\d\(Clone\)").Count;
             Assert.Equal(5, trash);
-            string second = Play(run, Enter + "dump\nprefs");
+            string second = Play(run, Enter + "dump\ndump Pet(Clone)");
             Assert.Equal(trash, Regex.Matches(second, @"Trash\d\(Clone\)").Count);
-            Assert.Contains("Pet(Clone) [AnimalBehaviour", second);
-            Assert.Contains("PinkyHeartx = 3.00", second);
+            Assert.Contains("  Item1 []", second);
+            Assert.Contains("Pet(Clone) active=True tag=Animal position=(3.00", second);
         }
 
         [Fact]
