@@ -230,7 +230,6 @@ namespace Player.Scenes
             Set(p, "popupsManager", manager);
             Set(p, "portalData", data);
             Set(p, "scaler", root.GetComponent<ScaleByZ>());
-            Set(p, "timer", Timer(root.transform));
             var stars = Make("StarsController", null, typeof(CollectableStarsController)).GetComponent<CollectableStarsController>();
             Set(stars, "starSpots", Enumerable.Range(0, 5).Select(i => { var s = Make("StarSpot" + i, stars.transform); s.transform.position = new Vector3(-30f + i * 12f, 1f, 1f); return s; }).ToList());
             Set(stars, "mainCamera", world.gameCamera);
@@ -242,6 +241,7 @@ namespace Player.Scenes
             var portal = Make("PortalGate", root.transform, typeof(BoxCollider2D));
             portal.SetActive(false);
             Set(p, "portal", portal);
+            Set(p, "timer", Timer(portal.transform));
             foreach (string f in new[] { "portalShadow", "portalGlow", "gates", "bulbs", "monitor", "adButton" })
                 Set(p, f, Make(f, portal.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
             foreach (string f in new[] { "doorLeft", "doorRight", "fill", "insideFillBack" })
@@ -257,7 +257,7 @@ namespace Player.Scenes
             Set(p, "closeTime", 1f);
             foreach (string f in new[] { "eggImageScale", "coinImageScale", "starImageScale", "watchAdImageScale" })
                 Set(p, f, 1f);
-            Set(p, "popupTime", Rect("PortalTime", manager.transform.parent, 0, 200, 300, 80, typeof(TextMeshPro)).GetComponent<TextMeshPro>());
+            Set(p, "popupTime", Rect("PortalTime", manager.GetPopup(global::Popups.Portal).transform, 0, 200, 300, 80, typeof(TextMeshPro)).GetComponent<TextMeshPro>());
             Set(world, "portalController", p);
         }
     }
