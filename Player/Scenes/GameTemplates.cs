@@ -53,6 +53,7 @@ namespace Player.Scenes
             var go = Make("MatchingMachine", null, typeof(Machine), typeof(BoxCollider2D));
             var m = go.GetComponent<Machine>();
             var data = SpineData("Machine", new[] { "eggs" }, new[] { "idle", "idle-question-mark", "correct", "wrong", "processing" });
+            Attach(data, "eggs", PetSkins);
             m.machineSpineObj = SpineObject("MachineSpine", go.transform, data);
             Clips(m, data, ("machineIdle", "idle"), ("machineIdleQuestionMark", "idle-question-mark"), ("machineCorrect", "correct"), ("machineWrong", "wrong"), ("machineProcessing", "processing"));
             m.timer = Timer(go.transform);
@@ -85,6 +86,13 @@ namespace Player.Scenes
             asset.name = name;
             asset.skeletonData = SkeletonData.Create(name, PetSkins, slots, clips.Select(c => (c, 1.5f)).ToArray());
             return asset;
+        }
+
+        /// <summary>Attachments of a slot in the default skin.</summary>
+        static void Attach(SkeletonDataAsset data, string slot, IEnumerable<string> names)
+        {
+            SkeletonData d = data.skeletonData;
+            foreach (string n in names) d.DefaultSkin.SetAttachment(d.FindSlot(slot).Index, n, new RegionAttachment(n));
         }
 
         static AnimationReferenceAsset Clip(SkeletonDataAsset data, string animation)
@@ -128,6 +136,7 @@ namespace Player.Scenes
             b.minEatTime = 4f; b.maxEatTime = 6f;
             b.minSleepTime = 5f; b.maxSleepTime = 10f;
             var eggData = SpineData("Egg", new[] { "cracks" }, new[] { "idle", "hatch" });
+            Attach(eggData, "cracks", Enumerable.Range(1, b.tapToHatchCount).Select(i => "crack" + i));
             b.eggSpine = SpineObject("EggSpine", egg.transform, eggData);
             Clips(b, eggData, ("eggIdle", "idle"), ("eggHatch", "hatch"));
             var newbornData = SpineData("Newborn", null, new[] { "awake", "eat", "sleep", "eat_end", "sleep_end" });
