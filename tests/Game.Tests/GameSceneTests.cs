@@ -38,7 +38,7 @@ namespace Game.Tests
         public void J02_PlayEntersTheRoomWithTheStarterEgg()
         {
             using var run = new PlayerRun();
-            string output = Play(run, Start + "dump\ntap Play\nwait 1.5\ndump\nprefs");
+            string output = Play(run, Start + "dump\ntap Play\nwait 1.5\ndump\nprefs\ndump Back");
             Assert.Contains("      Play [Image, Button]", output.Substring(0, output.IndexOf("> tap Play")));
             string room = After(output, "tap Play");
             Assert.Contains("    Egg(Clone) [AnimalBabyBehaviour", room);
@@ -48,6 +48,8 @@ namespace Game.Tests
             Assert.Contains("AnimalId = 1", room);
             Assert.Contains("PinkyHeart = 0", room);
             Assert.Contains("EggHatching0 = 1", room);
+            Assert.Contains("SDK: banner shown at -1", room);
+            Assert.Contains("Back active=True tag=Untagged position=(110.00, 868.00", room);
         }
 
         [Fact]
