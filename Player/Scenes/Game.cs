@@ -136,12 +136,14 @@ namespace Player.Scenes
             world.musicController = music;
         }
 
+        const BindingFlags Flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
         /// <summary>Sets a field by name, private serialized ones too, as a scene file does.</summary>
         static void Set(object target, string field, object value)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                FieldInfo f = t.GetField(field, Flags | BindingFlags.DeclaredOnly);
                 if (f != null) { f.SetValue(target, value); return; }
             }
             throw new MissingFieldException(target.GetType().Name, field);

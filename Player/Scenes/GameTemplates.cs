@@ -25,7 +25,7 @@ namespace Player.Scenes
             world.prefabCoin = Host.MakePrefab(Rect("Coin", null, 0, 0, 80, 80, typeof(Image), typeof(Coin)).gameObject);
             world.matPostcard = new Material(Shader.Find("Sprites/Default")) { name = "Postcard" };
 
-            string[] pets = PetClips(typeof(AnimalAnimationsList));
+            string[] pets = ClipFields(typeof(AnimalAnimationsList)).Select(c => c.animation).ToArray();
             world.smallSkeletonData = SpineData("PetsSmall", new[] { "hat" }, pets);
             world.tallSkeletonData = SpineData("PetsTall", new[] { "hat" }, pets);
             world.flyingSkeletonData = SpineData("PetsFlying", new[] { "hat" }, pets);
@@ -74,10 +74,10 @@ namespace Player.Scenes
             return Host.MakePrefab(go);
         }
 
-        /// <summary>The animation names of a list's *Ref fields (AnimationReferenceAsset), without "Ref".</summary>
-        static string[] PetClips(Type list)
+        /// <summary>A list's clip fields (AnimationReferenceAsset) and their animation names (the field name without "Ref").</summary>
+        static IEnumerable<(FieldInfo field, string animation)> ClipFields(Type list)
             => list.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(AnimationReferenceAsset))
-                   .Select(f => f.Name.EndsWith("Ref") ? f.Name.Substring(0, f.Name.Length - 3) : f.Name).ToArray();
+                   .Select(f => (f, f.Name.EndsWith("Ref") ? f.Name.Substring(0, f.Name.Length - 3) : f.Name));
 
         /// <summary>Skeleton data with a skin per pet, the slots and 1.5 s animations of the given names.</summary>
         static SkeletonDataAsset SpineData(string name, string[] slots, string[] clips)
@@ -113,8 +113,7 @@ namespace Player.Scenes
         /// <summary>Sets every *Ref field of an animation list to the clip of that name.</summary>
         static void Clips(Component list, SkeletonDataAsset data)
         {
-            foreach (FieldInfo f in list.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(AnimationReferenceAsset)))
-                f.SetValue(list, Clip(data, f.Name.EndsWith("Ref") ? f.Name.Substring(0, f.Name.Length - 3) : f.Name));
+            foreach (var (field, animation) in ClipFields(list.GetType())) field.SetValue(list, Clip(data, animation));
         }
 
         static SkeletonAnimation SpineObject(string name, Transform parent, SkeletonDataAsset data)

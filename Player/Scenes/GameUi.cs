@@ -41,7 +41,7 @@ namespace Player.Scenes
             var contact = Btn("ContactUs", menu, 650, 430, null, null);
             contact.gameObject.AddComponent<ContactUs>();
             contact.onClick.AddPersistentListener(contact.GetComponent<ContactUs>(), nameof(ContactUs.OnClick));
-            var terms = Btn("TermsOfUse", contact.transform, 0, -130, contact.GetComponent<ContactUs>(), nameof(ContactUs.OnTermsofUseClick));
+            Btn("TermsOfUse", contact.transform, 0, -130, contact.GetComponent<ContactUs>(), nameof(ContactUs.OnTermsofUseClick));
             var exciting = Btn("MoreExciting", menu, 450, 430, null, null);
             exciting.gameObject.AddComponent<MoreExciting>();
             exciting.onClick.AddPersistentListener(exciting.GetComponent<MoreExciting>(), nameof(MoreExciting.OnClicked));
@@ -247,8 +247,6 @@ namespace Player.Scenes
             manager.lockData = locks.ToArray();
             world.gamesManager = manager;
         }
-
-        const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
 
         static NewItemNotification Badge(string name, Transform button)
         {
