@@ -92,6 +92,8 @@ namespace Player.Scenes
             world.restorePurchase = Rect("RestorePurchase", ui, 0, 0, 10, 10).gameObject;
             world.restorePurchase.SetActive(false);
             world.iapShopParticles = Make("IapShopParticles", ui);
+            var rate = Rect("RateUs", ui, 0, 330, 400, 300, typeof(SetFiveStar)).GetComponent<SetFiveStar>();
+            rate.fiveStar = RateUs(rate.transform);
 
             Popups(world, c, shopButton.transform, world.uiGames.transform);
             canvas.GetComponent<BannerLogic>().moveObjs = new List<RectTransform> { (RectTransform)back.transform, (RectTransform)coins };

@@ -81,7 +81,7 @@ namespace UnityEngine
         UpArrow = 273, DownArrow, RightArrow, LeftArrow,
         Menu = 319,
         Mouse0 = 323, Mouse1, Mouse2,
-        /// <summary>Not a Unity key: the room code reads it; Escape raises it too (Android's back key).</summary>
+        /// <summary>Not a Unity key: the room code reads it as Android's back key; `key AndroidBack` raises it.</summary>
         AndroidBack = 1000,
     }
 
@@ -124,7 +124,6 @@ namespace UnityEngine
         /// <summary>Presses (down) or releases a key for this frame.</summary>
         public static void FeedKey(KeyCode key, bool down)
         {
-            if (key == KeyCode.Escape) FeedKey(KeyCode.AndroidBack, down);
             if (down) { s_Held.Add(key); s_Down.Add(key); }
             else { s_Held.Remove(key); s_Up.Add(key); }
         }
