@@ -15,7 +15,23 @@ namespace Player.Scenes
                 if (s != global::Scenes.CalneNor) SceneManager.Register((int)s, s.ToString(), s == global::Scenes.Game ? Game : null);
             RegisterModulePanels();
             RegisterPromotion();
+            RegisterJumper();
+            RegisterDrawing();
+            RegisterBasketball();
+            RegisterPostcard();
         }
+
+        /// <summary>Scenes 2 and 6: the jumper and its portal run.</summary>
+        static partial void RegisterJumper();
+
+        /// <summary>Scene 3: drawing.</summary>
+        static partial void RegisterDrawing();
+
+        /// <summary>Scene 4: basketball.</summary>
+        static partial void RegisterBasketball();
+
+        /// <summary>Scene 5: hat decorating.</summary>
+        static partial void RegisterPostcard();
 
         /// <summary>Resources prefabs of the 001_MoreGame panels.</summary>
         static partial void RegisterModulePanels();
