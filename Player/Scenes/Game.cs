@@ -88,6 +88,7 @@ namespace Player.Scenes
                 var p = Make("Painting" + i, null, typeof(Painting)).GetComponent<Painting>();
                 p.transform.position = new Vector3(-9f + i * 6f, 3.4f, 6f);
                 p.rend = Make("Canvas", p.transform, typeof(MeshRenderer), typeof(MeshFilter)).GetComponent<MeshRenderer>();
+                p.rend.sharedMaterial = new Material(Shader.Find("Unlit/Texture"));
                 p.pictureIndex = i;
                 p.scale = 0.5f;
                 world.paintings[i] = p;

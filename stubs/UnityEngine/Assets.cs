@@ -98,6 +98,7 @@ namespace UnityEngine
                 RenderTexture rt = cam.targetTexture;
                 if (rt != null && (cam.clearFlags == CameraClearFlags.SolidColor || cam.clearFlags == CameraClearFlags.Skybox))
                     Array.Fill(rt.Buffer(), (Color32)cam.backgroundColor);
+                if (rt != null) GL.DrawView(cam, rt);
             };
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): Camera with orthographic and perspective projection (nothing is drawn).
+// Stand-in for the Unity engine (UnityEngine): Camera with orthographic and perspective projection; only a camera with a
+// target texture draws (its renderers, into the texture's pixels).
 using System.Linq;
 
 namespace UnityEngine
@@ -78,7 +79,14 @@ namespace UnityEngine
             Rendered?.Invoke(this);
         }
 
-        /// <summary>Raised when a camera renders on demand (render-texture stand-ins fill their pixels here).</summary>
+        /// <summary>Raised when a camera renders on demand, and each frame for the active cameras with a target texture
+        /// (render-texture stand-ins fill their pixels here).</summary>
         public static event System.Action<Camera> Rendered;
+
+        static Camera() => Host.Render += () =>
+        {
+            foreach (Camera cam in allCameras)
+                if (cam.targetTexture != null) Rendered?.Invoke(cam);
+        };
     }
 }

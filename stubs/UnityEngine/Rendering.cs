@@ -351,6 +351,33 @@ namespace UnityEngine
             DrawTriangle(a, c, d, texture, tint);
         }
 
+        /// <summary>A camera's view drawn into its target: each enabled renderer on its culling layers, far first, as the quad of
+        /// its local box, with the whole sprite texture tinted by the sprite colour, or the material's colour layer `_ColorTex`
+        /// (else its main texture) tinted by the material colour.</summary>
+        internal static void DrawView(Camera cam, RenderTexture rt)
+        {
+            RenderTexture active = RenderTexture.active;
+            Rect? view = s_View;
+            RenderTexture.active = rt;
+            s_View = new Rect(0f, 0f, 1f, 1f);
+            var white = UnityEngine.Color.white;
+            foreach (Renderer r in Object.FindObjectsOfType<Renderer>()
+                .Where(r => r.enabled && (cam.cullingMask & (1 << r.gameObject.layer)) != 0)
+                .OrderByDescending(r => cam.WorldToViewportPoint(r.transform.position).z))
+            {
+                Material mat = r.sharedMaterial;
+                Texture tex = r is SpriteRenderer s ? s.sprite?.texture : mat?.GetTexture("_ColorTex") ?? mat?.mainTexture;
+                if (tex == null || tex == rt) continue;
+                Color tint = r is SpriteRenderer sr ? sr.color : mat.color;
+                Bounds b = r.LocalBounds();
+                (Vector3, Vector2, Color) V(float u, float v) => (cam.WorldToViewportPoint(r.transform.TransformPoint(b.center + new Vector3((u * 2f - 1f) * b.extents.x, (v * 2f - 1f) * b.extents.y))), new Vector2(u, v), white);
+                DrawTriangle(V(0f, 0f), V(1f, 0f), V(1f, 1f), tex, tint);
+                DrawTriangle(V(0f, 0f), V(1f, 1f), V(0f, 1f), tex, tint);
+            }
+            s_View = view;
+            RenderTexture.active = active;
+        }
+
         /// <summary>Fills the pixels whose centres lie in the triangle (nearest texture sampling, written over the target).</summary>
         static void DrawTriangle((Vector3 pos, Vector2 uv, Color color) v0, (Vector3 pos, Vector2 uv, Color color) v1, (Vector3 pos, Vector2 uv, Color color) v2, Texture tex, Color tint)
         {
