@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Job J47: the drawing game (scene 3) driven through the Player.</summary>
+    public class DrawingTests
+    {
+        [Fact]
+        public void J47_APaintedPictureIsSavedAndHungInTheRoom()
+        {
+            using var run = new PlayerRun();
+            File.WriteAllText(Path.Combine(run.Data, "prefs.json"),
+                "{\"Int\":{\"MintDrop\":3,\"MintDropNumber\":0,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1}," +
+                "\"Float\":{},\"String\":{\"MintDropx\":\"3.00\",\"MintDropz\":\"-1.00\",\"AvailableDrawingStars\":\"[2]\"}}");
+            // Picture 2 is locked (ad); bucket on its corner part in red, palette to black, a brush stroke across the
+            // canvas part at y -0.3, the eraser over its right half, the star, Done.
+            string output = run.Run("wait 3.3\ntap Play\nwait 2\ntap Games\nwait 1\ntap PlayDrawing\nwait 3\ntap Picture2\nwait 0.5\n" +
+                "tap Bucket\ntap 1133 713\ntap Color(Clone)\ntap Brush\ndrag 690 459 1095 459 0.5\ntap Eraser\ndrag 960 459 1095 459 0.3\n" +
+                "tap Star\nwait 0.2\nprefs\ntap Done\nwait 3\ndump Painting2");
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("scene 3 Drawing loaded", output);
+            Assert.Contains("SDK: reward video GetFreePicture_2", output);
+            Assert.Contains("AvailableDrawingStars = []", output);
+            string room = output.Substring(output.IndexOf("> tap Done", StringComparison.Ordinal));
+            Assert.Contains("scene 1 Game loaded", room);
+            Assert.Contains("willDestroy = False", room);
+
+            var picture = new Texture2D(2, 2);
+            Assert.True(picture.LoadImage(File.ReadAllBytes(Path.Combine(run.Data, "Picture2.png"))));
+            Assert.Equal((256, 256), (picture.width, picture.height));
+            Assert.Equal(Color.red, picture.GetPixel(192, 192));
+            Assert.Equal(Color.black, picture.GetPixel(60, 98));
+            Assert.Equal(Color.white, picture.GetPixel(160, 98));
+            Assert.Equal(Color.white, picture.GetPixel(60, 30));
+        }
+    }
+}
