@@ -14,6 +14,10 @@ namespace Game.Tests
 
         public PlayerRun() => Directory.CreateDirectory(Data);
 
+        /// <summary>Writes a saved game for the run: PlayerPrefs int and string members as JSON ("\"Coins\":60, …").</summary>
+        public void Prefs(string ints, string strings)
+            => File.WriteAllText(Path.Combine(Data, "prefs.json"), "{\"Int\":{" + ints + "},\"Float\":{},\"String\":{" + strings + "}}");
+
         /// <summary>Runs the commands (then quit) with the given extra settings; returns standard output.</summary>
         public string Run(string commands, params (string Name, string Value)[] settings)
         {

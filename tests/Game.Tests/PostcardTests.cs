@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Job J48: the hat decorating game (scene 5) driven through the Player.</summary>
+    public class PostcardTests
+    {
+        [Fact]
+        public void J48_ADecoratedHatIsSentToAPetAsItsPicture()
+        {
+            using var run = new PlayerRun();
+            run.Prefs("\"StrawberryFluff\":3,\"StrawberryFluffNumber\":0,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1,\"Coins\":60",
+                "\"StrawberryFluffx\":\"3.00\",\"StrawberryFluffz\":\"-1.00\"");
+            // The party hat by the ad, back, the cap for 50 coins; the top (blue, ad-locked) sticker unlocked, tapped onto
+            // the hat's centre, pulled up off the hat, pulled onto its upper right; sent to StrawberryFluff.
+            string output = run.Run("wait 3.3\ntap Play\nwait 2\ntap Games\nwait 1\ntap PlayPostcard\nwait 3\ntap HatPartyHat\nwait 0.2\n" +
+                "dump DisplayHat\ntap Back\nwait 0.2\ntap HatCap\nwait 0.2\ntap Sticker(Clone)\nwait 0.2\ntap Sticker(Clone)\nwait 0.2\n" +
+                "drag 960 120 960 900 0.5\ndrag 960 120 1060 600 0.5\nwait 0.2\ndump\nprefs\ntap Send\nwait 0.2\ntap SendStrawberryFluff\nwait 3");
+            int back = output.IndexOf("> tap SendStrawberryFluff", StringComparison.Ordinal);
+            string game = output.Substring(0, back);
+            Assert.DoesNotContain("Exception", game);
+            Assert.Contains("scene 5 PostCard loaded", game);
+            Assert.Contains("SDK: reward video GetFreeHat_2", game);
+            Assert.Contains("sprite = HatPartyHat", game);
+            Assert.Contains("SDK: reward video GetFreeSticker_2", game);
+            Assert.Contains("Coins = 10", game);
+            Assert.Equal(2, game.Split("Stamp(Clone) [").Length - 1);
+            Assert.Contains("scene 1 Game loaded", output.Substring(back));
+
+            var hat = new Texture2D(2, 2);
+            Assert.True(hat.LoadImage(File.ReadAllBytes(Path.Combine(run.Data, "HatStrawberryFluff.png"))));
+            Assert.Equal((256, 256), (hat.width, hat.height));
+            Assert.Equal(Color.white, hat.GetPixel(20, 20));
+            Assert.Equal(Color.blue, hat.GetPixel(128, 128));
+            Assert.Equal(Color.blue, hat.GetPixel(220, 183));
+            Assert.Equal(Color.white, hat.GetPixel(220, 128));
+        }
+    }
+}
