@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The basketball cannon. Like ToyCannon, but for BasketballAnimal: its trigger (own or through a
 /// CollisionDetector) takes the ready animal standing at the first waiting spot, which jumps in and
-/// waits at the snap point. During gameplay a touch aims the barrel at the finger and releasing it
-/// fires the animal at the basket.
+/// waits at the snap point. During gameplay a touch turns the barrel to the arc that drops the shot
+/// through the touched point, and releasing it fires the animal.
 /// </summary>
 public class BasketballCannon : MonoBehaviour
 {
@@ -14,7 +14,7 @@ public class BasketballCannon : MonoBehaviour
 	public Transform pivotRotTransform;
 	public Transform fakePivot;
 
-	public float shootForce = 12f;
+	public float shootForce = 14f;
 	public float smoothTime = 0.05f;
 	public float equipTime = 0.3f;
 
@@ -76,8 +76,8 @@ public class BasketballCannon : MonoBehaviour
 		if (!aiming)
 			return;
 
-		Vector2 _dir = (Vector2)Camera.main.ScreenToWorldPoint(_touch.position) - (Vector2)pivotRotTransform.position;
-		fakePivot.up = new Vector2(Mathf.Clamp(_dir.x, -1f, 5f), Mathf.Clamp(_dir.y, 0.8f, 5f));
+		Vector2 _dir = (Vector2)Camera.main.ScreenToWorldPoint(_touch.position) - (Vector2)toySnapPosition.position;
+		fakePivot.eulerAngles = new Vector3(0f, 0f, LaunchAngle(_dir) - 90f);
 		float _angle = _touch.phase == TouchPhase.Ended
 			? fakePivot.eulerAngles.z
 			: Mathf.SmoothDampAngle(pivotRotTransform.eulerAngles.z, fakePivot.eulerAngles.z, ref rotationVelocity, smoothTime);
@@ -88,6 +88,20 @@ public class BasketballCannon : MonoBehaviour
 			aiming = false;
 			Shoot();
 		}
+	}
+
+	/// <summary>
+	/// Degrees above the horizon of the high arc that, at the shot's speed, falls through the point (so it drops into
+	/// the basket from above); 45 (the farthest shot) when the point is out of reach.
+	/// </summary>
+	private float LaunchAngle(Vector2 _to)
+	{
+		float _g = -Physics.gravity.y, _v2 = shootForce * shootForce / (animal.rb.mass * animal.rb.mass);
+		float _x = Mathf.Max(_to.x, 0.5f);
+		float _disc = _v2 * _v2 - _g * (_g * _x * _x + 2f * _to.y * _v2);
+		if (_disc < 0f)
+			return 45f;
+		return Mathf.Clamp(System.MathF.Atan2(_v2 + System.MathF.Sqrt(_disc), _g * _x) * Mathf.Rad2Deg, 20f, 85f);
 	}
 
 	private void Shoot()

@@ -112,6 +112,7 @@ namespace Player.Scenes
             var sound = Make("SoundController", null, typeof(SoundController), typeof(AudioSource)).GetComponent<SoundController>();
             sound.source = sound.GetComponent<AudioSource>();
             var oneShot = Make("Sound", null, typeof(AudioSource), typeof(SoundSource));
+            oneShot.GetComponent<SoundSource>().source = oneShot.GetComponent<AudioSource>();
             sound.prefabSound = Host.MakePrefab(oneShot);
             string[] names = Enum.GetNames(typeof(Sounds));
             sound.sounds = new Sound[names.Length];
