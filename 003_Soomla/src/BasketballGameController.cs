@@ -258,7 +258,7 @@ public class BasketballGameController : MonoBehaviour
     {
         goBack = true;
         SoundController.instance.PlaySound(Sounds.ButtonClick);
-        if (PlayerPrefs.GetInt("Music") == 1)
+        if (PlayerPrefs.GetInt("Music", 1) == 1)
             MusicController.instance.ActivateMainTrack();
 
     }
@@ -520,15 +520,8 @@ public class BasketballGameController : MonoBehaviour
 
     public void MountNextAnimal()
     {
+        gamePlayAnimals.RemoveAll(a => a.state == BasketballAnimalState.RemoveFromScreen);
         int i = 0;
-        for (; i < gamePlayAnimals.Count; i++)
-        {
-            if (gamePlayAnimals[i].state == BasketballAnimalState.RemoveFromScreen)
-            {
-                gamePlayAnimals.Remove(gamePlayAnimals[i]);
-            }
-        }
-        i = 0;
         for (; i < gamePlayAnimals.Count; i++)
         {
             gamePlayAnimals[i].SetTarget(waitingSpots[i]);
@@ -585,7 +578,7 @@ public class BasketballGameController : MonoBehaviour
             }
             goBack = true;
             state = BasketballGameState.Exit;
-            if (PlayerPrefs.GetInt("Music") == 1)
+            if (PlayerPrefs.GetInt("Music", 1) == 1)
                 MusicController.instance.ActivateMainTrack();
         }
 

@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Job J46: basketball (scene 4), entered from the room's games list with an adult PeachPuff.</summary>
+    public class BasketballTests
+    {
+        /// <summary>Into the basketball scene: the pets walk to their spots and the first one gets into the cannon.</summary>
+        const string Enter = "wait 3.3\ntap Play\nwait 1.5\ntap Games\nwait 1\ntap PlayBasketball\nwait 3\nwait 4\n";
+        /// <summary>A shot at the basket, and a short lob that falls back before the basket; then the next pet is in the cannon.</summary>
+        const string Score = "tap reward\nwait 8\n", Miss = "tap 636 216\nwait 8\n";
+
+        /// <summary>A saved game with adult PinkyHeart and PeachPuff plus the given ints.</summary>
+        static void Saved(PlayerRun run, string ints = "")
+            => File.WriteAllText(Path.Combine(run.Data, "prefs.json"),
+                "{\"Int\":{\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"PeachPuff\":3,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1" + ints + "}," +
+                "\"Float\":{},\"String\":{\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"}}");
+
+        static string Play(PlayerRun run, string commands)
+        {
+            string output = run.Run(commands);
+            Assert.DoesNotContain("Exception", output);
+            return output;
+        }
+
+        static string After(string output, string command) => output.Substring(output.IndexOf("> " + command + "\n", StringComparison.Ordinal));
+
+        [Fact]
+        public void J46_ThreeBasketsWinTheFirstTrophyAndHomeReturnsToTheRoom()
+        {
+            using var run = new PlayerRun();
+            Saved(run);
+            string output = Play(run, Enter + "dump BasketballGame\n" + Score + Score + Score + "dump\nprefs\ntap WinHome\nwait 2");
+            Assert.Contains("scene 4 Basketball loaded", output);
+            Assert.Contains("skinNames = [StrawberryFluff, StrawberryFluff, StrawberryFluff]", output);
+            Assert.Contains("availableSkins = [PinkyHeart, PeachPuff]", output);
+            string won = After(output, "dump");
+            Assert.Contains("WinScore [Text \"3\"]", won);
+            Assert.Contains("WinHighscore [Text \"3\"]", won);
+            Assert.Contains("WinCoins [Text \"15\"]", won);
+            Assert.Contains("WinTrophy [Image, TrophyForPopUp]", won);
+            foreach (string key in new[] { "Coins = 15", "BasketballHighscore = 3", "trophie3owned = 1", "trophieLevel = 1", "scrollToTrophy = 1" })
+                Assert.Contains(key, won);
+            Assert.Equal(2, Regex.Matches(output, "scene 1 Game loaded").Count);
+        }
+
+        [Fact]
+        public void J46_MissesUseUpThePetsAnAdContinuesAndNoAdLoses()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"Coins\":40,\"BasketballHighscore\":2");
+            string output = Play(run, Enter + Miss + Miss + Miss + "dump BasketballGame\ntap AdContinue\nwait 6\ndump BasketballGame\n"
+                + Score + Miss + Miss + Miss + "tap AdNo\nwait 1\ndump\nprefs\ntap LoseHome\nwait 2");
+            string usedUp = After(output, "dump BasketballGame");
+            Assert.Contains("gamePlayAnimals = []", usedUp.Substring(0, usedUp.IndexOf("> tap AdContinue")));
+            string continued = After(output, "tap AdContinue");
+            Assert.Contains("SDK: reward video WatchAdToContinueBasketballGame", continued);
+            Assert.Contains("gamePlayAnimals = [BasketballPet0, BasketballPet1, BasketballPet2]", continued);
+            string lost = After(output, "tap AdNo");
+            Assert.Contains("LoseScore [Text \"1\"]", lost);
+            Assert.Contains("LoseHighscore [Text \"2\"]", lost);
+            Assert.Contains("LoseCoins [Text \"5\"]", lost);
+            Assert.Contains("Coins = 45", lost);
+            Assert.Contains("BasketballHighscore = 2", lost);
+            Assert.DoesNotContain("WinPopup", lost);
+            Assert.Equal(2, Regex.Matches(output, "scene 1 Game loaded").Count);
+        }
+
+        [Fact]
+        public void J46_WithAllTrophiesABetterEndlessRunWinsAndSavesTheHighscore()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"trophieLevel\":3,\"trophie3owned\":1,\"trophie6owned\":1,\"trophie10owned\":1");
+            string output = Play(run, Enter + Score + Miss + Miss + Miss + "dump\nprefs");
+            string end = After(output, "dump");
+            Assert.DoesNotContain("Progress [BasketballProgress]", end);
+            Assert.Contains("WinScore [Text \"1\"]", end);
+            Assert.Contains("BasketballHighscore = 1", end);
+            Assert.DoesNotContain("AdContinue", end);
+        }
+    }
+
+    [Collection("Engine")]
+    public class BasketballRowTests
+    {
+        [Fact]
+        public void MountNextAnimalDropsEveryMissedPetAndMovesTheRestUp()
+        {
+            using var game = new InProcessGame();
+            SceneManager.LoadScene(4);
+            Host.Run(5f);
+            BasketballGameController controller = BasketballGameController.instance;
+            var row = controller.gamePlayAnimals;
+            BasketballAnimal last = row[2];
+            row[0].state = row[1].state = BasketballAnimalState.RemoveFromScreen;
+            controller.MountNextAnimal();
+            Assert.Equal(new[] { last }, row);
+            Assert.Same(controller.waitingSpots[0], last.target);
+        }
+    }
+}
