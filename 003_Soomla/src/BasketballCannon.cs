@@ -64,6 +64,13 @@ public class BasketballCannon : MonoBehaviour
 
 	private void EquippedUpdate()
 	{
+		// A restart sends the row walking again: the cannon lets its animal go and waits for the next one.
+		if (animal.state != BasketballAnimalState.Ready)
+		{
+			animal = null;
+			state = ToyState.Empty;
+			return;
+		}
 		animal.transform.position = toySnapPosition.position;
 		animal.transform.rotation = toySnapPosition.rotation;
 

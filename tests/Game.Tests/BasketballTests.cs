@@ -30,22 +30,23 @@ namespace Game.Tests
 
         static string After(string output, string command) => output.Substring(output.IndexOf("> " + command + "\n", StringComparison.Ordinal));
 
+        static void Shows(string output, params string[] texts)
+        {
+            foreach (string text in texts) Assert.Contains(text, output);
+        }
+
         [Fact]
-        public void J46_ThreeBasketsWinTheFirstTrophyAndHomeReturnsToTheRoom()
+        public void J46_ThreeBasketsWinTheFirstTrophyThenARestartScoresOnAndHomeReturnsToTheRoom()
         {
             using var run = new PlayerRun();
             Saved(run);
-            string output = Play(run, Enter + "dump BasketballGame\n" + Score + Score + Score + "dump\nprefs\ntap WinHome\nwait 2");
+            string output = Play(run, Enter + "dump BasketballGame\n" + Score + Score + Score + "dump\nprefs\ntap WinRestart\nwait 6\n" + Score + "dump BasketballGame\ndump CoinsText\ntap Home\nwait 2");
             Assert.Contains("scene 4 Basketball loaded", output);
             Assert.Contains("skinNames = [StrawberryFluff, StrawberryFluff, StrawberryFluff]", output);
             Assert.Contains("availableSkins = [PinkyHeart, PeachPuff]", output);
-            string won = After(output, "dump");
-            Assert.Contains("WinScore [Text \"3\"]", won);
-            Assert.Contains("WinHighscore [Text \"3\"]", won);
-            Assert.Contains("WinCoins [Text \"15\"]", won);
-            Assert.Contains("WinTrophy [Image, TrophyForPopUp]", won);
-            foreach (string key in new[] { "Coins = 15", "BasketballHighscore = 3", "trophie3owned = 1", "trophieLevel = 1", "scrollToTrophy = 1" })
-                Assert.Contains(key, won);
+            Shows(After(output, "dump"), "WinScore [Text \"3\"]", "WinHighscore [Text \"3\"]", "WinCoins [Text \"15\"]", "WinTrophy [Image, TrophyForPopUp]",
+                "Coins = 15", "BasketballHighscore = 3", "trophie3owned = 1", "trophieLevel = 1", "scrollToTrophy = 1");
+            Shows(After(output, "tap WinRestart"), "currentLevel = 1", "m_Text = \"20\"");
             Assert.Equal(2, Regex.Matches(output, "scene 1 Game loaded").Count);
         }
 
@@ -62,11 +63,7 @@ namespace Game.Tests
             Assert.Contains("SDK: reward video WatchAdToContinueBasketballGame", continued);
             Assert.Contains("gamePlayAnimals = [BasketballPet0, BasketballPet1, BasketballPet2]", continued);
             string lost = After(output, "tap AdNo");
-            Assert.Contains("LoseScore [Text \"1\"]", lost);
-            Assert.Contains("LoseHighscore [Text \"2\"]", lost);
-            Assert.Contains("LoseCoins [Text \"5\"]", lost);
-            Assert.Contains("Coins = 45", lost);
-            Assert.Contains("BasketballHighscore = 2", lost);
+            Shows(lost, "LoseScore [Text \"1\"]", "LoseHighscore [Text \"2\"]", "LoseCoins [Text \"5\"]", "Coins = 45", "BasketballHighscore = 2");
             Assert.DoesNotContain("WinPopup", lost);
             Assert.Equal(2, Regex.Matches(output, "scene 1 Game loaded").Count);
         }
@@ -79,8 +76,7 @@ namespace Game.Tests
             string output = Play(run, Enter + Score + Miss + Miss + Miss + "dump\nprefs");
             string end = After(output, "dump");
             Assert.DoesNotContain("Progress [BasketballProgress]", end);
-            Assert.Contains("WinScore [Text \"1\"]", end);
-            Assert.Contains("BasketballHighscore = 1", end);
+            Shows(end, "WinScore [Text \"1\"]", "BasketballHighscore = 1");
             Assert.DoesNotContain("AdContinue", end);
         }
     }
