@@ -207,7 +207,7 @@ public class JumperControllerV2 : MonoBehaviour
 
         goBack = true;
         SoundController.instance.PlaySound(Sounds.ButtonClick);
-        if (PlayerPrefs.GetInt("Music") == 1)
+        if (PlayerPrefs.GetInt("Music", 1) == 1)
         {
             MusicController.instance.ActivateMainTrack();
         }
@@ -948,7 +948,7 @@ public class JumperControllerV2 : MonoBehaviour
             }
 
             goBack = true;
-            if (PlayerPrefs.GetInt("Music") == 1)
+            if (PlayerPrefs.GetInt("Music", 1) == 1)
             {
                 MusicController.instance.ActivateMainTrack();
             }
@@ -960,7 +960,7 @@ public class JumperControllerV2 : MonoBehaviour
     {
         UpdatePortalGameData();
         Common.ShowChartBoostOutGame();
-        SceneManager.LoadScene(retry ? 2 : 1);
+        SceneManager.LoadScene(retry ? SceneManager.GetActiveScene().buildIndex : 1);
     }
 
     private RewardData CreateRewardData()
