@@ -30,7 +30,7 @@ namespace Game.Tests
         static string Json(string s) => "\"" + s.Replace("\"", "\\\"") + "\"";
 
         /// <summary>The output from a command on.</summary>
-        static string After(string output, string command) => output.Substring(output.IndexOf("> " + command + "\n", StringComparison.Ordinal));
+        internal static string After(string output, string command) => output.Substring(output.IndexOf("> " + command + "\n", StringComparison.Ordinal));
 
         static float CameraX(string dump) => float.Parse(Regex.Match(dump, @"Main Camera active=True tag=MainCamera position=\((-?[\d.]+),").Groups[1].Value, CultureInfo.InvariantCulture);
 
