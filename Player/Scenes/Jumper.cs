@@ -43,7 +43,6 @@ namespace Player.Scenes
             j.smoothTime = 0.1f;
             j.fallSpeed = 1f;
             j.levelDistances = Enumerable.Range(0, World.toyCount - 2).Select(i => 10 + 5 * i).ToArray();
-            j.clipCoin = Clip("coin", 0.3f);
             j.clipGift = Clip("gift", 0.5f);
             j.clipJump = new[] { Clip("jump1", 0.3f), Clip("jump2", 0.3f) };
 
@@ -137,7 +136,6 @@ namespace Player.Scenes
             scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
             scaler.referenceResolution = new Vector2(1920f, 1080f);
             j.canvas = canvas;
-            j.canvasTransform = canvas.transform;
             j.uiRaycaster = canvas.GetComponent<GraphicRaycaster>();
             j.uiEventSystem = Make("EventSystem", null, typeof(EventSystem)).GetComponent<EventSystem>();
             Transform c = canvas.transform;

@@ -226,7 +226,7 @@ namespace Game.Tests
                 "tap Egg(Clone)\nwait 0.5\ndump TimeLeftText\ntap SpeedUpWatch\nwait 0.5\nprefs\ndump Timer");
             Assert.Contains("SDK: reward video WatchAdGetCoins", output);
             Assert.Contains("m_Text = \"50\"", After(output, "dump CoinsText"));
-            Assert.Contains("m_Text = \"01:00\"", After(output, "dump TimeLeftText"));
+            Assert.Matches("m_Text = \"(01:00|00:59)\"", After(output, "dump TimeLeftText")); // the egg's timer runs on the wall clock
             Assert.Contains("SDK: reward video watchToSkipMatching", output);
             Assert.Contains("EggSkipMinutes0 = 20", After(output, "prefs"));
             Assert.Contains("skipMinutes = 20", After(output, "dump Timer"));
