@@ -147,9 +147,16 @@ namespace Player
                 w.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : ""));
                 foreach (FieldInfo f in Host.SerializedFields(c.GetType()))
                     w.WriteLine("    " + f.Name + " = " + Show(f.GetValue(c)));
+                if (c is Spine.Unity.SkeletonAnimation s && s.valid) w.WriteLine("    " + Skeleton(s));
             }
             return w.ToString();
         }
+
+        /// <summary>A built skeleton's data, skin, playing tracks and shown attachments.</summary>
+        static string Skeleton(Spine.Unity.SkeletonAnimation s)
+            => "skeleton = " + s.Skeleton.Data.Name + " skin=" + s.Skeleton.Skin + " tracks=[" +
+               string.Join(", ", Enumerable.Range(0, 16).Select(s.AnimationState.GetCurrent).Where(e => e != null).Select(e => e.TrackIndex + ":" + e.Animation.Name)) +
+               "] attachments=[" + string.Join(", ", s.Skeleton.Slots.Where(x => x.Attachment != null).Select(x => x.Data.Name + ":" + x.Attachment.Name)) + "]";
 
         static string Mixer(UnityEngine.Audio.AudioMixer m, string name) => m.GetFloat(name, out float v) ? " " + name + "=" + v.ToString(Inv) : "";
 

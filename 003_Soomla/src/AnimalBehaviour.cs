@@ -323,7 +323,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
 
         if (!isAnimationBaked)
         {
-            skeletonAnimation.skeleton = World.instance.skeletons[World.instance.skeletonIndex++];
+            skeletonAnimation.skeleton = World.instance.skeletons[(int)animalData.type - 1];
             skeletonAnimation.Initialize(false);
             var skinName = animalData.type.ToString();
             skeletonAnimation.Skeleton.SetSkin(skinName);
@@ -362,7 +362,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
     {
         var result = true;
 
-        if (mindBubble.IsShowing() && state == AnimalState.PhysicsTakeOver && state == AnimalState.Talking)
+        if (mindBubble.IsShowing() && state == AnimalState.PhysicsTakeOver || state == AnimalState.Talking)
         {
             result = false;
         }

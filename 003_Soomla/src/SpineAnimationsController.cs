@@ -39,7 +39,7 @@ public class SpineAnimationsController
         if (!tracks.TryGetValue(ind, out SpineTrack track))
         {
             track = new SpineTrack(ind);
-            track.setAnimation(skeletonAnimation.AnimationState.AddEmptyAnimation(0, 0f, 0f));
+            track.setAnimation(skeletonAnimation.AnimationState.AddEmptyAnimation(ind, 0f, 0f));
             tracks.Add(ind, track);
             return track;
         }
@@ -117,9 +117,7 @@ public class SpineAnimationsController
 
     public SpineAni AddRef(AnimationReferenceAsset refAni)
     {
-        SpineAni ani = new SpineAni(refAni, aniInd);
-        aniInd++;
-        return ani;
+        return new SpineAni(refAni, 0);
     }
 
     public SpineAni AddRef(AnimationReferenceAsset refAni, int _trackInd)

@@ -54,6 +54,7 @@ namespace Player.Scenes
             room.bottomCollider = Make("Floor", room.transform, typeof(BoxCollider));
             room.bottomCollider.tag = "Bottom";
             room.bottomCollider.layer = 8;
+            room.bottomCollider.GetComponent<BoxCollider>().sharedMaterial = new PhysicMaterial("Floor") { dynamicFriction = 0f, staticFriction = 0f };
             room.backCollider = Make("BackCollider", room.transform, typeof(BoxCollider));
             room.leftCollider = Make("LeftCollider", room.transform, typeof(BoxCollider));
             room.rightCollider = Make("RightCollider", room.transform, typeof(BoxCollider));

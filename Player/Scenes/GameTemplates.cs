@@ -175,12 +175,14 @@ namespace Player.Scenes
             a.hat = Make("Hat", pivot.transform, typeof(MeshRenderer), typeof(MeshFilter));
             a.hat.SetActive(false);
             a.matPostcard = world.matPostcard;
-            a.pMat = new PhysicMaterial("Pet");
+            a.pMat = new PhysicMaterial("Pet") { dynamicFriction = 0f, staticFriction = 0f };
+            a.sphereCollider.sharedMaterial = a.pMat;
             a.pMatRagdoll = new PhysicMaterial("PetRagdoll");
             a.pMat2D = new PhysicsMaterial2D("Pet2D");
             a.pMat2DSlide = new PhysicsMaterial2D("Pet2DSlide");
-            a.trashTimeMin = 60f; a.trashTimeMax = 120f;
+            a.trashTimeMin = 20f; a.trashTimeMax = 40f;
             a.jumpHeight = 2f;
+            a.moveForce = 5f;
             Set(a, "walkStuckTimeout", 8f);
             Set(a, "walkStuckSpeedThreshold", 0.1f);
             return Host.MakePrefab(pet);
