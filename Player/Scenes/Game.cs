@@ -32,12 +32,12 @@ namespace Player.Scenes
             world.camMovement = cam.GetComponent<CameraMovement>();
             world.sourceSFX = world.GetComponent<AudioSource>();
             world.mixer = new AudioMixer { name = "Mixer" };
-            world.gameParent = Make("GameParent", null).transform;
             world.groundMask = LayerMask.GetMask("Ground");
             Room(world);
             Singletons(world);
             Ui(world, camera);
             Templates(world);
+            world.gameParent = Make("GameParent", null).transform; // after the UI: the milk bottle starts before a restored newborn shows it
             world.timersEggHatch = new float[] { 60f, 1800f, 3600f, 7200f, 10800f, 14400f };
             world.coinsAfterSleep = new[] { 1, 2, 3, 4, 5, 6 };
             world.eggPositions = new float[19];
@@ -113,6 +113,7 @@ namespace Player.Scenes
             var sound = Make("SoundController", null, typeof(SoundController), typeof(AudioSource)).GetComponent<SoundController>();
             sound.source = sound.GetComponent<AudioSource>();
             var oneShot = Make("Sound", null, typeof(AudioSource), typeof(SoundSource));
+            oneShot.GetComponent<SoundSource>().source = oneShot.GetComponent<AudioSource>();
             sound.prefabSound = Host.MakePrefab(oneShot);
             string[] names = Enum.GetNames(typeof(Sounds));
             sound.sounds = new Sound[names.Length];

@@ -78,14 +78,15 @@ namespace Player.Scenes
             world._coinsBar.lerpScale = coins.GetComponent<LerpScale>();
             world._coinsBar.addCoinsButton = Btn("AddCoins", coins, 200, 0, world, nameof(World.OpenWatchAdGetCoinsPopUp));
             world.uiCoinsBar = coins.GetComponent<CanvasGroup>();
-            var food = Rect("FoodBox", ui, -850, -400, 160, 160, typeof(Image), typeof(ItemFoodBox)).GetComponent<ItemFoodBox>();
+            var food = Rect("FoodBox", ui, -650, -400, 160, 160, typeof(Image), typeof(ItemFoodBox)).GetComponent<ItemFoodBox>();
             food.img = food.GetComponent<Image>();
             food.TagFilter = "Animal";
             world.uiFoodBox = food;
-            var milk = Rect("MilkBottle", ui, -650, -400, 160, 160, typeof(Image), typeof(Animator), typeof(ItemMilkBottle)).GetComponent<ItemMilkBottle>();
+            var milk = Rect("MilkBottle", ui, -450, -400, 160, 160, typeof(Image), typeof(Animator), typeof(ItemMilkBottle)).GetComponent<ItemMilkBottle>();
             milk.img = milk.image = milk.GetComponent<Image>();
             milk.animator = milk.GetComponent<Animator>();
             milk.attentionAnim = new AnimationClip { name = "attention" };
+            milk.animator.states = new List<AnimatorState> { new AnimatorState { name = "attention", loop = true } };
             milk.TagFilter = "Baby";
             world.uiMilkBottle = milk;
             world._uiContainer = Rect("UIContainer", game, 0, 0, 1920, 1080).gameObject;
