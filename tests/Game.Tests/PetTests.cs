@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs J14-J22: eggs, newborns and adult pets in the Game scene (1), driven through the Player.</summary>
+    public class PetTests
+    {
+        const string Enter = "wait 3.3\ntap Play\nwait 1.5\n";
+
+        /// <summary>A saved game of the given ints and strings (written as the Player saves them).</summary>
+        static void Saved(PlayerRun run, string ints, string strings)
+            => File.WriteAllText(Path.Combine(run.Data, "prefs.json"),
+                "{\"Int\":{\"gameLaunched\":1,\"tutorialMode\":1" + ints + "},\"Float\":{},\"String\":{" + strings + "}}");
+
+        static string Play(PlayerRun run, string commands)
+        {
+            string output = run.Run(commands);
+            Assert.DoesNotContain("Exception", output);
+            return output;
+        }
+
+        static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal));
+
+        [Fact]
+        public void J14_TheEggTimerCountsThenTapsCrackAndHatchIt()
+        {
+            using var run = new PlayerRun();
+            string waiting = Play(run, Enter + "tap Egg(Clone)\nwait 0.5\ndump");
+            Assert.Matches("TimerText \\[MeshRenderer, TextMeshPro \"<mspace=0.6em>0[01]:", waiting);
+            Assert.Contains("SpeedUpWatch [Image, Button]", waiting);
+
+            Saved(run, ",\"PinkyHeart\":0,\"AnimalId\":1,\"catNumber\":0,\"EggHatching0\":1",
+                "\"PinkyHeartx\":\"0.00\",\"PinkyHeartz\":\"0.00\",\"babyType0\":\"Egg\",\"Egg0\":\"" + DateTime.Now.AddMinutes(-1) + "\",\"EggStart0\":\"" + DateTime.Now.AddMinutes(-2) + "\"");
+            string output = Play(run, Enter + "tap Egg(Clone)\nwait 0.6\ntap Egg(Clone)\nwait 0.6\ndump EggSpine\ntap Egg(Clone)\nwait 1\ndump NewbornSpine\nprefs");
+            Assert.Contains("attachments=[cracks:crack2]", After(output, "dump EggSpine"));
+            Assert.Contains("skeleton = Newborn skin=PinkyHeart", After(output, "dump NewbornSpine"));
+            string prefs = After(output, "prefs");
+            Assert.Contains("tapToHatchCounter0 = 3", prefs);
+            Assert.Contains("babyType0 = Newborn", prefs);
+            Assert.Contains("PinkyHeart = 1", prefs);
+        }
+
+        [Fact]
+        public void J15_ThreeBottlesAndATapGrowTheNewbornIntoAnAdult()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"PinkyHeart\":1,\"AnimalId\":1,\"catNumber\":0,\"EggHatching0\":1,\"babyState0\":1,\"babyStatus0\":3",
+                "\"PinkyHeartx\":\"0.00\",\"PinkyHeartz\":\"0.00\",\"babyType0\":\"Newborn\"");
+            string feed = "drag MilkBottle Egg(Clone) 1\nwait 20\n";
+            string output = Play(run, Enter + "wait 5\ndrag MilkBottle Egg(Clone) 1\nwait 1\ndump NewbornSpine\nwait 19\n" + feed + feed + "prefs\ntap Egg(Clone)\nwait 1\ndump\nprefs");
+            Assert.Contains("tracks=[0:eat]", After(output, "dump NewbornSpine"));
+            Assert.Contains("babyState0 = 2", After(output, "wait 20"));
+            string grown = After(output, "dump");
+            Assert.Contains("Pet(Clone) [AnimalBehaviour", grown);
+            Assert.Contains("feedToGrowCounter0 = 3", grown);
+            Assert.Contains("PinkyHeart = 3", grown);
+            Assert.Contains("GamesUnlocked = 1", grown);
+            Assert.Contains("FirstGiftCoins = 1", grown);
+            Assert.Equal(3, grown.Split("Gift(Clone) [Giftbox").Length - 1);
+        }
+
+        [Fact]
+        public void J16_ATallPetShowsAffectionThenWalksAndGetsHungry()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"RainbowMane\":3,\"RainbowManeNumber\":11,\"AnimalId\":12,\"GamesUnlocked\":1", "\"RainbowManex\":\"3.00\",\"RainbowManez\":\"-1.00\"");
+            string output = Play(run, Enter + "dump Spine\nwait 10\ndump Spine\nwait 200\ndump MindBubble\nprefs");
+            Assert.Contains("skeleton = PetsTall skin=RainbowMane tracks=[0:Idle, 1:InLove", output.Substring(output.IndexOf("> dump Spine", StringComparison.Ordinal)));
+            string walking = After(output, "wait 10");
+            Assert.Contains("tracks=[0:WalkLeft, 1:Neutral", walking);
+            Assert.DoesNotContain("position=(3.00,", walking.Substring(0, walking.IndexOf("skeleton =", StringComparison.Ordinal)));
+            Assert.Contains("bubleType = AdultFeed", After(output, "dump MindBubble"));
+            Assert.Contains("animalId 11_first_time_appear = 1", After(output, "prefs"));
+        }
+
+        [Fact]
+        public void J17_ThreeMealsFromTheFoodBoxThenThePetPoops()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1", "\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"");
+            string meal = "drag FoodBox Pet(Clone) 0.2\nwait 12\n";
+            string output = Play(run, Enter + "drag FoodBox Pet(Clone) 0.2\nwait 1\ndump Spine\nwait 11\n" + meal + meal + "dump\nprefs");
+            Assert.Contains("tracks=[0:<empty>, 1:Chew, 2:EatStart]", After(output, "dump Spine"));
+            Assert.Contains("Trash0(Clone) [TrashBehaviour", After(output, "dump"));
+            Assert.Contains("\"type\":0", After(output, "prefs"));
+        }
+
+        [Fact]
+        public void J18_ADraggedPetIsThrownAndLands()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1", "\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"");
+            string output = Play(run, Enter + "drag Pet(Clone) 1200 700 0.5\nwait 0.3\ndump Pet(Clone)\nwait 3\ndump Pet(Clone)");
+            Assert.Matches(@"position=\(-?\d+\.\d+, [3-9]\.\d+", After(output, "wait 0.3"));
+            Assert.Matches(@"position=\((?!3\.00)-?\d+\.\d+, 0\.50,", After(output, "wait 3"));
+        }
+    }
+}
