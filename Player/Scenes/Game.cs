@@ -37,6 +37,7 @@ namespace Player.Scenes
             Singletons(world);
             Ui(world, camera);
             Templates(world);
+            PetObjects(world);
             world.gameParent = Make("GameParent", null).transform; // after the UI: the milk bottle starts before a restored newborn shows it
             world.timersEggHatch = new float[] { 60f, 1800f, 3600f, 7200f, 10800f, 14400f };
             world.coinsAfterSleep = new[] { 1, 2, 3, 4, 5, 6 };

@@ -96,5 +96,21 @@ namespace Game.Tests
             Assert.Matches(@"position=\(-?\d+\.\d+, [3-9]\.\d+", After(output, "wait 0.3"));
             Assert.Matches(@"position=\((?!3\.00)-?\d+\.\d+, 0\.50,", After(output, "wait 3"));
         }
+        [Fact]
+        public void J20_APetDroppedOnTheBedSleepsThroughItsSavedSeatTimer()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"ItemUnlocked2\":1,\"animalId 0_first_time_appear\":1", "\"PinkyHeartx\":\"2.00\",\"PinkyHeartz\":\"-1.00\"");
+            string asleep = Play(run, Enter + "drag Pet(Clone) Bed 0.5\nwait 3\ndump Spine\nprefs");
+            Assert.Contains("tracks=[0:Lay, 1:EyesClose", asleep);
+            Assert.Contains("BedSeat0Active0 = 1", asleep);
+            string restored = Play(run, Enter + "dump Bed\ndump Spine");
+            Assert.Contains("animals = [Pet(Clone), null]", restored);
+            Assert.Contains("tracks=[0:Lay, 1:EyesClose", restored);
+            System.Threading.Thread.Sleep(10_000);
+            string awake = Play(run, Enter + "wait 2\ndump Bed\nprefs");
+            Assert.Contains("animals = [null, null]", awake);
+            Assert.Contains("BedSeat0Active0 = 0", awake);
+        }
     }
 }
