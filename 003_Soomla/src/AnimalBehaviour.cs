@@ -180,7 +180,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
 
     public void RemoveHat()
     {
-        hat.GetComponentInChildren<MeshRenderer>().sharedMaterial = null;
+        hat.GetComponentInChildren<MeshRenderer>(true).sharedMaterial = null;
         hat.SetActive(false);
 
         hatMaterial = null;

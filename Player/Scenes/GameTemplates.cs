@@ -173,7 +173,6 @@ namespace Player.Scenes
             a.mindBubble.animal = a;
             a.mindBubble.goPostcard = Make("Postcard", a.mindBubble.transform, typeof(SpriteRenderer));
             a.hat = Make("Hat", pivot.transform, typeof(MeshRenderer), typeof(MeshFilter));
-            a.hat.SetActive(false);
             a.matPostcard = world.matPostcard;
             a.pMat = new PhysicMaterial("Pet") { dynamicFriction = 0f, staticFriction = 0f };
             a.sphereCollider.sharedMaterial = a.pMat;

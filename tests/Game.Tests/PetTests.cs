@@ -112,5 +112,19 @@ namespace Game.Tests
             Assert.Contains("animals = [null, null]", awake);
             Assert.Contains("BedSeat0Active0 = 0", awake);
         }
+        [Fact]
+        public void J21_APetWearsItsHatUntilTheDemaskingMachineTakesItForACoin()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"ClothesRackOwned\":1,\"animalId 0_first_time_appear\":1", "\"PinkyHeartx\":\"-12.00\",\"PinkyHeartz\":\"-1.00\"");
+            string hat = Path.Combine(run.Data, "HatPinkyHeart.png");
+            File.WriteAllBytes(hat, UnityEngine.ImageConversion.EncodeToPNG(new UnityEngine.Texture2D(4, 4)));
+            string output = Play(run, Enter + "dump Hat\ndrag 400 300 1500 300 1\nwait 1\ndrag Pet(Clone) pod_snap 0.5\nwait 1\ndump MaskHat\nwait 8\ndump\ndump Hat\nprefs");
+            Assert.Contains("Hat active=True", output);
+            Assert.Contains("sharedMaterial = Postcard(Clone)", After(output, "dump MaskHat"));
+            Assert.Contains("TrashCoin(Clone) [TrashBehaviour", After(output, "dump"));
+            Assert.Contains("sharedMaterial = null", After(output, "dump Hat"));
+            Assert.False(File.Exists(hat));
+        }
     }
 }
