@@ -126,5 +126,31 @@ namespace Game.Tests
             Assert.Contains("sharedMaterial = null", After(output, "dump Hat"));
             Assert.False(File.Exists(hat));
         }
+        [Fact]
+        public void J22_WonTrophiesStandOnTheShelfAndAnItemGiftShowsItsRoomItem()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"trophieLevel\":3,\"animalId 0_first_time_appear\":1",
+                "\"PinkyHeartx\":\"2.00\",\"PinkyHeartz\":\"-1.00\",\"GiftList\":\"{\\\"list\\\":[{\\\"x\\\":-2.0,\\\"z\\\":-0.5,\\\"type\\\":1,\\\"coinAmount\\\":0,\\\"giftIndex\\\":3}]}\"");
+            string output = Play(run, Enter + "dump\ntap Gift(Clone)\nwait 3\ndump\nprefs");
+            string before = output.Substring(0, output.IndexOf("> tap Gift", StringComparison.Ordinal));
+            Assert.Contains("    Trophy2 []", before);
+            Assert.DoesNotContain("Trophy3", before);
+            Assert.DoesNotContain("Item3", before);
+            Assert.Contains("  Item3 []", After(output, "dump"));
+            Assert.Contains("ItemUnlocked3 = 1", After(output, "prefs"));
+            Assert.Contains("GiftList = {\"list\":[]}", After(output, "prefs"));
+        }
+        [Fact]
+        public void J19_TwoPetsThatMeetTalkThenWalkOn()
+        {
+            using var run = new PlayerRun();
+            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"StrawberryFluff\":3,\"StrawberryFluffNumber\":1,\"AnimalId\":2,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1,\"animalId 1_first_time_appear\":1",
+                "\"PinkyHeartx\":\"-1.5\",\"PinkyHeartz\":\"-1.00\",\"StrawberryFluffx\":\"1.5\",\"StrawberryFluffz\":\"-1.00\"");
+            string output = Play(run, "wait 3.3\ntap Play\nwait 1\ndrag 400 300 1500 300 1\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 1\ndump Spine\n", 60)));
+            int talk = output.IndexOf("tracks=[0:Idle, 1:Talk", StringComparison.Ordinal);
+            Assert.True(talk > 0, "no pet talked");
+            Assert.Contains("tracks=[0:WalkLeft, 1:Neutral", output.Substring(talk));
+        }
     }
 }
