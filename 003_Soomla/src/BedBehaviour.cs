@@ -383,6 +383,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
         PlayerPrefs.SetInt("BedSeat" + _animal.bedSeat + "Active" + bedType, 0);
 
         animals[_animal.bedSeat] = null;
+        _animal.CreateTrash(false, true);
 
         TryEnableHoverFeedback();
     }

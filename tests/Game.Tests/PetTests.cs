@@ -104,12 +104,13 @@ namespace Game.Tests
             string asleep = Play(run, Enter + "drag Pet(Clone) Bed 0.5\nwait 3\ndump Spine\nprefs");
             Assert.Contains("tracks=[0:Lay, 1:EyesClose", asleep);
             Assert.Contains("BedSeat0Active0 = 1", asleep);
-            string restored = Play(run, Enter + "dump Bed\ndump Spine");
+            string output = Play(run, Enter + "dump Bed\ndump Spine\nwait 400\ndump Bed\ndump\nprefs");
+            string restored = output.Substring(0, output.IndexOf("> wait 400", StringComparison.Ordinal));
             Assert.Contains("animals = [Pet(Clone), null]", restored);
             Assert.Contains("tracks=[0:Lay, 1:EyesClose", restored);
-            System.Threading.Thread.Sleep(10_000);
-            string awake = Play(run, Enter + "wait 2\ndump Bed\nprefs");
+            string awake = After(output, "wait 400");
             Assert.Contains("animals = [null, null]", awake);
+            Assert.Contains("TrashCoin(Clone) [TrashBehaviour", awake);
             Assert.Contains("BedSeat0Active0 = 0", awake);
         }
         [Fact]
