@@ -180,7 +180,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
 
     public void RemoveHat()
     {
-        hat.GetComponentInChildren<MeshRenderer>().sharedMaterial = null;
+        hat.GetComponentInChildren<MeshRenderer>(true).sharedMaterial = null;
         hat.SetActive(false);
 
         hatMaterial = null;
@@ -323,7 +323,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
 
         if (!isAnimationBaked)
         {
-            skeletonAnimation.skeleton = World.instance.skeletons[World.instance.skeletonIndex++];
+            skeletonAnimation.skeleton = World.instance.skeletons[(int)animalData.type - 1];
             skeletonAnimation.Initialize(false);
             var skinName = animalData.type.ToString();
             skeletonAnimation.Skeleton.SetSkin(skinName);

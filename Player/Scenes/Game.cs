@@ -32,12 +32,13 @@ namespace Player.Scenes
             world.camMovement = cam.GetComponent<CameraMovement>();
             world.sourceSFX = world.GetComponent<AudioSource>();
             world.mixer = new AudioMixer { name = "Mixer" };
-            world.gameParent = Make("GameParent", null).transform;
             world.groundMask = LayerMask.GetMask("Ground");
             Room(world);
             Singletons(world);
             Ui(world, camera);
             Templates(world);
+            PetObjects(world);
+            world.gameParent = Make("GameParent", null).transform; // after the UI: the milk bottle starts before a restored newborn shows it
             world.timersEggHatch = new float[] { 60f, 1800f, 3600f, 7200f, 10800f, 14400f };
             world.coinsAfterSleep = new[] { 1, 2, 3, 4, 5, 6 };
             world.eggPositions = new float[19];
@@ -54,6 +55,7 @@ namespace Player.Scenes
             room.bottomCollider = Make("Floor", room.transform, typeof(BoxCollider));
             room.bottomCollider.tag = "Bottom";
             room.bottomCollider.layer = 8;
+            room.bottomCollider.GetComponent<BoxCollider>().sharedMaterial = new PhysicMaterial("Floor") { dynamicFriction = 0f, staticFriction = 0f };
             room.backCollider = Make("BackCollider", room.transform, typeof(BoxCollider));
             room.leftCollider = Make("LeftCollider", room.transform, typeof(BoxCollider));
             room.rightCollider = Make("RightCollider", room.transform, typeof(BoxCollider));
