@@ -28,7 +28,6 @@ namespace Game.Tests
             return output;
         }
 
-        static string After(string output, string command) => output.Substring(output.IndexOf("> " + command + "\n", StringComparison.Ordinal));
 
         static void Shows(string output, params string[] texts)
         {
@@ -44,9 +43,9 @@ namespace Game.Tests
             Assert.Contains("scene 4 Basketball loaded", output);
             Assert.Contains("skinNames = [StrawberryFluff, StrawberryFluff, StrawberryFluff]", output);
             Assert.Contains("availableSkins = [PinkyHeart, PeachPuff]", output);
-            Shows(After(output, "dump"), "WinScore [Text \"3\"]", "WinHighscore [Text \"3\"]", "WinCoins [Text \"15\"]", "WinTrophy [Image, TrophyForPopUp]",
+            Shows(GameSceneTests.After(output, "dump"), "WinScore [Text \"3\"]", "WinHighscore [Text \"3\"]", "WinCoins [Text \"15\"]", "WinTrophy [Image, TrophyForPopUp]",
                 "Coins = 15", "BasketballHighscore = 3", "trophie3owned = 1", "trophieLevel = 1", "scrollToTrophy = 1");
-            Shows(After(output, "tap WinRestart"), "currentLevel = 1", "m_Text = \"20\"");
+            Shows(GameSceneTests.After(output, "tap WinRestart"), "currentLevel = 1", "m_Text = \"20\"");
             Assert.Equal(2, Regex.Matches(output, "scene 1 Game loaded").Count);
         }
 
@@ -57,12 +56,12 @@ namespace Game.Tests
             Saved(run, ",\"Coins\":40,\"BasketballHighscore\":2");
             string output = Play(run, Enter + Miss + Miss + Miss + "dump BasketballGame\ntap AdContinue\nwait 6\ndump BasketballGame\n"
                 + Score + Miss + Miss + Miss + "tap AdNo\nwait 1\ndump\nprefs\ntap LoseHome\nwait 2");
-            string usedUp = After(output, "dump BasketballGame");
+            string usedUp = GameSceneTests.After(output, "dump BasketballGame");
             Assert.Contains("gamePlayAnimals = []", usedUp.Substring(0, usedUp.IndexOf("> tap AdContinue")));
-            string continued = After(output, "tap AdContinue");
+            string continued = GameSceneTests.After(output, "tap AdContinue");
             Assert.Contains("SDK: reward video WatchAdToContinueBasketballGame", continued);
             Assert.Contains("gamePlayAnimals = [BasketballPet0, BasketballPet1, BasketballPet2]", continued);
-            string lost = After(output, "tap AdNo");
+            string lost = GameSceneTests.After(output, "tap AdNo");
             Shows(lost, "LoseScore [Text \"1\"]", "LoseHighscore [Text \"2\"]", "LoseCoins [Text \"5\"]", "Coins = 45", "BasketballHighscore = 2");
             Assert.DoesNotContain("WinPopup", lost);
             Assert.Equal(2, Regex.Matches(output, "scene 1 Game loaded").Count);
@@ -74,7 +73,7 @@ namespace Game.Tests
             using var run = new PlayerRun();
             Saved(run, ",\"trophieLevel\":3,\"trophie3owned\":1,\"trophie6owned\":1,\"trophie10owned\":1");
             string output = Play(run, Enter + Score + Miss + Miss + Miss + "dump\nprefs");
-            string end = After(output, "dump");
+            string end = GameSceneTests.After(output, "dump");
             Assert.DoesNotContain("Progress [BasketballProgress]", end);
             Shows(end, "WinScore [Text \"1\"]", "BasketballHighscore = 1");
             Assert.DoesNotContain("AdContinue", end);

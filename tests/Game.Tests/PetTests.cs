@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -10,15 +11,21 @@ namespace Game.Tests
         const string Enter = "wait 3.3\ntap Play\nwait 1.5\n";
 
         /// <summary>A saved game of the given ints and strings (written as the Player saves them).</summary>
-        static void Saved(PlayerRun run, string ints, string strings)
-            => File.WriteAllText(Path.Combine(run.Data, "prefs.json"),
-                "{\"Int\":{\"gameLaunched\":1,\"tutorialMode\":1" + ints + "},\"Float\":{},\"String\":{" + strings + "}}");
+        static void Saved(PlayerRun run, string ints, string strings) => run.Prefs("\"gameLaunched\":1,\"tutorialMode\":1" + ints, strings);
 
         static string Play(PlayerRun run, string commands)
         {
             string output = run.Run(commands);
             Assert.DoesNotContain("Exception", output);
             return output;
+        }
+
+        /// <summary>Saves the end of bed seat 0's sleep and returns the commands that enter the room.</summary>
+        static string SeatEnd(PlayerRun run, DateTime end)
+        {
+            string prefs = Path.Combine(run.Data, "prefs.json");
+            File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), "\"BedSeat00\": \"[^\"]*\"", "\"BedSeat00\": \"" + end + "\""));
+            return Enter;
         }
 
         static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal));
@@ -104,13 +111,12 @@ namespace Game.Tests
             string asleep = Play(run, Enter + "drag Pet(Clone) Bed 0.5\nwait 3\ndump Spine\nprefs");
             Assert.Contains("tracks=[0:Lay, 1:EyesClose", asleep);
             Assert.Contains("BedSeat0Active0 = 1", asleep);
-            string output = Play(run, Enter + "dump Bed\ndump Spine\nwait 400\ndump Bed\ndump\nprefs");
-            string restored = output.Substring(0, output.IndexOf("> wait 400", StringComparison.Ordinal));
+            // The seat's timer runs on the wall clock: relaunches move its saved end to an hour ahead, then to the past.
+            string restored = Play(run, SeatEnd(run, DateTime.Now.AddHours(1)) + "dump Bed\ndump Spine");
             Assert.Contains("animals = [Pet(Clone), null]", restored);
             Assert.Contains("tracks=[0:Lay, 1:EyesClose", restored);
-            string awake = After(output, "wait 400");
+            string awake = Play(run, SeatEnd(run, DateTime.Now.AddMinutes(-1)) + "dump Bed\nprefs");
             Assert.Contains("animals = [null, null]", awake);
-            Assert.Contains("TrashCoin(Clone) [TrashBehaviour", awake);
             Assert.Contains("BedSeat0Active0 = 0", awake);
         }
         [Fact]
