@@ -18,7 +18,7 @@ namespace Game.Tests
             // the hat's centre, pulled up off the hat, pulled onto its upper right; sent to StrawberryFluff.
             string output = run.Run("wait 3.3\ntap Play\nwait 2\ntap Games\nwait 1\ntap PlayPostcard\nwait 3\ntap HatPartyHat\nwait 0.2\n" +
                 "dump DisplayHat\ntap Back\nwait 0.2\ntap HatCap\nwait 0.2\ntap Sticker(Clone)\nwait 0.2\ntap Sticker(Clone)\nwait 0.2\n" +
-                "drag 960 120 960 900 0.5\ndrag 960 120 1060 600 0.5\nwait 0.2\ndump\nprefs\ntap Send\nwait 0.2\ntap SendStrawberryFluff\nwait 3");
+                "drag 960 120 960 900 0.5\ndrag 960 120 1060 600 0.5\nwait 0.2\ndump\nprefs\ntap Send\nwait 0.2\ntap SendStrawberryFluff\nwait 4\ndump Hat");
             int back = output.IndexOf("> tap SendStrawberryFluff", StringComparison.Ordinal);
             string game = output.Substring(0, back);
             Assert.DoesNotContain("Exception", game);
@@ -29,6 +29,7 @@ namespace Game.Tests
             Assert.Contains("Coins = 10", game);
             Assert.Equal(2, game.Split("Stamp(Clone) [").Length - 1);
             Assert.Contains("scene 1 Game loaded", output.Substring(back));
+            Assert.Contains("sharedMaterial = Postcard(Clone)", output.Substring(output.IndexOf("> dump Hat", StringComparison.Ordinal)));
 
             var hat = new Texture2D(2, 2);
             Assert.True(hat.LoadImage(File.ReadAllBytes(Path.Combine(run.Data, "HatStrawberryFluff.png"))));
