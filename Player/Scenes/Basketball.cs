@@ -44,12 +44,7 @@ namespace Player.Scenes
             game.progress = progress;
             game.canvas = canvas.GetComponent<Canvas>();
             Set(game, "portalData", portalData);
-            var coins = Rect("CoinsBar", c, -700, 450, 300, 100, typeof(Image), typeof(CoinsBar), typeof(LerpColor), typeof(LerpScale)).GetComponent<CoinsBar>();
-            coins.text = Label("CoinsText", coins.transform, 0, 0, "0");
-            coins.lerpColor = coins.GetComponent<LerpColor>();
-            coins.lerpColor.image = coins.GetComponent<Image>();
-            coins.lerpScale = coins.GetComponent<LerpScale>();
-            game.coinsBar = coins;
+            game.coinsBar = Coins(c, -700, 450);
             Btn("Home", c, 850, 450, game, nameof(BasketballGameController.ExitGame));
             game.popupWin = ResultPopup("Win", c, game, global::Popups.Win);
             game.popupLose = ResultPopup("Lose", c, game, global::Popups.Lose);

@@ -70,14 +70,10 @@ namespace Player.Scenes
             world.uiGames = Btn("Games", ui, 850, -400, world, nameof(World.GamesOpen)).gameObject;
             var shopButton = Btn("Shop", ui, 850, -200, world, nameof(World.Shop));
             world.uiShopButton = shopButton.transform;
-            var coins = Rect("CoinsBar", ui, -500, 430, 300, 100, typeof(Image), typeof(CoinsBar), typeof(CanvasGroup), typeof(LerpColor), typeof(LerpScale));
-            world._coinsBar = coins.GetComponent<CoinsBar>();
-            world._coinsBar.text = Label("CoinsText", coins, 0, 0, "0");
-            world._coinsBar.lerpColor = coins.GetComponent<LerpColor>();
-            world._coinsBar.lerpColor.image = coins.GetComponent<Image>();
-            world._coinsBar.lerpScale = coins.GetComponent<LerpScale>();
+            world._coinsBar = Coins(ui, -500, 430);
+            var coins = (RectTransform)world._coinsBar.transform;
             world._coinsBar.addCoinsButton = Btn("AddCoins", coins, 200, 0, world, nameof(World.OpenWatchAdGetCoinsPopUp));
-            world.uiCoinsBar = coins.GetComponent<CanvasGroup>();
+            world.uiCoinsBar = coins.gameObject.AddComponent<CanvasGroup>();
             var food = Rect("FoodBox", ui, -650, -400, 160, 160, typeof(Image), typeof(ItemFoodBox)).GetComponent<ItemFoodBox>();
             food.img = food.GetComponent<Image>();
             food.TagFilter = "Animal";
@@ -277,6 +273,17 @@ namespace Player.Scenes
             rt.anchoredPosition = new Vector2(x, y);
             rt.sizeDelta = new Vector2(w, h);
             return rt;
+        }
+
+        /// <summary>A coins bar with its text and its flash and scale effects on the bar's image.</summary>
+        static CoinsBar Coins(Transform parent, float x, float y)
+        {
+            var bar = Rect("CoinsBar", parent, x, y, 300, 100, typeof(Image), typeof(CoinsBar), typeof(LerpColor), typeof(LerpScale)).GetComponent<CoinsBar>();
+            bar.text = Label("CoinsText", bar.transform, 0, 0, "0");
+            bar.lerpColor = bar.GetComponent<LerpColor>();
+            bar.lerpColor.image = bar.GetComponent<Image>();
+            bar.lerpScale = bar.GetComponent<LerpScale>();
+            return bar;
         }
 
         /// <summary>A button (Image + Button) whose click calls target.method, as a scene file wires it.</summary>

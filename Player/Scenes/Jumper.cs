@@ -155,12 +155,7 @@ namespace Player.Scenes
             var presets = (JumperPresetController)typeof(JumperControllerV2).GetField("presetController", Flags).GetValue(j);
             Set(presets, "progrssGiftIcon", j.rectGiftBox.GetComponent<Image>());
 
-            var coins = Rect("CoinsBar", c, -500, 430, 300, 100, typeof(Image), typeof(CoinsBar), typeof(LerpColor), typeof(LerpScale));
-            j.coinsBar = coins.GetComponent<CoinsBar>();
-            j.coinsBar.text = Label("CoinsText", coins, 0, 0, "0");
-            j.coinsBar.lerpColor = coins.GetComponent<LerpColor>();
-            j.coinsBar.lerpColor.image = coins.GetComponent<Image>();
-            j.coinsBar.lerpScale = coins.GetComponent<LerpScale>();
+            j.coinsBar = Coins(c, -500, 430);
             j.prefabFXCoin = Host.MakePrefab(Rect("FXCoin", null, 0, 0, 60, 60, typeof(Image), typeof(Coin)).gameObject);
 
             PopupController Popup(string name)

@@ -99,13 +99,8 @@ namespace Player.Scenes
 
             c.backButton = Btn("Back", ui, -850, 430, c, nameof(PostcardController.BackButtonClick)).gameObject;
             c.homeButton = Btn("Home", ui, -650, 430, c, nameof(PostcardController.Back)).gameObject;
-            var coins = Rect("CoinsBar", ui, -300, 430, 300, 100, typeof(Image), typeof(CoinsBar), typeof(LerpColor), typeof(LerpScale));
-            c.coinsBar = coins.GetComponent<CoinsBar>();
-            c.coinsBar.text = Label("CoinsText", coins, 0, 0, "0");
-            c.coinsBar.lerpColor = coins.GetComponent<LerpColor>();
-            c.coinsBar.lerpColor.image = coins.GetComponent<Image>();
-            c.coinsBar.lerpScale = coins.GetComponent<LerpScale>();
-            c.coinsBar.addCoinsButton = Btn("AddCoins", coins, 200, 0, c, nameof(PostcardController.OpenWatchAdGetCoinsPopUp));
+            c.coinsBar = Coins(ui, -300, 430);
+            c.coinsBar.addCoinsButton = Btn("AddCoins", c.coinsBar.transform, 200, 0, c, nameof(PostcardController.OpenWatchAdGetCoinsPopUp));
             c.prefabCoin = Host.MakePrefab(Rect("Coin", null, 0, 0, 60, 60, typeof(Image), typeof(Coin)).gameObject);
 
             c.inputBlock = Rect("InputBlock", ui, 0, 0, 1920, 1080, typeof(Image)).GetComponent<Image>();
