@@ -38,6 +38,9 @@ namespace Player.Scenes
             Ui(world, camera);
             Templates(world);
             PetObjects(world);
+            Toys(world);
+            MoreToys(world);
+            Machines(world);
             world.gameParent = Make("GameParent", null).transform; // after the UI: the milk bottle starts before a restored newborn shows it
             world.timersEggHatch = new float[] { 60f, 1800f, 3600f, 7200f, 10800f, 14400f };
             world.coinsAfterSleep = new[] { 1, 2, 3, 4, 5, 6 };
@@ -46,6 +49,15 @@ namespace Player.Scenes
             world.eggPositions[18] = -8f;
             world.animationCurves = new[] { AnimationCurve.Linear(0f, 0f, 1f, 1f) };
         }
+
+        /// <summary>Toys J23–J31 (ball, owl, toy box, ball pit, cannon, ferris wheel, microphone, plane, rocking horse) on room items.</summary>
+        static partial void Toys(World world);
+
+        /// <summary>Toys J32–J40 (seesaw, skate, slide, swing, trampoline, treadmill, tunnel, xylophone, drums, speaker) on room items.</summary>
+        static partial void MoreToys(World world);
+
+        /// <summary>The matching machine's scheme, the star quest and the portal (J41–J43).</summary>
+        static partial void Machines(World world);
 
         /// <summary>Floor, walls, trophies shelf, room items, paintings and the clothes rack.</summary>
         static void Room(World world)
@@ -74,7 +86,7 @@ namespace Player.Scenes
             world.trophies = trophies;
 
             var items = Make("ItemsDisplay", null, typeof(ItemsDisplay)).GetComponent<ItemsDisplay>();
-            items.gameObjects = new GameObject[6];
+            items.gameObjects = new GameObject[World.toyCount + 1];
             for (int i = 0; i < items.gameObjects.Length; i++)
             {
                 var item = Make("Item" + i, items.transform);
