@@ -50,10 +50,16 @@ namespace Player.Scenes
             world.animationCurves = new[] { AnimationCurve.Linear(0f, 0f, 1f, 1f) };
         }
 
-        /// <summary>Toys J23–J31 (ball, owl, toy box, ball pit, cannon, ferris wheel, microphone, plane, rocking horse) on room items.</summary>
+        /// <summary>
+        /// Toys J23–J31 on room items (child 0 of an item stays its GiftSpot): Item0 ball, Item1 owl plush, Item3 toy box,
+        /// Item4 ball pit, Item5 cannon, Item6 ferris wheel, Item7 microphone, Item8 plane, Item9 rocking horse.
+        /// </summary>
         static partial void Toys(World world);
 
-        /// <summary>Toys J32–J40 (seesaw, skate, slide, swing, trampoline, treadmill, tunnel, xylophone, drums, speaker) on room items.</summary>
+        /// <summary>
+        /// Toys J32–J40 on room items: Item10 seesaw, Item11 skateboard, Item12 slide, Item13 swing, Item14 trampoline,
+        /// Item15 treadmill, Item16 tunnel, Item17 xylophone, Item18 drums, Item19 speaker. (Item2 holds the bed.)
+        /// </summary>
         static partial void MoreToys(World world);
 
         /// <summary>The matching machine's scheme, the star quest and the portal (J41–J43).</summary>
