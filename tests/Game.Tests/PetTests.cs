@@ -13,9 +13,9 @@ namespace Game.Tests
         /// <summary>A saved game of the given ints and strings (written as the Player saves them).</summary>
         static void Saved(PlayerRun run, string ints, string strings) => run.Prefs("\"gameLaunched\":1,\"tutorialMode\":1" + ints, strings);
 
-        static string Play(PlayerRun run, string commands)
+        static string Play(PlayerRun run, string commands, params (string Name, string Value)[] settings)
         {
-            string output = run.Run(commands);
+            string output = run.Run(commands, settings);
             Assert.DoesNotContain("Exception", output);
             return output;
         }
@@ -134,30 +134,37 @@ namespace Game.Tests
             Assert.False(File.Exists(hat));
         }
         [Fact]
-        public void J22_WonTrophiesStandOnTheShelfAndAnItemGiftShowsItsRoomItem()
+        public void J22_WonTrophiesStandOnTheShelfAndAnItemGiftShowsItsRoomItemAndExtendsTheRoom()
         {
             using var run = new PlayerRun();
             Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"trophieLevel\":3,\"animalId 0_first_time_appear\":1",
-                "\"PinkyHeartx\":\"2.00\",\"PinkyHeartz\":\"-1.00\",\"GiftList\":\"{\\\"list\\\":[{\\\"x\\\":-2.0,\\\"z\\\":-0.5,\\\"type\\\":1,\\\"coinAmount\\\":0,\\\"giftIndex\\\":3}]}\"");
+                "\"PinkyHeartx\":\"2.00\",\"PinkyHeartz\":\"-1.00\",\"GiftList\":\"{\\\"list\\\":[{\\\"x\\\":-2.0,\\\"z\\\":-0.5,\\\"type\\\":1,\\\"coinAmount\\\":0,\\\"giftIndex\\\":19}]}\"");
             string output = Play(run, Enter + "dump\ntap Gift(Clone)\nwait 3\ndump\nprefs");
             string before = output.Substring(0, output.IndexOf("> tap Gift", StringComparison.Ordinal));
             Assert.Contains("    Trophy2 []", before);
             Assert.DoesNotContain("Trophy3", before);
-            Assert.DoesNotContain("Item3", before);
-            Assert.Contains("  Item3 []", After(output, "dump"));
-            Assert.Contains("ItemUnlocked3 = 1", After(output, "prefs"));
+            Assert.DoesNotContain("Item19", before);
+            Assert.Contains("  Item19 []", After(output, "dump"));
+            Assert.Contains("ItemUnlocked19 = 1", After(output, "prefs"));
             Assert.Contains("GiftList = {\"list\":[]}", After(output, "prefs"));
+            // Relaunched without the gift, Item19 (x = 81) alone holds the room open: the right wall stands 5 units past it
+            // (16 with only the trophies) and NavRight takes the camera to the wall less half a screen.
+            string extended = Play(run, Enter + "drag NavRight NavRight 8\ndump RightWall\ndump Main Camera");
+            Assert.Contains("RightWall active=True tag=Bounds position=(86.00,", extended);
+            Assert.Contains("Main Camera active=True tag=MainCamera position=(78.11,", extended);
         }
         [Fact]
-        public void J19_TwoPetsThatMeetTalkThenWalkOn()
+        public void J19_TwoPetsThatMeetTalkWithEmojiBubblesThenWalkOn()
         {
             using var run = new PlayerRun();
             Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"StrawberryFluff\":3,\"StrawberryFluffNumber\":1,\"AnimalId\":2,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1,\"animalId 1_first_time_appear\":1",
                 "\"PinkyHeartx\":\"-1.5\",\"PinkyHeartz\":\"-1.00\",\"StrawberryFluffx\":\"1.5\",\"StrawberryFluffz\":\"-1.00\"");
-            string output = Play(run, "wait 3.3\ntap Play\nwait 1\ndrag 400 300 1500 300 1\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 1\ndump Spine\n", 60)));
-            int talk = output.IndexOf("tracks=[0:Idle, 1:Talk", StringComparison.Ordinal);
-            Assert.True(talk > 0, "no pet talked");
-            Assert.Contains("tracks=[0:WalkLeft, 1:Neutral", output.Substring(talk));
+            // Seed 1: the pets meet face to face about 24 s in and hold a long dialog, whose lines are emojis.
+            string output = Play(run, Enter + "wait 20\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 1\ndump Spine\ndump MindBubble\ndump Icon\n", 12)), ("PLAYER_SEED", "1"));
+            string[] seconds = output.Split("> wait 1\n");
+            int talk = Array.FindIndex(seconds, s => s.Contains("tracks=[0:IdleLeft, 1:Talk") && s.Contains("scale=(2.00, 2.00, 2.00)") && s.Contains("bubleType = Communicate") && s.Contains("sprite = Emoji"));
+            Assert.True(talk > 0, "no pet talked with an emoji bubble");
+            Assert.Contains("tracks=[0:WalkLeft, 1:Neutral", string.Concat(seconds[(talk + 1)..]));
         }
     }
 }
