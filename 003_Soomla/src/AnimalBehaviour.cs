@@ -362,7 +362,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
     {
         var result = true;
 
-        if (mindBubble.IsShowing() && state == AnimalState.PhysicsTakeOver && state == AnimalState.Talking)
+        if (mindBubble.IsShowing() && (state == AnimalState.PhysicsTakeOver || state == AnimalState.Talking))
         {
             result = false;
         }
