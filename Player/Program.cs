@@ -80,7 +80,7 @@ namespace Player
                 return new Vector2(x, float.Parse(a[i + 1], Inv));
             }
             next = i + 1;
-            GameObject go = GameObject.Find(a[i]) ?? throw new ArgumentException("no active object named " + a[i]);
+            GameObject go = Named(a[i]) ?? throw new ArgumentException("no active object named " + a[i]);
             if (go.transform is RectTransform rt)
             {
                 var corners = new Vector3[4];
@@ -89,6 +89,14 @@ namespace Player
             }
             Camera cam = Camera.main ?? throw new InvalidOperationException("no main camera");
             return cam.WorldToScreenPoint(go.transform.position);
+        }
+
+        /// <summary>The active object of that name; "NAME#N" the N-th of them in hierarchy order.</summary>
+        static GameObject Named(string name)
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int n)) return GameObject.Find(name);
+            return Object.FindObjectsOfType<GameObject>().Where(g => g.name == name.Substring(0, hash)).ElementAtOrDefault(n - 1);
         }
 
         static void Tap(Vector2 p)

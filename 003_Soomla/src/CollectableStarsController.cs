@@ -101,7 +101,7 @@ public class CollectableStarsController : MonoBehaviour
     private void ShowMapHint()
     {
         // Show hint for collecting star in map
-        var availableStarIndex = Random.Range(0, availableStars.Count - 1);
+        var availableStarIndex = Random.Range(0, availableStars.Count);
         var availableStarSpotIndex = availableStars[availableStarIndex];
         var starXPos = starSpots[availableStarSpotIndex].transform.position.x;
 

@@ -1,5 +1,4 @@
-// Scene 1 (Game): the templates World instantiates (egg, adult pet, gift, trash, coin, FX), the pets' Spine data and
-// the portal.
+// Scene 1 (Game): the templates World instantiates (egg, adult pet, gift, trash, coin, FX) and the pets' Spine data.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,36 +41,6 @@ namespace Player.Scenes
             world.prefabsTrash = new GameObject[7];
             for (int i = 0; i < world.prefabsTrash.Length; i++)
                 world.prefabsTrash[i] = Host.MakePrefab(Make(i == 3 ? "TrashCoin" : "Trash" + i, null, typeof(TrashBehaviour), typeof(CircleCollider2D), typeof(SpriteRenderer)));
-            Portal(world);
-            world.prefabMatchingMachine = MatchingMachine();
-        }
-
-        /// <summary>Matching machine template (its gift opens it): pods, timer, clouds, spine with slot "eggs", hint popup; and the scheme.</summary>
-        static GameObject MatchingMachine()
-        {
-            Make("MatchingScheme", null, typeof(MatchingScheme));
-            var go = Make("MatchingMachine", null, typeof(Machine), typeof(BoxCollider2D));
-            var m = go.GetComponent<Machine>();
-            var data = SpineData("Machine", new[] { "eggs" }, new[] { "idle", "idle-question-mark", "correct", "wrong", "processing" });
-            Attach(data, "eggs", PetSkins);
-            m.machineSpineObj = SpineObject("MachineSpine", go.transform, data);
-            Clips(m, data, ("machineIdle", "idle"), ("machineIdleQuestionMark", "idle-question-mark"), ("machineCorrect", "correct"), ("machineWrong", "wrong"), ("machineProcessing", "processing"));
-            m.timer = Timer(go.transform);
-            foreach (var (name, x) in new[] { ("pod1_snap", -1f), ("pod2_snap", 1f) })
-            {
-                var pod = Make(name, go.transform, typeof(BoxCollider2D));
-                pod.tag = "MachinePod";
-                pod.transform.localPosition = new Vector3(x, 1f, 0f);
-                if (x < 0) m.pod1Snap = pod.transform; else m.pod2Snap = pod.transform;
-            }
-            m.transformClouds = Make("Clouds", go.transform).transform;
-            m.matchingHint = Make("MatchingHint", go.transform, typeof(PopupMatchingHint)).GetComponent<PopupMatchingHint>();
-            var hint = Make("HintObject", m.matchingHint.transform, typeof(MatchingHintObject)).GetComponent<MatchingHintObject>();
-            hint.animal1 = Make("Animal1", hint.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            hint.animal2 = Make("Animal2", hint.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            hint.result = Make("Result", hint.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            m.matchingHint.hintObject = hint;
-            return Host.MakePrefab(go);
         }
 
         /// <summary>A list's clip fields (AnimationReferenceAsset) and their animation names (the field name without "Ref").</summary>
@@ -212,62 +181,5 @@ namespace Player.Scenes
         }
 
         static GameObject Fx(string name) => Host.MakePrefab(Make(name, null, typeof(ParticleSystem)));
-
-        /// <summary>The portal (opened by its gift), with its star quest controller inactive and the portal data.</summary>
-        static void Portal(World world)
-        {
-            var data = ScriptableObject.CreateInstance<PortalData>();
-            data.name = "PortalData";
-            Set(data, "unlockAfterAnimals", new List<AnimalTypes> { AnimalTypes.PinkyHeart });
-            Set(data, "unlockAfterAnimalLifeType", AnimalLifeTypes.Adult);
-            Set(data, "spawnEgg", AnimalTypes.SkyDancer);
-            Set(data, "timesInitialPortalCooldown", 3);
-            Set(data, "initialPortalCooldownTime", 300);
-            Set(data, "portalCooldownTime", 3600);
-            Set(data, "unlockAfterAnimalsCount", 2);
-            Set(data, "initialPortalJumperDifficultyLevel", 1);
-            Set(data, "initialPortalJumperStarDifficultyLevel", 3);
-            Set(data, "jumperDifficultyIncreasePerWin", 1);
-            Set(data, "jumperDifficultyDecreasePerLose", 1);
-            Set(data, "spawnStarInBasketballLevel", 3);
-            Set(data, "spawnEggInPictureIndexes", new List<int> { 2 });
-
-            var root = Make("Portal", null, typeof(PortalController), typeof(ScaleByZ));
-            root.transform.position = new Vector3(-24f, 0f, 2f);
-            var p = root.GetComponent<PortalController>();
-            var manager = (PopupsManager)typeof(World).GetField("popupsManager", Flags).GetValue(world);
-            Set(p, "popupsManager", manager);
-            Set(p, "portalData", data);
-            Set(p, "scaler", root.GetComponent<ScaleByZ>());
-            var stars = Make("StarsController", null, typeof(CollectableStarsController)).GetComponent<CollectableStarsController>();
-            Set(stars, "starSpots", Enumerable.Range(0, 5).Select(i => { var s = Make("StarSpot" + i, stars.transform); s.transform.position = new Vector3(-30f + i * 12f, 1f, 1f); return s; }).ToList());
-            Set(stars, "mainCamera", world.gameCamera);
-            Set(stars, "portalData", data);
-            Set(stars, "popupManager", manager);
-            Set(stars, "cameraMovement", world.camMovement);
-            stars.gameObject.SetActive(false);
-            Set(p, "starsController", stars);
-            var portal = Make("PortalGate", root.transform, typeof(BoxCollider2D));
-            portal.SetActive(false);
-            Set(p, "portal", portal);
-            Set(p, "timer", Timer(portal.transform));
-            foreach (string f in new[] { "portalShadow", "portalGlow", "gates", "bulbs", "monitor", "adButton" })
-                Set(p, f, Make(f, portal.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
-            foreach (string f in new[] { "doorLeft", "doorRight", "fill", "insideFillBack" })
-                Set(p, f, Make(f, portal.transform).transform);
-            Set(p, "particles", Make("particles", portal.transform, typeof(ParticleSystem)));
-            Set(p, "gate", Make("gate", portal.transform));
-            foreach (string f in new[] { "openGates", "closedGates", "eggImage", "coinImage", "happyFace", "sadFace", "starImage" })
-                Set(p, f, Art(f));
-            Set(p, "doorOpenX", 1f);
-            Set(p, "openYMinMax", new Vector2(0.2f, 0.4f));
-            Set(p, "floatTime", 2f);
-            Set(p, "openTime", 1f);
-            Set(p, "closeTime", 1f);
-            foreach (string f in new[] { "eggImageScale", "coinImageScale", "starImageScale", "watchAdImageScale" })
-                Set(p, f, 1f);
-            Set(p, "popupTime", Rect("PortalTime", manager.GetPopup(global::Popups.Portal).transform, 0, 200, 300, 80, typeof(TextMeshPro)).GetComponent<TextMeshPro>());
-            Set(world, "portalController", p);
-        }
     }
 }
