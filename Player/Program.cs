@@ -145,7 +145,7 @@ namespace Player
 
         static string DumpObject(string name)
         {
-            GameObject go = GameObject.Find(name) ?? Object.FindObjectsOfType<GameObject>(true).FirstOrDefault(g => g.name == name);
+            GameObject go = Named(name) ?? Object.FindObjectsOfType<GameObject>(true).FirstOrDefault(g => g.name == name);
             if (go == null) return "no object named " + name + "\n";
             var w = new StringWriter();
             Transform t = go.transform;
