@@ -68,12 +68,15 @@ namespace Game.Tests
             foreach (string shown in new[] { "StarHintsPopup [Image, StarHintsPopupController]", "MiniGameHints [Image, Button]", "MapHints [Image, Button]", "JumperStar [Image]", "DrawingStar [Image]" })
                 Assert.Contains(shown, hints);
 
-            // The last two map stars, the mini-game stars collected: the map hint moves the camera to one, taps take both, the egg appears.
+            // The last two map stars, the mini-game stars collected: map hints move the camera to either star (the last one too),
+            // taps take both, the egg appears.
             using var last = new PlayerRun();
             Adults(last, "MintDrop", "3.00", ",\"Portal\":3,\"SpawnedPortalLockedEgg\":1,\"CollectedJumperPortalStar\":1,\"CollectedBasketballPortalStar\":1",
                    ",\"AvailableStars\":\"[1,4]\",\"AvailableDrawingStars\":\"[]\"");
-            string found = Play(last, Enter + "tap StarsBar\nwait 0.5\ntap MapHints\nwait 2.5\ndump Main Camera\ntap Star(Clone)\nwait 1.5\ntap Star(Clone)\nwait 3\ndump\nprefs");
-            Assert.Matches(@"Main Camera active=True tag=MainCamera position=\((-18|1[5-8])\.\d\d,", After(found, "dump Main Camera"));
+            string hint = string.Concat(Enumerable.Repeat("tap StarsBar\nwait 0.5\ntap MapHints\nwait 2.5\ndump Main Camera\n", 3));
+            string found = Play(last, Enter + hint + "tap Star(Clone)\nwait 1.5\ntap Star(Clone)\nwait 3\ndump\nprefs");
+            foreach (string x in new[] { "-18.00", "18.00" })
+                Assert.Contains("Main Camera active=True tag=MainCamera position=(" + x + ", 2.50", found);
             string egg = After(found, "wait 3");
             Assert.DoesNotContain("Star(Clone)", egg);
             Assert.DoesNotContain("LockedEgg(Clone)", egg);
