@@ -20,7 +20,7 @@ namespace Game.Tests
                 "\"Float\":{},\"String\":{\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"" + strings + "}}");
 
         /// <summary>Runs the Player; no script may throw on the way.</summary>
-        static string Play(PlayerRun run, string commands, params (string, string)[] settings)
+        internal static string Play(PlayerRun run, string commands, params (string, string)[] settings)
         {
             string output = run.Run(commands, settings);
             Assert.DoesNotContain("Exception", output);

@@ -16,13 +16,6 @@ namespace Game.Tests
                          $"\"animalId 0_first_time_appear\":1,\"{other}\":3,\"{other}Number\":1,\"animalId 1_first_time_appear\":1" + ints,
                          $"\"PinkyHeartx\":\"{x}\",\"PinkyHeartz\":\"-1.00\",\"{other}x\":\"5.00\",\"{other}z\":\"-1.00\"" + strings);
 
-        static string Play(PlayerRun run, string commands)
-        {
-            string output = run.Run(commands);
-            Assert.DoesNotContain("Exception", output);
-            return output;
-        }
-
         [Fact]
         public void J41_TwoAdultsInThePodsMakeTheRecipesEggThroughARelaunchAndAreWrongOnceItExists()
         {
