@@ -96,7 +96,8 @@ namespace Player
         {
             int hash = name.LastIndexOf('#');
             if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int n)) return GameObject.Find(name);
-            return Object.FindObjectsOfType<GameObject>().Where(g => g.name == name.Substring(0, hash)).ElementAtOrDefault(n - 1);
+            string bare = name.Substring(0, hash);
+            return Object.FindObjectsOfType<GameObject>().Where(g => g.name == bare).ElementAtOrDefault(n - 1);
         }
 
         static void Tap(Vector2 p)

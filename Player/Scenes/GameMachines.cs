@@ -159,11 +159,12 @@ namespace Player.Scenes
             Set(stars, "popupManager", manager);
             Set(stars, "cameraMovement", world.camMovement);
 
-            var star = Make("Star", null, typeof(CollectableStar), typeof(CircleCollider2D));
-            Set(star.GetComponent<CollectableStar>(), "fxPrefab", Fx("StarFX"));
-            Set(star.GetComponent<CollectableStar>(), "glow", Make("Glow", star.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
-            Set(star.GetComponent<CollectableStar>(), "trail", Make("Trail", star.transform, typeof(TrailRenderer)).GetComponent<TrailRenderer>());
-            Set(stars, "starPrefab", Host.MakePrefab(star).GetComponent<CollectableStar>());
+            var star = Make("Star", null, typeof(CollectableStar), typeof(CircleCollider2D)).GetComponent<CollectableStar>();
+            Set(star, "fxPrefab", Fx("StarFX"));
+            Set(star, "glow", Make("Glow", star.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            Set(star, "trail", Make("Trail", star.transform, typeof(TrailRenderer)).GetComponent<TrailRenderer>());
+            Host.MakePrefab(star.gameObject);
+            Set(stars, "starPrefab", star);
 
             var egg = Make("LockedEgg", null, typeof(LockedEggController), typeof(CircleCollider2D));
             var locked = egg.GetComponent<LockedEggController>();
@@ -175,7 +176,8 @@ namespace Player.Scenes
                 fx.SetActive(false);
                 Set(locked, f, fx);
             }
-            Set(stars, "lockedEggPrefab", Host.MakePrefab(egg).GetComponent<LockedEggController>());
+            Host.MakePrefab(egg);
+            Set(stars, "lockedEggPrefab", locked);
 
             var bar = Rect("StarsBar", world.uiNoDecorate.transform, -150, 430, 200, 100, typeof(Image), typeof(Button), typeof(StarsBar));
             var starsBar = bar.GetComponent<StarsBar>();
