@@ -131,9 +131,10 @@ namespace Player
             foreach (Transform c in t) DumpTree(c, depth + 1, w);
         }
 
-        /// <summary>The text a UI component shows, if it has one.</summary>
+        /// <summary>The text a UI component shows, if it has one; the clip an AudioSource sounds.</summary>
         static string Text(Component c)
-            => c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance)?.GetValue(c) is string s ? " \"" + s + "\"" : "";
+            => c is AudioSource a ? (a.sounding != null ? " \"" + a.sounding.name + "\"" : "")
+             : c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance)?.GetValue(c) is string s ? " \"" + s + "\"" : "";
 
         static string DumpObject(string name)
         {
@@ -141,7 +142,7 @@ namespace Player
             if (go == null) return "no object named " + name + "\n";
             var w = new StringWriter();
             Transform t = go.transform;
-            w.WriteLine(go.name + " active=" + go.activeInHierarchy + " tag=" + go.tag + " position=" + t.position + " scale=" + t.localScale);
+            w.WriteLine(go.name + " active=" + go.activeInHierarchy + " tag=" + go.tag + " position=" + t.position + " scale=" + t.localScale + " rotation=" + t.eulerAngles);
             foreach (Component c in go.GetComponents<Component>().Where(c => !(c is Transform)))
             {
                 w.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : ""));

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Animator driven by states a scene builder defines (length, loop,
-// next state, transitions on parameters, events sent with SendMessage), AnimatorStateInfo and AnimationClip.
+// next state, transitions on parameters, events sent with SendMessage, a child moved along a line), AnimatorStateInfo and
+// AnimationClip.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +23,9 @@ namespace UnityEngine
         public string next;
         public List<AnimatorEvent> events;
         public List<AnimatorTransition> transitions;
+        /// <summary>A clip's position curve, plainly: the child at this path (from the Animator) moves linearly from moveFrom to moveTo (local positions) over the state.</summary>
+        public string movePath;
+        public Vector3 moveFrom, moveTo;
     }
 
     /// <summary>An animation event: at time (seconds into the state) the function is sent to the Animator's object.</summary>
@@ -151,6 +155,8 @@ namespace UnityEngine
             float from = m_Fresh ? -1e-6f : m_Time, to = m_Time + Time.deltaTime * speed;
             m_Fresh = false;
             m_Time = to;
+            Transform moved = string.IsNullOrEmpty(state.movePath) ? null : transform.Find(state.movePath);
+            if (moved != null) moved.localPosition = Vector3.Lerp(state.moveFrom, state.moveTo, Mathf.Clamp01(to / length));
             foreach (AnimatorEvent e in state.events ?? new List<AnimatorEvent>())
             {
                 if (string.IsNullOrEmpty(e.function)) continue;

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine, 2D physics): plain 2D rigidbodies, circle/box/polygon/edge colliders,
-// contacts with push-out and bounce, trigger/collision messages and the point, box, circle and ray queries.
+// Stand-in for the Unity engine (UnityEngine, 2D physics): plain 2D rigidbodies, a world-pinned hinge, circle/box/polygon/edge
+// colliders, contacts with push-out and bounce, trigger/collision messages and the point, box, circle and ray queries.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,7 +64,10 @@ namespace UnityEngine
         internal float InverseMass => isKinematic ? 0f : 1f / (mass > 0f ? mass : 1f);
 
         /// <summary>Plain inertia: a disc as wide as the attached colliders, moved to the centre of mass.</summary>
-        float Inertia()
+        float Inertia() => Inertia(m_CenterOfMass.sqrMagnitude);
+
+        /// <summary>The disc's inertia about an axis at the given squared distance from the centre of mass.</summary>
+        float Inertia(float offsetSq)
         {
             float r = 0f;
             foreach (Collider2D c in GetComponentsInChildren<Collider2D>())
@@ -73,7 +76,7 @@ namespace UnityEngine
                 if (s.valid && c.attachedRigidbody == this) r = Mathf.Max(r, ((s.max - s.min) * 0.5f).magnitude);
             }
             if (r <= 0f) r = 0.5f;
-            return (mass > 0f ? mass : 1f) * (0.5f * r * r + m_CenterOfMass.sqrMagnitude);
+            return (mass > 0f ? mass : 1f) * (0.5f * r * r + offsetSq);
         }
 
         internal void Integrate(float dt)
@@ -82,6 +85,12 @@ namespace UnityEngine
             float torque = m_Torque, angular = m_AngularImpulse;
             m_Force = m_Impulse = Vector2.zero;
             m_Torque = m_AngularImpulse = 0f;
+            HingeJoint2D hinge = isKinematic ? null : GetComponent<HingeJoint2D>();
+            if (hinge != null && hinge.enabled)
+            {
+                Swing(hinge, dt, force, impulse, torque, angular);
+                return;
+            }
             if (!isKinematic)
             {
                 m_Velocity += (force * dt + impulse) * InverseMass + Physics2D.gravity * (gravityScale * dt);
@@ -91,6 +100,40 @@ namespace UnityEngine
             }
             if (m_Velocity.sqrMagnitude > 0f) transform.position += (Vector3)(m_Velocity * dt);
             if (m_AngularVelocity != 0f) transform.rotation = Quaternion.AngleAxis(m_AngularVelocity * dt, Vector3.forward) * transform.rotation;
+        }
+
+        /// <summary>Pinned by a hinge: forces, impulses and gravity at the centre of mass only turn the body around the pin.</summary>
+        void Swing(HingeJoint2D hinge, float dt, Vector2 force, Vector2 impulse, float torque, float angular)
+        {
+            Vector2 pin = hinge.Pin();
+            Vector2 r = (Vector2)transform.TransformPoint(m_CenterOfMass) - pin;
+            force += Physics2D.gravity * (gravityScale * (mass > 0f ? mass : 1f));
+            torque += r.x * force.y - r.y * force.x;
+            angular += r.x * impulse.y - r.y * impulse.x;
+            m_AngularVelocity += (torque * dt + angular) / Inertia(r.sqrMagnitude) * Mathf.Rad2Deg;
+            m_AngularVelocity *= 1f / (1f + angularDrag * dt);
+            m_Velocity = new Vector2(-r.y, r.x) * (m_AngularVelocity * Mathf.Deg2Rad);
+            Quaternion turn = Quaternion.AngleAxis(m_AngularVelocity * dt, Vector3.forward);
+            transform.position = (Vector3)pin + turn * (transform.position - (Vector3)pin);
+            transform.rotation = turn * transform.rotation;
+        }
+    }
+
+    /// <summary>Pins a body's anchor to a fixed point of the world (a connected body is kept as a reference only).</summary>
+    public class HingeJoint2D : Behaviour
+    {
+        public Rigidbody2D connectedBody;
+        public Vector2 anchor;
+        public Vector2 connectedAnchor;
+        public bool autoConfigureConnectedAnchor = true;
+        bool m_Configured;
+
+        /// <summary>The world pin: the anchor's place at the first step when auto-configured, else connectedAnchor.</summary>
+        internal Vector2 Pin()
+        {
+            if (autoConfigureConnectedAnchor && !m_Configured) connectedAnchor = transform.TransformPoint(anchor);
+            m_Configured = true;
+            return connectedAnchor;
         }
     }
 
