@@ -130,12 +130,17 @@ public class ToyTreadmill : ToyBase{
         SoundController.instance.PlaySound(Sounds.TreadmillBreakdown, 1f, true, transform.position.x, 0.0f);
         SoundController.instance.StopLoopSound(Sounds.TreadmillRun);
 
+		AnimalBehaviour flung = animal;
+		flung.coolDownTimer.StartTimer(gameObject, coolDownTime);
 		StartCoroutine(DelayAction(0.6f, () => {
-			animal.ResetTrack(animal.animList.TrackEmotion);
-			animal.DisableRotation();
-			animal.transform.rotation = Quaternion.identity;
-			animal.SetState(AnimalState.Dizzy);
+			flung.ResetTrack(flung.animList.TrackEmotion);
+			flung.DisableRotation();
+			flung.transform.rotation = Quaternion.identity;
+			flung.SetState(AnimalState.Dizzy);
+			Physics.IgnoreCollision(flung.sphereCollider, toyCollider, false);
 		}));
+		animalGameObject = null;
+		animal = null;
     }
 
 		IEnumerator DelayAction(float timer, Action action){

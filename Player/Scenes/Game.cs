@@ -69,7 +69,7 @@ namespace Player.Scenes
         static void Room(World world)
         {
             var room = Make("Foreground", null, typeof(Foreground)).GetComponent<Foreground>();
-            room.sceneLength = 8f;
+            room.sceneLength = 14f; // the floor spans the room up to the last item (x 81) and its margin
             room.bottomCollider = Make("Floor", room.transform, typeof(BoxCollider));
             room.bottomCollider.tag = "Bottom";
             room.bottomCollider.layer = 8;
