@@ -142,7 +142,7 @@ public class ToyTunnel : ToyBase
         if (animal != null)
         {
             animal.SetState(AnimalState.Walking);
-            animal.coolDownTimer.StartTimer(gameObject);
+            animal.coolDownTimer.StartTimer(gameObject, coolDownTime);
         }
 
         // Gives the animal back its collider, gravity and non-kinematic physics before the

@@ -30,8 +30,8 @@ public class ToyXylophone : ToyBase
     {
         if (animal.hatMaterial != null)
         {
-            hat.GetComponentInChildren<MeshRenderer>().sharedMaterial = animal.hatMaterial;
             hat.SetActive(true);
+            hat.GetComponentInChildren<MeshRenderer>().sharedMaterial = animal.hatMaterial;
         }
         else
         {

@@ -256,6 +256,7 @@ namespace Player.Scenes
             f.myCollider = fake.GetComponent<BoxCollider2D>();
             ((BoxCollider2D)f.myCollider).size = new Vector2(1f, 0.8f);
             f.toy = toy;
+            toy.fakeAnimal = f;
             var data = SpineData(name + "FakePet", new[] { "hat" }, new[] { "PawLeft", "PawCenter", "PawRight", "Idle" });
             f.spineObj = SpineObject(name + "FakeSpine", fake.transform, data);
             f.animsRef = new[] { Clip(data, "PawLeft"), Clip(data, "PawCenter"), Clip(data, "PawRight") };
