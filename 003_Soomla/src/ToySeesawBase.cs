@@ -10,7 +10,7 @@ public class ToySeesawBase : ToyBase {
     public Collider2D colidableColl;
     
     public override void EquipedUpdate(){
-				if (seesaw.side == side)
+				if (seesaw.side == side && System.Array.TrueForAll(seesaw.seats, s => s.state == ToyState.Equipped))
 					return;
 
         equipedTimer += Time.deltaTime;
