@@ -131,9 +131,10 @@ namespace Player
             foreach (Transform c in t) DumpTree(c, depth + 1, w);
         }
 
-        /// <summary>The text a UI component shows, if it has one.</summary>
+        /// <summary>The text a UI component shows, if it has one, or the clip an AudioSource is playing.</summary>
         static string Text(Component c)
-            => c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance)?.GetValue(c) is string s ? " \"" + s + "\"" : "";
+            => c is AudioSource a ? (a.isPlaying && a.clip != null ? " \"" + a.clip.name + "\"" : "")
+             : c.GetType().GetProperty("text", BindingFlags.Public | BindingFlags.Instance)?.GetValue(c) is string s ? " \"" + s + "\"" : "";
 
         static string DumpObject(string name)
         {
