@@ -153,11 +153,11 @@ namespace Player
             return w.ToString();
         }
 
-        /// <summary>A built skeleton's data, skin, playing tracks and shown attachments.</summary>
+        /// <summary>A built skeleton's data, skin, playing tracks, shown attachments and facing (scaleX -1: turned right).</summary>
         static string Skeleton(Spine.Unity.SkeletonAnimation s)
             => "skeleton = " + s.Skeleton.Data.Name + " skin=" + s.Skeleton.Skin + " tracks=[" +
                string.Join(", ", Enumerable.Range(0, 16).Select(s.AnimationState.GetCurrent).Where(e => e != null).Select(e => e.TrackIndex + ":" + e.Animation.Name)) +
-               "] attachments=[" + string.Join(", ", s.Skeleton.Slots.Where(x => x.Attachment != null).Select(x => x.Data.Name + ":" + x.Attachment.Name)) + "]";
+               "] attachments=[" + string.Join(", ", s.Skeleton.Slots.Where(x => x.Attachment != null).Select(x => x.Data.Name + ":" + x.Attachment.Name)) + "] scaleX=" + s.Skeleton.ScaleX.ToString(Inv);
 
         static string Mixer(UnityEngine.Audio.AudioMixer m, string name) => m.GetFloat(name, out float v) ? " " + name + "=" + v.ToString(Inv) : "";
 

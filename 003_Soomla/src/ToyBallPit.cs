@@ -104,7 +104,7 @@ public class ToyBallPit : ToyBase
                 jumpDelay = 0.5f;
                 midair = false;
                 JumpEnded();
-                animal.animController.PlayAnimation(animal.animList.WalkLeft, true, walkDir > 0 ? Direction.Left : Direction.Right);
+                animal.animController.PlayAnimation(animal.animList.WalkLeft, true, walkDir > 0 ? Direction.Right : Direction.Left);
                 animal.skeletonAnimation.timeScale = 1;
                 isLowJump = false;
             }
@@ -126,7 +126,7 @@ public class ToyBallPit : ToyBase
         }
         else {
             if (!hadAnimal) {
-                animal.animController.PlayAnimation(animal.animList.WalkLeft, true, walkDir > 0 ? Direction.Left : Direction.Right);
+                animal.animController.PlayAnimation(animal.animList.WalkLeft, true, walkDir > 0 ? Direction.Right : Direction.Left);
                 animal.skeletonAnimation.timeScale = 1;
                 lowJumpDelay = Random.Range(1f, 3f);
             }
