@@ -274,7 +274,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 		if (this.animal != null)
 		{
 			this.animal.SetState(AnimalState.Walking);
-			this.animal.coolDownTimer.StartTimer(base.gameObject, float.NaN);
+			this.animal.coolDownTimer.StartTimer(base.gameObject, this.coolDownTime);
 		}
 		this.animalGameObject.GetComponent<SphereCollider>().enabled = true;
 		this.animalGameObject.GetComponent<Rigidbody>().useGravity = true;
@@ -368,7 +368,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 		{
 			return;
 		}
-		if (component.coolDownTimer.timerObject == this && component.coolDownTimer.time > 0f)
+		if (component.coolDownTimer.timerObject == base.gameObject && component.coolDownTimer.time > 0f)
 		{
 			return;
 		}

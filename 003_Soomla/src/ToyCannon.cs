@@ -25,7 +25,7 @@ public class ToyCannon : ToyBase
 		this.animalGameObject.transform.SetParent(World.instance.gameParent, true);
 		this.animalGameObject.transform.eulerAngles = new Vector3(0f, 0f, 0f);
 		this.animal.SetState(AnimalState.MidAir);
-		this.animal.coolDownTimer.StartTimer(base.gameObject, float.NaN);
+		this.animal.coolDownTimer.StartTimer(base.gameObject, this.coolDownTime);
 		this.animalGameObject.GetComponent<SphereCollider>().enabled = true;
 		Rigidbody component = this.animalGameObject.GetComponent<Rigidbody>();
 		component.useGravity = true;
