@@ -24,24 +24,26 @@ namespace Player.Scenes
         }
 
         /// <summary>
-        /// A ridden toy: its script (and the extra components) on one object with the 2D collider pets are dropped on and
-        /// tapped (Collideable, hover feedback that scales it), the 3D trigger pets walk into below it, and the seat "Snap".
+        /// A ridden toy: its script (and the extra components) with the 3D trigger pets walk into below it, its "Body" with
+        /// the 2D collider pets are dropped on and taps reach (Collideable, hover feedback that scales the body), and the
+        /// seat "Snap".
         /// </summary>
         static T RiddenToy<T>(Transform parent, string name, ToyType type, Vector3 position, Vector2 size, Vector3 snap, params Type[] extra) where T : ToyBase
         {
-            var go = Make(name, parent, new[] { typeof(T), typeof(BoxCollider2D), typeof(Collideable), typeof(HoverFeedback), typeof(ScaleByZ), typeof(BoxCollider) }.Concat(extra).ToArray());
+            var go = Make(name, parent, new[] { typeof(T), typeof(BoxCollider) }.Concat(extra).ToArray());
             go.transform.localPosition = position;
             var toy = go.GetComponent<T>();
-            var col = go.GetComponent<BoxCollider2D>();
-            col.size = size;
-            go.GetComponent<Collideable>().toy = toy;
-            go.GetComponent<Collideable>().myCollider = col;
-            toy.hoverFeedback = go.GetComponent<HoverFeedback>();
-            toy.hoverFeedback.scaleByZ = go.GetComponent<ScaleByZ>();
             var trigger = go.GetComponent<BoxCollider>();
             trigger.isTrigger = true;
             trigger.center = new Vector3(0f, -size.y * 0.5f, 0f);
             trigger.size = new Vector3(size.x, 1f, 3f);
+            var body = Make("Body", go.transform, typeof(BoxCollider2D), typeof(Collideable), typeof(HoverFeedback), typeof(ScaleByZ));
+            var col = body.GetComponent<BoxCollider2D>();
+            col.size = size;
+            body.GetComponent<Collideable>().toy = toy;
+            body.GetComponent<Collideable>().myCollider = col;
+            toy.hoverFeedback = body.GetComponent<HoverFeedback>();
+            toy.hoverFeedback.scaleByZ = body.GetComponent<ScaleByZ>();
             toy.toySnapPosition = Make("Snap", go.transform).transform;
             toy.toySnapPosition.localPosition = snap;
             toy.toy_type = type;
@@ -121,7 +123,7 @@ namespace Player.Scenes
             foreach (float x in new[] { -2f, 2f })
             {
                 var seat = RiddenToy<FerrisWheelSeatBase>(rotating, "FerrisSeat" + seats.Count, ToyType.FerrisWheel, new Vector3(x, 0f, -0.5f), new Vector2(1.2f, 1.2f), new Vector3(0f, 0.2f, -0.2f));
-                Set(seat, "collideableCol", seat.GetComponent<BoxCollider2D>());
+                Set(seat, "collideableCol", seat.hoverFeedback.GetComponent<BoxCollider2D>());
                 Set(seat, "ferrisWheel", wheel);
                 seats.Add(seat);
             }
