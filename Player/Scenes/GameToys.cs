@@ -174,11 +174,11 @@ namespace Player.Scenes
             var ends = tip.GetComponent<CollisionBase>();
             ends.checkOnlySelected = true;
             ends.detectionType = DetectionType.Enter;
-            ends.colliders = new[] { -0.5f, 0.5f }.Select(x =>
+            ends.colliders = new[] { -0.65f, 0.65f }.Select(x =>
             {
                 var end = Make(x < 0 ? "left" : "right", horse.transform, typeof(BoxCollider2D));
                 end.transform.localPosition = new Vector3(x, -1f, 0f);
-                end.GetComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.5f);
+                end.GetComponent<BoxCollider2D>().size = new Vector2(0.7f, 0.5f);
                 end.GetComponent<BoxCollider2D>().isTrigger = true;
                 return end.GetComponent<Collider2D>();
             }).ToArray();
