@@ -72,9 +72,10 @@ namespace Player.Scenes
             var box = go.GetComponent<ToyBox>();
             box.rb = go.GetComponent<Rigidbody>();
             box.toyBoxCollider = go.GetComponent<BoxCollider>();
+            ((BoxCollider)box.toyBoxCollider).center = new Vector3(0f, 0.5f, 0f); // its pivot at the bottom: it drops off onto the floor
             box.jumpHeight = 1f;
             box.smoothTime = 0.1f;
-            box.offset = new Vector3(0f, 1f, 0f);
+            box.offset = new Vector3(0f, 0.5f, 0f);
             var list = go.GetComponent<AnimationListToyBox>();
             var data = SpineData("ToyBox", null, new[] { "Idle", "OnAnimal" });
             list.skeleton = SpineObject("ToyBoxSpine", go.transform, data);
