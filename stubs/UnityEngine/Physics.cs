@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    using Contact = ContactPairs<Collider, Vector3>.Contact;
+
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
     [Flags]
@@ -330,14 +332,15 @@ namespace UnityEngine
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-        static readonly HashSet<(int, int)> s_Ignored = new HashSet<(int, int)>();
-        static Dictionary<(int, int), Contact> s_Pairs = new Dictionary<(int, int), Contact>();
+        /// <summary>Exit for a gone pair only while both colliders are still live.</summary>
+        static readonly ContactPairs<Collider, Vector3> s_Pairs = new ContactPairs<Collider, Vector3>("", c => c.attachedRigidbody, c => c.Live,
+            (c, toA) => new Collision(toA ? c.b : c.a, toA ? c.velB - c.velA : c.velA - c.velB, new[] { new ContactPoint(c.point, toA ? c.normal : -c.normal) }));
 
         static Physics()
         {
             Host.FixedStep += Step;
             Host.BeforeUpdate += MousePick;
-            Host.Resetting += () => { s_Ignored.Clear(); s_Pairs.Clear(); gravity = new Vector3(0f, -9.81f, 0f); };
+            Host.Resetting += () => gravity = new Vector3(0f, -9.81f, 0f);
         }
 
         /// <summary>Touching this runs the static constructor, which hooks the step into the player loop.</summary>
@@ -360,19 +363,6 @@ namespace UnityEngine
                 s.box.center += d;
                 return s;
             }
-        }
-
-        sealed class Contact
-        {
-            public Collider a, b;
-            public bool trigger;
-            public Vector3 normal, point, velA, velB;
-        }
-
-        static (int, int) Key(Collider a, Collider b)
-        {
-            int x = a.GetInstanceID(), y = b.GetInstanceID();
-            return x < y ? (x, y) : (y, x);
         }
 
         static bool InMask(Component c, int layerMask) => ((1 << c.gameObject.layer) & layerMask) != 0;
@@ -448,7 +438,6 @@ namespace UnityEngine
             int withBody = bodies.Count(b => b != null);
             var shapes = withBody == 0 ? new Shape[0] : cols.Select(c => c.Shape()).ToArray();
 
-            var now = new Dictionary<(int, int), Contact>();
             for (int i = 0; i < withBody; i++)
                 for (int j = i + 1; j < cols.Length; j++)
                 {
@@ -459,17 +448,12 @@ namespace UnityEngine
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynA = ra != null && ra.Dynamic, dynB = rb != null && rb.Dynamic;
                     if (!trigger && !dynA && !dynB) continue;
-                    if (s_Ignored.Contains(Key(a, b))) continue;
+                    if (s_Pairs.Ignored(a, b)) continue;
                     if (!Touch(shapes[i], shapes[j], ContactOffset, out Vector3 n, out float depth, out Vector3 point)) continue;
-                    var c = new Contact
-                    {
-                        a = a, b = b, trigger = trigger, normal = n, point = point,
-                        velA = ra != null ? ra.velocity : Vector3.zero, velB = rb != null ? rb.velocity : Vector3.zero
-                    };
-                    now[Key(a, b)] = c;
+                    Contact c = s_Pairs.Add(a, b, trigger, n, point, ra != null ? ra.velocity : Vector3.zero, rb != null ? rb.velocity : Vector3.zero);
                     if (!trigger) Resolve(c, ra, rb, dynA, dynB, depth, cols, bodies, shapes);
                 }
-            Dispatch(now);
+            s_Pairs.Dispatch();
         }
 
         /// <summary>Pushes the dynamic body (or both, by mass) out along the normal and removes velocity into the surface.</summary>
@@ -512,49 +496,11 @@ namespace UnityEngine
                 if (bodies[k] == body) shapes[k] = shapes[k].Shifted(delta);
         }
 
-        /// <summary>Enter/Stay for current pairs, Exit for pairs gone while both colliders are still live.</summary>
-        static void Dispatch(Dictionary<(int, int), Contact> now)
-        {
-            var prev = s_Pairs;
-            s_Pairs = now;
-            foreach (var kv in now)
-            {
-                bool had = prev.TryGetValue(kv.Key, out Contact old);
-                if (had && old.trigger != kv.Value.trigger) { Send(old, "Exit"); had = false; }
-                Send(kv.Value, had ? "Stay" : "Enter");
-            }
-            foreach (var kv in prev)
-                if (!now.ContainsKey(kv.Key) && kv.Value.a.Live && kv.Value.b.Live) Send(kv.Value, "Exit");
-        }
-
-        static void Send(Contact c, string phase)
-        {
-            if (c.trigger)
-            {
-                Deliver(c.a, "OnTrigger" + phase, c.b);
-                Deliver(c.b, "OnTrigger" + phase, c.a);
-                return;
-            }
-            Deliver(c.a, "OnCollision" + phase, new Collision(c.b, c.velB - c.velA, new[] { new ContactPoint(c.point, c.normal) }));
-            Deliver(c.b, "OnCollision" + phase, new Collision(c.a, c.velA - c.velB, new[] { new ContactPoint(c.point, -c.normal) }));
-        }
-
-        /// <summary>To the collider's object and, when it is another object, to its rigidbody's object.</summary>
-        static void Deliver(Collider self, string method, object arg)
-        {
-            GameObject go = self.gameObject;
-            if (go == null) return;
-            Host.SendToScripts(go, method, arg);
-            Rigidbody body = self.attachedRigidbody;
-            if (body != null && body.gameObject != go) Host.SendToScripts(body.gameObject, method, arg);
-        }
-
         // ---- queries (answered from the current transforms) ----
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
         {
             if (collider1 == null || collider2 == null) return;
-            if (ignore) s_Ignored.Add(Key(collider1, collider2));
-            else s_Ignored.Remove(Key(collider1, collider2));
+            s_Pairs.Ignore(collider1, collider2, ignore);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)

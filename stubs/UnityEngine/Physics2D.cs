@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    using Contact = ContactPairs<Collider2D, Vector2>.Contact;
+
     public enum ForceMode2D { Force = 0, Impulse = 1 }
 
     public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
@@ -292,14 +294,15 @@ namespace UnityEngine
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
-        static readonly HashSet<(int, int)> s_Ignored = new HashSet<(int, int)>();
-        static Dictionary<(int, int), Contact> s_Pairs = new Dictionary<(int, int), Contact>();
+        /// <summary>Exit also when a collider of a gone pair was disabled (as Unity 2D).</summary>
+        static readonly ContactPairs<Collider2D, Vector2> s_Pairs = new ContactPairs<Collider2D, Vector2>("2D", c => c.attachedRigidbody, c => true,
+            (c, toA) => new Collision2D(toA ? c.b : c.a, toA ? c.velB - c.velA : c.velA - c.velB, new[] { new ContactPoint2D(c.point, toA ? c.normal : -c.normal) }));
 
         static Physics2D()
         {
             Physics.Hook();
             Host.FixedStep += Step;
-            Host.Resetting += () => { s_Ignored.Clear(); s_Pairs.Clear(); gravity = new Vector2(0f, -9.81f); };
+            Host.Resetting += () => gravity = new Vector2(0f, -9.81f);
         }
 
         /// <summary>Touching this runs the static constructor, which hooks the step into the player loop.</summary>
@@ -391,19 +394,6 @@ namespace UnityEngine
             }
         }
 
-        sealed class Contact
-        {
-            public Collider2D a, b;
-            public bool trigger;
-            public Vector2 normal, point, velA, velB;
-        }
-
-        static (int, int) Key(Collider2D a, Collider2D b)
-        {
-            int x = a.GetInstanceID(), y = b.GetInstanceID();
-            return x < y ? (x, y) : (y, x);
-        }
-
         /// <summary>Live colliders in the mask, lowest z first (as Unity orders point and area results).</summary>
         internal static IEnumerable<Collider2D> Colliders(int layerMask)
             => Object.FindObjectsOfType<Collider2D>().Where(c => c.Live && ((1 << c.gameObject.layer) & layerMask) != 0).OrderBy(c => c.transform.position.z);
@@ -461,7 +451,6 @@ namespace UnityEngine
             int withBody = bodies.Count(b => b != null);
             var shapes = withBody == 0 ? new Shape[0] : cols.Select(c => c.Shape()).ToArray();
 
-            var now = new Dictionary<(int, int), Contact>();
             for (int i = 0; i < withBody; i++)
                 for (int j = i + 1; j < cols.Length; j++)
                 {
@@ -471,17 +460,12 @@ namespace UnityEngine
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynA = ra != null && ra.Dynamic, dynB = rb != null && rb.Dynamic;
                     if (!trigger && !dynA && !dynB) continue;
-                    if (s_Ignored.Contains(Key(a, b))) continue;
+                    if (s_Pairs.Ignored(a, b)) continue;
                     if (!Touch(shapes[i], shapes[j], ContactOffset, out Vector2 n, out float depth, out Vector2 point)) continue;
-                    var c = new Contact
-                    {
-                        a = a, b = b, trigger = trigger, normal = n, point = point,
-                        velA = ra != null ? ra.velocity : Vector2.zero, velB = rb != null ? rb.velocity : Vector2.zero
-                    };
-                    now[Key(a, b)] = c;
+                    Contact c = s_Pairs.Add(a, b, trigger, n, point, ra != null ? ra.velocity : Vector2.zero, rb != null ? rb.velocity : Vector2.zero);
                     if (!trigger) Resolve(c, ra, rb, dynA, dynB, depth, cols, bodies, shapes);
                 }
-            Dispatch(now);
+            s_Pairs.Dispatch();
         }
 
         static void Resolve(Contact c, Rigidbody2D ra, Rigidbody2D rb, bool dynA, bool dynB, float depth, Collider2D[] cols, Rigidbody2D[] bodies, Shape[] shapes)
@@ -522,49 +506,11 @@ namespace UnityEngine
                 if (bodies[k] == body) shapes[k] = shapes[k].Shifted(delta);
         }
 
-        /// <summary>Enter/Stay for current pairs, Exit for pairs gone (also when a collider was disabled, as Unity 2D).</summary>
-        static void Dispatch(Dictionary<(int, int), Contact> now)
-        {
-            var prev = s_Pairs;
-            s_Pairs = now;
-            foreach (var kv in now)
-            {
-                bool had = prev.TryGetValue(kv.Key, out Contact old);
-                if (had && old.trigger != kv.Value.trigger) { Send(old, "Exit"); had = false; }
-                Send(kv.Value, had ? "Stay" : "Enter");
-            }
-            foreach (var kv in prev)
-                if (!now.ContainsKey(kv.Key)) Send(kv.Value, "Exit");
-        }
-
-        static void Send(Contact c, string phase)
-        {
-            if (c.trigger)
-            {
-                Deliver(c.a, "OnTrigger" + phase + "2D", c.b);
-                Deliver(c.b, "OnTrigger" + phase + "2D", c.a);
-                return;
-            }
-            Deliver(c.a, "OnCollision" + phase + "2D", new Collision2D(c.b, c.velB - c.velA, new[] { new ContactPoint2D(c.point, c.normal) }));
-            Deliver(c.b, "OnCollision" + phase + "2D", new Collision2D(c.a, c.velA - c.velB, new[] { new ContactPoint2D(c.point, -c.normal) }));
-        }
-
-        /// <summary>To the collider's object and, when it is another object, to its rigidbody's object.</summary>
-        static void Deliver(Collider2D self, string method, object arg)
-        {
-            GameObject go = self.gameObject;
-            if (go == null) return;
-            Host.SendToScripts(go, method, arg);
-            Rigidbody2D body = self.attachedRigidbody;
-            if (body != null && body.gameObject != go) Host.SendToScripts(body.gameObject, method, arg);
-        }
-
         // ---- queries (answered from the current transforms) ----
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
         {
             if (collider1 == null || collider2 == null) return;
-            if (ignore) s_Ignored.Add(Key(collider1, collider2));
-            else s_Ignored.Remove(Key(collider1, collider2));
+            s_Pairs.Ignore(collider1, collider2, ignore);
         }
 
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) => OverlapPointAll(point, layerMask).FirstOrDefault();
