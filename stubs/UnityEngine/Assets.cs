@@ -266,12 +266,12 @@ namespace UnityEngine
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         float m_PlayStart = -1f, m_PlayLength;
         bool m_Paused;
-        AudioClip m_Started;
+        AudioClip m_Clip;
 
         public bool isPlaying => m_PlayStart >= 0f && !m_Paused && (loop || Time.time < m_PlayStart + m_PlayLength);
 
         /// <summary>Stand-in only (nothing is heard): the clip last started by Play or PlayOneShot while it sounds, else null.</summary>
-        public AudioClip sounding => isPlaying && Time.time >= m_PlayStart ? m_Started : null;
+        public AudioClip sounding => isPlaying && Time.time >= m_PlayStart ? m_Clip : null;
         public float time { get => m_PlayStart < 0f ? 0f : Time.time - m_PlayStart; set => m_PlayStart = Time.time - value; }
 
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
@@ -284,7 +284,7 @@ namespace UnityEngine
             m_Paused = false;
             m_PlayStart = Time.time + delay;
             m_PlayLength = clip != null ? clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch)) : 0f;
-            m_Started = clip;
+            m_Clip = clip;
         }
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
@@ -295,7 +295,7 @@ namespace UnityEngine
             m_Paused = false;
             m_PlayStart = Time.time;
             m_PlayLength = clip.length;
-            m_Started = clip;
+            m_Clip = clip;
         }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
