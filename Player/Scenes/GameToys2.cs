@@ -1,6 +1,5 @@
 // Scene 1 (Game): the toys J32–J40 on room items 10–19 — seesaw, skateboard, slide, swing, trampoline, treadmill, tunnel,
 // xylophone, drums and the speaker.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -24,65 +23,6 @@ namespace Player.Scenes
             Instrument<ToyDrums>(items[18].transform, "Drums", ToyType.Drums, 3, world);
             Speaker(items[19].transform);
         }
-
-        /// <summary>
-        /// A toy a pet rides, on its room item: the script with a tap collider, the snap the pet jumps to, the drop collider
-        /// (Collideable, hover feedback) and the 3D trigger pets walk into.
-        /// </summary>
-        static T MoreToy<T>(Transform item, string name, ToyType type, float timeInToy, Vector2 size, params Type[] more) where T : ToyBase
-        {
-            var go = Make(name, item, new[] { typeof(T), typeof(BoxCollider2D) }.Concat(more).ToArray());
-            var tap = go.GetComponent<BoxCollider2D>();
-            tap.size = size;
-            tap.offset = new Vector2(0f, size.y / 2f);
-            var toy = go.GetComponent<T>();
-            toy.toy_type = type;
-            toy.timeInToy = timeInToy;
-            toy.jumpHeight = 1.5f;
-            toy.smoothTime = 0.1f;
-            toy.toySnapPosition = Make(name + "Snap", go.transform).transform;
-            toy.toySnapPosition.localPosition = new Vector3(0f, 0.8f, -0.5f);
-            toy.hoverFeedback = MoreToyDrop(name + "Drop", go.transform, toy, size);
-            MoreToyTrigger(name + "Trigger", go.transform, toy, new Vector3(size.x, 2f, 2f));
-            return toy;
-        }
-
-        /// <summary>The collider a pet is dropped on (in front of the toy's own), scaled on hover.</summary>
-        static HoverFeedback MoreToyDrop(string name, Transform toy, ToyBase target, Vector2 size)
-        {
-            var go = Make(name, toy, typeof(BoxCollider2D), typeof(Collideable), typeof(HoverFeedback), typeof(ScaleByZ));
-            go.transform.localPosition = new Vector3(0f, size.y / 2f, -0.1f);
-            var box = go.GetComponent<BoxCollider2D>();
-            box.size = size;
-            go.GetComponent<Collideable>().toy = target;
-            go.GetComponent<Collideable>().myCollider = box;
-            var hover = go.GetComponent<HoverFeedback>();
-            hover.scaleByZ = go.GetComponent<ScaleByZ>();
-            return hover;
-        }
-
-        /// <summary>The 3D trigger in front of the toy (world z 0.5 for an item at z 2) that a walking pet enters.</summary>
-        static BoxCollider MoreToyTrigger(string name, Transform toy, ToyBase target, Vector3 size)
-        {
-            var go = Make(name, toy, typeof(BoxCollider), typeof(Rigidbody), typeof(CollisionDetector));
-            go.transform.localPosition = new Vector3(0f, 0.5f, -1.5f);
-            var box = go.GetComponent<BoxCollider>();
-            box.isTrigger = true;
-            box.size = size;
-            go.GetComponent<Rigidbody>().isKinematic = true;
-            go.GetComponent<CollisionDetector>().toy = target;
-            return box;
-        }
-
-        /// <summary>An Animator on the object with the given states (the first one plays at start).</summary>
-        static Animator MoreToyAnimator(GameObject go, params AnimatorState[] states)
-        {
-            var animator = go.AddComponent<Animator>();
-            animator.states = states.ToList();
-            return animator;
-        }
-
-        static AnimatorEvent MoreToyEvent(float time, string function, int value = 0) => new AnimatorEvent { time = time, function = function, intParameter = value };
 
         /// <summary>J32: two seats on a pivot; the seesaw rocks with a pet on each and throws them up in turn, with a trick after a tap.</summary>
         static void Seesaw(Transform item)
@@ -108,9 +48,9 @@ namespace Player.Scenes
                 seat.jumpHeight = 1.5f;
                 seat.smoothTime = 0.1f;
                 seat.toySnapPosition = seatGo.transform;
-                seat.hoverFeedback = MoreToyDrop("SeesawDrop" + i, seatGo.transform, seat, new Vector2(1.5f, 1.2f));
+                seat.hoverFeedback = ToyDrop("SeesawDrop" + i, seatGo.transform, seat, new Vector2(1.5f, 1.2f));
                 seat.colidableColl = seat.hoverFeedback.GetComponent<Collider2D>();
-                MoreToyTrigger("SeesawTrigger" + i, seatGo.transform, seat, new Vector3(1.5f, 2f, 2f)).transform.localPosition = new Vector3(0f, 0f, -1f);
+                ToyTrigger("SeesawTrigger" + i, seatGo.transform, seat, new Vector3(1.5f, 2f, 2f)).transform.localPosition = new Vector3(0f, 0f, -1f);
                 var s = seatGo.GetComponent<SeesawSeat>();
                 s.seesaw = seesaw;
                 s.index = i;
@@ -125,7 +65,7 @@ namespace Player.Scenes
         /// </summary>
         static void Skateboard(Transform item)
         {
-            var skate = MoreToy<ToySkate>(item, "Skateboard", ToyType.Skate, 5f, new Vector2(2.5f, 1f), typeof(AnimationListSkate));
+            var skate = RiddenToy<ToySkate>(item, "Skateboard", ToyType.Skate, Vector3.zero, new Vector2(2.5f, 1f), new Vector3(0f, 0.8f, -0.5f), true, typeof(AnimationListSkate));
             var list = skate.GetComponent<AnimationListSkate>();
             var data = SpineData("Skateboard", null, new[] { "Idle", "RideLeft", "RideRight" });
             list.skeleton = SpineObject("SkateSpine", skate.transform, data);
@@ -135,7 +75,7 @@ namespace Player.Scenes
             var ride = new AnimatorState
             {
                 name = "skate_ride", length = 2f, loop = true,
-                events = new List<AnimatorEvent> { MoreToyEvent(0f, "ChangeWheelDirection", -1), MoreToyEvent(1f, "ChangeWheelDirection", 1), MoreToyEvent(1.98f, "IdleCycleCompleted") },
+                events = new List<AnimatorEvent> { ToyEvent(0f, "ChangeWheelDirection", -1), ToyEvent(1f, "ChangeWheelDirection", 1), ToyEvent(1.98f, "IdleCycleCompleted") },
                 transitions = new List<AnimatorTransition>(),
             };
             var states = new List<AnimatorState> { new AnimatorState { name = "skate_idle", loop = true }, new AnimatorState { name = "skate_begin", length = 0.5f, next = "skate_ride" }, ride };
@@ -148,11 +88,11 @@ namespace Player.Scenes
                 states.Add(new AnimatorState
                 {
                     name = skate.tricks[i].name, length = 1.2f, next = "skate_ride",
-                    events = new List<AnimatorEvent> { MoreToyEvent(0.1f, "BeginInAirAnim"), MoreToyEvent(1f, "EndInAirAnim"), MoreToyEvent(1.1f, "ResetTrickNumber") },
+                    events = new List<AnimatorEvent> { ToyEvent(0.1f, "BeginInAirAnim"), ToyEvent(1f, "EndInAirAnim"), ToyEvent(1.1f, "ResetTrickNumber") },
                 });
             }
-            states.Add(new AnimatorState { name = "skate_end", length = 0.5f, next = "skate_idle", events = new List<AnimatorEvent> { MoreToyEvent(0.5f, "EndAnimationCompleted") } });
-            skate.animator = MoreToyAnimator(board, states.ToArray());
+            states.Add(new AnimatorState { name = "skate_end", length = 0.5f, next = "skate_idle", events = new List<AnimatorEvent> { ToyEvent(0.5f, "EndAnimationCompleted") } });
+            skate.animator = ToyAnimator(board, states.ToArray());
             skate.spineObject = board;
             skate.skateboard = board.transform;
         }
@@ -160,20 +100,20 @@ namespace Player.Scenes
         /// <summary>J34: the snap under a pivot at the top; the Animator's slide down takes the pivot to the floor at the right.</summary>
         static void Slide(Transform item)
         {
-            var slide = MoreToy<ToySlide>(item, "Slide", ToyType.Slide, 5f, new Vector2(3f, 2.5f));
+            var slide = RiddenToy<ToySlide>(item, "Slide", ToyType.Slide, Vector3.zero, new Vector2(3f, 2.5f), Vector3.zero, true);
             var pivot = Make("SlidePivot", slide.transform).transform;
             pivot.localPosition = new Vector3(-0.8f, 2f, -0.5f);
             slide.toySnapPosition.SetParent(pivot, false);
-            slide.toySnapPosition.localPosition = Vector3.zero;
             Set(slide, "toySnapPivot", pivot);
-            slide.animator = MoreToyAnimator(slide.gameObject, new AnimatorState { name = "toy_slide_idle", loop = true },
+            slide.animator = ToyAnimator(slide.gameObject, new AnimatorState { name = "toy_slide_idle", loop = true },
                 new AnimatorState { name = "toy_slide_slideDown", length = 1f, next = "toy_slide_idle", movePath = pivot.name, moveFrom = pivot.localPosition, moveTo = new Vector3(1.4f, 0.5f, -0.5f) });
         }
 
         /// <summary>J35: a seat hinged 2.5 below its pin, pushed when a pet sits down; it sounds when it swings through "left" or "right".</summary>
         static void Swing(Transform item)
         {
-            var swing = MoreToy<ToySwing>(item, "Swing", ToyType.Swing, 6f, new Vector2(3f, 3.5f));
+            var swing = RiddenToy<ToySwing>(item, "Swing", ToyType.Swing, Vector3.zero, new Vector2(3f, 3.5f), new Vector3(0f, -2.5f, 0f), true);
+            swing.timeInToy = 6f;
             var seat = Make("SwingSeat", swing.transform, typeof(Rigidbody2D), typeof(HingeJoint2D), typeof(CircleCollider2D), typeof(CollisionBase));
             seat.transform.localPosition = new Vector3(0f, 3.2f, -0.5f);
             var circle = seat.GetComponent<CircleCollider2D>();
@@ -184,7 +124,6 @@ namespace Player.Scenes
             swing.rb = seat.GetComponent<Rigidbody2D>();
             swing.force = 3.5f;
             swing.toySnapPosition.SetParent(seat.transform, false);
-            swing.toySnapPosition.localPosition = new Vector3(0f, -2.5f, 0f);
             var sides = new Collider2D[2];
             for (int i = 0; i < 2; i++)
             {
@@ -204,11 +143,10 @@ namespace Player.Scenes
         /// <summary>J36: five bounces, a flip after a tap (and the count starts again); the Animator plays the mat's bounce.</summary>
         static void Trampoline(Transform item)
         {
-            var trampoline = MoreToy<ToyTrampoline>(item, "Trampoline", ToyType.Trampoline, 5f, new Vector2(3f, 1f));
-            trampoline.toySnapPosition.localPosition = new Vector3(0f, 0.6f, -0.5f);
+            var trampoline = RiddenToy<ToyTrampoline>(item, "Trampoline", ToyType.Trampoline, Vector3.zero, new Vector2(3f, 1f), new Vector3(0f, 0.6f, -0.5f), true);
             trampoline.toyCollider = trampoline.GetComponentInChildren<BoxCollider>();
             trampoline.jumpCount = 5;
-            trampoline.animator = MoreToyAnimator(trampoline.gameObject, new AnimatorState { name = "trampoline_idle", loop = true },
+            trampoline.animator = ToyAnimator(trampoline.gameObject, new AnimatorState { name = "trampoline_idle", loop = true },
                 new AnimatorState { name = "trampoline_bounce", length = 0.4f, next = "trampoline_idle" });
             trampoline.trampolineAnimation = new AnimationClip { name = "trampoline_bounce" };
         }
@@ -216,22 +154,21 @@ namespace Player.Scenes
         /// <summary>J37: the belt's spine (idle, run, run crazy), the smoke template at top speed.</summary>
         static void Treadmill(Transform item)
         {
-            var treadmill = MoreToy<ToyTreadmill>(item, "Treadmill", ToyType.Treadmill, 5f, new Vector2(3f, 1.2f), typeof(AnimationListTreadmill));
-            treadmill.toySnapPosition.localPosition = new Vector3(0f, 0.7f, -0.5f);
+            var treadmill = RiddenToy<ToyTreadmill>(item, "Treadmill", ToyType.Treadmill, Vector3.zero, new Vector2(3f, 1.2f), new Vector3(0f, 0.7f, -0.5f), true, typeof(AnimationListTreadmill));
+            treadmill.toyCollider = treadmill.GetComponentInChildren<BoxCollider>();
+            treadmill.clickLimit = 4;
             var list = treadmill.GetComponent<AnimationListTreadmill>();
             var data = SpineData("Treadmill", null, new[] { "Idle", "RunNormal", "RunCrazy" });
             list.skeleton = SpineObject("TreadmillSpine", treadmill.transform, data);
             Clips(list, data);
             treadmill.smoke = Host.MakePrefab(Make("TreadmillSmoke", null, typeof(ParticleSystem), typeof(DestroyTimer))).GetComponent<ParticleSystem>();
-            treadmill.toyCollider = treadmill.GetComponentInChildren<BoxCollider>();
-            treadmill.clickLimit = 4;
         }
 
         /// <summary>J38: in at the left snap, a jump at the middle, out at the right end.</summary>
         static void Tunnel(Transform item)
         {
-            var tunnel = MoreToy<ToyTunnel>(item, "Tunnel", ToyType.Tunnel, 6f, new Vector2(4f, 1.5f));
-            tunnel.toySnapPosition.localPosition = new Vector3(-1.8f, 0.5f, -0.5f);
+            var tunnel = RiddenToy<ToyTunnel>(item, "Tunnel", ToyType.Tunnel, Vector3.zero, new Vector2(4f, 1.5f), new Vector3(-1.8f, 0.5f, -0.5f), true);
+            tunnel.timeInToy = 6f;
             foreach (var (field, x) in new[] { ("midPoint", 0f), ("endSnap", 1.8f) })
             {
                 var point = Make("Tunnel" + char.ToUpper(field[0]) + field.Substring(1), tunnel.transform).transform;
@@ -246,8 +183,8 @@ namespace Player.Scenes
         /// </summary>
         static void Instrument<T>(Transform item, string name, ToyType type, int noteCount, World world) where T : ToyXylophone
         {
-            var toy = MoreToy<T>(item, name, type, 6f, new Vector2(3.5f, 2f));
-            toy.toySnapPosition.localPosition = new Vector3(0f, 1.3f, -0.2f);
+            var toy = RiddenToy<T>(item, name, type, Vector3.zero, new Vector2(3.5f, 2f), new Vector3(0f, 1.3f, -0.2f), true);
+            toy.timeInToy = 6f;
             toy.gameCamera = world.gameCamera;
             toy.collideable = toy.hoverFeedback.GetComponent<Collideable>();
             var fake = Make(name + "FakePet", toy.transform, typeof(FakeAnimal), typeof(BoxCollider2D));
