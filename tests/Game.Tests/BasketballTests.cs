@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.GameSceneTests;
 
 namespace Game.Tests
 {
@@ -20,13 +21,6 @@ namespace Game.Tests
             => File.WriteAllText(Path.Combine(run.Data, "prefs.json"),
                 "{\"Int\":{\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"PeachPuff\":3,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1" + ints + "}," +
                 "\"Float\":{},\"String\":{\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"}}");
-
-        static string Play(PlayerRun run, string commands)
-        {
-            string output = run.Run(commands);
-            Assert.DoesNotContain("Exception", output);
-            return output;
-        }
 
 
         static void Shows(string output, params string[] texts)

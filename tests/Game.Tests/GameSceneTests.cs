@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -14,10 +13,7 @@ namespace Game.Tests
         const string Enter = Start + "tap Play\nwait 1.5\n";
 
         /// <summary>A saved game: an adult PinkyHeart at x 3 plus the given ints and strings (written as the Player saves them).</summary>
-        static void Saved(PlayerRun run, string ints = "", string strings = "")
-            => File.WriteAllText(Path.Combine(run.Data, "prefs.json"),
-                "{\"Int\":{\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1" + ints + "}," +
-                "\"Float\":{},\"String\":{\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"" + strings + "}}");
+        static void Saved(PlayerRun run, string ints = "", string strings = "") => run.Adults(ints, strings, ("PinkyHeart", 3f, -1f));
 
         /// <summary>Runs the Player; no script may throw on the way.</summary>
         internal static string Play(PlayerRun run, string commands, params (string, string)[] settings)
@@ -31,6 +27,11 @@ namespace Game.Tests
 
         /// <summary>The output from a command on.</summary>
         internal static string After(string output, string command) => output.Substring(output.IndexOf("> " + command + "\n", StringComparison.Ordinal));
+
+        /// <summary>The output from the last run of a command on.</summary>
+        internal static string From(string output, string command) => output.Substring(output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal));
+
+        internal static string Repeat(int times, string commands) => string.Concat(Enumerable.Repeat(commands, times));
 
         static float CameraX(string dump) => float.Parse(Regex.Match(dump, @"Main Camera active=True tag=MainCamera position=\((-?[\d.]+),").Groups[1].Value, CultureInfo.InvariantCulture);
 

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 using static Game.Tests.GameSceneTests;
@@ -13,17 +11,13 @@ namespace Game.Tests
         const string FromGames = "wait 3.3\ntap Play\nwait 1.5\ntap Games\nwait 1\ntap PlayJumper\nwait 2\n";
         const string FromPortal = "wait 3.3\ntap Play\nwait 1.5\ndrag 100 500 1800 500 1\nwait 1\ndrag 100 500 1800 500 1\nwait 2\ndrag Pet(Clone) PortalGate 1\nwait 3\n";
         /// <summary>Hops right until the edge column, which never has a platform: a sure fall.</summary>
-        static readonly string FallRight = string.Concat(Enumerable.Repeat("tap Right\nwait 0.6\n", 6)) + "wait 2\n";
+        internal static readonly string FallRight = Repeat(6, "tap Right\nwait 0.6\n") + "wait 2\n";
 
         /// <summary>An adult PinkyHeart (at x; the room's games list opens the jumper) with 5 coins, the portal level 1 and the given ints.</summary>
         static string Play(PlayerRun run, string commands, float x = 3f, string ints = "")
         {
-            File.WriteAllText(Path.Combine(run.Data, "prefs.json"),
-                "{\"Int\":{\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1,\"Coins\":5," +
-                "\"PortalMinigameLevel\":1" + ints + "},\"Float\":{},\"String\":{\"PinkyHeartx\":\"" + x.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "\",\"PinkyHeartz\":\"-1.00\"}}");
-            string output = run.Run(commands);
-            Assert.DoesNotContain("Exception", output);
-            return output;
+            run.Adults(",\"Coins\":5,\"PortalMinigameLevel\":1" + ints, "", ("PinkyHeart", x, -1f));
+            return GameSceneTests.Play(run, commands);
         }
 
         static string Between(string output, string from, string to)
@@ -39,7 +33,7 @@ namespace Game.Tests
         {
             using var run = new PlayerRun();
             // Each hop is followed by the ad continue, which (after a fall) sets the pet on the row's path platform.
-            string hops = string.Concat(Enumerable.Repeat("tap Right\nwait 1.5\ntap AdWatch\nwait 1\ntap Left\nwait 1.5\ntap AdWatch\nwait 1\n", 8));
+            string hops = Repeat(8, "tap Right\nwait 1.5\ntap AdWatch\nwait 1\ntap Left\nwait 1.5\ntap AdWatch\nwait 1\n");
             string output = Play(run, FromGames + hops + "dump\nprefs\ntap WinBack\nwait 3\ndump\n");
             Assert.Contains("scene 2 Jumper loaded", output);
             string won = Between(output, "dump", "tap WinBack");

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 using static Game.Tests.GameSceneTests;
@@ -11,17 +10,15 @@ namespace Game.Tests
         const string Enter = "wait 3.3\ntap Play\nwait 1.5\n";
 
         /// <summary>A saved game with two adults, PinkyHeart (id 0, at x) and the other kind (id 1, at x 5), plus the given ints and strings.</summary>
-        static void Adults(PlayerRun run, string other, string x, string ints = "", string strings = "")
-            => run.Prefs("\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"AnimalId\":2,\"PortalMinigameLevel\":1,\"PinkyHeart\":3,\"PinkyHeartNumber\":0," +
-                         $"\"animalId 0_first_time_appear\":1,\"{other}\":3,\"{other}Number\":1,\"animalId 1_first_time_appear\":1" + ints,
-                         $"\"PinkyHeartx\":\"{x}\",\"PinkyHeartz\":\"-1.00\",\"{other}x\":\"5.00\",\"{other}z\":\"-1.00\"" + strings);
+        static void Adults(PlayerRun run, string other, float x, string ints = "", string strings = "")
+            => run.Adults(",\"PortalMinigameLevel\":1" + ints, strings, ("PinkyHeart", x, -1f), (other, 5f, -1f));
 
         [Fact]
         public void J41_TwoAdultsInThePodsMakeTheRecipesEggThroughARelaunchAndAreWrongOnceItExists()
         {
             // The machine is owned; the portal is open (its gift would draw the camera away on relaunch).
             using var run = new PlayerRun();
-            Adults(run, "MintDrop", "3.00", ",\"MatchingMachine\":1,\"MatchingMachineUnlocked\":1,\"Portal\":1");
+            Adults(run, "MintDrop", 3f, ",\"MatchingMachine\":1,\"MatchingMachineUnlocked\":1,\"Portal\":1");
             const string Pods = "drag Pet(Clone) pod1_snap 0.5\nwait 0.5\ndrag Pet(Clone)#2 pod2_snap 0.5\nwait 0.5\ndump MachineSpine\n";
             string working = Play(run, Enter + "dump Result\n" + Pods + "tap MachineScheme\nwait 1\ndump RecipeRainbowMane\ntap SchemeClose\nwait 1\n" +
                                        "tap MachineStart\nwait 0.5\ndump MachineSpine\nprefs");
@@ -47,7 +44,7 @@ namespace Game.Tests
         {
             // The won portal egg run left the star state: the locked egg shoots five stars; the three mini-game stars count too.
             using var run = new PlayerRun();
-            Adults(run, "MintDrop", "3.00", ",\"Portal\":3");
+            Adults(run, "MintDrop", 3f, ",\"Portal\":3");
             string quest = Play(run, Enter + "wait 7\ndump\ntap Star(Clone)\nwait 1.5\ndump\nprefs\ntap StarsBar\nwait 0.5\ndump");
             string shot = After(quest, "dump");
             Assert.Equal(5, Regex.Matches(shot.Substring(0, shot.IndexOf("> tap")), @"Star\(Clone\) \[CollectableStar").Count);
@@ -64,9 +61,9 @@ namespace Game.Tests
             // The last two map stars, the mini-game stars collected: map hints move the camera to either star (the last one too),
             // taps take both, the egg appears.
             using var last = new PlayerRun();
-            Adults(last, "MintDrop", "3.00", ",\"Portal\":3,\"SpawnedPortalLockedEgg\":1,\"CollectedJumperPortalStar\":1,\"CollectedBasketballPortalStar\":1",
+            Adults(last, "MintDrop", 3f, ",\"Portal\":3,\"SpawnedPortalLockedEgg\":1,\"CollectedJumperPortalStar\":1,\"CollectedBasketballPortalStar\":1",
                    ",\"AvailableStars\":\"[1,4]\",\"AvailableDrawingStars\":\"[]\"");
-            string hint = string.Concat(Enumerable.Repeat("tap StarsBar\nwait 0.5\ntap MapHints\nwait 2.5\ndump Main Camera\n", 3));
+            string hint = Repeat(3, "tap StarsBar\nwait 0.5\ntap MapHints\nwait 2.5\ndump Main Camera\n");
             string found = Play(last, Enter + hint + "tap Star(Clone)\nwait 1.5\ntap Star(Clone)\nwait 3\ndump\nprefs");
             foreach (string x in new[] { "-18.00", "18.00" })
                 Assert.Contains("Main Camera active=True tag=MainCamera position=(" + x + ", 2.50", found);
@@ -82,10 +79,9 @@ namespace Game.Tests
         public void J43_ThePortalTakesAPetToItsJumperAndOnReturnShowsTheResultAndACooldownTheAdSkips()
         {
             using var run = new PlayerRun();
-            Adults(run, "MintDrop", "-17.00");
-            string fall = string.Concat(Enumerable.Repeat("tap Right\nwait 0.6\n", 6)) + "wait 2\n";
+            Adults(run, "MintDrop", -17f);
             string output = Play(run, Enter + "drag 100 500 1800 500 1\nwait 1\ndrag 100 500 1800 500 1\nwait 1\ntap Gift(Clone)\nwait 3\ndump monitor\n" +
-                                      "drag Pet(Clone) PortalGate 1\nwait 3\n" + fall + "tap LoseBack\nwait 5\ndump\ndump monitor\ntap Timer\nwait 1\ndump\n" +
+                                      "drag Pet(Clone) PortalGate 1\nwait 3\n" + JumperTests.FallRight + "tap LoseBack\nwait 5\ndump\ndump monitor\ntap Timer\nwait 1\ndump\n" +
                                       "tap PortalWatch\nwait 2\ndump gates\nprefs");
             Assert.Contains("sprite = eggImage", After(output, "dump monitor"));
             Assert.Contains("scene 6 JumperPortal loaded", After(output, "drag Pet(Clone) PortalGate 1"));

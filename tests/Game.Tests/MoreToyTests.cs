@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.GameSceneTests;
+using static Game.Tests.ToyTests;
 
 namespace Game.Tests
 {
@@ -10,24 +12,7 @@ namespace Game.Tests
     public class MoreToyTests
     {
         /// <summary>Drags the floor until the camera stops at the room's right end (the shown items' end), where a toy can be tapped.</summary>
-        static readonly string Pan = string.Concat(Enumerable.Repeat("drag 1800 1000 100 1000 0.3\n", 8));
-
-        /// <summary>Enters the room with the items shown and adult pets (type, x) saved at z 0, then runs the commands.</summary>
-        static string Play(PlayerRun run, int[] items, string commands, params (string Pet, float X)[] pets)
-        {
-            string ints = string.Concat(items.Select(i => ",\"ItemUnlocked" + i + "\":1"))
-                + string.Concat(pets.Select((p, n) => ",\"" + p.Pet + "\":3,\"" + p.Pet + "Number\":" + n + ",\"animalId " + n + "_first_time_appear\":1"));
-            string strings = string.Join(",", pets.Select(p => "\"" + p.Pet + "x\":\"" + p.X + "\",\"" + p.Pet + "z\":\"0.00\""));
-            run.Prefs("\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"AnimalId\":" + pets.Length + ints, strings);
-            string output = run.Run("wait 3.3\ntap Play\n" + commands);
-            Assert.DoesNotContain("Exception", output);
-            return output;
-        }
-
-        /// <summary>The output from the last run of a command on.</summary>
-        static string From(string output, string command) => output.Substring(output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal));
-
-        static string Repeat(int times, string commands) => string.Concat(Enumerable.Repeat(commands, times));
+        static readonly string Pan = Repeat(8, "drag 1800 1000 100 1000 0.3\n");
 
         /// <summary>The z rotations of the objects dumped.</summary>
         static float[] Turns(string output) => Regex.Matches(output, @"rotation=\(0\.00, 0\.00, (\d+\.\d+)\)").Select(m => Number(m.Groups[1].Value)).ToArray();
@@ -40,9 +25,8 @@ namespace Game.Tests
         [Fact]
         public void J32_TwoPetsRockTheSeesawTurnATrickAfterATapThenGetOff()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 10, 11 }, Pan + "dump SeesawSeat0\ndump SeesawSeat1\n" + Repeat(8, "tap Seesaw\n" + Repeat(4, "wait 0.25\ndump Pet(Clone)\ndump\n")) + "wait 12\ndump SeesawSeat0\ndump SeesawSeat1",
-                ("PinkyHeart", 34.4f), ("StrawberryFluff", 37.6f));
+            string output = Room(new[] { 10, 11 }, Pan + "dump SeesawSeat0\ndump SeesawSeat1\n" + Repeat(8, "tap Seesaw\n" + Repeat(4, "wait 0.25\ndump Pet(Clone)\ndump\n")) + "wait 12\ndump SeesawSeat0\ndump SeesawSeat1",
+                ("PinkyHeart", 34.4f, 0f), ("StrawberryFluff", 37.6f, 0f));
             string start = output.Substring(output.IndexOf("> dump SeesawSeat0", StringComparison.Ordinal));
             Assert.Equal(2, Regex.Matches(start.Substring(0, start.IndexOf("> tap", StringComparison.Ordinal)), "state = Equipped").Count);
             Assert.Contains("AudioSource \"SeesawSwings\"", output);
@@ -53,8 +37,7 @@ namespace Game.Tests
         [Fact]
         public void J32_APetAloneOnTheRightSeatGetsOffAfterItsTime()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 10, 11 }, "wait 3\ndump SeesawSeat1\nwait 6\ndump SeesawSeat1", ("StrawberryFluff", 37.6f));
+            string output = Room(new[] { 10, 11 }, "wait 3\ndump SeesawSeat1\nwait 6\ndump SeesawSeat1", ("StrawberryFluff", 37.6f, 0f));
             Assert.Contains("state = Equipped", From(output, "wait 3"));
             Assert.DoesNotContain("state = Equipped", From(output, "wait 6"));
         }
@@ -62,9 +45,8 @@ namespace Game.Tests
         [Fact]
         public void J33_TheSkateboardRidesOnAnimatorEventsAndATapTurnsATrick()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 11, 12 }, Pan + Repeat(8, "wait 0.25\ndump SkateSpine\ndump Spine\ndump\n") + "tap Skateboard\nwait 0.3\ndump Skateboard\ndump Spine\nwait 15\ndump Skateboard",
-                ("PinkyHeart", 41f));
+            string output = Room(new[] { 11, 12 }, Pan + Repeat(8, "wait 0.25\ndump SkateSpine\ndump Spine\ndump\n") + "tap Skateboard\nwait 0.3\ndump Skateboard\ndump Spine\nwait 15\ndump Skateboard",
+                ("PinkyHeart", 41f, 0f));
             string ride = output.Substring(0, output.IndexOf("> tap Skateboard", StringComparison.Ordinal));
             Assert.Contains("skeleton = Skateboard skin= tracks=[0:RideLeft]", ride);
             Assert.Contains("skeleton = Skateboard skin= tracks=[0:RideRight]", ride);
@@ -79,8 +61,7 @@ namespace Game.Tests
         [Fact]
         public void J34_APetSlidesDownToTheFloorAndWalksOff()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 12, 13 }, "wait 2.6\ndump Spine\ndump\nwait 1.5\ndump Slide\ndump Pet(Clone)", ("PinkyHeart", 46f));
+            string output = Room(new[] { 12, 13 }, "wait 2.6\ndump Spine\ndump\nwait 1.5\ndump Slide\ndump Pet(Clone)", ("PinkyHeart", 46f, 0f));
             string sliding = From(output, "wait 2.6");
             Assert.Contains("tracks=[0:Slide", sliding);
             Assert.Contains("AudioSource \"SlideDown\"", sliding);
@@ -92,8 +73,7 @@ namespace Game.Tests
         [Fact]
         public void J35_ThePetOnTheSwingSwingsBothWaysToItsSoundsThenGetsOff()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 13, 14 }, Repeat(20, "wait 0.25\ndump SwingSeat\ndump\n") + "wait 4\ndump Swing", ("PinkyHeart", 51f));
+            string output = Room(new[] { 13, 14 }, Repeat(20, "wait 0.25\ndump SwingSeat\ndump\n") + "wait 4\ndump Swing", ("PinkyHeart", 51f, 0f));
             float[] turns = Turns(output.Substring(0, output.IndexOf("> wait 4", StringComparison.Ordinal)));
             Assert.Contains(turns, z => z > 20f && z < 90f);
             Assert.Contains(turns, z => z > 270f && z < 340f);
@@ -105,9 +85,8 @@ namespace Game.Tests
         [Fact]
         public void J36_TheTrampolineBouncesThePetTapsAddFlipsThenItGetsOff()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 14, 15 }, Pan + "wait 0.5\n" + Repeat(3, "tap Trampoline\n" + Repeat(7, "wait 0.1\ndump Pet(Clone)\ndump\n")) + "wait 8\ndump Trampoline",
-                ("PinkyHeart", 56f));
+            string output = Room(new[] { 14, 15 }, Pan + "wait 0.5\n" + Repeat(3, "tap Trampoline\n" + Repeat(7, "wait 0.1\ndump Pet(Clone)\ndump\n")) + "wait 8\ndump Trampoline",
+                ("PinkyHeart", 56f, 0f));
             Assert.Contains("AudioSource \"TrampolineHit\"", output);
             Assert.Contains(Turns(output), z => z > 90f && z < 270f);
             Assert.Contains("state = Empty", From(output, "wait 8"));
@@ -116,10 +95,9 @@ namespace Game.Tests
         [Fact]
         public void J37_TapsSpeedTheTreadmillUpUntilItFlingsThePetAndLetsItGo()
         {
-            using var run = new PlayerRun();
             string tap = "tap Treadmill\nwait 0.3\ndump Treadmill\ndump TreadmillSpine\ndump Spine\ndump\n";
-            string output = Play(run, new[] { 15, 16 }, Pan + "wait 1\n" + Repeat(5, tap) + "wait 1.5\ndump Pet(Clone)\ndump\ntap Treadmill\nwait 0.1\ndump",
-                ("PinkyHeart", 61f));
+            string output = Room(new[] { 15, 16 }, Pan + "wait 1\n" + Repeat(5, tap) + "wait 1.5\ndump Pet(Clone)\ndump\ntap Treadmill\nwait 0.1\ndump",
+                ("PinkyHeart", 61f, 0f));
             string[] taps = Regex.Split(output, "> tap Treadmill").Skip(1).ToArray();
             Assert.Contains("clickCounter = 1", taps[0]);
             Assert.Contains("tracks=[0:RunNormal]", taps[0]);
@@ -137,8 +115,7 @@ namespace Game.Tests
         [Fact]
         public void J38_APetWalksThroughTheTunnelJumpingAtItsMiddle()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 16, 17 }, Repeat(44, "wait 0.25\ndump Spine\ndump\n") + "dump Tunnel\ndump Pet(Clone)", ("PinkyHeart", 65f));
+            string output = Room(new[] { 16, 17 }, Repeat(44, "wait 0.25\ndump Spine\ndump\n") + "dump Tunnel\ndump Pet(Clone)", ("PinkyHeart", 65f, 0f));
             Assert.Contains("tracks=[0:TunnelWalk", output);
             Assert.Contains("tracks=[0:TunnelJump", output);
             Assert.Contains("AudioSource \"ToyTunnel\"", output);
@@ -151,8 +128,8 @@ namespace Game.Tests
         {
             using var run = new PlayerRun();
             File.WriteAllBytes(Path.Combine(run.Data, "HatPinkyHeart.png"), UnityEngine.ImageConversion.EncodeToPNG(new UnityEngine.Texture2D(4, 4)));
-            string output = Play(run, new[] { 17, 18 }, Pan + "wait 1.5\ndump XylophoneFakeSpine\ndump XylophoneHatMesh\ntap XylophoneNote0\nwait 0.1\ndump XylophoneFakeSpine\ndump\nwait 10\ndump Xylophone\ndrag Pet(Clone) XylophoneDrop 0.5\nwait 3\ndump XylophoneHatMesh",
-                ("PinkyHeart", 71f));
+            string output = Room(run, new[] { 17, 18 }, Pan + "wait 1.5\ndump XylophoneFakeSpine\ndump XylophoneHatMesh\ntap XylophoneNote0\nwait 0.1\ndump XylophoneFakeSpine\ndump\nwait 10\ndump Xylophone\ndrag Pet(Clone) XylophoneDrop 0.5\nwait 3\ndump XylophoneHatMesh",
+                ("PinkyHeart", 71f, 0f));
             string riding = From(output, "wait 1.5");
             Assert.Contains("skeleton = XylophoneFakePet skin=PinkyHeart tracks=[0:Idle]", riding);
             Assert.Contains("sharedMaterial = Postcard(Clone)", riding);
@@ -168,9 +145,8 @@ namespace Game.Tests
         [Fact]
         public void J39_APetDroppedOnTheDrumsDrumsANote()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 18, 19 }, Pan + "drag Pet(Clone) DrumsDrop 0.5\nwait 2\ndump Drums\ntap DrumsNote2\nwait 0.1\ndump DrumsFakeSpine\ndump\nwait 8\ndump Drums",
-                ("PinkyHeart", 79.3f));
+            string output = Room(new[] { 18, 19 }, Pan + "drag Pet(Clone) DrumsDrop 0.5\nwait 2\ndump Drums\ntap DrumsNote2\nwait 0.1\ndump DrumsFakeSpine\ndump\nwait 8\ndump Drums",
+                ("PinkyHeart", 79.3f, 0f));
             Assert.Contains("equipType = Force", From(output, "wait 2"));
             Assert.Contains("state = Equipped", From(output, "wait 2"));
             string note = From(output, "tap DrumsNote2");
@@ -182,8 +158,7 @@ namespace Game.Tests
         [Fact]
         public void J40_ATapOnTheSpeakerPlaysItsSong()
         {
-            using var run = new PlayerRun();
-            string output = Play(run, new[] { 19 }, Pan + "dump\ntap Speaker\nwait 0.2\ndump", ("PinkyHeart", 70f));
+            string output = Room(new[] { 19 }, Pan + "dump\ntap Speaker\nwait 0.2\ndump", ("PinkyHeart", 70f, 0f));
             Assert.Contains("Speaker [ItemSpeaker, BoxCollider2D, UIAnimatedButton, AudioSource]", output.Substring(0, output.IndexOf("> tap Speaker", StringComparison.Ordinal)));
             string after = From(output, "wait 0.2");
             Assert.Contains("Speaker [ItemSpeaker, BoxCollider2D, UIAnimatedButton, AudioSource \"SpeakerSong\"]", after);

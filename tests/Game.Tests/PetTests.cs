@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.GameSceneTests;
 
 namespace Game.Tests
 {
@@ -13,13 +14,6 @@ namespace Game.Tests
         /// <summary>A saved game of the given ints and strings (written as the Player saves them).</summary>
         static void Saved(PlayerRun run, string ints, string strings) => run.Prefs("\"gameLaunched\":1,\"tutorialMode\":1" + ints, strings);
 
-        static string Play(PlayerRun run, string commands, params (string Name, string Value)[] settings)
-        {
-            string output = run.Run(commands, settings);
-            Assert.DoesNotContain("Exception", output);
-            return output;
-        }
-
         /// <summary>Saves the end of bed seat 0's sleep and returns the commands that enter the room.</summary>
         static string SeatEnd(PlayerRun run, DateTime end)
         {
@@ -27,8 +21,6 @@ namespace Game.Tests
             File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), "\"BedSeat00\": \"[^\"]*\"", "\"BedSeat00\": \"" + end + "\""));
             return Enter;
         }
-
-        static string After(string output, string command) => output.Substring(output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal));
 
         [Fact]
         public void J14_TheEggTimerCountsThenTapsCrackAndHatchIt()
@@ -41,9 +33,9 @@ namespace Game.Tests
             Saved(run, ",\"PinkyHeart\":0,\"AnimalId\":1,\"catNumber\":0,\"EggHatching0\":1",
                 "\"PinkyHeartx\":\"0.00\",\"PinkyHeartz\":\"0.00\",\"babyType0\":\"Egg\",\"Egg0\":\"" + DateTime.Now.AddMinutes(-1) + "\",\"EggStart0\":\"" + DateTime.Now.AddMinutes(-2) + "\"");
             string output = Play(run, Enter + "tap Egg(Clone)\nwait 0.6\ntap Egg(Clone)\nwait 0.6\ndump EggSpine\ntap Egg(Clone)\nwait 1\ndump NewbornSpine\nprefs");
-            Assert.Contains("attachments=[cracks:crack2]", After(output, "dump EggSpine"));
-            Assert.Contains("skeleton = Newborn skin=PinkyHeart", After(output, "dump NewbornSpine"));
-            string prefs = After(output, "prefs");
+            Assert.Contains("attachments=[cracks:crack2]", From(output, "dump EggSpine"));
+            Assert.Contains("skeleton = Newborn skin=PinkyHeart", From(output, "dump NewbornSpine"));
+            string prefs = From(output, "prefs");
             Assert.Contains("tapToHatchCounter0 = 3", prefs);
             Assert.Contains("babyType0 = Newborn", prefs);
             Assert.Contains("PinkyHeart = 1", prefs);
@@ -57,9 +49,9 @@ namespace Game.Tests
                 "\"PinkyHeartx\":\"0.00\",\"PinkyHeartz\":\"0.00\",\"babyType0\":\"Newborn\"");
             string feed = "drag MilkBottle Egg(Clone) 1\nwait 20\n";
             string output = Play(run, Enter + "wait 5\ndrag MilkBottle Egg(Clone) 1\nwait 1\ndump NewbornSpine\nwait 19\n" + feed + feed + "prefs\ntap Egg(Clone)\nwait 1\ndump\nprefs");
-            Assert.Contains("tracks=[0:eat]", After(output, "dump NewbornSpine"));
-            Assert.Contains("babyState0 = 2", After(output, "wait 20"));
-            string grown = After(output, "dump");
+            Assert.Contains("tracks=[0:eat]", From(output, "dump NewbornSpine"));
+            Assert.Contains("babyState0 = 2", From(output, "wait 20"));
+            string grown = From(output, "dump");
             Assert.Contains("Pet(Clone) [AnimalBehaviour", grown);
             Assert.Contains("feedToGrowCounter0 = 3", grown);
             Assert.Contains("PinkyHeart = 3", grown);
@@ -75,39 +67,39 @@ namespace Game.Tests
             Saved(run, ",\"RainbowMane\":3,\"RainbowManeNumber\":11,\"AnimalId\":12,\"GamesUnlocked\":1", "\"RainbowManex\":\"3.00\",\"RainbowManez\":\"-1.00\"");
             string output = Play(run, Enter + "dump Spine\nwait 10\ndump Spine\nwait 200\ndump MindBubble\nprefs");
             Assert.Contains("skeleton = PetsTall skin=RainbowMane tracks=[0:Idle, 1:InLove", output.Substring(output.IndexOf("> dump Spine", StringComparison.Ordinal)));
-            string walking = After(output, "wait 10");
+            string walking = From(output, "wait 10");
             Assert.Contains("tracks=[0:WalkLeft, 1:Neutral", walking);
             Assert.DoesNotContain("position=(3.00,", walking.Substring(0, walking.IndexOf("skeleton =", StringComparison.Ordinal)));
-            Assert.Contains("bubleType = AdultFeed", After(output, "dump MindBubble"));
-            Assert.Contains("animalId 11_first_time_appear = 1", After(output, "prefs"));
+            Assert.Contains("bubleType = AdultFeed", From(output, "dump MindBubble"));
+            Assert.Contains("animalId 11_first_time_appear = 1", From(output, "prefs"));
         }
 
         [Fact]
         public void J17_ThreeMealsFromTheFoodBoxThenThePetPoops()
         {
             using var run = new PlayerRun();
-            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1", "\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"");
+            run.Adults("", "", ("PinkyHeart", 3f, -1f));
             string meal = "drag FoodBox Pet(Clone) 0.2\nwait 12\n";
             string output = Play(run, Enter + "drag FoodBox Pet(Clone) 0.2\nwait 1\ndump Spine\nwait 11\n" + meal + meal + "dump\nprefs");
-            Assert.Contains("tracks=[0:<empty>, 1:Chew, 2:EatStart]", After(output, "dump Spine"));
-            Assert.Contains("Trash0(Clone) [TrashBehaviour", After(output, "dump"));
-            Assert.Contains("\"type\":0", After(output, "prefs"));
+            Assert.Contains("tracks=[0:<empty>, 1:Chew, 2:EatStart]", From(output, "dump Spine"));
+            Assert.Contains("Trash0(Clone) [TrashBehaviour", From(output, "dump"));
+            Assert.Contains("\"type\":0", From(output, "prefs"));
         }
 
         [Fact]
         public void J18_ADraggedPetIsThrownAndLands()
         {
             using var run = new PlayerRun();
-            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1", "\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"");
+            run.Adults("", "", ("PinkyHeart", 3f, -1f));
             string output = Play(run, Enter + "drag Pet(Clone) 1200 700 0.5\nwait 0.3\ndump Pet(Clone)\nwait 3\ndump Pet(Clone)");
-            Assert.Matches(@"position=\(-?\d+\.\d+, [3-9]\.\d+", After(output, "wait 0.3"));
-            Assert.Matches(@"position=\((?!3\.00)-?\d+\.\d+, 0\.50,", After(output, "wait 3"));
+            Assert.Matches(@"position=\(-?\d+\.\d+, [3-9]\.\d+", From(output, "wait 0.3"));
+            Assert.Matches(@"position=\((?!3\.00)-?\d+\.\d+, 0\.50,", From(output, "wait 3"));
         }
         [Fact]
         public void J20_APetDroppedOnTheBedSleepsThroughItsSavedSeatTimer()
         {
             using var run = new PlayerRun();
-            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"ItemUnlocked2\":1,\"animalId 0_first_time_appear\":1", "\"PinkyHeartx\":\"2.00\",\"PinkyHeartz\":\"-1.00\"");
+            run.Adults(",\"ItemUnlocked2\":1", "", ("PinkyHeart", 2f, -1f));
             string asleep = Play(run, Enter + "drag Pet(Clone) Bed 0.5\nwait 3\ndump Spine\nprefs");
             Assert.Contains("tracks=[0:Lay, 1:EyesClose", asleep);
             Assert.Contains("BedSeat0Active0 = 1", asleep);
@@ -123,30 +115,29 @@ namespace Game.Tests
         public void J21_APetWearsItsHatUntilTheDemaskingMachineTakesItForACoin()
         {
             using var run = new PlayerRun();
-            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"ClothesRackOwned\":1,\"animalId 0_first_time_appear\":1", "\"PinkyHeartx\":\"-12.00\",\"PinkyHeartz\":\"-1.00\"");
+            run.Adults(",\"ClothesRackOwned\":1", "", ("PinkyHeart", -12f, -1f));
             string hat = Path.Combine(run.Data, "HatPinkyHeart.png");
             File.WriteAllBytes(hat, UnityEngine.ImageConversion.EncodeToPNG(new UnityEngine.Texture2D(4, 4)));
             string output = Play(run, Enter + "dump Hat\ndrag 400 300 1500 300 1\nwait 1\ndrag Pet(Clone) pod_snap 0.5\nwait 1\ndump MaskHat\nwait 8\ndump\ndump Hat\nprefs");
             Assert.Contains("Hat active=True", output);
-            Assert.Contains("sharedMaterial = Postcard(Clone)", After(output, "dump MaskHat"));
-            Assert.Contains("TrashCoin(Clone) [TrashBehaviour", After(output, "dump"));
-            Assert.Contains("sharedMaterial = null", After(output, "dump Hat"));
+            Assert.Contains("sharedMaterial = Postcard(Clone)", From(output, "dump MaskHat"));
+            Assert.Contains("TrashCoin(Clone) [TrashBehaviour", From(output, "dump"));
+            Assert.Contains("sharedMaterial = null", From(output, "dump Hat"));
             Assert.False(File.Exists(hat));
         }
         [Fact]
         public void J22_WonTrophiesStandOnTheShelfAndAnItemGiftShowsItsRoomItemAndExtendsTheRoom()
         {
             using var run = new PlayerRun();
-            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"AnimalId\":1,\"GamesUnlocked\":1,\"trophieLevel\":3,\"animalId 0_first_time_appear\":1",
-                "\"PinkyHeartx\":\"2.00\",\"PinkyHeartz\":\"-1.00\",\"GiftList\":\"{\\\"list\\\":[{\\\"x\\\":-2.0,\\\"z\\\":-0.5,\\\"type\\\":1,\\\"coinAmount\\\":0,\\\"giftIndex\\\":19}]}\"");
+            run.Adults(",\"trophieLevel\":3", ",\"GiftList\":\"{\\\"list\\\":[{\\\"x\\\":-2.0,\\\"z\\\":-0.5,\\\"type\\\":1,\\\"coinAmount\\\":0,\\\"giftIndex\\\":19}]}\"", ("PinkyHeart", 2f, -1f));
             string output = Play(run, Enter + "dump\ntap Gift(Clone)\nwait 3\ndump\nprefs");
             string before = output.Substring(0, output.IndexOf("> tap Gift", StringComparison.Ordinal));
             Assert.Contains("    Trophy2 []", before);
             Assert.DoesNotContain("Trophy3", before);
             Assert.DoesNotContain("Item19", before);
-            Assert.Contains("  Item19 []", After(output, "dump"));
-            Assert.Contains("ItemUnlocked19 = 1", After(output, "prefs"));
-            Assert.Contains("GiftList = {\"list\":[]}", After(output, "prefs"));
+            Assert.Contains("  Item19 []", From(output, "dump"));
+            Assert.Contains("ItemUnlocked19 = 1", From(output, "prefs"));
+            Assert.Contains("GiftList = {\"list\":[]}", From(output, "prefs"));
             // Relaunched without the gift, Item19 (x = 81) alone holds the room open: the right wall stands 5 units past it
             // (16 with only the trophies) and NavRight takes the camera to the wall less half a screen.
             string extended = Play(run, Enter + "drag NavRight NavRight 8\ndump RightWall\ndump Main Camera");
@@ -157,10 +148,9 @@ namespace Game.Tests
         public void J19_TwoPetsThatMeetTalkWithEmojiBubblesThenWalkOn()
         {
             using var run = new PlayerRun();
-            Saved(run, ",\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"StrawberryFluff\":3,\"StrawberryFluffNumber\":1,\"AnimalId\":2,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1,\"animalId 1_first_time_appear\":1",
-                "\"PinkyHeartx\":\"-1.5\",\"PinkyHeartz\":\"-1.00\",\"StrawberryFluffx\":\"1.5\",\"StrawberryFluffz\":\"-1.00\"");
+            run.Adults("", "", ("PinkyHeart", -1.5f, -1f), ("StrawberryFluff", 1.5f, -1f));
             // Seed 1: the pets meet face to face about 24 s in and hold a long dialog, whose lines are emojis.
-            string output = Play(run, Enter + "wait 20\n" + string.Concat(System.Linq.Enumerable.Repeat("wait 1\ndump Spine\ndump MindBubble\ndump Icon\n", 12)), ("PLAYER_SEED", "1"));
+            string output = Play(run, Enter + "wait 20\n" + Repeat(12, "wait 1\ndump Spine\ndump MindBubble\ndump Icon\n"), ("PLAYER_SEED", "1"));
             string[] seconds = output.Split("> wait 1\n");
             int talk = Array.FindIndex(seconds, s => s.Contains("tracks=[0:IdleLeft, 1:Talk") && s.Contains("scale=(2.00, 2.00, 2.00)") && s.Contains("bubleType = Communicate") && s.Contains("sprite = Emoji"));
             Assert.True(talk > 0, "no pet talked with an emoji bubble");

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = false, MaxParallelThreads = 2)]
@@ -17,6 +19,17 @@ namespace Game.Tests
         /// <summary>Writes a saved game for the run: PlayerPrefs int and string members as JSON ("\"Coins\":60, …").</summary>
         public void Prefs(string ints, string strings)
             => File.WriteAllText(Path.Combine(Data, "prefs.json"), "{\"Int\":{" + ints + "},\"Float\":{},\"String\":{" + strings + "}}");
+
+        /// <summary>
+        /// A saved game past the tutorial with the games list open and the given adult pets (kind, x, z; ids 0, 1, … in order),
+        /// plus more ints and strings (",\"Coins\":60, …").
+        /// </summary>
+        public void Adults(string ints, string strings, params (string Pet, float X, float Z)[] pets)
+            => Prefs("\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"AnimalId\":" + pets.Length
+                + string.Concat(pets.Select((p, n) => $",\"{p.Pet}\":3,\"{p.Pet}Number\":{n},\"animalId {n}_first_time_appear\":1")) + ints,
+                string.Join(",", pets.Select(p => $"\"{p.Pet}x\":\"{Saved(p.X)}\",\"{p.Pet}z\":\"{Saved(p.Z)}\"")) + strings);
+
+        static string Saved(float value) => value.ToString("0.00", CultureInfo.InvariantCulture);
 
         /// <summary>Runs the commands (then quit) with the given extra settings; returns standard output.</summary>
         public string Run(string commands, params (string Name, string Value)[] settings)
