@@ -276,9 +276,9 @@ public class BedBehaviour : MonoBehaviour, ITouchable
         _animal.beginPos = new Vector3(_animal.beginPos.x, _animal.beginPos.y, Mathf.Clamp(_animal.beginPos.z, -3, 2));
         _animal.beginPos.y = World.instance.GetYFromZ(_animal.beginPos.z);
 
-        // startPos is a single field for the whole bed. Update reads it for every seat in
-        // Equipping, and each BeginEquip or BeginRemove overwrites it.
-        startPos = _animal.transform.position;
+        // startPos keeps each animal's own jump start, so a second animal's entry or exit does
+        // not move a jump already under way.
+        startPos[_animal] = _animal.transform.position;
 
         // Parenting to the bed keeps the animal with it; worldPositionStays true leaves its world
         // position unchanged.
@@ -310,7 +310,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
     private void BeginRemove(AnimalBehaviour _animal)
     {
         _animal.jumpTime = 0;
-        startPos = _animal.transform.position;
+        startPos[_animal] = _animal.transform.position;
         // The cooldown starts here and again in FinalizeRemove, so OnTriggerEnter cannot reseat
         // the animal during the jump out.
         _animal.coolDownTimer.StartTimer(gameObject, 60);
@@ -441,7 +441,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
         hoverFeedback.canHover = anyFree;
     }
 
-    Vector3 startPos;
+    readonly Dictionary<AnimalBehaviour, Vector3> startPos = new Dictionary<AnimalBehaviour, Vector3>();
     bool beginEquip;
     /// <summary>
     /// Advances each seated animal by its bed state. Equipping jumps from startPos to the seat, and
@@ -459,7 +459,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
             switch (_animal.animalBedState)
             {
                 case AnimalBedState.Equipping:
-                    PerformJump(_animal, startPos, animalPositions[_animal.bedSeat].position, AnimalBedState.Equipped);
+                    PerformJump(_animal, startPos[_animal], animalPositions[_animal.bedSeat].position, AnimalBedState.Equipped);
                     continue;
                 case AnimalBedState.Equipped:
                     UpdateEquiped(_animal);

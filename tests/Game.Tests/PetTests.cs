@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -111,6 +112,18 @@ namespace Game.Tests
             Assert.Contains("animals = [null, null]", awake);
             Assert.Contains("BedSeat0Active0 = 0", awake);
         }
+
+        [Fact]
+        public void Bed_ASecondPetDroppedOnTheBedLeavesTheFirstOnesJumpOnItsWay()
+        {
+            using var run = new PlayerRun();
+            run.Adults(",\"ItemUnlocked2\":1,\"Portal\":1", "", ("PinkyHeart", 2f, -1f), ("MintDrop", 5f, -1f));
+            string output = Play(run, Enter + "drag Pet(Clone) Bed 0.1\nwait 0.12\ndrag Pet(Clone)#2 Bed 0.1\ndump Pet(Clone)\nwait 0.04\ndump Pet(Clone)\nwait 2\ndump Bed");
+            var x = Regex.Matches(output, @"Pet\(Clone\) active=True tag=Animal position=\((-?\d+\.\d+),");
+            Assert.True(float.Parse(x[1].Groups[1].Value, CultureInfo.InvariantCulture) < float.Parse(x[0].Groups[1].Value, CultureInfo.InvariantCulture), "the first pet's jump to its seat turned back");
+            Assert.Contains("animals = [Pet(Clone), Pet(Clone)]", From(output, "dump Bed"));
+        }
+
         [Fact]
         public void J21_APetWearsItsHatUntilTheDemaskingMachineTakesItForACoin()
         {
