@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,10 +16,7 @@ namespace Game.Tests
         const string Score = "tap reward\nwait 8\n", Miss = "tap 636 216\nwait 8\n";
 
         /// <summary>A saved game with adult PinkyHeart and PeachPuff plus the given ints.</summary>
-        static void Saved(PlayerRun run, string ints = "")
-            => File.WriteAllText(Path.Combine(run.Data, "prefs.json"),
-                "{\"Int\":{\"PinkyHeart\":3,\"PinkyHeartNumber\":0,\"PeachPuff\":3,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1" + ints + "}," +
-                "\"Float\":{},\"String\":{\"PinkyHeartx\":\"3.00\",\"PinkyHeartz\":\"-1.00\"}}");
+        static void Saved(PlayerRun run, string ints = "") => run.Adults(ints, "", ("PinkyHeart", 3f, -1f), ("PeachPuff", 5f, -1f));
 
 
         static void Shows(string output, params string[] texts)

@@ -12,8 +12,7 @@ namespace Game.Tests
         public void J47_APaintedPictureIsSavedAndHungInTheRoom()
         {
             using var run = new PlayerRun();
-            run.Prefs("\"MintDrop\":3,\"MintDropNumber\":0,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1",
-                "\"MintDropx\":\"3.00\",\"MintDropz\":\"-1.00\",\"AvailableDrawingStars\":\"[2]\"");
+            run.Adults("", ",\"AvailableDrawingStars\":\"[2]\"", ("MintDrop", 3f, -1f));
             // Picture 2 is locked (ad); bucket on its corner part in red, palette to black, a brush stroke across the
             // canvas part at y -0.3, the eraser over its right half, the star, Done.
             string output = run.Run("wait 3.3\ntap Play\nwait 2\ntap Games\nwait 1\ntap PlayDrawing\nwait 3\ntap Picture2\nwait 0.5\n" +

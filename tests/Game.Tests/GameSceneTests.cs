@@ -193,15 +193,13 @@ namespace Game.Tests
         public void J10_MachineGiftComesWithTwoAdultsOnlyWhileSomeKindIsMissing()
         {
             using var some = new PlayerRun();
-            Saved(some, ",\"StrawberryFluff\":3,\"StrawberryFluffNumber\":1,\"animalId 1_first_time_appear\":1,\"AnimalId\":2", ",\"StrawberryFluffx\":\"-3.00\",\"StrawberryFluffz\":\"-1.00\"");
+            some.Adults("", "", ("PinkyHeart", 3f, -1f), ("StrawberryFluff", -3f, -1f));
             string output = Play(some, Enter + "prefs");
             Assert.Contains("MatchingMachineUnlocked = 1", output);
             Assert.Contains("\"type\":2", output);
 
             using var all = new PlayerRun();
-            string[] others = Enum.GetNames(typeof(AnimalTypes)).Skip(2).ToArray();
-            Saved(all, string.Concat(others.Select((p, i) => $",\"{p}\":3,\"{p}Number\":{i + 1},\"animalId {i + 1}_first_time_appear\":1")),
-                string.Concat(others.Select((p, i) => $",\"{p}x\":\"{i - 14}.00\",\"{p}z\":\"-1.00\"")));
+            all.Adults("", "", Enum.GetNames(typeof(AnimalTypes)).Skip(1).Select((p, i) => (p, i == 0 ? 3f : i - 15f, -1f)).ToArray());
             output = Play(all, Enter + "prefs");
             Assert.DoesNotContain("MatchingMachineUnlocked", output);
             Assert.DoesNotContain("\"type\":2", output);

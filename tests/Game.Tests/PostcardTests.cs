@@ -12,8 +12,7 @@ namespace Game.Tests
         public void J48_ADecoratedHatIsSentToAPetAsItsPicture()
         {
             using var run = new PlayerRun();
-            run.Prefs("\"StrawberryFluff\":3,\"StrawberryFluffNumber\":0,\"AnimalId\":1,\"gameLaunched\":1,\"tutorialMode\":1,\"GamesUnlocked\":1,\"animalId 0_first_time_appear\":1,\"Coins\":60",
-                "\"StrawberryFluffx\":\"3.00\",\"StrawberryFluffz\":\"-1.00\"");
+            run.Adults(",\"Coins\":60", "", ("StrawberryFluff", 3f, -1f));
             // The party hat by the ad, back, the cap for 50 coins; the top (blue, ad-locked) sticker unlocked, tapped onto
             // the hat's centre, pulled up off the hat, pulled onto its upper right; sent to StrawberryFluff.
             string output = run.Run("wait 3.3\ntap Play\nwait 2\ntap Games\nwait 1\ntap PlayPostcard\nwait 3\ntap HatPartyHat\nwait 0.2\n" +
