@@ -116,7 +116,7 @@ namespace Player.Scenes
             Set(data, "spawnEggInPictureIndexes", new List<int> { 2 });
 
             var root = Make("Portal", null, typeof(PortalController), typeof(ScaleByZ));
-            root.transform.position = new Vector3(-24f, 0f, 2f);
+            root.transform.position = new Vector3(8.5f, 0f, 2f);
             var p = root.GetComponent<PortalController>();
             var manager = (PopupsManager)typeof(World).GetField("popupsManager", Flags).GetValue(world);
             Set(p, "popupsManager", manager);

@@ -9,7 +9,7 @@ namespace Game.Tests
     public class JumperTests
     {
         const string FromGames = "wait 3.3\ntap Play\nwait 1.5\ntap Games\nwait 1\ntap PlayJumper\nwait 2\n";
-        const string FromPortal = "wait 3.3\ntap Play\nwait 1.5\ndrag 100 500 1800 500 1\nwait 1\ndrag 100 500 1800 500 1\nwait 2\ndrag Pet(Clone) PortalGate 1\nwait 3\n";
+        const string FromPortal = "wait 3.3\ntap Play\nwait 1.5\ndrag 1800 500 100 500 1\nwait 2\ndrag Pet(Clone) 1326 270 1\nwait 3\n";
         /// <summary>Hops right until the edge column, which never has a platform: a sure fall.</summary>
         internal static readonly string FallRight = Repeat(6, "tap Right\nwait 0.6\n") + "wait 2\n";
 
@@ -73,7 +73,7 @@ namespace Game.Tests
         public void J45_ALostEggRunHasNoAdNorRetryAndClosesThePortalInTheRoom()
         {
             using var run = new PlayerRun();
-            string output = Play(run, FromPortal + FallRight + "dump\ntap LoseBack\nwait 3\nprefs\n", -17f, ",\"Portal\":1");
+            string output = Play(run, FromPortal + FallRight + "dump\ntap LoseBack\nwait 3\nprefs\n", ints: ",\"Portal\":1");
             Assert.Contains("scene 6 JumperPortal loaded", output);
             string lost = Between(output, "dump", "tap LoseBack");
             Assert.Contains("    LosePopup [Image, PopupController]", lost);
@@ -89,7 +89,7 @@ namespace Game.Tests
         {
             // Coins state with both stars collected and the portal's egg pet owned: the room's portal needs no star quest.
             using var run = new PlayerRun();
-            string output = Play(run, FromPortal + FallRight + "tap AdNo\nwait 1\ntap Retry\nwait 3\n", -17f,
+            string output = Play(run, FromPortal + FallRight + "tap AdNo\nwait 1\ntap Retry\nwait 3\n", ints:
                 ",\"Portal\":2,\"CollectedJumperPortalStar\":1,\"CollectedBasketballPortalStar\":1,\"SkyDancer\":3,\"SkyDancerNumber\":1");
             Assert.Contains("scene 6 JumperPortal loaded", After(output, "tap Retry"));
             Assert.DoesNotContain("scene 2 Jumper loaded", output);

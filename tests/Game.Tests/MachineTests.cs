@@ -79,12 +79,12 @@ namespace Game.Tests
         public void J43_ThePortalTakesAPetToItsJumperAndOnReturnShowsTheResultAndACooldownTheAdSkips()
         {
             using var run = new PlayerRun();
-            Adults(run, "MintDrop", -17f);
-            string output = Play(run, Enter + "drag 100 500 1800 500 1\nwait 1\ndrag 100 500 1800 500 1\nwait 1\ntap Gift(Clone)\nwait 3\ndump monitor\n" +
-                                      "drag Pet(Clone) PortalGate 1\nwait 3\n" + JumperTests.FallRight + "tap LoseBack\nwait 5\ndump\ndump monitor\ntap Timer\nwait 1\ndump\n" +
+            Adults(run, "MintDrop", 3f);
+            string output = Play(run, Enter + "drag 1800 500 100 500 1\nwait 1\ntap Gift(Clone)\nwait 3\ndump monitor\n" +
+                                      "drag Pet(Clone) 1326 270 1\nwait 3\n" + JumperTests.FallRight + "tap LoseBack\nwait 5\ndump\ndump monitor\ntap Timer\nwait 1\ndump\n" +
                                       "tap PortalWatch\nwait 2\ndump gates\nprefs");
             Assert.Contains("sprite = eggImage", After(output, "dump monitor"));
-            Assert.Contains("scene 6 JumperPortal loaded", After(output, "drag Pet(Clone) PortalGate 1"));
+            Assert.Contains("scene 6 JumperPortal loaded", After(output, "drag Pet(Clone) 1326 270 1"));
             string back = After(output, "tap LoseBack");
             Assert.Contains("scene 1 Game loaded", back);
             Assert.Matches("TimerText \\[MeshRenderer, TextMeshPro \"<mspace=0.6em>0[45]:\\d\\d\"\\]", back);

@@ -162,8 +162,8 @@ namespace Game.Tests
         {
             using var run = new PlayerRun();
             run.Adults("", "", ("PinkyHeart", -1.5f, -1f), ("StrawberryFluff", 1.5f, -1f));
-            // Seed 1: the pets meet face to face about 24 s in and hold a long dialog, whose lines are emojis.
-            string output = Play(run, Enter + "wait 20\n" + Repeat(12, "wait 1\ndump Spine\ndump MindBubble\ndump Icon\n"), ("PLAYER_SEED", "1"));
+            // Seed 8: the pets meet face to face about 23 s in and hold a long dialog, whose lines are emojis.
+            string output = Play(run, Enter + "wait 20\n" + Repeat(12, "wait 1\ndump Spine\ndump MindBubble\ndump Icon\n"), ("PLAYER_SEED", "8"));
             string[] seconds = output.Split("> wait 1\n");
             int talk = Array.FindIndex(seconds, s => s.Contains("tracks=[0:IdleLeft, 1:Talk") && s.Contains("scale=(2.00, 2.00, 2.00)") && s.Contains("bubleType = Communicate") && s.Contains("sprite = Emoji"));
             Assert.True(talk > 0, "no pet talked with an emoji bubble");
