@@ -123,7 +123,10 @@ namespace Player.Scenes
             var wall = Make(name, null, typeof(BoxCollider));
             wall.tag = "Bounds";
             wall.transform.position = new Vector3(x, 2.1f, 5f);
-            wall.GetComponent<BoxCollider>().size = new Vector3(1f, 10f, 20f);
+            // As high and thick as the room's own side colliders (Foreground), its inner face half a unit from its position.
+            var box = wall.GetComponent<BoxCollider>();
+            box.size = new Vector3(20f, 60f, 60f);
+            box.center = new Vector3(x < 0f ? -9.5f : 9.5f, 0f, 0f);
             return wall.transform;
         }
 

@@ -412,11 +412,13 @@ namespace UnityEngine
             {
                 float overlap = Mathf.Min(amax[i], bmax[i]) - Mathf.Max(amin[i], bmin[i]);
                 if (overlap < -offset) return false;
-                if (overlap < depth)
+                // Penetration: how far a must move down (below b) or up (above b) along this axis to be free of it.
+                float down = amax[i] - bmin[i], up = bmax[i] - amin[i], pen = Mathf.Min(down, up);
+                if (pen < depth)
                 {
-                    depth = overlap;
+                    depth = pen;
                     normal = Vector3.zero;
-                    normal[i] = a.box.center[i] >= b.box.center[i] ? 1f : -1f;
+                    normal[i] = up <= down ? 1f : -1f;
                 }
             }
             point = (Vector3.Max(amin, bmin) + Vector3.Min(amax, bmax)) * 0.5f;

@@ -50,9 +50,13 @@ namespace Game.Tests
         [Fact]
         public void J24_TheOwlPlushIsDraggedThrownAndLands()
         {
-            string output = Room(new[] { 1 }, "wait 1.5\ndrag OwlPlush 300 600 0.3\nwait 0.1\ndump OwlPlush\nwait 2\ndump OwlPlush", Pinky(3f));
+            // Then dragged down to the screen's bottom edge, and flung hard to the top-left corner: it stays on the room's floor.
+            string output = Room(new[] { 1 }, "wait 1.5\ndrag OwlPlush 300 600 0.3\nwait 0.1\ndump OwlPlush\nwait 2\ndump OwlPlush\n" +
+                                 "drag OwlPlush 960 0 0.3\nwait 3\ndump OwlPlush\ndrag OwlPlush 0 1080 0.2\nwait 5\ndump OwlPlush", Pinky(3f));
             Assert.Matches(@"OwlPlush active=True tag=Untagged position=\(-[4-7]\.\d+, [2-9]\.", Step(output, "wait 0.1"));
             Assert.Matches(@"OwlPlush active=True tag=Untagged position=\(-?\d\.\d+, 0\.[5-9]", Step(output, "wait 2"));
+            foreach (string landed in new[] { "wait 3", "wait 5" })
+                Assert.Matches(@"OwlPlush active=True tag=Untagged position=\((-1[0-5]|-?\d)\.\d+, 0\.5", Step(output, landed));
         }
 
         [Fact]
