@@ -19,6 +19,8 @@ public class DisplayModel
     public string iconUrl;
     public string markType;
     public float roundAngle;
+
+    internal DisplayModel Copy() => (DisplayModel)MemberwiseClone();
 }
 
 /// <summary>
@@ -74,8 +76,22 @@ public class PromoteManager : MonoSingleton<PromoteManager>
     static string Text(JsonElement e, string name)
         => e.TryGetProperty(name, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
 
-    /// <summary>A promoted game picked at random, or null when there are none.</summary>
-    public DisplayModel GetRandomIcon() => m_Models.Count == 0 ? null : m_Models[UnityEngine.Random.Range(0, m_Models.Count)];
+    /// <summary>
+    /// A promoted game picked at random, as a model of its own with its own copy of the icon (the rotating icon destroys each
+    /// icon it is done with); an empty model (no icon, no url) when there are none.
+    /// </summary>
+    public DisplayModel GetRandomIcon()
+    {
+        if (m_Models.Count == 0) return new DisplayModel();
+        DisplayModel model = m_Models[UnityEngine.Random.Range(0, m_Models.Count)].Copy();
+        if (model.icon != null)
+        {
+            var icon = new Texture2D(model.icon.width, model.icon.height) { name = model.icon.name };
+            icon.SetPixels32(model.icon.GetPixels32());
+            model.icon = icon;
+        }
+        return model;
+    }
 
     /// <summary>The current interstitial; a random game with a banner is chosen when none is set.</summary>
     public DisplayModel GetInterstitialDisplayModel()

@@ -14,11 +14,12 @@ namespace Game.Tests
         readonly StringWriter m_Log = new StringWriter();
         readonly TextWriter m_Console = Console.Out;
 
-        public InProcessGame()
+        /// <summary>Boots the Player's host; with <paramref name="promote"/> false the SDK has no promoted games.</summary>
+        public InProcessGame(bool promote = true)
         {
             Directory.CreateDirectory(m_Data);
             Environment.SetEnvironmentVariable("PLAYER_DATA", m_Data);
-            Environment.SetEnvironmentVariable("PLAYER_PROMOTE", Path.Combine(AppContext.BaseDirectory, "promote.json"));
+            Environment.SetEnvironmentVariable("PLAYER_PROMOTE", promote ? Path.Combine(AppContext.BaseDirectory, "promote.json") : null);
             Console.SetOut(m_Log);
             global::Player.Program.Boot();
             Host.Run(3.2f);

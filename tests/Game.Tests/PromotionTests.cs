@@ -41,6 +41,18 @@ namespace Game.Tests
             Host.Run(3f);
             Assert.Same(first, turningImage.texture);
             Assert.StartsWith("icon_", turningImage.material.GetTexture("_ToTex").name);
+            // It turns on through more icons than there are games, each shown icon alive (it destroys the ones it is done with),
+            // while the embedded icon keeps its own.
+            for (int turn = 0; turn < 6; turn++)
+            {
+                Host.Run(3f);
+                Texture shown = turningImage.texture, next = turningImage.material.GetTexture("_ToTex");
+                Assert.True(shown && next && icon.GetComponent<WebImage>().texture, "a destroyed icon at turn " + turn);
+                Assert.StartsWith("icon_", shown.name);
+                float progress = turningImage.material.GetFloat("_Progress");
+                Host.Frame();
+                Assert.NotEqual(progress, turningImage.material.GetFloat("_Progress"));
+            }
 
             InProcessGame.Tap(icon);
             Assert.Contains("SDK: more-game dialog", game.Log);
@@ -50,6 +62,16 @@ namespace Game.Tests
             InProcessGame.Tap(banner);
             Assert.Contains("SDK: promote click sound", game.Log);
             Assert.Contains("SDK: OpenURL https://example.com/store/zoo", game.Log);
+        }
+
+        [Fact]
+        public void J56_WithNoPromotedGamesTheMoreGameIconStartsWithItsDefaultLink()
+        {
+            using var game = new InProcessGame(promote: false);
+            InProcessGame.Ui("MoreGameIcon", InProcessGame.Canvas(), Vector2.zero, new Vector2(200f, 200f), typeof(WebImage), typeof(EmbededMoreGameScript));
+            Host.Run(0.1f);
+            Assert.Contains("SDK: MoreGame Internal open default", game.Log);
+            Assert.DoesNotContain("Exception", game.Log);
         }
 
         [Fact]
