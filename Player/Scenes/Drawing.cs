@@ -75,7 +75,7 @@ namespace Player.Scenes
                 stars.Add(Rect("Star", b.transform, 60, 60, 60, 60, typeof(Image)).GetComponent<Image>());
                 stars[i].gameObject.SetActive(false);
                 Rect("Icon", b.transform, 0, 0, 120, 120, typeof(Image));
-                Rect("Lock", b.transform, 0, 0, 80, 80, typeof(Image));
+                Rect("Lock", b.transform, 0, 0, 80, 80, typeof(Image)).gameObject.SetActive(i >= 2); // pictures 2 and 3 start locked
                 c.pictureButtons[i] = b;
             }
             Set(c, "starIcons", stars);
@@ -92,7 +92,7 @@ namespace Player.Scenes
             c.goBrush = Make("BrushOn", c.btnBrush.transform, typeof(RectTransform));
             c.goBucket = Make("BucketOn", c.btnBucket.transform, typeof(RectTransform));
             c.goEraser = Make("EraserOn", c.btnEraser.transform, typeof(RectTransform));
-            c.colors = Rect("Colors", game, 850, 0, 120, 800);
+            c.colors = Rect("Colors", game, 850, 0, 120, 800, typeof(VerticalLayoutGroup));
             c.colorsList = new[] { Color.red, new Color(1f, 0.5f, 0f), new Color(1f, 1f, 0f), Color.green, new Color(0f, 1f, 1f), Color.blue, new Color(1f, 0f, 1f), Color.black };
             c.drawColor = Color.red;
             var color = Rect("Color", null, 0, 0, 100, 100, typeof(Image), typeof(Button), typeof(ColoringPalette)).gameObject;

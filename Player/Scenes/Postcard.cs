@@ -76,7 +76,8 @@ namespace Player.Scenes
             c.scrollRectImage = view.GetComponent<Image>();
             c.scrollRect = view.GetComponent<ScrollRect>();
             c.scrollRect.vertical = false;
-            c.stickers = c.scrollRect.content = Rect("StickerList", view, 0, 0, 1600, 200);
+            c.stickers = c.scrollRect.content = Rect("StickerList", view, 0, 0, 1600, 200, typeof(HorizontalLayoutGroup));
+            c.stickers.GetComponent<HorizontalLayoutGroup>().spacing = 40f;
             c.stickerSprites = new[] { Solid("StickerRed", Color.red, 64), Solid("StickerGreen", Color.green, 64), Solid("StickerBlue", Color.blue, 64) };
             c.stickerLocks = new[] { false, false, true };
             var sticker = Rect("Sticker", null, 0, 0, 160, 160, typeof(Image), typeof(Button), typeof(PostcardSticker)).GetComponent<PostcardSticker>();

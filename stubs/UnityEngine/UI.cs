@@ -589,6 +589,36 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>
+    /// Lays its active child rects out one after another from its top-left corner (Unity's default alignment), each keeping its
+    /// size, with spacing between them; done each frame after Update, as Unity lays a canvas out before it is drawn.
+    /// </summary>
+    public abstract class HorizontalOrVerticalLayoutGroup : UIBehaviour
+    {
+        public float spacing;
+
+        internal abstract int Axis { get; }
+
+        void LateUpdate()
+        {
+            float at = 0f;
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                if (!(transform.GetChild(i) is RectTransform child) || !child.gameObject.activeSelf) continue;
+                Vector2 size = child.rect.size;
+                child.anchorMin = child.anchorMax = new Vector2(0f, 1f);
+                child.sizeDelta = size;
+                Vector2 inset = Axis == 0 ? new Vector2(at, 0f) : new Vector2(0f, at);
+                child.anchoredPosition = new Vector2(inset.x + size.x * child.pivot.x, -inset.y - size.y * (1f - child.pivot.y));
+                at += size[Axis] + spacing;
+            }
+        }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { internal override int Axis => 0; }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { internal override int Axis => 1; }
+
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }

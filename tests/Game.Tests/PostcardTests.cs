@@ -13,11 +13,12 @@ namespace Game.Tests
         {
             using var run = new PlayerRun();
             run.Adults(",\"Coins\":60", "", ("StrawberryFluff", 3f, -1f));
-            // The party hat by the ad, back, the cap for 50 coins; the top (blue, ad-locked) sticker unlocked, tapped onto
-            // the hat's centre, pulled up off the hat, pulled onto its upper right; sent to StrawberryFluff.
+            // The party hat by the ad, back, the cap for 50 coins; the third sticker (blue, ad-locked) unlocked and a stamp
+            // pulled up from it let go off the hat; the first (red) tapped onto the hat's centre and that stamp dragged to its
+            // upper right; the second (green) tapped onto the centre; sent to StrawberryFluff.
             string output = run.Run("wait 3.3\ntap Play\nwait 2\ntap Games\nwait 1\ntap PlayPostcard\nwait 3\ntap HatPartyHat\nwait 0.2\n" +
-                "dump DisplayHat\ntap Back\nwait 0.2\ntap HatCap\nwait 0.2\ntap Sticker(Clone)\nwait 0.2\ntap Sticker(Clone)\nwait 0.2\n" +
-                "drag 960 120 960 900 0.5\ndrag 960 120 1060 600 0.5\nwait 0.2\ndump\nprefs\ntap Send\nwait 0.2\ntap SendStrawberryFluff\nwait 4\ndump Hat");
+                "dump DisplayHat\ntap Back\nwait 0.2\ntap HatCap\nwait 0.2\ntap 640 140\nwait 0.2\ndrag 640 140 640 900 0.5\n" +
+                "wait 0.2\ntap 240 140\nwait 0.2\ndrag 960 540 1060 600 0.5\nwait 0.2\ntap 440 140\nwait 0.2\ndump\nprefs\ntap Send\nwait 0.2\ntap SendStrawberryFluff\nwait 4\ndump Hat");
             int back = output.IndexOf("> tap SendStrawberryFluff", StringComparison.Ordinal);
             string game = output.Substring(0, back);
             Assert.DoesNotContain("Exception", game);
@@ -34,8 +35,8 @@ namespace Game.Tests
             Assert.True(hat.LoadImage(File.ReadAllBytes(Path.Combine(run.Data, "HatStrawberryFluff.png"))));
             Assert.Equal((256, 256), (hat.width, hat.height));
             Assert.Equal(Color.white, hat.GetPixel(20, 20));
-            Assert.Equal(Color.blue, hat.GetPixel(128, 128));
-            Assert.Equal(Color.blue, hat.GetPixel(220, 183));
+            Assert.Equal(Color.green, hat.GetPixel(128, 128));
+            Assert.Equal(Color.red, hat.GetPixel(220, 183));
             Assert.Equal(Color.white, hat.GetPixel(220, 128));
         }
     }
