@@ -101,11 +101,6 @@ namespace Spine
             Raise(current, EventKind.End);
         }
 
-        public void ClearTracks()
-        {
-            for (int i = 0; i < tracks.Count; i++) ClearTrack(i);
-        }
-
         /// <summary>Advances every track by delta * TimeScale * entry.TimeScale; queued entries take over when due.</summary>
         public void Update(float delta)
         {
@@ -222,17 +217,6 @@ namespace Spine
         public float MixDuration { get; set; }
         /// <summary>The entry queued after this one, or null.</summary>
         public TrackEntry Next { get; internal set; }
-
-        /// <summary>Time within the animation: wraps for a looping entry, holds at the end otherwise.</summary>
-        public float AnimationTime
-        {
-            get
-            {
-                float duration = Animation.Duration;
-                if (duration <= 0f) return 0f;
-                return Loop ? TrackTime % duration : Math.Min(TrackTime, duration);
-            }
-        }
 
         /// <summary>True once the track time reaches the duration (the end of the first loop).</summary>
         public bool IsComplete => TrackTime >= Animation.Duration;

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -57,15 +56,12 @@ namespace UnityEngine
         public float length { get; internal set; }
         public bool loop { get; internal set; }
         public float speed { get; internal set; }
-        public int shortNameHash => Animator.StringToHash(m_Name ?? "");
-        public int fullPathHash => Animator.StringToHash(Animator.LayerName + "." + m_Name);
         public bool IsName(string name) => name == m_Name || name == Animator.LayerName + "." + m_Name;
     }
 
     public class Animator : Behaviour
     {
         internal const string LayerName = "Base Layer";
-        static uint[] s_Crc;
 
         public List<AnimatorState> states;
         readonly Dictionary<string, float> m_Params = new Dictionary<string, float>();
@@ -78,25 +74,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
 
         void OnEnable() => Enter(states?.FirstOrDefault(), 0f);
-
-        /// <summary>Unity's hash of a state or parameter name (CRC-32 of the UTF-8 text).</summary>
-        public static int StringToHash(string name)
-        {
-            if (s_Crc == null)
-            {
-                var table = new uint[256];
-                for (uint n = 0; n < 256; n++)
-                {
-                    uint c = n;
-                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                    table[n] = c;
-                }
-                s_Crc = table;
-            }
-            uint crc = 0xFFFFFFFFu;
-            foreach (byte b in Encoding.UTF8.GetBytes(name)) crc = s_Crc[(crc ^ b) & 0xFF] ^ (crc >> 8);
-            return (int)~crc;
-        }
 
         AnimatorState Find(string name)
         {
@@ -137,14 +114,10 @@ namespace UnityEngine
         };
 
         public void SetInteger(string name, int value) => m_Params[name] = value;
-        public int GetInteger(string name) => (int)GetFloat(name);
         public void SetFloat(string name, float value) => m_Params[name] = value;
         public float GetFloat(string name) => m_Params.TryGetValue(name, out float v) ? v : 0f;
         public void SetBool(string name, bool value) => m_Params[name] = value ? 1f : 0f;
         public bool GetBool(string name) => GetFloat(name) != 0f;
-        public void SetTrigger(string name) => m_Triggers.Add(name);
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
-        public void StartPlayback() => m_Playback = true;
         public void StopPlayback() => m_Playback = false;
 
         void Update()

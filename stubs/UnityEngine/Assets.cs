@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
 
     public class Texture : Object
@@ -17,8 +16,6 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; }
     }
 
     public class Texture2D : Texture
@@ -37,7 +34,6 @@ namespace UnityEngine
         internal override void AfterClone() => m_Pixels = (Color32[])m_Pixels.Clone();
 
         public TextureFormat format { get; }
-        public bool isReadable => true;
         public static Texture2D blackTexture => Filled(Color.black);
         public static Texture2D whiteTexture => Filled(Color.white);
 
@@ -49,9 +45,6 @@ namespace UnityEngine
         }
 
         public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * width), (int)(v * height));
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
-        public Color[] GetPixels() => m_Pixels.Select(p => (Color)p).ToArray();
         public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
         public void SetPixels(Color[] colors) { for (int i = 0; i < m_Pixels.Length && i < colors.Length; i++) m_Pixels[i] = colors[i]; }
         public void SetPixels32(Color32[] colors) => Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
@@ -88,7 +81,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         internal Color32[] m_Pixels;
-        bool m_Created;
 
         static RenderTexture()
         {
@@ -115,20 +107,14 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public static RenderTexture active { get; set; }
-        public bool IsCreated() => m_Created;
-        public bool Create() => m_Created = true;
+        public bool Create() => true;
 
         /// <summary>Frees the contents; the texture is made again on its next use.</summary>
-        public void Release()
-        {
-            m_Created = false;
-            Array.Clear(m_Pixels);
-        }
+        public void Release() => Array.Clear(m_Pixels);
 
         /// <summary>The pixel buffer (rows bottom first), made to the current size on use.</summary>
         internal Color32[] Buffer()
         {
-            m_Created = true;
             if (m_Pixels == null || m_Pixels.Length != width * height) m_Pixels = new Color32[width * height];
             return m_Pixels;
         }
@@ -138,7 +124,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
         public Bounds bounds => new Bounds(new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit));
@@ -181,12 +166,10 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureScale { get => Get("_MainTex_ST", Vector2.one); set => m_Props["_MainTex_ST"] = value; }
-        public Vector2 mainTextureOffset { get => Get("_MainTex_Offset", Vector2.zero); set => m_Props["_MainTex_Offset"] = value; }
         public string[] shaderKeywords { get => m_Keywords.ToArray(); set { m_Keywords.Clear(); m_Keywords.UnionWith(value); } }
 
         T Get<T>(string key, T fallback) => m_Props.TryGetValue(key, out object v) && v is T t ? t : fallback;
 
-        public bool HasProperty(string name) => m_Props.ContainsKey(name);
         public void SetColor(string name, Color value) => m_Props[name] = value;
         public void SetColor(int id, Color value) => SetColor(Shader.NameOf(id), value);
         public Color GetColor(string name) => Get(name, Color.white);
@@ -199,11 +182,8 @@ namespace UnityEngine
         public void SetInt(string name, int value) => m_Props[name] = (float)value;
         public void SetInt(int id, int value) => SetInt(Shader.NameOf(id), value);
         public int GetInt(string name) => (int)GetFloat(name);
-        public void SetVector(string name, Vector4 value) => m_Props[name] = value;
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
         public void EnableKeyword(string keyword) => m_Keywords.Add(keyword);
         public void DisableKeyword(string keyword) => m_Keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => m_Keywords.Contains(keyword);
         /// <summary>Makes this the material GL quads are drawn with.</summary>
         public bool SetPass(int pass)
         {
@@ -259,11 +239,8 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
-        public float spatialBlend;
         public int priority = 128;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
         float m_PlayStart = -1f, m_PlayLength;
         bool m_Paused;
         AudioClip m_Clip;
@@ -298,14 +275,7 @@ namespace UnityEngine
             m_Clip = clip;
         }
 
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         public void Stop() { m_PlayStart = -1f; m_Paused = false; }
         public void Pause() => m_Paused = true;
-        public void UnPause() => m_Paused = false;
     }
-}
-
-namespace UnityEngine.Audio
-{
-    public class AudioMixerGroup : Object { }
 }

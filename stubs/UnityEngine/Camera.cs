@@ -24,7 +24,6 @@ namespace UnityEngine
         public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera"));
         public static Camera current => main;
         public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         public int pixelWidth => (int)(rect.width * (targetTexture != null ? targetTexture.width : Screen.width));
         public int pixelHeight => (int)(rect.height * (targetTexture != null ? targetTexture.height : Screen.height));
@@ -68,8 +67,6 @@ namespace UnityEngine
             position.z = 1f;
             return new Ray(transform.position, ScreenToWorldPoint(position) - transform.position);
         }
-
-        public Ray ViewportPointToRay(Vector3 position) => ScreenPointToRay(ViewportToScreenPoint(position));
 
         /// <summary>Renders once: the scripts on the camera's object get OnPreRender, and render hooks run for it.</summary>
         public void Render()

@@ -57,8 +57,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine, null);
@@ -79,7 +77,6 @@ namespace UnityEngine
         public void StopAllCoroutines() => Host.StopCoroutines(c => c.m_Owner == this);
 
         public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Host.CancelInvokes(this, null);
         public void CancelInvoke(string methodName) => Host.CancelInvokes(this, methodName);
         public bool IsInvoking() => Host.IsInvoking(this, null);

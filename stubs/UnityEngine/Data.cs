@@ -52,9 +52,6 @@ namespace UnityEngine
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
             => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
 
         /// <summary>Inserts a key in time order; -1 when a key already has that time.</summary>
@@ -103,12 +100,6 @@ namespace UnityEngine
         public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys.OrderBy(k => k.time).ToArray();
-            this.alphaKeys = alphaKeys.OrderBy(k => k.time).ToArray();
-        }
-
         public Color Evaluate(float time)
         {
             Color c = Blend(colorKeys.Select(k => (k.time, (Vector4)k.color)).ToArray(), time, Color.white);
@@ -149,7 +140,6 @@ namespace UnityEngine
 
         /// <summary>Names a layer (project settings; kept across Host.Reset).</summary>
         public static void SetLayerName(int layer, string name) => s_Names[layer] = name;
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_Names, layerName);
 
         public static int GetMask(params string[] layerNames)

@@ -26,8 +26,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string methodName, object argument = null)
             => m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-
         protected void InvokePersistent(object value)
         {
             foreach (PersistentCall call in m_PersistentCalls.ToArray())

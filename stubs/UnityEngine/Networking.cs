@@ -53,7 +53,6 @@ namespace UnityEngine.Networking
         public bool isDone => m_Operation != null && m_Operation.isDone;
         public bool isNetworkError => isDone && m_NetworkError;
         public bool isHttpError => isDone && !m_NetworkError && m_ResponseCode >= 400;
-        public long responseCode => isDone ? m_ResponseCode : 0;
         public string error => isDone ? m_Error : null;
 
         public void SetRequestHeader(string name, string value)

@@ -218,22 +218,6 @@ namespace UnityEngine
         internal override Physics.Shape Shape() => Physics.Shape.Box(WorldBox(center, size * 0.5f));
     }
 
-    /// <summary>Treated as its box (direction 0 = X, 1 = Y, 2 = Z).</summary>
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
-        public int direction = 1;
-
-        internal override Physics.Shape Shape()
-        {
-            var half = new Vector3(radius, radius, radius);
-            half[Mathf.Clamp(direction, 0, 2)] = Mathf.Max(height * 0.5f, radius);
-            return Physics.Shape.Box(WorldBox(center, half));
-        }
-    }
-
     /// <summary>Uses the mesh of the MeshFilter on the same object: its bounds for contacts, its triangles for rays.</summary>
     public class MeshCollider : Collider
     {

@@ -14,7 +14,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         Material m_Instance;
         bool m_Visible;
 
@@ -119,7 +118,6 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public float time = 5f;
-        public bool emitting = true;
     }
 
     public class LineRenderer : Renderer
@@ -127,13 +125,6 @@ namespace UnityEngine
         public bool useWorldSpace = true;
         public Vector3[] positions = new Vector3[0];
 
-        public int positionCount
-        {
-            get => positions.Length;
-            set { Vector3[] p = positions; Array.Resize(ref p, value); positions = p; }
-        }
-
-        public void SetPosition(int index, Vector3 position) => positions[index] = position;
         public Vector3 GetPosition(int index) => positions[index];
 
         internal override Bounds LocalBounds()
@@ -176,7 +167,6 @@ namespace UnityEngine
         public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])(value ?? new int[0]).Clone(); }
         public Vector2[] uv { get => (Vector2[])m_Uv.Clone(); set => m_Uv = (Vector2[])(value ?? new Vector2[0]).Clone(); }
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
-        public Vector4[] tangents { get => (Vector4[])m_Tangents.Clone(); set => m_Tangents = (Vector4[])(value ?? new Vector4[0]).Clone(); }
         public Bounds bounds { get; set; }
 
         public void Clear()
@@ -250,8 +240,6 @@ namespace UnityEngine
         float m_Start = Time.time, m_PausedAt;
 
         public bool isPlaying => (m_Played || playOnAwake) && !m_Stopped && !m_Paused && gameObject.activeInHierarchy && (loop || Time.time < m_Start + duration);
-        public bool isPaused => m_Paused;
-        public bool isStopped => !isPlaying && !m_Paused;
 
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 

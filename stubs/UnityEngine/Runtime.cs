@@ -17,14 +17,8 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - LevelLoadTime;
-        public static float smoothDeltaTime => deltaTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        internal static float LevelLoadTime;
 
         internal static void BeginFrame(float dt)
         {
@@ -53,7 +47,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = s_FrameTime = s_FrameDelta = LevelLoadTime = 0f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = s_FrameTime = s_FrameDelta = 0f;
             s_Scaled = s_Unscaled = s_Fixed = 0d;
             frameCount = 0;
             timeScale = 1f;
@@ -88,27 +82,19 @@ namespace UnityEngine
     public static class Input
     {
         static readonly List<Touch> s_Touches = new List<Touch>();
-        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
         static readonly bool[] s_Mouse = new bool[3], s_MouseDown = new bool[3], s_MouseUp = new bool[3];
         static Vector2 s_LastTouch;
 
         public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported => true;
-        public static bool mousePresent => true;
         public static Vector3 mousePosition { get; private set; }
-        public static Vector2 mouseScrollDelta => Vector2.zero;
         public static Touch[] touches => s_Touches.ToArray();
         public static int touchCount => s_Touches.Count;
-        public static Touch GetTouch(int index) => s_Touches[index];
         public static bool GetMouseButton(int button) => button < 3 && s_Mouse[button];
         public static bool GetMouseButtonDown(int button) => button < 3 && s_MouseDown[button];
         public static bool GetMouseButtonUp(int button) => button < 3 && s_MouseUp[button];
-        public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
-        public static bool anyKey => s_Held.Count > 0 || s_Mouse.Any(b => b);
-        public static bool anyKeyDown => s_Down.Count > 0 || s_MouseDown.Any(b => b);
-        public static float GetAxis(string axisName) => 0f;
 
         /// <summary>Feeds one touch for this frame; the first finger also drives mouse button 0, as Unity simulates it.</summary>
         public static void FeedTouch(Vector2 position, TouchPhase phase)
@@ -124,8 +110,8 @@ namespace UnityEngine
         /// <summary>Presses (down) or releases a key for this frame.</summary>
         public static void FeedKey(KeyCode key, bool down)
         {
-            if (down) { s_Held.Add(key); s_Down.Add(key); }
-            else { s_Held.Remove(key); s_Up.Add(key); }
+            if (down) s_Down.Add(key);
+            else s_Up.Add(key);
         }
 
         internal static void EndFrame()
@@ -137,23 +123,17 @@ namespace UnityEngine
         internal static void Reset()
         {
             EndFrame();
-            s_Held.Clear();
             Array.Clear(s_Mouse, 0, 3);
             mousePosition = Vector3.zero;
             multiTouchEnabled = true;
         }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
         public static float dpi { get; set; } = 320f;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
-        public static Rect safeArea => new Rect(0f, 0f, width, height);
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -177,41 +157,29 @@ namespace UnityEngine
             }
         }
 
-        public static string temporaryCachePath => persistentDataPath;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => AppContext.BaseDirectory;
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static string version => "1.0";
         public static string identifier => "com.example.player";
         public static void Quit() => Host.Quit();
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
         public static bool isDebugBuild => false;
         public static void Log(object message) => Console.WriteLine(message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.WriteLine("W: " + message);
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Console.WriteLine("E: " + message);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => LogError(exception);
         public static void LogException(Exception exception, Object context) => LogError(exception);
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
         public static void Break() { }
     }
 
@@ -262,7 +230,6 @@ namespace UnityEngine
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Data.String.TryGetValue(key, out string v) ? v : defaultValue;
         public static bool HasKey(string key) => Data.Int.ContainsKey(key) || Data.Float.ContainsKey(key) || Data.String.ContainsKey(key);
-        public static void DeleteKey(string key) => Remove(key);
         public static void DeleteAll() { s_Store = new Store(); s_Dirty = true; }
 
         public static void Save()
@@ -319,9 +286,6 @@ namespace UnityEngine
             blank.name = name;
             return blank;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-            => s_Factories.Keys.Where(k => k.StartsWith(path)).Select(k => Load<T>(k)).Where(a => a != null).ToArray();
 
         public static void UnloadAsset(Object assetToUnload) { }
 

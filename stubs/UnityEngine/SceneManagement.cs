@@ -11,8 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         public int buildIndex { get; internal set; }
         public string name { get; internal set; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
@@ -22,8 +20,6 @@ namespace UnityEngine.SceneManagement
         static AsyncOperation s_Pending;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => s_Registry.Count;
 
         /// <summary>Host side: the builder that creates a scene's objects when it loads.</summary>
         public static void Register(int buildIndex, string name, Action build) => s_Registry[buildIndex] = (name, build);
@@ -71,7 +67,6 @@ namespace UnityEngine.SceneManagement
         {
             var entry = s_Registry[index];
             s_Active = new Scene { buildIndex = index, name = entry.name };
-            Time.LevelLoadTime = Time.time;
             return entry.build;
         }
 

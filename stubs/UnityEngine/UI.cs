@@ -388,7 +388,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float minValue { get => m_MinValue; set { m_MinValue = value; this.value = m_Value; } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; this.value = m_Value; } }
 
         public float value
         {
