@@ -38,7 +38,7 @@ namespace UnityEngine
         public float floatParameter;
     }
 
-    /// <summary>Goes to state to when the parameter equals value (bools and set triggers count as 1); with atEnd only when a cycle ends.</summary>
+    /// <summary>Goes to state to when the parameter equals value (bools count as 1); with atEnd only when a cycle ends.</summary>
     [Serializable]
     public class AnimatorTransition
     {
@@ -65,11 +65,9 @@ namespace UnityEngine
 
         public List<AnimatorState> states;
         readonly Dictionary<string, float> m_Params = new Dictionary<string, float>();
-        readonly HashSet<string> m_Triggers = new HashSet<string>();
         AnimatorState m_State;
         float m_Time;          // seconds into the current state
         bool m_Fresh;          // events at time 0 still due
-        bool m_Playback;
 
         public float speed { get; set; } = 1f;
 
@@ -118,11 +116,11 @@ namespace UnityEngine
         public float GetFloat(string name) => m_Params.TryGetValue(name, out float v) ? v : 0f;
         public void SetBool(string name, bool value) => m_Params[name] = value ? 1f : 0f;
         public bool GetBool(string name) => GetFloat(name) != 0f;
-        public void StopPlayback() => m_Playback = false;
+        public void StopPlayback() { }
 
         void Update()
         {
-            if (m_State == null || m_Playback) return;
+            if (m_State == null) return;
             AnimatorState state = m_State;
             float length = Mathf.Max(state.length, 1e-4f);
             float from = m_Fresh ? -1e-6f : m_Time, to = m_Time + Time.deltaTime * speed;
@@ -144,7 +142,6 @@ namespace UnityEngine
             foreach (AnimatorTransition tr in state.transitions ?? new List<AnimatorTransition>())
             {
                 if (tr.atEnd && !cycleEnded || !Holds(tr)) continue;
-                if (m_Triggers.Contains(tr.parameter ?? "")) m_Triggers.Remove(tr.parameter);
                 Enter(Find(tr.to), 0f);
                 return;
             }
@@ -154,8 +151,7 @@ namespace UnityEngine
         bool Holds(AnimatorTransition tr)
         {
             if (string.IsNullOrEmpty(tr.parameter)) return true;
-            float v = m_Triggers.Contains(tr.parameter) ? 1f : GetFloat(tr.parameter);
-            return Mathf.Approximately(v, tr.value);
+            return Mathf.Approximately(GetFloat(tr.parameter), tr.value);
         }
 
         /// <summary>Sends the event's function with the parameter that the receiving method takes (int, float or string).</summary>

@@ -76,7 +76,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Host.StopCoroutines(c => c.m_Owner == this && c.m_MethodName == methodName);
         public void StopAllCoroutines() => Host.StopCoroutines(c => c.m_Owner == this);
 
-        public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1f);
+        public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time);
         public void CancelInvoke() => Host.CancelInvokes(this, null);
         public void CancelInvoke(string methodName) => Host.CancelInvokes(this, methodName);
         public bool IsInvoking() => Host.IsInvoking(this, null);

@@ -13,7 +13,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> s_Objects = new List<GameObject>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour target, string method, float time, float repeat)> s_Invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour target, string method, float time)> s_Invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<(Object obj, float time)> s_Destroys = new List<(Object, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
         static int s_Suspend;
@@ -240,8 +240,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-            => s_Invokes.Add((target, method, Time.time + time, repeat));
+        internal static void AddInvoke(MonoBehaviour target, string method, float time)
+            => s_Invokes.Add((target, method, Time.time + time));
 
         internal static void CancelInvokes(MonoBehaviour target, string method)
             => s_Invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
@@ -256,7 +256,6 @@ namespace UnityEngine
                 if (!s_Invokes.Contains(inv) || Time.time < inv.time) continue;
                 s_Invokes.Remove(inv);
                 if (!inv.target) continue;
-                if (inv.repeat > 0f) s_Invokes.Add((inv.target, inv.method, inv.time + inv.repeat, inv.repeat));
                 Message(inv.target, inv.method, null);
             }
         }
