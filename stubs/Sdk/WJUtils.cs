@@ -8,8 +8,7 @@ using UnityEngine;
 
 public static class WJUtils
 {
-    static readonly HashSet<string> s_Purchased = new HashSet<string>();
-    static bool s_BannerShown, s_AdsRemoved, s_IapDisabled;
+    static bool s_BannerShown, s_AdsRemoved;
 
     public static event Action<string, int> OnGetFreeRewardVideoClose;
     public static event Action OnBannerShow, OnBannerHide, OnInterstitialStart, OnInterstitialStop, OnMoreGameShow, OnMoreGameHide;
@@ -19,7 +18,7 @@ public static class WJUtils
     public static bool IsUseNewAndroidAdRule() => false;
     public static string GetChannelName() => SdkSettings.Get("CHANNEL", "GOOGLE_PLAY");
     public static bool IsNetworkAvailable() => SdkSettings.Get("NETWORK", "1") != "0";
-    public static void SetIapDisabled(bool disabled) => s_IapDisabled = disabled;
+    public static void SetIapDisabled(bool disabled) { }
     public static void SetAdsRemoved(bool removed) => s_AdsRemoved = removed;
     public static bool IsAdsRemoved() => s_AdsRemoved;
     public static string GetThisAppVerName() => SdkSettings.Get("VERSION", "1.0");
@@ -68,7 +67,7 @@ public static class WJUtils
     }
 
     /// <summary>The store stand-in: nothing is ever purchased.</summary>
-    public static bool IsInAppPurchased(string iapId, string getAllId) => !s_IapDisabled && (s_Purchased.Contains(iapId ?? "") || getAllId != null && s_Purchased.Contains(getAllId));
+    public static bool IsInAppPurchased(string iapId, string getAllId) => false;
 
     public static object GetProductInfoList() => new List<object>();
 
