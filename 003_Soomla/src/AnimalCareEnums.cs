@@ -57,15 +57,12 @@ public enum MindBubbleDisplayState
 
 public enum MindBubbleState
 {
-	Idle,
-	Active
+	Idle
 }
 
 public enum AnimalCommunicateTypes
 {
-	None,
-	Talk,
-	Emoji
+	None
 }
 
 /// <summary>

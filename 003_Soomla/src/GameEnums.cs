@@ -34,10 +34,7 @@ public enum Track
 
 public enum JumperEvents
 {
-	None,
-	Coin,
-	Gift,
-	Fall
+	None
 }
 
 /// <summary>
