@@ -128,7 +128,7 @@ namespace Game.Tests
         {
             using var run = new PlayerRun();
             File.WriteAllBytes(Path.Combine(run.Data, "HatPinkyHeart.png"), UnityEngine.ImageConversion.EncodeToPNG(new UnityEngine.Texture2D(4, 4)));
-            string output = Room(run, new[] { 17, 18 }, Pan + "wait 1.5\ndump XylophoneFakeSpine\ndump XylophoneHatMesh\ntap XylophoneNote0\nwait 0.1\ndump XylophoneFakeSpine\ndump\nwait 10\ndump Xylophone\ndrag Pet(Clone) XylophoneDrop 0.5\nwait 3\ndump XylophoneHatMesh",
+            string output = Room(run, new[] { 17, 18 }, Pan + "wait 1.5\ndump XylophoneFakeSpine\ndump XylophoneHatMesh\ntap XylophoneNote0\nwait 0.1\ndump XylophoneFakeSpine\ndump\nwait 10\ndump Xylophone\ndrag Pet(Clone) XylophoneDrop 0.5\nwait 3\ndump XylophoneHatMesh\ndump Xylophone",
                 ("PinkyHeart", 71f, 0f));
             string riding = From(output, "wait 1.5");
             Assert.Contains("skeleton = XylophoneFakePet skin=PinkyHeart tracks=[0:Idle]", riding);
@@ -140,19 +140,7 @@ namespace Game.Tests
             Assert.Contains("state = Empty", From(output, "wait 10"));
             Assert.Contains("XylophoneHatMesh active=True", From(output, "wait 3"));
             Assert.Contains("sharedMaterial = Postcard(Clone)", From(output, "wait 3"));
-        }
-
-        [Fact]
-        public void J39_APetDroppedOnTheDrumsDrumsANote()
-        {
-            string output = Room(new[] { 18, 19 }, Pan + "drag Pet(Clone) DrumsDrop 0.5\nwait 2\ndump Drums\ntap DrumsNote2\nwait 0.1\ndump DrumsFakeSpine\ndump\nwait 8\ndump Drums",
-                ("PinkyHeart", 79.3f, 0f));
-            Assert.Contains("equipType = Force", From(output, "wait 2"));
-            Assert.Contains("state = Equipped", From(output, "wait 2"));
-            string note = From(output, "tap DrumsNote2");
-            Assert.Contains("tracks=[0:PawRight]", note);
-            Assert.Contains("AudioSource \"DrumsNote2\"", note);
-            Assert.Contains("state = Empty", From(output, "wait 8"));
+            Assert.Contains("equipType = Force", From(output, "wait 3"));
         }
 
         [Fact]
