@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -39,7 +38,7 @@ namespace UnityEngine
         public float floatParameter;
     }
 
-    /// <summary>Goes to state to when the parameter equals value (bools and set triggers count as 1); with atEnd only when a cycle ends.</summary>
+    /// <summary>Goes to state to when the parameter equals value (bools count as 1); with atEnd only when a cycle ends.</summary>
     [Serializable]
     public class AnimatorTransition
     {
@@ -57,46 +56,22 @@ namespace UnityEngine
         public float length { get; internal set; }
         public bool loop { get; internal set; }
         public float speed { get; internal set; }
-        public int shortNameHash => Animator.StringToHash(m_Name ?? "");
-        public int fullPathHash => Animator.StringToHash(Animator.LayerName + "." + m_Name);
         public bool IsName(string name) => name == m_Name || name == Animator.LayerName + "." + m_Name;
     }
 
     public class Animator : Behaviour
     {
         internal const string LayerName = "Base Layer";
-        static uint[] s_Crc;
 
         public List<AnimatorState> states;
         readonly Dictionary<string, float> m_Params = new Dictionary<string, float>();
-        readonly HashSet<string> m_Triggers = new HashSet<string>();
         AnimatorState m_State;
         float m_Time;          // seconds into the current state
         bool m_Fresh;          // events at time 0 still due
-        bool m_Playback;
 
         public float speed { get; set; } = 1f;
 
         void OnEnable() => Enter(states?.FirstOrDefault(), 0f);
-
-        /// <summary>Unity's hash of a state or parameter name (CRC-32 of the UTF-8 text).</summary>
-        public static int StringToHash(string name)
-        {
-            if (s_Crc == null)
-            {
-                var table = new uint[256];
-                for (uint n = 0; n < 256; n++)
-                {
-                    uint c = n;
-                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                    table[n] = c;
-                }
-                s_Crc = table;
-            }
-            uint crc = 0xFFFFFFFFu;
-            foreach (byte b in Encoding.UTF8.GetBytes(name)) crc = s_Crc[(crc ^ b) & 0xFF] ^ (crc >> 8);
-            return (int)~crc;
-        }
 
         AnimatorState Find(string name)
         {
@@ -137,19 +112,15 @@ namespace UnityEngine
         };
 
         public void SetInteger(string name, int value) => m_Params[name] = value;
-        public int GetInteger(string name) => (int)GetFloat(name);
         public void SetFloat(string name, float value) => m_Params[name] = value;
         public float GetFloat(string name) => m_Params.TryGetValue(name, out float v) ? v : 0f;
         public void SetBool(string name, bool value) => m_Params[name] = value ? 1f : 0f;
         public bool GetBool(string name) => GetFloat(name) != 0f;
-        public void SetTrigger(string name) => m_Triggers.Add(name);
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
-        public void StartPlayback() => m_Playback = true;
-        public void StopPlayback() => m_Playback = false;
+        public void StopPlayback() { }
 
         void Update()
         {
-            if (m_State == null || m_Playback) return;
+            if (m_State == null) return;
             AnimatorState state = m_State;
             float length = Mathf.Max(state.length, 1e-4f);
             float from = m_Fresh ? -1e-6f : m_Time, to = m_Time + Time.deltaTime * speed;
@@ -171,7 +142,6 @@ namespace UnityEngine
             foreach (AnimatorTransition tr in state.transitions ?? new List<AnimatorTransition>())
             {
                 if (tr.atEnd && !cycleEnded || !Holds(tr)) continue;
-                if (m_Triggers.Contains(tr.parameter ?? "")) m_Triggers.Remove(tr.parameter);
                 Enter(Find(tr.to), 0f);
                 return;
             }
@@ -181,8 +151,7 @@ namespace UnityEngine
         bool Holds(AnimatorTransition tr)
         {
             if (string.IsNullOrEmpty(tr.parameter)) return true;
-            float v = m_Triggers.Contains(tr.parameter) ? 1f : GetFloat(tr.parameter);
-            return Mathf.Approximately(v, tr.value);
+            return Mathf.Approximately(GetFloat(tr.parameter), tr.value);
         }
 
         /// <summary>Sends the event's function with the parameter that the receiving method takes (int, float or string).</summary>
