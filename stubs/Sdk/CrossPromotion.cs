@@ -84,12 +84,7 @@ public class PromoteManager : MonoSingleton<PromoteManager>
     {
         if (m_Models.Count == 0) return new DisplayModel();
         DisplayModel model = m_Models[UnityEngine.Random.Range(0, m_Models.Count)].Copy();
-        if (model.icon != null)
-        {
-            var icon = new Texture2D(model.icon.width, model.icon.height) { name = model.icon.name };
-            icon.SetPixels32(model.icon.GetPixels32());
-            model.icon = icon;
-        }
+        if (model.icon != null) model.icon = (Texture2D)model.icon.CloneAsset();
         return model;
     }
 
