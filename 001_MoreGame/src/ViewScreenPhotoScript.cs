@@ -113,7 +113,7 @@ public class ViewScreenPhotoScript : BasePanel {
 
     Event OnWillEnterForeground()
     {
-        if (PlayerPrefs.GetInt(SHARE_DONE_KEY, 0) != 1)
+        if (PlayerPrefs.GetInt(SHARE_DONE_KEY, 0) != 1 && PlayerPrefs.GetString(SHARE_DATE_KEY, "") == G.GetDateString())
         {
             if (mOnShareFinished != null) {
                 isShared = true;

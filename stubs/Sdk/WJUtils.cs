@@ -1,6 +1,7 @@
 // Stand-in for the publisher's ad/platform SDK: WJUtils. Reward videos are always ready and close rewarded on the
 // next frame; purchases answer not purchased; banners and interstitials record their state and raise their events;
-// links, dialogs and reports print one line. Nothing is sent anywhere.
+// the more-game dialog raises its show event, and its hide event on the next frame; links, dialogs and reports print
+// one line. Nothing is sent anywhere.
 using System;
 using System.Collections.Generic;
 using TORVILOR;
@@ -46,15 +47,24 @@ public static class WJUtils
     public static void PlayGetFreeRewardVideo(string key, bool isVideo = false)
     {
         SdkSettings.Say("reward video " + key);
-        int frame = Time.frameCount;
-        void Close()
+        NextFrame(() =>
         {
-            if (Time.frameCount == frame) return;
-            Host.AfterUpdate -= Close;
             SetGetFreeUnlocked(key, true);
             OnGetFreeRewardVideoClose?.Invoke(key, 1);
+        });
+    }
+
+    /// <summary>Runs an action once, after the next frame's updates.</summary>
+    static void NextFrame(Action action)
+    {
+        int frame = Time.frameCount;
+        void Run()
+        {
+            if (Time.frameCount == frame) return;
+            Host.AfterUpdate -= Run;
+            action();
         }
-        Host.AfterUpdate += Close;
+        Host.AfterUpdate += Run;
     }
 
     public static bool IsGetFreeUnlocked(string key) => SdkSettings.Unlocks.TryGetValue(key, out bool v) && v;
@@ -90,14 +100,7 @@ public static class WJUtils
     {
         SdkSettings.Say("interstitial " + where);
         OnInterstitialStart?.Invoke();
-        int frame = Time.frameCount;
-        void Stop()
-        {
-            if (Time.frameCount == frame) return;
-            Host.AfterUpdate -= Stop;
-            OnInterstitialStop?.Invoke();
-        }
-        Host.AfterUpdate += Stop;
+        NextFrame(() => OnInterstitialStop?.Invoke());
     }
 
     public static bool IsAdsReallyVisible() => s_BannerShown;
@@ -110,6 +113,12 @@ public static class WJUtils
     public static void InitPromote() => SdkSettings.Say("promote initialised");
     public static void ReportMoreGameShow(string where) => SdkSettings.Say("more-game shown " + where);
     public static void ReportMoreGameClick(string where) => SdkSettings.Say("more-game click " + where);
-    public static void ShowMoreGameDialog() { SdkSettings.Say("more-game dialog"); OnMoreGameShow?.Invoke(); }
+    /// <summary>The more-game dialog shows: the show event now, the hide event on the next frame (it is closed at once).</summary>
+    public static void ShowMoreGameDialog()
+    {
+        SdkSettings.Say("more-game dialog");
+        OnMoreGameShow?.Invoke();
+        NextFrame(() => OnMoreGameHide?.Invoke());
+    }
     public static void Native_Callback(string message) => SdkSettings.Say("native " + message);
 }

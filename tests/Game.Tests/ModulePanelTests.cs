@@ -170,7 +170,9 @@ namespace Game.Tests
                 t => calls.Add("show"), t => calls.Add("save"), t => calls.Add("share"), () => rewarded++, m_Canvas);
             ViewScreenPhotoScript viewer = Show();
             Assert.True(viewer.bubble.gameObject.activeSelf);
-            Do("wait 1\ntap showBtn\ntap saveBtn\ntap shareBtn\npause\nresume");
+            Do("wait 1\npause\nresume");
+            Assert.Equal(0, rewarded);
+            Do("tap showBtn\ntap saveBtn\ntap shareBtn\npause\nresume");
             Assert.Equal(new[] { "show", "save", "share" }, calls);
             Assert.Equal("Share", viewer.shareBtn.label.text);
             Assert.Equal(1, rewarded);

@@ -13,6 +13,7 @@ namespace MoreGame
 
         private static bool isBannerShow;
         private static bool isMoreGameShow;
+        private static bool isBigMoreGameShow;
         private static bool isInterstitialShow;
         private static bool isRewardShow;
         private static MoreGameBigButton[] moregameScripts;
@@ -66,13 +67,13 @@ namespace MoreGame
         {
 
             moregameScripts = EmbededMoreGameScript.GetAllVisibleBigMoreGame(null);
-            isMoreGameShow = moregameScripts.IsNotEmpty<MoreGameBigButton>();
+            isBigMoreGameShow = moregameScripts.IsNotEmpty<MoreGameBigButton>();
         }
 
         private static void CheckAdStatus()
         {
             CheckMoreGameStatus();
-            showCount = System.Convert.ToInt16(isMoreGameShow)+ System.Convert.ToInt16(isBannerShow) + System.Convert.ToInt16(isInterstitialShow);
+            showCount = System.Convert.ToInt16(isMoreGameShow)+ System.Convert.ToInt16(isBigMoreGameShow) + System.Convert.ToInt16(isBannerShow) + System.Convert.ToInt16(isInterstitialShow);
             Debug.Log("PROMOTE: showing count = " + showCount);
 
             if (showCount > 1)
