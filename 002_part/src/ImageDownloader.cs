@@ -60,6 +60,8 @@ public class ImageDownloader : MonoSingleton<ImageDownloader>
             if (uwr.isNetworkError || uwr.isHttpError)
             {
                 Debug.Log(uwr.error);
+                if (taskInfo.callback != null)
+                    taskInfo.callback(null);
                 if (OnError != null)
                     OnError(uwr, uwr.error);
             }

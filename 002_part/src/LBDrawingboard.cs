@@ -72,10 +72,11 @@ public class LBDrawingboard : MonoBehaviour
         RenderTexture active = RenderTexture.active;
         RenderTexture.active = rtt;
         GL.PushMatrix();
-        GL.LoadPixelMatrix(0f, (float)rtt.width, (float)rtt.width, 0f);
+        GL.LoadPixelMatrix(0f, (float)rtt.width, (float)rtt.height, 0f);
         Material material = new Material(Shader.Find("LBShader/CoverDest"));
         material.color = color;
-        Graphics.DrawTexture(new Rect(0f, 0f, (float)rtt.width, (float)rtt.width), mNoneTexture, material);
+        Graphics.DrawTexture(new Rect(0f, 0f, (float)rtt.width, (float)rtt.height), mNoneTexture, material);
+        Object.Destroy(material);
         GL.PopMatrix();
         RenderTexture.active = active;
     }
@@ -89,7 +90,7 @@ public class LBDrawingboard : MonoBehaviour
         mPaintMat.color = color;
         RenderTexture.active = dest;
         GL.PushMatrix();
-        GL.LoadPixelMatrix(0f, (float)dest.width, (float)dest.width, 0f);
+        GL.LoadPixelMatrix(0f, (float)dest.width, (float)dest.height, 0f);
         Graphics.DrawTexture(new Rect(posInPixel.x - vector.x / 2f, posInPixel.y - vector.y / 2f, vector.x, vector.y), src, mPaintMat);
         GL.PopMatrix();
         RenderTexture.active = active;
@@ -108,7 +109,7 @@ public class LBDrawingboard : MonoBehaviour
             mPaintMat.color = color;
             RenderTexture.active = dest;
             GL.PushMatrix();
-            GL.LoadPixelMatrix(0f, (float)dest.width, (float)dest.width, 0f);
+            GL.LoadPixelMatrix(0f, (float)dest.width, (float)dest.height, 0f);
             {
                 for (float num = 0f; num <= magnitude; num += Linegap)
                 {
@@ -134,8 +135,8 @@ public class LBDrawingboard : MonoBehaviour
         num = 0f;
         while (num <= Linegap)
         {
-            vector2 += vector;
             DrawPoint(vector2, color, scale);
+            vector2 += vector;
             num += 1f;
         }
     }

@@ -65,7 +65,11 @@ public class SpineAttachmentChange : MonoBehaviour
             }
         }
         // 如果先替换成别的图，再替换回来的时候，则需将引用重置为原图集
-        if (m_slotDict.ContainsKey(slot.Data.Name)) m_slotDict.Remove(slot.Data.Name);
+        if (m_slotDict.ContainsKey(slot.Data.Name))
+        {
+            UnityEngine.Object.Destroy(m_slotDict[slot.Data.Name]);
+            m_slotDict.Remove(slot.Data.Name);
+        }
         if (slot.Attachment is RegionAttachment)
             CreateRegionAttachmentByTexture(slot, texture);
         else if (slot.Attachment is MeshAttachment)

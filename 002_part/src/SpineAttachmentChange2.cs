@@ -51,6 +51,8 @@ public class SpineAttachmentChange2 : MonoBehaviour
         var newSkin = newSkeleton.Data.FindSkin(skinName);
         if (keepChanged)
         {
+            newSkin = new Skin(skinName);
+            newSkin.AddSkin(newSkeleton.Data.FindSkin(skinName));
             var oldAttachments = oldSkin.Attachments;
             var newAttachments = newSkin.Attachments;
             foreach (var attItem in oldAttachments)
@@ -58,13 +60,14 @@ public class SpineAttachmentChange2 : MonoBehaviour
                 if (m_AttachmentDict.ContainsKey(attItem.Key))
                 {
                     //修改后的attachment
-                    if (cloneMeshesAsLinked && attItem.Value is MeshAttachment)
+                    var changed = newSkeleton.FindSlot(m_AttachmentDict[attItem.Key]).Attachment;
+                    if (cloneMeshesAsLinked && changed is MeshAttachment)
                     {
-                        newAttachments[attItem.Key] = (attItem.Value as MeshAttachment).NewLinkedMesh();
+                        newAttachments[attItem.Key] = (changed as MeshAttachment).NewLinkedMesh();
                     }
                     else
                     {
-                        newAttachments[attItem.Key] = attItem.Value.Copy();
+                        newAttachments[attItem.Key] = changed.Copy();
                     }
                     
                 }

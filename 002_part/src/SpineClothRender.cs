@@ -174,11 +174,14 @@ public class SpineClothRender : MonoBehaviour
         GL.End();
         GL.PopMatrix();
         RenderTexture.active = previous;
+        Destroy(mat);
     }
 
     private int GetRenderTextureIndex(string regionName)
     {
-        var mat = GetAtlasRegion(regionName).page.rendererObject as Material;
+        var region = GetAtlasRegion(regionName);
+        if (region == null) return -1;
+        var mat = region.page.rendererObject as Material;
         foreach (var m in m_Materials)
             if (m.name == mat.name)
                 return m_Materials.IndexOf(m);
@@ -208,6 +211,7 @@ public class SpineClothRender : MonoBehaviour
     private void Cover(string regionName, Texture newTexture)
     {
         var index = GetRenderTextureIndex(regionName);
+        if (index < 0) return;
         var newRT = m_RenderTextures[index];
         var region = GetAtlasRegion(regionName);
         RenderToRenderTexture(ref newRT, newTexture, region);
@@ -235,9 +239,8 @@ public class SpineClothRender : MonoBehaviour
     /// <param name="texture">new texture</param>
     public void ChangeTexture(string slotName, Texture2D texture)
     {
-        CoAwake();
         var slot = skeleton.FindSlot(slotName);
-        Cover(slot.Attachment.Name, texture);
+        StartCoroutine(CoCover(slot.Attachment.Name, texture));
     }
 
     /// <summary>
@@ -247,5 +250,15 @@ public class SpineClothRender : MonoBehaviour
     {
         foreach (var texture in m_Textures) Resources.UnloadAsset(texture);
         m_Textures.Clear();
+    }
+
+    private void OnDestroy()
+    {
+        foreach (var rt in m_RenderTextures)
+        {
+            rt.Release();
+            Destroy(rt);
+        }
+        foreach (var mat in m_Materials) Destroy(mat);
     }
 }

@@ -69,7 +69,7 @@ namespace Game.Tests
             string error = null;
             downloader.OnError = (request, message) => error = request.url + " " + message;
             downloader.GetOne(root + "a.png", t => a = t);
-            downloader.GetAll(new List<string> { root + "b.png", root + "c.png" }, new List<Action<Texture2D>> { t => b = t, t => throw new Exception("no image to hand over") });
+            downloader.GetAll(new List<string> { root + "b.png", root + "c.png" }, new List<Action<Texture2D>> { t => b = t });
             var clock = Stopwatch.StartNew();
             while ((a == null || b == null || error == null) && clock.ElapsedMilliseconds < 10000) { Host.Frame(); Thread.Sleep(2); }
 
@@ -153,11 +153,15 @@ namespace Game.Tests
             Attachment cloth = second.Skeleton.FindSlot("shirt").Attachment;
             Assert.Equal("shirt_hat", cloth.Name);
             Assert.Equal("hat.png.bytes", cloth.GetMaterial().mainTexture.name);
+            change2.ChangeSkin(second, "plain");
+            Assert.Same(blue, second.Skeleton.FindSlot("hat").Attachment.GetMaterial().mainTexture);
+            Assert.Equal("hat", second.Skeleton.Data.FindSkin("plain").GetAttachment(0, "hat").GetRegion().name);
 
             SkeletonAnimation third = Build.Outfit(null);
             var cover = third.gameObject.AddComponent<SpineClothRender>();
             Host.Frame();
             cover.ChangeTexture("hat", blue);
+            Host.Frame();
             Material page = third.SkeletonDataAsset.atlasAssets[0].Materials.First();
             var baked = (RenderTexture)third.CustomMaterialOverride[page].mainTexture;
             var pixels = new Texture2D(baked.width, baked.height);
@@ -166,6 +170,9 @@ namespace Game.Tests
             RenderTexture.active = null;
             Assert.Equal(Color.blue, pixels.GetPixel(10, 10));
             Assert.NotEqual(Color.blue, pixels.GetPixel(50, 10));
+            UnityEngine.Object.Destroy(third.gameObject);
+            Host.Run(0.1f);
+            Assert.True(baked == null, "the baked texture outlived its outfit");
         }
     }
 }
