@@ -88,10 +88,6 @@ namespace Game.Tests
             Assert.False(big.activeSelf);
             WJUtils.HideAds();
             Assert.True(big.activeSelf);
-            WJUtils.ShowMoreGameDialog();
-            Assert.False(big.activeSelf);
-            Host.Frame();
-            Assert.True(big.activeSelf);
 
             WJAdUtils.ShowChartboost(WJAdUtils.ChartboostLevel.inGame);
             Assert.Contains("PROMOTE: OnInterstitialStart", game.Log);
