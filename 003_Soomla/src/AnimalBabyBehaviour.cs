@@ -260,6 +260,8 @@ public class AnimalBabyBehaviour : MonoBehaviour, ITouchable
 
     public void ChangeStatus(AnimalBabyStatus _status)
     {
+        // Init replays the saved status after a restart; a replayed meal is not counted again.
+        bool replayed = status == _status;
         status = _status;
         PlayerPrefs.SetInt("babyStatus" + animalData.id, (int) status);
 
@@ -281,20 +283,25 @@ public class AnimalBabyBehaviour : MonoBehaviour, ITouchable
                 mindBubble.Show(6);
                 SoundController.instance.PlaySound(Sounds.BabyEating);
 
-                feedToGrowCounter++;
-                PlayerPrefs.SetInt("feedToGrowCounter" + animalData.id, feedToGrowCounter);
+                if (!replayed)
+                {
+                    feedToGrowCounter++;
+                    PlayerPrefs.SetInt("feedToGrowCounter" + animalData.id, feedToGrowCounter);
+                }
 
                 newbornAnimator.PlayAnimation(newbornEatAni, true, Direction.Neutral);
                 eatState = AnimalBabyEatState.Eating;
                 eatStateTimer = 6.0f;
                 break;
             case AnimalBabyStatus.Sleep:
+                float sleepTime = UnityEngine.Random.Range(minSleepTime, maxSleepTime);
                 newbornAnimator.PlayAnimation(newbornSleepAni, true, Direction.Neutral);
-                newbornAnimator.AddToPlaySequence(newbornSleepEndAni, false,
-                    UnityEngine.Random.Range(minSleepTime, maxSleepTime), Direction.Neutral);
+                Spine.TrackEntry wake = newbornAnimator.AddToPlaySequence(newbornSleepEndAni, false,
+                    sleepTime, Direction.Neutral);
 
                 eatState = AnimalBabyEatState.Sleep;
-                eatStateTimer = UnityEngine.Random.Range(minSleepTime, maxSleepTime);
+                // The state changes once the queued wake animation has played.
+                eatStateTimer = sleepTime + wake.Animation.Duration;
                 break;
             case AnimalBabyStatus.Hungry:
                 mindBubble.Show(0);

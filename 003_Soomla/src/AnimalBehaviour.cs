@@ -795,7 +795,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
                 vecDist.z -= transform.position.z;
                 vecDist = vecDist.normalized;
 
-                lastPos = transform.position;
+                lastPos = new Vector2(transform.position.x, transform.position.z);
 
                 if (isGrounded)
                 {
@@ -967,7 +967,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
                 break;
             case AnimalState.Walking:
                 interact_type = InteractionTypes.None;
-                lastPos = start = transform.position;
+                lastPos = start = new Vector2(transform.position.x, transform.position.z);
                 destination = World.newDestinationForAnimal(this);
                 if (checkForObjectsInPath)
                 {

@@ -124,7 +124,7 @@ public class AnimalDialog
     void InitNewDialogAction(AnimalBehaviour _animal)
     {
         DialogAction _dialogAction = (DialogAction)UnityEngine.Random.Range(0, Enum.GetNames(typeof(DialogAction)).Length);
-        SpineAni _anim = animalRight.animList.GetAnimByRandom();
+        SpineAni _anim = _animal.animList.GetAnimByRandom();
 
         if (_animal == animalLeft)
             animalLeftTimer = UnityEngine.Random.Range(communicateMin, communicateMax);

@@ -51,11 +51,12 @@ public class BedBehaviour : MonoBehaviour, ITouchable
             // BedSeat1Active2.
             if (PlayerPrefs.GetInt("BedSeat" + bedSeat + "Active" + bedType, 0) == 1)
             {
-                DateTime parsed = DateTime.Parse(PlayerPrefs.GetString("BedSeat" + bedSeat + bedType));
+                DateTime.TryParse(PlayerPrefs.GetString("BedSeat" + bedSeat + bedType), out DateTime parsed);
 
-                // Sleep ended while the game was closed. The flag is cleared and the animal is
-                // released without being seated. A cooldown of 60 on this bed is started, which
-                // OnTriggerEnter checks before letting it back in.
+                // Sleep ended while the game was closed, or no readable end time was saved (a seat
+                // without a timer saves none, and parsed stays DateTime.MinValue). The flag is
+                // cleared and the animal is released without being seated. A cooldown of 60 on
+                // this bed is started, which OnTriggerEnter checks before letting it back in.
                 if (DateTime.Now > parsed)
                 {
                     timers[bedSeat].Hide();
@@ -63,9 +64,9 @@ public class BedBehaviour : MonoBehaviour, ITouchable
                     AnimalBehaviour animal = World.instance.FindAnimalByID(PlayerPrefs.GetInt("BedSeat" + bedSeat + "Animal" + bedType, 0));
                     if (animal == null)
                     {
-                        // A missing animal ends Start here, so later seats are not restored and
-                        // TryEnableHoverFeedback is not called.
-                        return;
+                        // A missing animal leaves nothing to release; the later seats are still
+                        // restored.
+                        continue;
                     }
 
                     animal.selfSleep = PlayerPrefs.GetInt("BedSeat" + bedSeat + "Self" + bedType, 0) == 1;
@@ -79,6 +80,13 @@ public class BedBehaviour : MonoBehaviour, ITouchable
                     timers[bedSeat].SetTime(parsed, PlayerDataManager.Instance.GetBedSeatStartTime(bedSeat, bedType));
 
                     AnimalBehaviour animal = World.instance.FindAnimalByID(PlayerPrefs.GetInt("BedSeat" + bedSeat + "Animal" + bedType, 0));
+                    if (animal == null)
+                    {
+                        // The saved animal is gone, so the seat is freed as if its sleep had ended.
+                        timers[bedSeat].Hide();
+                        PlayerPrefs.SetInt("BedSeat" + bedSeat + "Active" + bedType, 0);
+                        continue;
+                    }
 
                     for (int j = 0; j < timers.Length; j++)
                     {
@@ -352,7 +360,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
             PlayerDataManager.Instance.SetBedSeatStartTime(_animal.bedSeat, bedType, DateTime.Now);
 
             timers[_animal.bedSeat].SetTime(DateTime.Now.AddSeconds(sleepingTime), DateTime.Now);
-            // The target time is saved as text and read back with DateTime.Parse in Start.
+            // The target time is saved as text and read back with DateTime.TryParse in Start.
             PlayerPrefs.SetString("BedSeat" + _animal.bedSeat + bedType, timers[_animal.bedSeat].targetTime.ToString());
         }
 

@@ -42,6 +42,25 @@ public class DemaskingMachine : MonoBehaviour
             newpos.x += Random.Range(-2f,2f);
             newpos.z = Mathf.Clamp(newpos.z, -3f, 0);
             newpos.y = World.instance.GetYFromZ(newpos.z);
+            // Disabling stops the routines, so the animal is let out here as RemoveAnimalRoutine
+            // would; stopped before the hat came off, it keeps its hat and the machine goes idle.
+            if (working)
+            {
+                StopToyAnimation();
+                smoke.Stop();
+                hat.gameObject.SetActive(false);
+                animal.hat.SetActive(true);
+            }
+            animal.transform.position = newpos;
+            animal.machinePod.GetComponent<BoxCollider2D>().enabled = true;
+            animal.touchableCollider.enabled = true;
+            animal.SetState (AnimalState.Walking);
+            animal.sphereCollider.enabled = true;
+            animal.rb.useGravity = true;
+            animal.rb.isKinematic = false;
+            animal.machinePod = null;
+            animal = null;
+            working = false;
         }
     }
 

@@ -109,8 +109,9 @@ public class FakeAnimal : MonoBehaviour
 	{
 		if(trackEntry != null && trackEntry.IsComplete)
         {
-			repeatCounter++;
-			if (repeatCounter >= repeatCount)
+			// Counts the loops played; a paw (not looping) ends once it is complete.
+			repeatCounter = (int)(trackEntry.TrackTime / trackEntry.Animation.Duration);
+			if (repeatCounter >= repeatCount || !trackEntry.Loop)
 			{
 				isInteracting = false;
 				trackEntry = null;

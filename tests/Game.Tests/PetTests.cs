@@ -114,6 +114,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J20_ASeatSavedWithoutItsEndTimeOrWithAMissingPetIsFreedAtStart()
+        {
+            using var run = new PlayerRun();
+            run.Adults(",\"ItemUnlocked2\":1,\"BedSeat0Active0\":1,\"BedSeat1Active0\":1,\"BedSeat1Animal0\":5", ",\"BedSeat10\":\"" + DateTime.Now.AddHours(1) + "\"", ("PinkyHeart", 2f, -1f));
+            string output = Play(run, Enter + "dump Bed\nprefs");
+            Assert.Contains("animals = [null, null]", output);
+            Assert.Contains("BedSeat0Active0 = 0", output);
+            Assert.Contains("BedSeat1Active0 = 0", output);
+        }
+
+        [Fact]
         public void Bed_ASecondPetDroppedOnTheBedLeavesTheFirstOnesJumpOnItsWay()
         {
             using var run = new PlayerRun();
@@ -137,6 +148,18 @@ namespace Game.Tests
             Assert.Contains("TrashCoin(Clone) [TrashBehaviour", From(output, "dump"));
             Assert.Contains("sharedMaterial = null", From(output, "dump Hat"));
             Assert.False(File.Exists(hat));
+        }
+
+        [Fact]
+        public void J21_AnItemGiftOpenedWhileThePetIsInTheMachineLetsItOutWithItsHat()
+        {
+            using var run = new PlayerRun();
+            run.Adults(",\"ClothesRackOwned\":1", ",\"GiftList\":\"{\\\"list\\\":[{\\\"x\\\":-10.0,\\\"z\\\":-0.5,\\\"type\\\":1,\\\"coinAmount\\\":0,\\\"giftIndex\\\":0}]}\"", ("PinkyHeart", -12f, -1f));
+            File.WriteAllBytes(Path.Combine(run.Data, "HatPinkyHeart.png"), UnityEngine.ImageConversion.EncodeToPNG(new UnityEngine.Texture2D(4, 4)));
+            // The opened gift shows the clothes rack again, which stops the machine; dropped in again, the pet loses its hat for a coin.
+            string output = Play(run, Enter + "drag 400 300 1500 300 1\nwait 1\ndrag Pet(Clone) pod_snap 0.5\nwait 1\ntap Gift(Clone)\nwait 2\ndump Hat\ndrag Pet(Clone) pod_snap 0.5\nwait 9\ndump");
+            Assert.Contains("Hat active=True", From(output, "wait 2"));
+            Assert.Contains("TrashCoin(Clone) [TrashBehaviour", From(output, "wait 9"));
         }
         [Fact]
         public void J22_WonTrophiesStandOnTheShelfAndAnItemGiftShowsItsRoomItemAndExtendsTheRoom()
