@@ -78,13 +78,13 @@ public class GoToTarget : MonoBehaviour
                         break;
                 }
 
-                Vector3 dif = target.position - transform.position;
+                Vector3 dif = targetPos - transform.position;
                 if (dif.sqrMagnitude < distanceThreshold)
                 {
                     completed = true;
                     if (snapToPosOnComplete)
                     {
-                        transform.position =target.position;
+                        transform.position =targetPos;
                     }
                     if (action!=null)
                     {

@@ -24,6 +24,7 @@ public class Hint : MonoBehaviour
     {
         if (_repeatInterval != 0f)
         {
+            repeatInterval = _repeatInterval;
             finalRepeatInterval = _repeatInterval + Random.Range(-2, 2);
         }
         if (_waitTime != 0) waitTime = _waitTime;

@@ -116,7 +116,7 @@ public class InputManager : MonoBehaviour {
                 i--;
             } else {
 
-                if(tut.touch.phase == TouchPhase.Ended) {
+                if(tut.touch.phase == TouchPhase.Ended || tut.touch.phase == TouchPhase.Canceled) {
                     tut.active = false;
                 }
 
@@ -156,7 +156,9 @@ public class InputManager : MonoBehaviour {
             }
             else {
                 iTouch = c2d.gameObject.GetComponentInParent<ITouchable>();
-                return iTouch;
+                if (iTouch != null) {
+                    return iTouch;
+                }
             }
         }
 

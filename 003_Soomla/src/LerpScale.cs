@@ -34,6 +34,7 @@ public class LerpScale : MonoBehaviour
     private float scale;
 
     public float customSpeed = 0;
+    private Vector3 velocity;
 
     public Vector3 customStartScale;
     public Vector3 customEndScale;
@@ -240,7 +241,6 @@ public class LerpScale : MonoBehaviour
                     delayTimer += Time.deltaTime;
                     if (delayTimer >= delayTime)
                     {
-                        Vector3 velocity = Vector3.one * customSpeed;
                         transform.localScale = Vector3.SmoothDamp(transform.localScale, endScale, ref velocity , customSpeed);
                         if (transform.localScale == endScale )
                         {
@@ -291,7 +291,7 @@ public class LerpScale : MonoBehaviour
                     if (lerpTimer > lerpDuration * pingPong)
                     {
                         lerpTimer = defaultTimer;
-                        endScale = new Vector3(startScale.x + scaleIncrease, startScale.y + scaleIncrease, startScale.z + scaleIncrease) * Random.Range(-0.2f, 0.2f);
+                        endScale = new Vector3(startScale.x + scaleIncrease, startScale.y + scaleIncrease, startScale.z + scaleIncrease) * (1f + Random.Range(-0.2f, 0.2f));
                         lerpCounter++;
                     }
 

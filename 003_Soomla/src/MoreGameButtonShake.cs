@@ -32,7 +32,7 @@ public class MoreGameButtonShake : MonoBehaviour {
         DOTween.Kill (gameObject.GetHashCode() + "PlayTipEx", false);
         Sequence sequence = DOTween.Sequence();
         sequence.SetId(gameObject.GetHashCode() + "PlayTipEx");
-        float n11 = this.transform.localRotation.z;
+        float n11 = 0f;
         // LocalAxisAdd adds to the current rotation, so each step is relative to the previous one.
         sequence.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, n11 - 16f * angle), 0.11f * time, RotateMode.LocalAxisAdd));
         sequence.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, n11 + 16f * angle), 0.11f * time, RotateMode.LocalAxisAdd));

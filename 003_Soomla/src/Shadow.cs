@@ -21,7 +21,7 @@ public class Shadow : MonoBehaviour {
 
 	void Update() {
 		if (target == null) {
-			sprite.enabled = false;
+			if (spriteExists) sprite.enabled = false;
 			return;
 		}
 

@@ -117,7 +117,7 @@ public class ToyBox : MonoBehaviour, ITouchable
 				{
 					Vector3 position = base.transform.position;
 					position.y = World.instance.GetYFromZ(position.z);
-					if (this.AnimateFromTo(base.transform.position, position, 0f))
+					if (this.AnimateFromTo(this.startPos, position, 0f))
 					{
 						this.onAnimal = false;
 						this.snap = false;
@@ -151,7 +151,7 @@ public class ToyBox : MonoBehaviour, ITouchable
 			float num2 = (128f - this.touch.touch.position.x) / 128f;
 			World.instance.camMovement.MovePosition(-Time.deltaTime * 16f * num2);
 		}
-		if (this.touch.touch.phase == TouchPhase.Ended)
+		if (this.touch.touch.phase == TouchPhase.Ended || this.touch.touch.phase == TouchPhase.Canceled)
 		{
 			this.touch = null;
 			this.dragging = false;

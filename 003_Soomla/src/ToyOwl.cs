@@ -65,7 +65,7 @@ public class ToyOwl : MonoBehaviour, ITouchable
 			}
 			return;
 		}
-		if (this.touch.touch.phase == TouchPhase.Ended)
+		if (this.touch.touch.phase == TouchPhase.Ended || this.touch.touch.phase == TouchPhase.Canceled)
 		{
 			this.touch = null;
 			this.dragging = false;

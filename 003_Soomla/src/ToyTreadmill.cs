@@ -9,6 +9,7 @@ public class ToyTreadmill : ToyBase{
     private AnimationListTreadmill animList;
     private bool isMaxSpeed;
     private bool canRemove;
+    private bool completeHooked;
     public int clickLimit = 4;
     public ParticleSystem smoke;
     private ParticleSystem smokeObj;
@@ -80,12 +81,16 @@ public class ToyTreadmill : ToyBase{
         animal.animController.PlayAnimation(animal.animList.WalkLeft, true, Direction.Right);
         animController.PlayAnimation(animList.RunNormal, true, Direction.Neutral);
 
-        animController.skeletonAnimation.AnimationState.Complete += delegate
+        if (!completeHooked)
         {
-            if(equipedTimer >= timeInToy){
-                canRemove = true;
-            }
-        };
+            completeHooked = true;
+            animController.skeletonAnimation.AnimationState.Complete += delegate
+            {
+                if(equipedTimer >= timeInToy){
+                    canRemove = true;
+                }
+            };
+        }
 		animList.TrackMovement.setTimeScale(1.0f);
     }
 

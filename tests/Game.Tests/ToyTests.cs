@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 using static Game.Tests.GameSceneTests;
 
@@ -63,11 +65,15 @@ namespace Game.Tests
         public void J25_TheToyBoxHopsOnTheHeadOfAPetWalkingIntoItThenDropsOff()
         {
             // The pet chases the thrown ball and meets the box on its way.
-            string output = Room(new[] { 0, 3 }, "wait 1.5\ndrag Ball 800 400 1\nwait 3\ndump ToyBox\ndump ToyBoxSpine\ntap ToyBox\nwait 5\ndump ToyBox\ndump ToyBoxSpine", Pinky(3f));
+            string output = Room(new[] { 0, 3 }, "wait 1.5\ndrag Ball 800 400 1\nwait 3\ndump ToyBox\ndump ToyBoxSpine\ntap ToyBox\n" +
+                                 Repeat(50, "wait 0.1\ndump ToyBox\n") + "dump ToyBoxSpine", Pinky(3f));
             string riding = Step(output, "wait 3");
             Assert.Matches(@"ToyBox active=True tag=Untagged position=\(-?\d\.\d+, 1\.00,", riding);
             Assert.Contains("tracks=[0:OnAnimal]", riding);
-            string off = Step(output, "wait 5");
+            // It hops down from the pet's head (y 1) on one arc of its jump height (1): it never gets 2 up.
+            foreach (Match box in Regex.Matches(After(output, "tap ToyBox"), @"ToyBox active=True tag=Untagged position=\(-?[\d.]+, (-?[\d.]+),"))
+                Assert.True(float.Parse(box.Groups[1].Value, CultureInfo.InvariantCulture) < 2f, box.Value);
+            string off = Step(output, "wait 0.1");
             Assert.Matches(@"ToyBox active=True tag=Untagged position=\(-?\d\.\d+, 0\.00,", off);
             Assert.Contains("tracks=[0:Idle]", off);
         }
