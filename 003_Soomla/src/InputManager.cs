@@ -116,7 +116,7 @@ public class InputManager : MonoBehaviour {
                 i--;
             } else {
 
-                if(tut.touch.phase == TouchPhase.Ended || tut.touch.phase == TouchPhase.Canceled) {
+                if(tut.touch.phase == TouchPhase.Ended) {
                     tut.active = false;
                 }
 
