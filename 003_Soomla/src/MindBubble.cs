@@ -62,6 +62,7 @@ public class MindBubble : MonoBehaviour, ITouchable {
 		}
 		displayTimer = 0f;
 		iconPlaceholder.sprite = icons[_state];
+		iconPlaceholder.transform.localScale = Vector3.one;
         iconPlaceholder.gameObject.SetActive(!postcard);
         if (animal != null) {
             goPostcard.SetActive(postcard);

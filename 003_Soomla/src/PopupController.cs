@@ -236,8 +236,7 @@ public class PopupController : MonoBehaviour
             case Popups.AdToSkipMatching:
                 if (machine != null)
                     machine.timer.targetTime = machine.timer.targetTime.AddMinutes(-15);
-                if (JumperController.instance != null) JumperController.instance.goBack = true;
-                Destroy(gameObject);
+                Close();
                 break;
             case Popups.BonusCoins:
                 Close();
@@ -249,8 +248,7 @@ public class PopupController : MonoBehaviour
                 Close();
                 break;
             default:
-                if (JumperController.instance != null) JumperController.instance.goBack = true;
-                Destroy(gameObject);
+                Close();
                 break;
         }
     }

@@ -83,6 +83,7 @@ public class ShopController : MonoBehaviour
 
 	private void AddButtonListener( AnimalSpawnlData _animalData, ShopItemButton _button )
 	{
+		_button.OnClick.RemoveAllListeners();
 		if ( _animalData.CanPurchase )
 		{
 			_button.OnClick.AddListener( () => { Buy( _animalData.AnimalType ); } );

@@ -36,6 +36,8 @@ public class ShopItemButton : MonoBehaviour
             && !_isOwned
             && !World.instance.AnimalExists(_animalData.AnimalType))
         {
+            priceButton.gameObject.SetActive(true);
+            button.image.color = new Color(1f, 1f, 1f, 1f);
             LerpScale lerpScale = priceButton.GetComponent<LerpScale>();
 
             if (World.instance._coinsBar.value >= _animalData.Price)
