@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Spine.Unity;
 using UnityEngine;
 
@@ -323,7 +324,7 @@ public class AnimalBabyBehaviour : MonoBehaviour, ITouchable
                     PlayerDataManager.Instance.SetEggStartHatchTime(animalData.id, now);
                     timer.SetTime(now.AddSeconds(time), now);
 
-                    PlayerPrefs.SetString("Egg" + animalData.id, timer.targetTime.ToString());
+                    PlayerPrefs.SetString("Egg" + animalData.id, timer.targetTime.ToString(CultureInfo.InvariantCulture));
                     PlayerPrefs.SetInt("EggHatching" + animalData.id, 1);
                 }
                 else
@@ -331,7 +332,7 @@ public class AnimalBabyBehaviour : MonoBehaviour, ITouchable
                     string eggTime = PlayerPrefs.GetString("Egg" + animalData.id);
                     int skipMinutes = PlayerPrefs.GetInt("EggSkipMinutes" + animalData.id, 0);
 
-                    DateTime targetTime = DateTime.Parse(eggTime);
+                    DateTime targetTime = DateTime.Parse(eggTime, CultureInfo.InvariantCulture);
                     timer.Show();
                     timer.SetSkipMinutes(skipMinutes);
 

@@ -26,6 +26,11 @@ public class AnimationPreview : MonoBehaviour
 	{
 	}
 
+	void Update()
+	{
+		up();
+	}
+
 	void up()
 	{
 		if (refAni != null && refAni != copyAni)  

@@ -51,14 +51,16 @@ public class BackgroundChunk : MonoBehaviour
         if (jumper)
             cam = jumper.gameCamera;
         else cam = jumperV2.gameCamera;
+        int jumperChunkIndex = jumper ? jumper.chunkIndex : jumperV2.chunkIndex;
+        float repositionDistance = jumper ? jumper.repositionDistance : jumperV2.repositionDistance;
 
         float camHeight = cam.orthographicSize;
 
         int layerCount = this.layers.Length;
 
         if (!handOverHand) {
-            if (chunkIndex >= jumperV2.chunkIndex - visibilityDistance &&
-            chunkIndex <= jumperV2.chunkIndex + visibilityDistance)
+            if (chunkIndex >= jumperChunkIndex - visibilityDistance &&
+            chunkIndex <= jumperChunkIndex + visibilityDistance)
             {
                 if (!active)
                 {
@@ -74,7 +76,7 @@ public class BackgroundChunk : MonoBehaviour
             }
         } else
         {
-            if (chunkIndex >= jumperV2.chunkIndex - visibilityDistance)
+            if (chunkIndex >= jumperChunkIndex - visibilityDistance)
                 if (!active)
                 {
                     active = true;
@@ -82,7 +84,7 @@ public class BackgroundChunk : MonoBehaviour
                         transform.GetChild(i).gameObject.SetActive(true);
                 }
 
-                if (chunkIndex <= jumperV2.chunkIndex - visibilityDistance)
+                if (chunkIndex <= jumperChunkIndex - visibilityDistance)
                 {
                     chunkIndex += visibilityDistance * 2;
                 }
@@ -95,7 +97,7 @@ public class BackgroundChunk : MonoBehaviour
             {
                 Transform layer = transform.GetChild(i);
                 BackgroundLayer l = this.layers[i];
-                float y = ((cam.transform.position.y + ((jumperV2.chunkIndex - chunkIndex) * (jumperV2.repositionDistance))) * l.distance);
+                float y = ((cam.transform.position.y + ((jumperChunkIndex - chunkIndex) * (repositionDistance))) * l.distance);
                 layer.localPosition = new Vector3(0, y + l.OffsetY, l.distanceFromCam);
             }
         }

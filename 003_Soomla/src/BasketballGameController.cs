@@ -81,7 +81,7 @@ public class BasketballGameController : MonoBehaviour
 
         var camera_width = Camera.main.orthographicSize * Camera.main.aspect;
         leftWall.position = new Vector3(-2 - camera_width, leftWall.position.y, leftWall.position.z);
-        rightWall.position = new Vector3(camera_width + 2, leftWall.position.y, leftWall.position.z);
+        rightWall.position = new Vector3(camera_width + 2, rightWall.position.y, rightWall.position.z);
         ChangeSoundtrack();
 
         availableSkins = new List<AnimalTypes>();
@@ -546,7 +546,7 @@ public class BasketballGameController : MonoBehaviour
     {
         if (endlessMode)
         {
-            currentLevel = UnityEngine.Random.Range(0, levelData.Length - 1);
+            currentLevel = UnityEngine.Random.Range(0, levelData.Length);
             endlessLevelCount++;
             return;
         }

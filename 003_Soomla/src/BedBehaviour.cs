@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class BedBehaviour : MonoBehaviour, ITouchable
@@ -51,7 +52,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
             // BedSeat1Active2.
             if (PlayerPrefs.GetInt("BedSeat" + bedSeat + "Active" + bedType, 0) == 1)
             {
-                DateTime parsed = DateTime.Parse(PlayerPrefs.GetString("BedSeat" + bedSeat + bedType));
+                DateTime parsed = DateTime.Parse(PlayerPrefs.GetString("BedSeat" + bedSeat + bedType), CultureInfo.InvariantCulture);
 
                 // Sleep ended while the game was closed. The flag is cleared and the animal is
                 // released without being seated. A cooldown of 60 on this bed is started, which
@@ -353,7 +354,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
 
             timers[_animal.bedSeat].SetTime(DateTime.Now.AddSeconds(sleepingTime), DateTime.Now);
             // The target time is saved as text and read back with DateTime.Parse in Start.
-            PlayerPrefs.SetString("BedSeat" + _animal.bedSeat + bedType, timers[_animal.bedSeat].targetTime.ToString());
+            PlayerPrefs.SetString("BedSeat" + _animal.bedSeat + bedType, timers[_animal.bedSeat].targetTime.ToString(CultureInfo.InvariantCulture));
         }
 
         TryEnableHoverFeedback();

@@ -37,4 +37,10 @@ public class ColoringPart : MonoBehaviour
 
 		rend.transform.localScale = new Vector3(texture.width / 100.0f, texture.height / 100.0f, 1);
 	}
+
+	void OnDestroy()
+	{
+		if (rt != null)
+			rt.Release();
+	}
 }

@@ -54,6 +54,7 @@ public class ColoringSave : MonoBehaviour {
 		byte[] bytes = snap.EncodeToPNG();
 			
 		File.WriteAllBytes(path, bytes);
+		Destroy(snap);
 		Debug.Log("Saved image " + imageName);
 	}
 }

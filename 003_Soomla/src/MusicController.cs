@@ -26,7 +26,7 @@ public class MusicController : MonoBehaviour {
 	void Start() {
 		currentBasketballSound = 0;
 		if (instance != null) {
-			Destroy(this);
+			Destroy(gameObject);
 			return;
 		}
 		instance = this;
@@ -70,7 +70,7 @@ public class MusicController : MonoBehaviour {
 	}
 
 	public void PlayBasketballSoundtrack () {
-		targetTrack = Track.Basketball;
+		track = targetTrack = Track.Basketball;
 		sourceMusic.clip = basketball[currentBasketballSound];
 		sourceMusic.Play();
 		currentBasketballSound++;

@@ -9,6 +9,7 @@
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -209,7 +210,7 @@ public class PlayerDataManager
 
     public void SetBedSeatStartTime(int _timerIndex, int _bedType, DateTime _startTime)
     {
-        PlayerPrefs.SetString(nameof(SavedDataKeys.BedSeatStart) + _timerIndex + _bedType, _startTime.ToString());
+        PlayerPrefs.SetString(nameof(SavedDataKeys.BedSeatStart) + _timerIndex + _bedType, _startTime.ToString(CultureInfo.InvariantCulture));
     }
 
     public void SetPictureLock(int imageIndex, bool isLocked)
@@ -237,7 +238,7 @@ public class PlayerDataManager
 
     public void SetEggStartHatchTime(int _animalId, DateTime _dateTime)
     {
-        PlayerPrefs.SetString(nameof(SavedDataKeys.EggStart) + _animalId, _dateTime.ToString());
+        PlayerPrefs.SetString(nameof(SavedDataKeys.EggStart) + _animalId, _dateTime.ToString(CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -249,7 +250,7 @@ public class PlayerDataManager
         set
         {
             portalCooldownTime = value;
-            PlayerPrefs.SetString(SavedDataKeys.PortalCooldownTime.ToString(), value.ToString());
+            PlayerPrefs.SetString(SavedDataKeys.PortalCooldownTime.ToString(), value.ToString(CultureInfo.InvariantCulture));
         }
     }
 
@@ -387,7 +388,7 @@ public class PlayerDataManager
         if (!string.IsNullOrWhiteSpace(result))
         {
             // Parses the text written by DateTime.ToString in the setters.
-            return DateTime.Parse(result);
+            return DateTime.Parse(result, CultureInfo.InvariantCulture);
         }
 
         return DateTime.MinValue;
@@ -429,7 +430,7 @@ public class PlayerDataManager
         set
         {
             portalCooldownStartTime = value;
-            PlayerPrefs.SetString(SavedDataKeys.PortalCooldownStartTime.ToString(), value.ToString());
+            PlayerPrefs.SetString(SavedDataKeys.PortalCooldownStartTime.ToString(), value.ToString(CultureInfo.InvariantCulture));
         }
     }
 

@@ -53,5 +53,6 @@ public class PostcardSave : MonoBehaviour
 
         byte[] _bytes = doc.EncodeToPNG();
         System.IO.File.WriteAllBytes(path, _bytes);
+        Destroy(doc);
     }
 }

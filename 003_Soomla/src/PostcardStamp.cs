@@ -44,7 +44,7 @@ public class PostcardStamp : MonoBehaviour, ITouchable
     {
         if(touch != null)
         {
-            Vector3 _pos = PostcardController.instance.gameCam.ScreenToWorldPoint(touch.screenPos + touchOffset);
+            Vector3 _pos = PostcardController.instance.gameCam.ScreenToWorldPoint(touch.screenPos);
             _pos.z = forceZ;
             transform.position = _pos + touchOffset;
             if (touch.touch.phase == TouchPhase.Ended)

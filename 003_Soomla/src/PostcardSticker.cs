@@ -30,12 +30,12 @@ public class PostcardSticker : MonoBehaviour, ITouchable
     {
         if (img.mainTexture.width > img.mainTexture.height)
         {
-            img.GetComponent<RectTransform>().sizeDelta *= new Vector2(img.mainTexture.width / img.mainTexture.height, 1);
+            img.GetComponent<RectTransform>().sizeDelta *= new Vector2((float)img.mainTexture.width / img.mainTexture.height, 1);
             GetComponent<RectTransform>().sizeDelta += new Vector2((img.mainTexture.width - img.mainTexture.height) / 2f, 0);
         }
         else if (img.mainTexture.height > img.mainTexture.width)
         {
-            img.GetComponent<RectTransform>().sizeDelta *= new Vector2(1, img.mainTexture.height / img.mainTexture.width);
+            img.GetComponent<RectTransform>().sizeDelta *= new Vector2(1, (float)img.mainTexture.height / img.mainTexture.width);
         }
         gameObject.AddComponent<BoxCollider2D>().size = GetComponent<RectTransform>().sizeDelta;
         maxDiff = 40;

@@ -21,7 +21,7 @@ public class SoundController : MonoBehaviour
 	{
 		if ( instance != null && instance != this )
 		{
-			Destroy( this );
+			Destroy( gameObject );
 			return;
 		}
 

@@ -2,6 +2,7 @@ using Spine;
 using Spine.Unity;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -930,7 +931,7 @@ public class World : MonoBehaviour
 			Saveable saveable = gameObject2.AddComponent<Saveable>();
 			saveable.key = "MatchingMachine";
 		}
-		DateTime d = DateTime.Parse(PlayerPrefs.GetString("LastTime", DateTime.Now.ToString()));
+		DateTime d = DateTime.Parse(PlayerPrefs.GetString("LastTime", DateTime.Now.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		int num = 5;
 		if (animals.Count == 2)
 		{
@@ -965,7 +966,7 @@ public class World : MonoBehaviour
 			listTrash.list.Add(trashData);
 			SaveTrash();
 		}
-		PlayerPrefs.SetString("LastTime", DateTime.Now.ToString());
+		PlayerPrefs.SetString("LastTime", DateTime.Now.ToString(CultureInfo.InvariantCulture));
 		TryInitClothesRack();
 		ExtendRoom();
 	}
@@ -1092,7 +1093,7 @@ public class World : MonoBehaviour
 		{
 			string key = "Egg" + item;
 			DateTime minValue = DateTime.MinValue;
-			PlayerPrefs.SetString(key, minValue.ToString());
+			PlayerPrefs.SetString(key, minValue.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 
@@ -1407,7 +1408,7 @@ public class World : MonoBehaviour
 			if (saveTimeTimer <= 0f)
 			{
 				saveTimeTimer = 1f;
-				PlayerPrefs.SetString("LastTime", DateTime.Now.ToString());
+				PlayerPrefs.SetString("LastTime", DateTime.Now.ToString(CultureInfo.InvariantCulture));
 			}
 		}
 		else

@@ -73,6 +73,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J03_SavedTimesAreReadBackAfterTheDeviceCultureChanges()
+        {
+            using var run = new PlayerRun();
+            Play(run, Enter);
+            string second = Play(run, Enter + "dump", ("LC_ALL", "th_TH.UTF-8"));
+            Assert.Matches("TimerText \\[MeshRenderer, TextMeshPro \"<mspace=0.6em>00:5\\d\"\\]", second);
+        }
+
+        [Fact]
         public void J04_BackReturnsToTheTitleMenuAndEscapeAsksToExit()
         {
             using var run = new PlayerRun();

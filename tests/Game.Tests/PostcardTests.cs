@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -38,6 +39,27 @@ namespace Game.Tests
             Assert.Equal(Color.green, hat.GetPixel(128, 128));
             Assert.Equal(Color.red, hat.GetPixel(220, 183));
             Assert.Equal(Color.white, hat.GetPixel(220, 128));
+        }
+    }
+
+    [Collection("Engine")]
+    public class PostcardStickerTests
+    {
+        [Fact]
+        public void J48_AStickerImageTakesItsSpritesAspectRatio()
+        {
+            using var game = new InProcessGame();
+            SceneManager.LoadScene(5);
+            Host.Frame();
+            Sprite Sized(int w, int h) => Sprite.Create(new Texture2D(w, h), new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
+            PostcardController postcard = PostcardController.instance;
+            postcard.stickerSprites[0] = Sized(96, 64);
+            postcard.stickerSprites[1] = Sized(64, 96);
+            Host.Frame();
+            postcard.SelectHat(0);
+            Host.Run(0.1f);
+            Assert.Equal(new Vector2(180f, 120f), ((RectTransform)postcard.stickerButtons[0].img.transform).sizeDelta);
+            Assert.Equal(new Vector2(120f, 180f), ((RectTransform)postcard.stickerButtons[1].img.transform).sizeDelta);
         }
     }
 }

@@ -219,7 +219,7 @@ namespace Soomla.Traceback {
 				TracebackUtils.LogError(TAG, "Ad network can not be null or empty.");
 				return;
 			}
-			TracebackUtils.LogError(TAG, "AdNetwork - OK");
+			TracebackUtils.LogDebug(TAG, "AdNetwork - OK");
 			initJsonIfNull(ref extraFields);
 			callBringYourOwnAdsAndroidMethod("onAdClicked", adNetwork, adType, extraFields);
 		}
