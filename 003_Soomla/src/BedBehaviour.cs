@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class BedBehaviour : MonoBehaviour, ITouchable
@@ -51,7 +52,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
             // BedSeat1Active2.
             if (PlayerPrefs.GetInt("BedSeat" + bedSeat + "Active" + bedType, 0) == 1)
             {
-                DateTime.TryParse(PlayerPrefs.GetString("BedSeat" + bedSeat + bedType), out DateTime parsed);
+                DateTime.TryParse(PlayerPrefs.GetString("BedSeat" + bedSeat + bedType), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsed);
 
                 // Sleep ended while the game was closed, or no readable end time was saved (a seat
                 // without a timer saves none, and parsed stays DateTime.MinValue). The flag is
@@ -361,7 +362,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
 
             timers[_animal.bedSeat].SetTime(DateTime.Now.AddSeconds(sleepingTime), DateTime.Now);
             // The target time is saved as text and read back with DateTime.TryParse in Start.
-            PlayerPrefs.SetString("BedSeat" + _animal.bedSeat + bedType, timers[_animal.bedSeat].targetTime.ToString());
+            PlayerPrefs.SetString("BedSeat" + _animal.bedSeat + bedType, timers[_animal.bedSeat].targetTime.ToString(CultureInfo.InvariantCulture));
         }
 
         TryEnableHoverFeedback();
