@@ -48,7 +48,7 @@ public class CustomAnimal : MonoBehaviour
     public void Combine()
     {
         generatedSkin = new Skin("generatedSkin");
-        generatedSkin = donorA.skeleton.Skin;  //This base skin is the main skin that has the default attachments pointed at image sources
+        generatedSkin.AddSkin(donorA.skeleton.Skin ?? donorA.skeleton.Data.DefaultSkin);  //This base skin is the main skin that has the default attachments pointed at image sources
         slotFilter = new List<string>();
         foreach (Toggle _toggle in slotFilterToggle)
         {
@@ -107,9 +107,9 @@ public class CustomAnimal : MonoBehaviour
     public void ChangeBaseAnimal()
     {
         string _animal = GetAnimalKindByIndex(UnityEngine.Random.Range(0,18));
-        combineAnimal.skeleton.SetSkin(_animal);
-        combineAnimal.skeleton.SetSlotsToSetupPose();
-        combineAnimal.Update(0f);
+        baseAnimal.skeleton.SetSkin(_animal);
+        baseAnimal.skeleton.SetSlotsToSetupPose();
+        baseAnimal.Update(0f);
         baseAnimalText.text = "Change Base To: " + _animal;
     }
 

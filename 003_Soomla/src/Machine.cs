@@ -138,6 +138,8 @@ public class Machine : MonoBehaviour, ITouchable {
 	}
 
 	public void SetMachineIdleAnim() {
+		if (working)
+			return;
 		if (!matchingHint.CanMatch()) {
 			if (matchingHint.CanMatchOptional())
 				animator.PlayAnimation(machineIdleQuestionMarkAni, true);

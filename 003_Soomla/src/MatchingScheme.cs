@@ -38,11 +38,11 @@ public class MatchingScheme : MonoBehaviour {
 		for (int i = 0, count = combineArray.Length; i < count; i++) {
 			bool first = false;
 			bool second = false;
-			if (combineArray[i].type1 == type1 || combineArray[i].type2 == type1)
+			if (combineArray[i].type1 == type1 && combineArray[i].type2 == type2)
 				first = true;
-			if (combineArray[i].type1 == type2 || combineArray[i].type2 == type2)
+			if (combineArray[i].type1 == type2 && combineArray[i].type2 == type1)
 				second = true;
-			if (first && second) {
+			if (first || second) {
 				result = combineArray[i].resultType;
 				break;
 			}

@@ -148,6 +148,7 @@ public class PopupMatchingHint : PopupBase
     public void SetHintOptionalObjectVisuals(HintData _data, bool _animal1Exist, bool _animal2Exist)
     {
         popupType = PopupType.OptionalHint;
+        activeTimer = 0;
 
         hintObject.animal1.sprite = _data.animal1Visual;
         hintObject.animal2.sprite = _data.animal2Visual;

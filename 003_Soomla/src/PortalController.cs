@@ -172,7 +172,7 @@ public class PortalController : MonoBehaviour {
     }
 
     private int UpdateAndGetPortalCooldownTime() {
-        if (PlayerDataManager.Instance.PortalClosedTimes + 1 < portalData.TimesInitialPortalCooldown) {
+        if (PlayerDataManager.Instance.PortalClosedTimes < portalData.TimesInitialPortalCooldown) {
             PlayerDataManager.Instance.PortalClosedTimes++;
             return portalData.InitialPortalCooldownTime;
         }

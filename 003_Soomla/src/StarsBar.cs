@@ -53,7 +53,7 @@ public class StarsBar : MonoBehaviour
 
     public LTDescr ChangeStars(int _starsCount)
     {
-        gameObject.LeanCancel();
+        gameObject.LeanCancel(true);
         transform.localScale = Vector3.one;
         starCountText.text = _starsCount.ToString();
         return gameObject.LeanScale(new Vector3(1.2f, 1.2f, 1.2f), 0.25f).setLoopPingPong(1);

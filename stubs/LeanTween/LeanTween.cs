@@ -34,6 +34,7 @@ public class LTDescr
     }
 
     public LTDescr setOnComplete(Action onComplete) { m_OnComplete = onComplete; return this; }
+    internal void CallOnComplete() => m_OnComplete?.Invoke();
     public LTDescr setEase(LeanTweenType easeType) { m_Ease = easeType; return this; }
     public LTDescr setDelay(float delay) { m_Delay = Mathf.Max(0f, delay); return this; }
 
@@ -114,12 +115,13 @@ public static class LeanTween
         };
     }
 
-    /// <summary>Stops every tween of the object; no completion callbacks.</summary>
-    public static void cancel(GameObject gameObject)
+    /// <summary>Stops every tween of the object; their completion callbacks run only when asked.</summary>
+    public static void cancel(GameObject gameObject, bool callOnComplete = false)
     {
-        foreach (LTDescr d in s_Active)
-            if (ReferenceEquals(d.obj, gameObject)) d.dead = true;
+        List<LTDescr> stopped = s_Active.FindAll(d => ReferenceEquals(d.obj, gameObject) && !d.dead);
+        foreach (LTDescr d in stopped) d.dead = true;
         s_Active.RemoveAll(d => d.dead);
+        if (callOnComplete) foreach (LTDescr d in stopped) d.CallOnComplete();
     }
 
     /// <summary>Fades the alpha of the object's SpriteRenderer (or UI Graphic) color.</summary>
@@ -252,6 +254,7 @@ public static class LeanTweenExt
     public static LTDescr LeanMoveLocalY(this GameObject gameObject, float to, float time) => LeanTween.moveLocal(gameObject, 1, to, time);
     public static LTDescr LeanRotateAroundLocal(this GameObject gameObject, Vector3 axis, float add, float time) => LeanTween.rotateAroundLocal(gameObject, axis, add, time);
     public static void LeanCancel(this GameObject gameObject) => LeanTween.cancel(gameObject);
+    public static void LeanCancel(this GameObject gameObject, bool callOnComplete) => LeanTween.cancel(gameObject, callOnComplete);
 
     public static LTDescr LeanScale(this Transform transform, Vector3 to, float time) => LeanTween.scale(transform.gameObject, to, time);
     public static LTDescr LeanMoveLocalX(this Transform transform, float to, float time) => LeanTween.moveLocal(transform.gameObject, 0, to, time);

@@ -73,6 +73,14 @@ namespace Game.Tests
             Assert.Contains("    Egg(Clone) [AnimalBabyBehaviour", egg);
             Assert.Contains("AvailableStars = []", egg);
             Assert.Contains("SkyDancer = 0", egg);
+
+            // The second star reaches the bar while the bar hides after the first: the bar still goes.
+            using var quick = new PlayerRun();
+            Adults(quick, "MintDrop", 3f, ",\"Portal\":3,\"SpawnedPortalLockedEgg\":1,\"CollectedJumperPortalStar\":1,\"CollectedBasketballPortalStar\":1",
+                   ",\"AvailableStars\":\"[1,4]\",\"AvailableDrawingStars\":\"[]\"");
+            string hidden = After(Play(quick, Enter + "tap Star(Clone)\nwait 0.7\ntap Star(Clone)#2\nwait 3\ndump"), "wait 3");
+            Assert.Contains("    Egg(Clone) [AnimalBabyBehaviour", hidden);
+            Assert.DoesNotContain("StarsBar [", hidden);
         }
 
         [Fact]
