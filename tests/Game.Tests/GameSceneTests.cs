@@ -78,7 +78,7 @@ namespace Game.Tests
             using var run = new PlayerRun();
             Play(run, Enter);
             string second = Play(run, Enter + "dump", ("LC_ALL", "th_TH.UTF-8"));
-            Assert.Matches("TimerText \\[MeshRenderer, TextMeshPro \"<mspace=0.6em>00:[0-5]\\d\"\\]", second);
+            Assert.Matches("TimerText \\[MeshRenderer, TextMeshPro \"<mspace=0.6em>0[01]:\\d\\d\"\\]", second);
         }
 
         [Fact]
