@@ -336,10 +336,9 @@ public class AnimalBabyBehaviour : MonoBehaviour, ITouchable
                 }
                 else
                 {
-                    string eggTime = PlayerPrefs.GetString("Egg" + animalData.id);
                     int skipMinutes = PlayerPrefs.GetInt("EggSkipMinutes" + animalData.id, 0);
 
-                    DateTime targetTime = DateTime.TryParse(eggTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime saved) ? saved : DateTime.Parse(eggTime);
+                    DateTime targetTime = PlayerDataManager.Instance.GetDateTimeSetting("Egg" + animalData.id);
                     timer.Show();
                     timer.SetSkipMinutes(skipMinutes);
 

@@ -52,10 +52,10 @@ public class BedBehaviour : MonoBehaviour, ITouchable
             // BedSeat1Active2.
             if (PlayerPrefs.GetInt("BedSeat" + bedSeat + "Active" + bedType, 0) == 1)
             {
-                DateTime.TryParse(PlayerPrefs.GetString("BedSeat" + bedSeat + bedType), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsed);
+                DateTime parsed = PlayerDataManager.Instance.GetDateTimeSetting("BedSeat" + bedSeat + bedType);
 
-                // Sleep ended while the game was closed, or no readable end time was saved (a seat
-                // without a timer saves none, and parsed stays DateTime.MinValue). The flag is
+                // Sleep ended while the game was closed, or no end time was saved (a seat without a
+                // timer saves none, and parsed is DateTime.MinValue). The flag is
                 // cleared and the animal is released without being seated. A cooldown of 60 on
                 // this bed is started, which OnTriggerEnter checks before letting it back in.
                 if (DateTime.Now > parsed)
@@ -361,7 +361,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
             PlayerDataManager.Instance.SetBedSeatStartTime(_animal.bedSeat, bedType, DateTime.Now);
 
             timers[_animal.bedSeat].SetTime(DateTime.Now.AddSeconds(sleepingTime), DateTime.Now);
-            // The target time is saved as text and read back with DateTime.TryParse in Start.
+            // The target time is saved as text and read back with GetDateTimeSetting in Start.
             PlayerPrefs.SetString("BedSeat" + _animal.bedSeat + bedType, timers[_animal.bedSeat].targetTime.ToString(CultureInfo.InvariantCulture));
         }
 

@@ -382,7 +382,7 @@ public class PlayerDataManager
     /// </summary>
     /// <param name="_key"></param>
     /// <returns></returns>
-    private DateTime GetDateTimeSetting(string _key)
+    public DateTime GetDateTimeSetting(string _key)
     {
         var result = PlayerPrefs.GetString(_key);
         if (!string.IsNullOrWhiteSpace(result))

@@ -931,8 +931,7 @@ public class World : MonoBehaviour
 			Saveable saveable = gameObject2.AddComponent<Saveable>();
 			saveable.key = "MatchingMachine";
 		}
-		string lastTime = PlayerPrefs.GetString("LastTime", DateTime.Now.ToString(CultureInfo.InvariantCulture));
-		DateTime d = DateTime.TryParse(lastTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime saved) ? saved : DateTime.Parse(lastTime);
+		DateTime d = PlayerPrefs.HasKey("LastTime") ? PlayerDataManager.Instance.GetDateTimeSetting("LastTime") : DateTime.Now;
 		int num = 5;
 		if (animals.Count == 2)
 		{
