@@ -373,7 +373,7 @@ public class AnimalBabyBehaviour : MonoBehaviour, ITouchable
         }
     }
 
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
         switch (type)
         {

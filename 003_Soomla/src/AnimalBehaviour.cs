@@ -90,7 +90,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
     private Dragging dragging;
 
     [HideInInspector]
-    public NorriLia touch;
+    public TouchInfo touch;
 
     public bool playingJumper;
     private float babyScale;
@@ -1281,7 +1281,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
         SetState(AnimalState.Talking);
     }
 
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
         if (IsMachineWorking())
         {

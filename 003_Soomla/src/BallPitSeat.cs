@@ -8,7 +8,7 @@ public class BallPitSeat : MonoBehaviour, ITouchable
     public ToyBallPit ballPit;
     public int index;
 
-    public void OnTouch(NorriLia touch)
+    public void OnTouch(TouchInfo touch)
     {
         ballPit.OnTouch(touch);
     }

@@ -483,7 +483,7 @@ public class BedBehaviour : MonoBehaviour, ITouchable
     /// <summary>
     /// Touches on the bed do nothing.
     /// </summary>
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
 
     }

@@ -11,7 +11,7 @@ public class CameraMovement : MonoBehaviour
     float last_x;
 
     bool isMovingTransition;
-    NorriLia touch;
+    TouchInfo touch;
 
     void Update()
     {
@@ -36,7 +36,7 @@ public class CameraMovement : MonoBehaviour
     {
         return touch.pos.x - World.instance.gameCamera.transform.position.x;
     }
-    public void BeginDragging(NorriLia touch)
+    public void BeginDragging(TouchInfo touch)
     {
         if (isMovingTransition)
         {

@@ -10,7 +10,7 @@ public class CollectableStar : MonoBehaviour, ITouchable {
 
     public System.Action OnTouched { get; set; }
 
-    public void OnTouch(NorriLia _touch) {
+    public void OnTouch(TouchInfo _touch) {
         if(isInteractable) {
             trail.gameObject.SetActive(true);
             isInteractable = false;

@@ -9,7 +9,7 @@ public class DecorateObject : MonoBehaviour, ITouchable
 {
 	bool dragging;
 
-	NorriLia touch;
+	TouchInfo touch;
 
 	Vector3 startMousePos;
 
@@ -41,7 +41,7 @@ public class DecorateObject : MonoBehaviour, ITouchable
 		}
 	}
     
-	public void OnTouch (NorriLia _touch)
+	public void OnTouch (TouchInfo _touch)
 	{
 		dragging = true;
 		touch = _touch;

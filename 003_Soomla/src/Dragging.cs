@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Dragging : MonoBehaviour {
 
-    NorriLia touch;
+    TouchInfo touch;
     SpringJoint joint;
     bool isDragging;
     public float z;
@@ -26,7 +26,7 @@ public class Dragging : MonoBehaviour {
         
     }
 
-    public void dragObject(Rigidbody rb, NorriLia _touch) {
+    public void dragObject(Rigidbody rb, TouchInfo _touch) {
         joint.connectedBody = rb;
         isDragging = true;
         touch = _touch;

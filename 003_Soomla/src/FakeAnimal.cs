@@ -12,7 +12,7 @@ public class FakeAnimal : MonoBehaviour
 	public bool isInteracting = false;
 	private int repeatCount = 3;
 
-	private NorriLia touch;
+	private TouchInfo touch;
 
 	private TrackEntry trackEntry;
 
@@ -100,7 +100,7 @@ public class FakeAnimal : MonoBehaviour
 		}
 	}
 
-	public void OnTouch(NorriLia _touch)
+	public void OnTouch(TouchInfo _touch)
 	{
 		touch = _touch;
 	}

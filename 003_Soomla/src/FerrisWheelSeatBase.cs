@@ -32,7 +32,7 @@ public class FerrisWheelSeatBase : ToyBase
         }
     }
 
-    public override void OnTouch(NorriLia _touch)
+    public override void OnTouch(TouchInfo _touch)
     {
         //Disable for now
     }

@@ -45,7 +45,7 @@ public class Giftbox : MonoBehaviour,ITouchable
     /// <summary>
     ///Opens the gift and grants its content such as coins, level item..
     /// </summary>
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
         GiftboxType giftboxType = type;
         if (giftboxType != GiftboxType.Coins)

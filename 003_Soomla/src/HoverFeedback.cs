@@ -13,7 +13,7 @@ public class HoverFeedback : MonoBehaviour {
     private float startZScale;
 
     public bool hoveringTouch;
-    public NorriLia hoverTouch;
+    public TouchInfo hoverTouch;
 
     public bool canHover;
 

@@ -3,5 +3,5 @@
 /// </summary>
 public interface ITouchable
 {
-	void OnTouch(NorriLia touch);
+	void OnTouch(TouchInfo touch);
 }

@@ -16,11 +16,11 @@ public class InputManager : MonoBehaviour {
 
     public Camera gameCamera;
 
-    private List<NorriLia> touches;
+    private List<TouchInfo> touches;
 
     void Start() {
         instance = this;
-        touches = new List<NorriLia>();
+        touches = new List<TouchInfo>();
         uiRaycaster = canvas.GetComponent<GraphicRaycaster>();
         uiEventSystem = canvas.GetComponent<EventSystem>();
         camMov = (CameraMovement) Camera.main.GetComponent(typeof(CameraMovement));
@@ -60,7 +60,7 @@ public class InputManager : MonoBehaviour {
                     uiRaycaster.Raycast(touchData, results);
                     if(results.Count > 0) {
 
-                        NorriLia tut = new NorriLia(touch,gameCamera);
+                        TouchInfo tut = new TouchInfo(touch,gameCamera);
                         if(matchObject(results[0].gameObject,tut)) {
                             touches.Add(tut);
                         }
@@ -69,7 +69,7 @@ public class InputManager : MonoBehaviour {
                     } else {
                         Collider2D coll;
                         if(raycast(touch.position,out coll)) {
-                            NorriLia tut = new NorriLia(touch,gameCamera);
+                            TouchInfo tut = new TouchInfo(touch,gameCamera);
                             if(coll.GetComponent<Collideable>() != null) {
                                 if(camMov != null) {
                                     camMov.BeginDragging(tut);
@@ -85,7 +85,7 @@ public class InputManager : MonoBehaviour {
                                     touches.Add(tut);
                             }
                         } else if(camMov != null) {
-                            NorriLia tut = new NorriLia(touch,gameCamera);
+                            TouchInfo tut = new TouchInfo(touch,gameCamera);
                             camMov.BeginDragging(tut);
                             touches.Add(tut);
                         }
@@ -100,7 +100,7 @@ public class InputManager : MonoBehaviour {
 
         for(int i= 0;i < touches.Count;i++) {
 
-            NorriLia tut = touches[i];
+            TouchInfo tut = touches[i];
             Touch t = tut.touch;
             foreach(Touch touch in Input.touches) {
                 if(t.fingerId == touch.fingerId) {
@@ -124,7 +124,7 @@ public class InputManager : MonoBehaviour {
         }
     }
 
-    bool matchObject(GameObject obj,NorriLia touch) {
+    bool matchObject(GameObject obj,TouchInfo touch) {
 
         ITouchable item = obj.GetComponent<ITouchable>();
         if(item != null) {

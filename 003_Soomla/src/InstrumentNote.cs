@@ -6,9 +6,9 @@ public class InstrumentNote : MonoBehaviour
     public LerpScale lerpScale;
     public Collider2D myCollider;
 
-    public NorriLia touch;
+    public TouchInfo touch;
 
-    public void SetTouch(NorriLia _touch)
+    public void SetTouch(TouchInfo _touch)
     {
         if (touch != null)
         return;

@@ -7,7 +7,7 @@ public class ItemBehaviour : MonoBehaviour, ITouchable {
     public ItemState state;
 
     [HideInInspector]
-    public NorriLia touch;
+    public TouchInfo touch;
     [HideInInspector]
     public Vector3 initialPos;
 
@@ -29,7 +29,7 @@ public class ItemBehaviour : MonoBehaviour, ITouchable {
         }
     }
 
-    public virtual void OnTouch(NorriLia _touch) {
+    public virtual void OnTouch(TouchInfo _touch) {
         touch = _touch;
         state = ItemState.Dragging;
 

@@ -12,7 +12,7 @@ public class ItemFoodBox : ItemBehaviour {
         base.Awake();
     }
 
-    public override void OnTouch(NorriLia _touch) {
+    public override void OnTouch(TouchInfo _touch) {
         touchOffset = transform.position - _touch.screenPos;
         base.OnTouch(_touch);
         World.SetBabyCollidersActive(false);

@@ -31,7 +31,7 @@ public class ItemMilkBottle : ItemBehaviour {
         showState = ShowState.Hide;
     }
 
-    public override void OnTouch(NorriLia _touch) {
+    public override void OnTouch(TouchInfo _touch) {
         if(image.enabled) {
             animator.StopPlayback();
             animator.enabled = false;

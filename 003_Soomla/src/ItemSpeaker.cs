@@ -7,22 +7,22 @@ public class ItemSpeaker : ItemBehaviour {
 
     public UIAnimatedButton btn;
 
-    NorriLia norriLia;
+    TouchInfo touchInfo;
 
-    public override void OnTouch(NorriLia _touch) {
+    public override void OnTouch(TouchInfo _touch) {
 
         btn.clicked = true;
 
         onClick.Invoke();
-        norriLia = _touch;
+        touchInfo = _touch;
         SoundController.instance.PlaySound(Sounds.ButtonClick, 1);
     }
 
     void Update() {
-        if(norriLia != null) {
-            if(norriLia.touch.phase == TouchPhase.Ended) {
+        if(touchInfo != null) {
+            if(touchInfo.touch.phase == TouchPhase.Ended) {
                 btn.clicked = false;
-                norriLia = null;
+                touchInfo = null;
             }
         } 
     }

@@ -34,7 +34,7 @@ public class LockedEggController : MonoBehaviour, ITouchable
         starsLabel.text = _starsCount.ToString();
     }
 
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
         OnTouched?.Invoke();
         TryShowBubble();

@@ -109,7 +109,7 @@ public class Machine : MonoBehaviour, ITouchable {
 		SoundController.instance.PlaySound(Sounds.AnimalDrop, .1f * 10f, true, transform.position.x);
 	}
 
-	public void OnTouch(NorriLia _touch) {}
+	public void OnTouch(TouchInfo _touch) {}
 
 	private void OnTimerTouch() {
 		if (World.instance.machine != null && World.instance.machine.working) {

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class MachineButton : MonoBehaviour, ITouchable
 {
-    public NorriLia touch;
+    public TouchInfo touch;
     public ButtonState state;
 
     private Vector2 clickPos;
@@ -16,7 +16,7 @@ public class MachineButton : MonoBehaviour, ITouchable
         state = ButtonState.Neutral;
     }
 
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
         if (_touch == null)
         {

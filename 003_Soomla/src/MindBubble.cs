@@ -95,7 +95,7 @@ public class MindBubble : MonoBehaviour, ITouchable {
 		parenTouchable = _parent;
     }
 
-	public void OnTouch(NorriLia _touch) {
+	public void OnTouch(TouchInfo _touch) {
 		animalBaby?.OnTouch(_touch);
         parenTouchable?.OnTouch(_touch);
 	}

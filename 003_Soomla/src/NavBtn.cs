@@ -5,7 +5,7 @@ public class NavBtn : MonoBehaviour, ITouchable {
 
     public float speed;
 
-    NorriLia touch;
+    TouchInfo touch;
 
     void Update() {
         if(touch != null) {
@@ -19,7 +19,7 @@ public class NavBtn : MonoBehaviour, ITouchable {
         }
     }
 
-    public void OnTouch(NorriLia _touch) {
+    public void OnTouch(TouchInfo _touch) {
         touch = _touch;
     }
 

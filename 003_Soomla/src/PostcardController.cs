@@ -479,7 +479,7 @@ public class PostcardController : MonoBehaviour
     /// through OnTouch, which also sorts it. The scroll stays disabled so the drag moves the stamp
     /// rather than the list.
     /// </summary>
-    public void CreateStamp(int index, NorriLia _touch)
+    public void CreateStamp(int index, TouchInfo _touch)
     {
         Vector3 _worldPos = gameCam.ScreenToWorldPoint(_touch.screenPos);
         _worldPos.z = -6;

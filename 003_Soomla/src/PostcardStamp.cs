@@ -13,7 +13,7 @@ public class PostcardStamp : MonoBehaviour, ITouchable
     public int touchId;
     public State state;
     private Vector3 touchOffset;
-    public NorriLia touch;
+    public TouchInfo touch;
     public float forceZ;
     public PolygonCollider2D polygonCollider2D;
 
@@ -23,7 +23,7 @@ public class PostcardStamp : MonoBehaviour, ITouchable
         Destroy(gameObject);
     }
 
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
         state = State.DRAG;
         touch = _touch;

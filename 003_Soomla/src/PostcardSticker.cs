@@ -15,7 +15,7 @@ public class PostcardSticker : MonoBehaviour, ITouchable
     public Image img;
     public Button btn;
     public GameObject adLock;
-    public NorriLia touch;
+    public TouchInfo touch;
 
     float maxDiff = 40;
     float diffX = 0;
@@ -41,7 +41,7 @@ public class PostcardSticker : MonoBehaviour, ITouchable
         maxDiff = 40;
     }
 
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
         diffX = 0;
         diffY = 0;

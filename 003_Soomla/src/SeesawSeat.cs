@@ -16,7 +16,7 @@ public class SeesawSeat : MonoBehaviour
 
     }
 
-    public void OnTouch(NorriLia touch)
+    public void OnTouch(TouchInfo touch)
     {
         
     }

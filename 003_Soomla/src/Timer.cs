@@ -176,7 +176,7 @@ public class Timer : MonoBehaviour, ITouchable
 		box.SetActive(false);
 	}
 
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
 		OnTouched?.Invoke();
 	}

@@ -10,7 +10,7 @@ public class ToyBall : MonoBehaviour, ITouchable {
 	public float offsetY;
 	public bool offset;
 
-	NorriLia touch;
+	TouchInfo touch;
 	bool dragging;
 
 	float lastZ;
@@ -20,7 +20,7 @@ public class ToyBall : MonoBehaviour, ITouchable {
 		World.instance.ball = this;
 	}
 
-	public virtual void OnTouch(NorriLia _touch){
+	public virtual void OnTouch(TouchInfo _touch){
 		touch = _touch;
 		dragging = true;
 		rb.useGravity = false;

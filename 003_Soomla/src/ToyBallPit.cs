@@ -45,7 +45,7 @@ public class ToyBallPit : ToyBase
         }
     }
 
-    public override void OnTouch(NorriLia _touch)
+    public override void OnTouch(TouchInfo _touch)
     {
         base.OnTouch(_touch);
 

@@ -333,7 +333,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 	}
 
 	// Token: 0x06002694 RID: 9876 RVA: 0x001353CC File Offset: 0x001335CC
-	public virtual void OnTouch(NorriLia _touch)
+	public virtual void OnTouch(TouchInfo _touch)
 	{
 		if (this.animal != null)
 		{
@@ -512,7 +512,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 	[HideInInspector]
 	public bool jump;
 
-	private NorriLia hoverTouch;
+	private TouchInfo hoverTouch;
 
 	private bool hoveringTouch;
 

@@ -22,7 +22,7 @@ public class ToyBox : MonoBehaviour, ITouchable
 	}
 
 	// Token: 0x0600269C RID: 9884 RVA: 0x0013557C File Offset: 0x0013377C
-	public virtual void OnTouch(NorriLia _touch)
+	public virtual void OnTouch(TouchInfo _touch)
 	{
 		if (this.onAnimal)
 		{
@@ -200,7 +200,7 @@ public class ToyBox : MonoBehaviour, ITouchable
 	public GameObject spineObject;
 
 	// Token: 0x04002B81 RID: 11137
-	private NorriLia touch;
+	private TouchInfo touch;
 
 	// Token: 0x04002B82 RID: 11138
 	private bool dragging;

@@ -53,7 +53,7 @@ public class ToyCannon : ToyBase
 	}
 
 	// Token: 0x060026AA RID: 9898 RVA: 0x00135D08 File Offset: 0x00133F08
-	public override void OnTouch(NorriLia _touch)
+	public override void OnTouch(TouchInfo _touch)
 	{
 		base.OnTouch(_touch);
 		if (this.animal == null || InputManager.instance.camMov.dragging)
@@ -106,7 +106,7 @@ public class ToyCannon : ToyBase
 	public float dragMultiplier = 4f;
 
 	// Token: 0x04002B9B RID: 11163
-	private NorriLia touch;
+	private TouchInfo touch;
 
 	// Token: 0x04002B9C RID: 11164
 	private bool dragging;

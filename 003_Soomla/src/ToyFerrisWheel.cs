@@ -34,7 +34,7 @@ public class ToyFerrisWheel : MonoBehaviour, ITouchable
     /// its absolute value is compared with the speed thresholds.
     /// </summary>
     private float dragDistance;
-    private NorriLia touch;
+    private TouchInfo touch;
     private Vector3 rotationScreenPoint;
     private Camera cam;
     private int seated;
@@ -219,7 +219,7 @@ public class ToyFerrisWheel : MonoBehaviour, ITouchable
         }
     }
 
-    public void OnTouch(NorriLia touch)
+    public void OnTouch(TouchInfo touch)
     {
         // Setting secondPos to the same point makes the first frame's delta zero, so the wheel
         // does not jump.

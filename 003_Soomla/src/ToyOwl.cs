@@ -4,7 +4,7 @@ using UnityEngine;
 public class ToyOwl : MonoBehaviour, ITouchable
 {
 	// Token: 0x060026B9 RID: 9913 RVA: 0x00136238 File Offset: 0x00134438
-	public virtual void OnTouch(NorriLia _touch)
+	public virtual void OnTouch(TouchInfo _touch)
 	{
 		this.touch = _touch;
 		this.dragging = true;
@@ -112,7 +112,7 @@ public class ToyOwl : MonoBehaviour, ITouchable
 	public bool offset;
 
 	// Token: 0x04002BBE RID: 11198
-	private NorriLia touch;
+	private TouchInfo touch;
 
 	// Token: 0x04002BBF RID: 11199
 	private bool dragging;

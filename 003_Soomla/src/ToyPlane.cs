@@ -78,7 +78,7 @@ public class ToyPlane : ToyBase
 	}
 
 	// Token: 0x060026C7 RID: 9927 RVA: 0x001366A0 File Offset: 0x001348A0
-	public override void OnTouch(NorriLia _touch)
+	public override void OnTouch(TouchInfo _touch)
 	{
 		base.OnTouch(_touch);
 		if (this.state == ToyState.Equipped && this.equipType == EquipType.Auto)

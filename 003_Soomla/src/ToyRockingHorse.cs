@@ -30,7 +30,7 @@ public class ToyRockingHorse : ToyBase
 	}
 
 	// Token: 0x060026CF RID: 9935 RVA: 0x00136790 File Offset: 0x00134990
-	public override void OnTouch(NorriLia _touch)
+	public override void OnTouch(TouchInfo _touch)
 	{
 		base.OnTouch(_touch);
 		if (this.animal == null)

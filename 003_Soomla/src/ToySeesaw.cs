@@ -34,7 +34,7 @@ public class ToySeesaw : MonoBehaviour, ITouchable {
         pivotTransform.eulerAngles = new Vector3(0, 0, rot);
     }
 
-    public void OnTouch(NorriLia touch)
+    public void OnTouch(TouchInfo touch)
     {
         // start w/ reseting random timers
         for(int i = 0; i < 2; i++){

@@ -20,7 +20,7 @@ public class ToySeesawBase : ToyBase {
         }
     }
 
-    public override void OnTouch(NorriLia _touch){
+    public override void OnTouch(TouchInfo _touch){
         seesaw.OnTouch(_touch);
     }
 

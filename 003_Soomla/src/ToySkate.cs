@@ -63,7 +63,7 @@ public class ToySkate : ToyBase {
         animController.PlayAnimation(animList.Idle, false, Direction.Left);
     }
 
-    public override void OnTouch(NorriLia _touch){
+    public override void OnTouch(TouchInfo _touch){
         base.OnTouch(_touch);
 
         if(state == ToyState.Equipped){

@@ -50,7 +50,7 @@ public class ToySlide : ToyBase {
         base.BeginEquip(obj);
     }
 
-    public override void OnTouch(NorriLia _touch)
+    public override void OnTouch(TouchInfo _touch)
     {
         base.OnTouch(_touch);
     }

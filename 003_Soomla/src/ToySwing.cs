@@ -7,7 +7,7 @@ using World3D = World;
 /// </summary>
 public class ToySwing : ToyBase{
     
-		NorriLia touch;
+		TouchInfo touch;
 
 		public GameObject swingSeat;
 		public Rigidbody2D rb;
@@ -18,7 +18,7 @@ public class ToySwing : ToyBase{
 
         public CollisionBase triggerEntryDetector;
         
-        public override void OnTouch(NorriLia _touch){
+        public override void OnTouch(TouchInfo _touch){
             base.OnTouch(_touch);
             if(animal == null){
                 return;

@@ -166,7 +166,7 @@ public class ToyTrampoline : ToyBase{
         }
     }
     
-    public override void OnTouch(NorriLia _touch){
+    public override void OnTouch(TouchInfo _touch){
         base.OnTouch(_touch);
         
         bonusAction = (BonusAction)Random.Range(0, 4);

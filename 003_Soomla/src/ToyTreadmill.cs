@@ -233,7 +233,7 @@ public class ToyTreadmill : ToyBase{
 			}
     }
 
-    public override void OnTouch(NorriLia _touch){
+    public override void OnTouch(TouchInfo _touch){
         base.OnTouch(_touch);
 
         if(state == ToyState.Equipped){

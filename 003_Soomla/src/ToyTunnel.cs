@@ -29,7 +29,7 @@ public class ToyTunnel : ToyBase
     float finalJumpHeight;
     float jumpAnimPhase = 0;
 
-    public override void OnTouch(NorriLia _touch)
+    public override void OnTouch(TouchInfo _touch)
     {
         base.OnTouch(_touch);
     }

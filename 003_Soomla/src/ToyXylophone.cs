@@ -9,13 +9,13 @@ public class ToyXylophone : ToyBase
     public Collideable collideable;
     public GameObject hat;
 
-    private List<NorriLia> touchList;
+    private List<TouchInfo> touchList;
 
     public override void Start()
     {
         base.Start();
         fakeAnimal.gameObject.SetActive(false);
-        touchList = new List<NorriLia>();
+        touchList = new List<TouchInfo>();
     }
 
     public override void EndEquip()
@@ -63,7 +63,7 @@ public class ToyXylophone : ToyBase
         DisableHat();
     }
 
-    public override void OnTouch(NorriLia _touch)
+    public override void OnTouch(TouchInfo _touch)
     {
         if (animal == null)
         {
@@ -87,7 +87,7 @@ public class ToyXylophone : ToyBase
         }
     }
 
-    void ClearOther(InstrumentNote _note, NorriLia _touch)
+    void ClearOther(InstrumentNote _note, TouchInfo _touch)
     {
         foreach (InstrumentNote n in notes)
         {
@@ -101,7 +101,7 @@ public class ToyXylophone : ToyBase
         }
     }
 
-    void ClearSpecificTouch(NorriLia _touch)
+    void ClearSpecificTouch(TouchInfo _touch)
     {
         foreach (InstrumentNote n in notes)
         {
@@ -114,7 +114,7 @@ public class ToyXylophone : ToyBase
 
     void UpdateTouch()
     {
-        foreach (NorriLia t in touchList)
+        foreach (TouchInfo t in touchList)
         {
             foreach (InstrumentNote n in notes)
             {
@@ -222,8 +222,8 @@ public class ToyXylophone : ToyBase
         if (state == ToyState.Equipped)
         {
             UpdateTouch();
-            List<NorriLia> removeList = new List<NorriLia>();
-            foreach (NorriLia t in touchList)
+            List<TouchInfo> removeList = new List<TouchInfo>();
+            foreach (TouchInfo t in touchList)
             {
                 if (t != null)
                 {
@@ -233,7 +233,7 @@ public class ToyXylophone : ToyBase
                     }
                 }
             }
-            foreach (NorriLia t in removeList)
+            foreach (TouchInfo t in removeList)
             {
                 touchList.Remove(t);
             }

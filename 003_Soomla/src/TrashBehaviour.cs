@@ -5,7 +5,7 @@ public class TrashBehaviour : MonoBehaviour, ITouchable
 {
     public TrashData trashData;
 
-    public void OnTouch(NorriLia _touch)
+    public void OnTouch(TouchInfo _touch)
     {
         World.coinsBar.AddCoins(trashData.coinAmount , transform.position);
         if ((int)trashData.type == 1 || (int)trashData.type == 6)

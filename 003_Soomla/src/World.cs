@@ -1518,7 +1518,7 @@ public class World : MonoBehaviour
 		return (0f - 4f * height) * x * x + 4f * height * x;
 	}
 
-	public static void OnAnimalRelease(AnimalBehaviour animal, NorriLia _touch)
+	public static void OnAnimalRelease(AnimalBehaviour animal, TouchInfo _touch)
 	{
 		if (!animal.CanInteract())
 		{

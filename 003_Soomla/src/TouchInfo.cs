@@ -2,7 +2,7 @@ using UnityEngine;
 
 public enum TouchGesture { Tap, Swipe, HoldSwipe}
 
-public class NorriLia
+public class TouchInfo
 {
     public Touch touch;
     public Camera camSpace;
@@ -14,7 +14,7 @@ public class NorriLia
     public float startTime;
     public float swipeDistanceThreshold = 0.2f;
 
-    public NorriLia(Touch _touch,Camera _camSpace)
+    public TouchInfo(Touch _touch,Camera _camSpace)
     {
         touch = _touch;
         camSpace = _camSpace;
@@ -23,7 +23,7 @@ public class NorriLia
         startPos = pos;
         startTime = Time.time;
     }
-    public NorriLia(Vector2 pos,Camera _camSpace)
+    public TouchInfo(Vector2 pos,Camera _camSpace)
     {
         touch = new Touch();
         touch.position = pos;
