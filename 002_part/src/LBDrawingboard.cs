@@ -48,7 +48,7 @@ public class LBDrawingboard : MonoBehaviour
         {
             mFillSign[i] = false;
         }
-        mTileLocationSize = new Vector2((float)1 / (float)FillTileNum, (float)1 / (float)FillTileNum);
+        mTileLocationSize = new Vector2(1f / FillTileNum, 1f / FillTileNum);
     }
 
     protected void CreateNoneTexture()
@@ -72,10 +72,10 @@ public class LBDrawingboard : MonoBehaviour
         RenderTexture active = RenderTexture.active;
         RenderTexture.active = rtt;
         GL.PushMatrix();
-        GL.LoadPixelMatrix(0f, (float)rtt.width, (float)rtt.height, 0f);
+        GL.LoadPixelMatrix(0f, rtt.width, rtt.height, 0f);
         Material material = new Material(Shader.Find("LBShader/CoverDest"));
         material.color = color;
-        Graphics.DrawTexture(new Rect(0f, 0f, (float)rtt.width, (float)rtt.height), mNoneTexture, material);
+        Graphics.DrawTexture(new Rect(0f, 0f, rtt.width, rtt.height), mNoneTexture, material);
         Object.Destroy(material);
         GL.PopMatrix();
         RenderTexture.active = active;
@@ -83,38 +83,38 @@ public class LBDrawingboard : MonoBehaviour
 
     protected void RenderToTexture(RenderTexture dest, Texture src, Vector2 posInPixel, Color color, Vector2 scale)
     {
-        Vector2 vector;
-        vector.x = scale.x * (float)src.width;
-        vector.y = scale.y * (float)src.height;
+        Vector2 size;
+        size.x = scale.x * src.width;
+        size.y = scale.y * src.height;
         RenderTexture active = RenderTexture.active;
         mPaintMat.color = color;
         RenderTexture.active = dest;
         GL.PushMatrix();
-        GL.LoadPixelMatrix(0f, (float)dest.width, (float)dest.height, 0f);
-        Graphics.DrawTexture(new Rect(posInPixel.x - vector.x / 2f, posInPixel.y - vector.y / 2f, vector.x, vector.y), src, mPaintMat);
+        GL.LoadPixelMatrix(0f, dest.width, dest.height, 0f);
+        Graphics.DrawTexture(new Rect(posInPixel.x - size.x / 2f, posInPixel.y - size.y / 2f, size.x, size.y), src, mPaintMat);
         GL.PopMatrix();
         RenderTexture.active = active;
     }
 
     protected void RenderToTexture(RenderTexture dest, Texture src, Vector2 posInPixelStart, Vector2 posInPixelEnd, Color color, Vector2 scale)
     {
-        Vector2 vector;
+        Vector2 size;
         float magnitude = (posInPixelEnd - posInPixelStart).magnitude;
         Vector2 normalized;
         {
             normalized = (posInPixelEnd - posInPixelStart).normalized;
-            vector.x = scale.x * (float)src.width;
-            vector.y = scale.y * (float)src.height;
+            size.x = scale.x * src.width;
+            size.y = scale.y * src.height;
             RenderTexture active = RenderTexture.active;
             mPaintMat.color = color;
             RenderTexture.active = dest;
             GL.PushMatrix();
-            GL.LoadPixelMatrix(0f, (float)dest.width, (float)dest.height, 0f);
+            GL.LoadPixelMatrix(0f, dest.width, dest.height, 0f);
             {
-                for (float num = 0f; num <= magnitude; num += Linegap)
+                for (float distance = 0f; distance <= magnitude; distance += Linegap)
                 {
-                    Vector2 vector2 = posInPixelStart + (normalized * num);
-                    Graphics.DrawTexture(new Rect(vector2.x - vector.x / 2f, vector2.y - vector.y / 2f, vector.x, vector.y), src, mPaintMat);
+                    Vector2 point = posInPixelStart + (normalized * distance);
+                    Graphics.DrawTexture(new Rect(point.x - size.x / 2f, point.y - size.y / 2f, size.x, size.y), src, mPaintMat);
                 }
                 GL.PopMatrix();
                 RenderTexture.active = active;
@@ -129,15 +129,14 @@ public class LBDrawingboard : MonoBehaviour
 
     public void DrawLine(Vector3 screenStartPos, Vector3 screenEndPos, Color color, Vector2 scale)
     {
-        Vector3 vector = (screenEndPos - screenStartPos) / Linegap;
-        Vector3 vector2 = screenStartPos;
-        float num = 0;
-        num = 0f;
-        while (num <= Linegap)
+        Vector3 step = (screenEndPos - screenStartPos) / Linegap;
+        Vector3 point = screenStartPos;
+        float count = 0f;
+        while (count <= Linegap)
         {
-            DrawPoint(vector2, color, scale);
-            vector2 += vector;
-            num += 1f;
+            DrawPoint(point, color, scale);
+            point += step;
+            count += 1f;
         }
     }
 
@@ -151,10 +150,10 @@ public class LBDrawingboard : MonoBehaviour
     public bool DrawPoint(Ray ray, Color color, Vector2 scale)
     {
         bool result = false;
-        RaycastHit[] array = Physics.RaycastAll(ray);
-        for (int i = 0; i < array.Length; i++)
+        RaycastHit[] hits = Physics.RaycastAll(ray);
+        for (int i = 0; i < hits.Length; i++)
         {
-            MeshCollider meshCollider = array[i].collider as MeshCollider;
+            MeshCollider meshCollider = hits[i].collider as MeshCollider;
             if (meshCollider != null && meshCollider.gameObject == gameObject)
             {
                 if (meshCollider.convex)
@@ -162,43 +161,43 @@ public class LBDrawingboard : MonoBehaviour
                     continue;
                 }
                 result = true;
-                Vector2 vector = array[i].textureCoord;
+                Vector2 uv = hits[i].textureCoord;
                 if (IsCircleLimit)
                 {
-                    Vector2 vector2 = vector - new Vector2(0.5f, 0.5f);
-                    if (vector2.magnitude > CircleLimitRadius)
+                    Vector2 fromCenter = uv - new Vector2(0.5f, 0.5f);
+                    if (fromCenter.magnitude > CircleLimitRadius)
                     {
-                        vector2.Normalize();
-                        vector2 *= CircleLimitRadius;
-                        vector = vector2 + new Vector2(0.5f, 0.5f);
+                        fromCenter.Normalize();
+                        fromCenter *= CircleLimitRadius;
+                        uv = fromCenter + new Vector2(0.5f, 0.5f);
                     }
                 }
                 else
                 {
-                    Vector2 vector3 = new Vector2((float)(1 - LimitRange.x) / 2f, (float)(1 - LimitRange.y) / 2f);
-                    vector.x = Mathf.Clamp(vector.x, vector3.x + 0.01f, 0.99f - vector3.x);
-                    vector.y = Mathf.Clamp(vector.y, vector3.y + 0.01f, 0.99f - vector3.y);
+                    Vector2 margin = new Vector2((1 - LimitRange.x) / 2f, (1 - LimitRange.y) / 2f);
+                    uv.x = Mathf.Clamp(uv.x, margin.x + 0.01f, 0.99f - margin.x);
+                    uv.y = Mathf.Clamp(uv.y, margin.y + 0.01f, 0.99f - margin.y);
                 }
                 if (IsSeamless)
                 {
-                    Vector2 vector4 = new Vector2(vector.x * (float)TextureWith - (float)TextureWith, (1f - vector.y) * (float)TextureHeigth - (float)TextureHeigth);
+                    Vector2 origin = new Vector2(uv.x * TextureWith - TextureWith, (1f - uv.y) * TextureHeigth - TextureHeigth);
                     for (int j = 0; j < 3; j++)
                     {
                         for (int k = 0; k < 3; k++)
                         {
-                            RenderToTexture(mRenderTexture, PaintBrush, vector4 + new Vector2(TextureWith * j, TextureHeigth * k), color, scale);
+                            RenderToTexture(mRenderTexture, PaintBrush, origin + new Vector2(TextureWith * j, TextureHeigth * k), color, scale);
                         }
                     }
                 }
                 else
                 {
-                    RenderToTexture(mRenderTexture, PaintBrush, new Vector2(vector.x * (float)TextureWith, (1f - vector.y) * (float)TextureHeigth), color, scale);
+                    RenderToTexture(mRenderTexture, PaintBrush, new Vector2(uv.x * TextureWith, (1f - uv.y) * TextureHeigth), color, scale);
                 }
-                int num = (int)(vector.x / mTileLocationSize.x);
-                int num2 = (int)(vector.y / mTileLocationSize.y) * FillTileNum + num;
-                if (!mFillSign[num2])
+                int column = (int)(uv.x / mTileLocationSize.x);
+                int tile = (int)(uv.y / mTileLocationSize.y) * FillTileNum + column;
+                if (!mFillSign[tile])
                 {
-                    mFillSign[num2] = true;
+                    mFillSign[tile] = true;
                     mCurFillCount++;
                 }
                 continue;
@@ -209,7 +208,7 @@ public class LBDrawingboard : MonoBehaviour
 
     public bool IsFinishDraw(float passingRate)
     {
-        return (float)mCurFillCount / (float)mFillSign.Length >= passingRate;
+        return (float)mCurFillCount / mFillSign.Length >= passingRate;
     }
 
     public void Clear()
