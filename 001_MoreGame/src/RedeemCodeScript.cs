@@ -148,7 +148,7 @@ public class RedeemCodeScript : BasePanel
         UnityWebRequest www = new UnityWebRequest(REDEEM_URL, "POST");
 
         byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(requestData);
-        www.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+        www.uploadHandler = new UploadHandlerRaw(bodyRaw);
         www.SetRequestHeader("Content-Type", "application/json;charset=utf-8");
         www.downloadHandler = new DownloadHandlerBuffer();
 
