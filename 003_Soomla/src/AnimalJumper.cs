@@ -88,33 +88,33 @@ public class AnimalJumper : MonoBehaviour
 		}
 		float t = (Time.time - Time.fixedTime) / Time.fixedDeltaTime;
 		bodyTransform.position = Vector3.Lerp(previousPosition, base.transform.position, t);
-		float b = rb.velocity.x * (0f - leanMultiplier);
-		bodyTransform.eulerAngles = new Vector3(0f, 0f, Mathf.SmoothDampAngle(bodyTransform.eulerAngles.z, b, ref rotVelocity, rotSmoothTime));
-		bool flag = false;
-		bool flag2 = false;
+		float leanAngle = rb.velocity.x * (0f - leanMultiplier);
+		bodyTransform.eulerAngles = new Vector3(0f, 0f, Mathf.SmoothDampAngle(bodyTransform.eulerAngles.z, leanAngle, ref rotVelocity, rotSmoothTime));
+		bool leftPressed = false;
+		bool rightPressed = false;
 		for (int i = 0; i < Input.touches.Length; i++)
 		{
-			Vector3 vector = JumperController.instance.gameCamera.ScreenToWorldPoint(Input.touches[i].position);
+			Vector3 touchPoint = JumperController.instance.gameCamera.ScreenToWorldPoint(Input.touches[i].position);
 			PointerEventData pointerEventData = new PointerEventData(JumperController.instance.uiEventSystem);
 			pointerEventData.position = Input.touches[i].position;
-			System.Collections.Generic.List<RaycastResult> list = new System.Collections.Generic.List<RaycastResult>();
-			JumperController.instance.uiRaycaster.Raycast(pointerEventData, list);
-			if (list.Count > 0)
+			System.Collections.Generic.List<RaycastResult> raycastResults = new System.Collections.Generic.List<RaycastResult>();
+			JumperController.instance.uiRaycaster.Raycast(pointerEventData, raycastResults);
+			if (raycastResults.Count > 0)
 			{
-				if (list[0].gameObject.CompareTag("Right"))
+				if (raycastResults[0].gameObject.CompareTag("Right"))
 				{
 					rb.AddForce(Vector2.right * JumperController.instance.jumperForce);
-					flag2 = true;
+					rightPressed = true;
 					continue;
 				}
-				if (list[0].gameObject.CompareTag("Left"))
+				if (raycastResults[0].gameObject.CompareTag("Left"))
 				{
-					flag = true;
+					leftPressed = true;
 					rb.AddForce(Vector2.left * JumperController.instance.jumperForce);
 					continue;
 				}
 			}
-			if (vector.x > base.transform.position.x)
+			if (touchPoint.x > base.transform.position.x)
 			{
 				rb.AddForce(Vector2.right * JumperController.instance.jumperForce);
 			}
@@ -123,7 +123,7 @@ public class AnimalJumper : MonoBehaviour
 				rb.AddForce(Vector2.left * JumperController.instance.jumperForce);
 			}
 		}
-		JumperController.instance.btnLeft.transform.localScale = Vector3.one * (flag ? 1.25f : 1f);
-		JumperController.instance.btnRight.transform.localScale = Vector3.one * (flag2 ? 1.25f : 1f);
+		JumperController.instance.btnLeft.transform.localScale = Vector3.one * (leftPressed ? 1.25f : 1f);
+		JumperController.instance.btnRight.transform.localScale = Vector3.one * (rightPressed ? 1.25f : 1f);
 	}
 }
