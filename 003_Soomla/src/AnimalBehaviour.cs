@@ -443,12 +443,12 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
 
     public void UpdatePosition()
     {
-        Vector3 pos2 = new Vector3(touch.touch.position.x, touch.touch.position.y, 0f);
+        Vector3 touchPos = new Vector3(touch.touch.position.x, touch.touch.position.y, 0f);
 
-        pos2 = World.instance.gameCamera.ScreenToWorldPoint(pos2);
-        pos2.y -= .5f;
-        pos2.z = transform.position.z;
-        Vector3 direction = pos2 - transform.position;
+        touchPos = World.instance.gameCamera.ScreenToWorldPoint(touchPos);
+        touchPos.y -= .5f;
+        touchPos.z = transform.position.z;
+        Vector3 direction = touchPos - transform.position;
 
         rb.velocity = direction * 20f;
     }
@@ -553,15 +553,15 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
         {
             if (touch.touch.position.x > Screen.width - 128f)
             {
-                float res = (touch.touch.position.x - (Screen.width - 128f)) / 128f;
+                float edgeFactor = (touch.touch.position.x - (Screen.width - 128f)) / 128f;
                 
-                World.instance.camMovement.MovePosition(Time.deltaTime * 16f * res);
+                World.instance.camMovement.MovePosition(Time.deltaTime * 16f * edgeFactor);
             }
             else if(touch.touch.position.x < 128f)
             {
-                float res = (128f - touch.touch.position.x) / 128f;
+                float edgeFactor = (128f - touch.touch.position.x) / 128f;
                 
-                World.instance.camMovement.MovePosition(-Time.deltaTime * 16f * res);
+                World.instance.camMovement.MovePosition(-Time.deltaTime * 16f * edgeFactor);
             }
         }
 
@@ -646,13 +646,13 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
             else
             {
                 Vector2 currentPos = new Vector2(transform.position.x, transform.position.z);
-                Vector3 d1 = destination - currentPos;
+                Vector3 toOldDestination = destination - currentPos;
                 destination = new Vector2(World.instance.ball.transform.position.x, World.instance.ball.transform.position.z);
-                Vector3 d2 = destination - currentPos;
+                Vector3 toNewDestination = destination - currentPos;
 
-                if ((d1.x > 0) != (d2.x > 0))
+                if ((toOldDestination.x > 0) != (toNewDestination.x > 0))
                 {
-                    if (d2.x < 0)
+                    if (toNewDestination.x < 0)
                     {
                         PlayAnimation(animList.WalkLeft, Direction.Left);
                     }
@@ -976,10 +976,10 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
                 }
                 walkingDistance = Vector3.Distance(lastPos, destination);
                 timer = 0f;
-                float r = UnityEngine.Random.Range(1f, 2f);
-                runForce = moveForce * r;
+                float speedFactor = UnityEngine.Random.Range(1f, 2f);
+                runForce = moveForce * speedFactor;
 
-                animList.TrackMovement.setTimeScale(r * 1.5f);
+                animList.TrackMovement.setTimeScale(speedFactor * 1.5f);
 
                 Toggle2DPhysics(false);
                 rb.isKinematic = false;
@@ -1066,8 +1066,8 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
                     checkForObjectsInPath = false;
                 }
                 timer = UnityEngine.Random.Range(0f, 1.5f);
-                float _r = UnityEngine.Random.Range(.5f, 1f);
-                runForce = moveForce * _r;
+                float dizzySpeedFactor = UnityEngine.Random.Range(.5f, 1f);
+                runForce = moveForce * dizzySpeedFactor;
 
                 animList.TrackMovement.setTimeScale(1f);
 
@@ -1190,23 +1190,23 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
         }
         else if (hit.gameObject.tag == "Animal" && World.ObjIsInCameraArea(this.gameObject) && World.ObjIsInCameraArea(hit.gameObject))
         {
-            AnimalBehaviour behaviour = ((AnimalBehaviour)hit.gameObject.GetComponent(typeof(AnimalBehaviour)));
+            AnimalBehaviour otherAnimal = ((AnimalBehaviour)hit.gameObject.GetComponent(typeof(AnimalBehaviour)));
 
             if (state == AnimalState.Waiting || state == AnimalState.Walking)
             {
-                if (behaviour.state == AnimalState.Waiting || behaviour.state == AnimalState.Walking)
+                if (otherAnimal.state == AnimalState.Waiting || otherAnimal.state == AnimalState.Walking)
                 {
-                    float dist = Vector3.Angle((behaviour.gameObject.transform.position - this.transform.position), Vector3.right);
+                    float angle = Vector3.Angle((otherAnimal.gameObject.transform.position - this.transform.position), Vector3.right);
 
-                    BeginCommunication(this, behaviour, dist);
+                    BeginCommunication(this, otherAnimal, angle);
                 }
             }
             else if (state == AnimalState.Dragging)
             {
-                if (behaviour.state == AnimalState.Waiting || behaviour.state == AnimalState.Walking)
+                if (otherAnimal.state == AnimalState.Waiting || otherAnimal.state == AnimalState.Walking)
                 {
                     AnimalCollision();
-                    behaviour.AnimalCollision();
+                    otherAnimal.AnimalCollision();
                 }
             }
         }
