@@ -614,7 +614,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
             {
                 if (state == AnimalState.Walking || state == AnimalState.Waiting)
                 {
-                    hungerDisplayTime= (int)UnityEngine.Random.Range(5,10);
+                    hungerDisplayTime= UnityEngine.Random.Range(5,10);
                     mindBubble.Show(1, 0f, false);
                     adultHungerTime = UnityEngine.Random.Range(minAdultEatTime, maxAdultEatTime);
                     adultHungerTimer = 0f;
@@ -669,7 +669,7 @@ public class AnimalBehaviour : MonoBehaviour, ITouchable
             {
                 ignoreCollisionTimer -= Time.deltaTime;
             }
-            Vector3 distVec = (Vector3)destination;
+            Vector3 distVec = destination;
             distVec.x -= transform.position.x;
             distVec.y -= transform.position.z;
 
