@@ -26,17 +26,17 @@ public class AnimalData
 
     public static UnicornType GetUnicornTypeFromAnimalType(AnimalTypes _type)
     {
-        int _num = (int)(_type - 1);
-        if (_num - SmallAmount < 0)
+        int _index = (int)(_type - 1);
+        if (_index - SmallAmount < 0)
         {
             return UnicornType.Small;
         }
-        if (_num - (SmallAmount + TallAmount) < 0)
+        if (_index - (SmallAmount + TallAmount) < 0)
         {
             return UnicornType.Tall;
         }
 
-        if (_num - (SmallAmount + TallAmount + FlyingAmount) < 0)
+        if (_index - (SmallAmount + TallAmount + FlyingAmount) < 0)
         {
             return UnicornType.Flying;
         }
