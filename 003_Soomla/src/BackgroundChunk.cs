@@ -96,9 +96,9 @@ public class BackgroundChunk : MonoBehaviour
             for (int i = 0; i < layerCount; i++)
             {
                 Transform layer = transform.GetChild(i);
-                BackgroundLayer l = this.layers[i];
-                float y = ((cam.transform.position.y + ((jumperChunkIndex - chunkIndex) * (repositionDistance))) * l.distance);
-                layer.localPosition = new Vector3(0, y + l.OffsetY, l.distanceFromCam);
+                BackgroundLayer layerSettings = this.layers[i];
+                float y = ((cam.transform.position.y + ((jumperChunkIndex - chunkIndex) * (repositionDistance))) * layerSettings.distance);
+                layer.localPosition = new Vector3(0, y + layerSettings.OffsetY, layerSettings.distanceFromCam);
             }
         }
     }
