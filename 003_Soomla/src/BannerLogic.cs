@@ -21,7 +21,7 @@ public class BannerLogic : MonoBehaviour
     /// Original y of each element, indexed like moveObjs and filled once in Start, so an element
     /// added later has no entry.
     /// </summary>
-    List<float> _pos = new List<float>();
+    List<float> _startY = new List<float>();
 
     // Use this for initialization
     void Start () 
@@ -30,7 +30,7 @@ public class BannerLogic : MonoBehaviour
 		{
 			for (int i = 0; i < moveObjs.Count; i++) 
 			{
-				_pos.Add (moveObjs [i].anchoredPosition.y);	
+				_startY.Add (moveObjs [i].anchoredPosition.y);	
 			}
 		}
 	}
@@ -52,7 +52,7 @@ public class BannerLogic : MonoBehaviour
 							return ;
 						}
 					}
-					moveObjs [i].anchoredPosition = new Vector2(moveObjs [i].anchoredPosition.x, _pos[i]);
+					moveObjs [i].anchoredPosition = new Vector2(moveObjs [i].anchoredPosition.x, _startY[i]);
 				}
 				return;
 			}
@@ -74,7 +74,7 @@ public class BannerLogic : MonoBehaviour
 				if (adPos == Common.AdsPosition.Bottom) 
 				{
 					// move up
-					if (moveObjs [i].anchoredPosition.y < _pos [i] + offset) 
+					if (moveObjs [i].anchoredPosition.y < _startY [i] + offset) 
 					{
 						// Each frame adds 6% of the offset, so the element reaches its target in
 						// about 17 frames.
@@ -84,7 +84,7 @@ public class BannerLogic : MonoBehaviour
 				else 
 				{
 					// move down
-					if (moveObjs [i].anchoredPosition.y > _pos [i] - offset) 
+					if (moveObjs [i].anchoredPosition.y > _startY [i] - offset) 
 					{
 						moveObjs [i].anchoredPosition = new Vector3 (moveObjs [i].anchoredPosition.x, moveObjs [i].anchoredPosition.y - 0.06f * offset);
 					}
@@ -123,7 +123,7 @@ public class BannerLogic : MonoBehaviour
 		showAds = false;
         for (int i = 0; i < moveObjs.Count; i++)
         {
-            moveObjs[i].anchoredPosition = new Vector2(moveObjs[i].anchoredPosition.x, _pos[i]);
+            moveObjs[i].anchoredPosition = new Vector2(moveObjs[i].anchoredPosition.x, _startY[i]);
         }
 		
 	}
