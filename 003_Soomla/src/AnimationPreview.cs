@@ -1,5 +1,5 @@
 /*
- * Previews a Spine animation in the editor and in play mode. up compares refAni and loop with
+ * Previews a Spine animation in the editor and in play mode. RefreshPreview compares refAni and loop with
  * their cached copies and, when either has changed, restarts playback through replay, then applies
  * timeScale to the current track. replay resets the previous track, then builds a new controller
  * on this object's SkeletonAnimation and plays refAni on track 0.
@@ -28,10 +28,10 @@ public class AnimationPreview : MonoBehaviour
 
 	void Update()
 	{
-		up();
+		RefreshPreview();
 	}
 
-	void up()
+	void RefreshPreview()
 	{
 		if (refAni != null && refAni != copyAni)  
 		{
