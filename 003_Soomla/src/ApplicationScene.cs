@@ -80,23 +80,23 @@ public class ApplicationScene : WJApplication
     {
         float startTime = Time.time;
 
-        var script = GameObject.Find("Canvas").GetComponent<LaunchSceneScript>();
-        script.ProgressTo(0.01f);
+        var launchScript = GameObject.Find("Canvas").GetComponent<LaunchSceneScript>();
+        launchScript.ProgressTo(0.01f);
 
         yield return new WaitForSeconds(0.1f);
-        script.ProgressTo(0.1f);
+        launchScript.ProgressTo(0.1f);
 
         yield return new WaitForSeconds(0.2f);
-        script.ProgressTo(0.2f);
+        launchScript.ProgressTo(0.2f);
 
         yield return new WaitForSeconds(0.75f);
-        script.ProgressTo(0.75f);
+        launchScript.ProgressTo(0.75f);
 
         yield return new WaitForSeconds(1f);
-        script.ProgressTo(0.9f);
+        launchScript.ProgressTo(0.9f);
 
         yield return new WaitForSeconds(0.5f);
-        script.ProgressTo(1f);
+        launchScript.ProgressTo(1f);
 
         float waitTime = SPLASH_WAIT_TIME - (Time.time - startTime);
         if (waitTime > 0)
