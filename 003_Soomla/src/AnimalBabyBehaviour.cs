@@ -131,11 +131,11 @@ public class AnimalBabyBehaviour : MonoBehaviour, ITouchable
         tapToHatchCounter = PlayerPrefs.GetInt("tapToHatchCounter" + animalData.id, 0);
         feedToGrowCounter = PlayerPrefs.GetInt("feedToGrowCounter" + animalData.id, 0);
 
-        int state = 1;
-        this.state = (AnimalBabyState) PlayerPrefs.GetInt("babyState" + animalData.id, state);
+        int defaultState = (int) AnimalBabyState.CanInteract;
+        this.state = (AnimalBabyState) PlayerPrefs.GetInt("babyState" + animalData.id, defaultState);
 
-        int status = 1;
-        this.status = (AnimalBabyStatus) PlayerPrefs.GetInt("babyStatus" + animalData.id, status);
+        int defaultStatus = (int) AnimalBabyStatus.Eat;
+        this.status = (AnimalBabyStatus) PlayerPrefs.GetInt("babyStatus" + animalData.id, defaultStatus);
         Init(animalData);
     }
 
