@@ -215,7 +215,7 @@ public class BasketballGameController : MonoBehaviour
         int length = System.Enum.GetNames(typeof(AnimalTypes)).Length;
         for (int i = 0; i < length; i++)
         {
-            if (PlayerDataManager.Instance.GetAnimalLifeType((AnimalTypes)i) == AnimalLifeTypes.Adult && i != 8)
+            if (PlayerDataManager.Instance.GetAnimalLifeType((AnimalTypes)i) == AnimalLifeTypes.Adult && i != (int)AnimalTypes.Hamster)
             {
                 availableSkins.Add((AnimalTypes)i);
             }
@@ -229,8 +229,7 @@ public class BasketballGameController : MonoBehaviour
             return;
         if (availableSkins.Count < 3)
         {
-            AnimalTypes s = AnimalTypes.StrawberryFluff;
-            skinNames.Add(s);
+            skinNames.Add(AnimalTypes.StrawberryFluff);
             PickRandomSkins();
             return;
         }
