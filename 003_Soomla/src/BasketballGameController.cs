@@ -187,10 +187,10 @@ public class BasketballGameController : MonoBehaviour
     {
         int positionToSpawn = 3;
         gamePlayAnimals = new List<BasketballAnimal>();
-        foreach (var item in animals)
+        foreach (var animal in animals)
         {
-            gamePlayAnimals.Add(item);
-            item.InitOffSreenPosition(positionToSpawn);
+            gamePlayAnimals.Add(animal);
+            animal.InitOffSreenPosition(positionToSpawn);
             positionToSpawn -= 1;
         }
     }
@@ -201,10 +201,10 @@ public class BasketballGameController : MonoBehaviour
         int i = 0;
         if (skinNames.Count < gamePlayAnimals.Count)
             return;
-        foreach (var item in gamePlayAnimals)
+        foreach (var animal in gamePlayAnimals)
         {
-            item.skeleton.skeleton.SetSkin(skinNames[i].ToString());
-            item.skeleton.skeleton.SetToSetupPose();
+            animal.skeleton.skeleton.SetSkin(skinNames[i].ToString());
+            animal.skeleton.skeleton.SetToSetupPose();
             i++;
         }
     }
@@ -264,15 +264,15 @@ public class BasketballGameController : MonoBehaviour
 
     private void BeginIntro()
     {
-        int id = 0;
-        foreach (var item in gamePlayAnimals)
+        int spotIndex = 0;
+        foreach (var animal in gamePlayAnimals)
         {
-            item.SetTarget(waitingSpots[id]);
-            item.GoToTarget();
-            id++;
+            animal.SetTarget(waitingSpots[spotIndex]);
+            animal.GoToTarget();
+            spotIndex++;
             for (int i = 0; i < animals.Count; i++)
             {
-                Physics.IgnoreCollision(item.myCollider, animals[i].myCollider);
+                Physics.IgnoreCollision(animal.myCollider, animals[i].myCollider);
             }
         }
         state = BasketballGameState.Intro;
@@ -585,9 +585,9 @@ public class BasketballGameController : MonoBehaviour
         {
             case BasketballGameState.Init:
                 bool allReady = true;
-                foreach (var item in gamePlayAnimals)
+                foreach (var animal in gamePlayAnimals)
                 {
-                    if (item.state != BasketballAnimalState.Ready)
+                    if (animal.state != BasketballAnimalState.Ready)
                         allReady = false;
                 }
                 if (!allReady)
