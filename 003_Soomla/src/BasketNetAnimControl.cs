@@ -26,9 +26,6 @@ public class BasketNetAnimControl : MonoBehaviour
     {
         transform.localEulerAngles = new Vector3(0f, 0f, Mathf.SmoothDampAngle(transform.localEulerAngles.z, fakeTransf.localEulerAngles.z, ref smoothAngleVelocity, smoothTime));
 
-        Vector3 _startRot = transform.localEulerAngles;
-        Vector3 _endRot = fakeTransf.localEulerAngles;
-
         timer += Time.deltaTime;
 
         if (timer >= smoothTime) {
