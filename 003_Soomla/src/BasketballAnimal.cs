@@ -293,12 +293,12 @@ public class BasketballAnimal : MonoBehaviour
         if (this.state == BasketballAnimalState.InAir && other.gameObject.name == "reward" && this.clearShot) {
 
             if (BasketballGameController.instance.reward.rewardType == RewardType.Star) {
-                GameObject _hitFX = GameObject.Instantiate(BasketballGameController.instance.StarHitFX, BasketballGameController.instance.reward.transform.position, Quaternion.identity);
+                GameObject.Instantiate(BasketballGameController.instance.StarHitFX, BasketballGameController.instance.reward.transform.position, Quaternion.identity);
                 SoundController.instance.PlaySound(Sounds.AnimalEggAppear, 1f);
             } else {
                 BasketballGameController.instance.coinsBar.AddCoins(BasketballGameController.instance.reward.coinValue, other.gameObject.transform.position);
 
-                GameObject _hitFX = GameObject.Instantiate(BasketballGameController.instance.coinHitFX, BasketballGameController.instance.reward.transform.position, Quaternion.identity);
+                GameObject.Instantiate(BasketballGameController.instance.coinHitFX, BasketballGameController.instance.reward.transform.position, Quaternion.identity);
                 SoundController.instance.PlaySound(Sounds.BoxOpen, 1f);
             }
             SoundController.instance.PlaySound(Sounds.BasketBallNet, 1f);
