@@ -174,14 +174,14 @@ public class JumperController : MonoBehaviour
 
 	private void Start()
 	{
-		int num = prefabPlatformPresets.Length;
-		presetStartChunks = new int[num];
-		presetEndChunks = new int[num];
-		for (int i = 0; i < num; i++)
+		int presetPrefabCount = prefabPlatformPresets.Length;
+		presetStartChunks = new int[presetPrefabCount];
+		presetEndChunks = new int[presetPrefabCount];
+		for (int i = 0; i < presetPrefabCount; i++)
 		{
-			JumperPreset component = prefabPlatformPresets[i].GetComponent<JumperPreset>();
-			presetStartChunks[i] = component.startChunk;
-			presetEndChunks[i] = component.endChunk;
+			JumperPreset preset = prefabPlatformPresets[i].GetComponent<JumperPreset>();
+			presetStartChunks[i] = preset.startChunk;
+			presetEndChunks[i] = preset.endChunk;
 		}
 		for (int j = 0; j < presetCount; j++)
 		{
@@ -209,25 +209,25 @@ public class JumperController : MonoBehaviour
 
 	private void CreatePlatformPreset(float pos)
 	{
-		int num = prefabPlatformPresets.Length;
-		int num2 = Random.Range(0, num);
-		while (chunkIndex < presetStartChunks[num2] || (presetEndChunks[num2] >= 0 && chunkIndex > presetEndChunks[num2]))
+		int prefabCount = prefabPlatformPresets.Length;
+		int prefabIndex = Random.Range(0, prefabCount);
+		while (chunkIndex < presetStartChunks[prefabIndex] || (presetEndChunks[prefabIndex] >= 0 && chunkIndex > presetEndChunks[prefabIndex]))
 		{
-			num2 = Random.Range(0, num);
+			prefabIndex = Random.Range(0, prefabCount);
 		}
-		GameObject gameObject = Object.Instantiate(prefabPlatformPresets[num2], Vector3.up * pos, Quaternion.identity);
-		Object.Destroy(gameObject.transform.GetChild(0).gameObject);
-		platformPresets[presetIndex++] = gameObject;
+		GameObject platformPreset = Object.Instantiate(prefabPlatformPresets[prefabIndex], Vector3.up * pos, Quaternion.identity);
+		Object.Destroy(platformPreset.transform.GetChild(0).gameObject);
+		platformPresets[presetIndex++] = platformPreset;
 		presetIndex %= presetCount;
 	}
 
 	private void LateUpdate()
 	{
-		float num = 2f * gameCamera.orthographicSize;
-		float x = num * gameCamera.aspect;
-		transformSky.localScale = new Vector3(x, num, 1f);
-		matSky.SetColor("_TopColor", skyGradient.Evaluate(((gameCamera.transform.position.y + (float)chunkIndex * repositionDistance - num / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
-		matSky.SetColor("_BottomColor", skyGradient.Evaluate(((gameCamera.transform.position.y + (float)chunkIndex * repositionDistance + num / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
+		float height = 2f * gameCamera.orthographicSize;
+		float width = height * gameCamera.aspect;
+		transformSky.localScale = new Vector3(width, height, 1f);
+		matSky.SetColor("_TopColor", skyGradient.Evaluate(((gameCamera.transform.position.y + (float)chunkIndex * repositionDistance - height / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
+		matSky.SetColor("_BottomColor", skyGradient.Evaluate(((gameCamera.transform.position.y + (float)chunkIndex * repositionDistance + height / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
 	}
 
 	private void FixedUpdate()
@@ -302,10 +302,10 @@ public class JumperController : MonoBehaviour
 			Object.Destroy(platformPresets[presetIndex]);
 			CreatePlatformPreset(platformPresets[presetIndex].transform.position.y + platformDistance * (float)presetCount);
 		}
-		float num = animal.transform.position.y + jumperCamOffset;
-		if (num > jumperY)
+		float cameraY = animal.transform.position.y + jumperCamOffset;
+		if (cameraY > jumperY)
 		{
-			jumperY = num;
+			jumperY = cameraY;
 		}
 		Vector3 position = animal.transform.position;
 		position.x = 0f;
