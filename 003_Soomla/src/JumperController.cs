@@ -185,7 +185,7 @@ public class JumperController : MonoBehaviour
 		}
 		for (int j = 0; j < presetCount; j++)
 		{
-			CreatePlatformPreset(firstOffset + platformDistance * (float)j);
+			CreatePlatformPreset(firstOffset + platformDistance * j);
 		}
 		checkpoints = new Transform[2];
 		checkpoints[0] = Object.Instantiate(prefabCheckpoint, new Vector3((0f - gameCamera.orthographicSize) * gameCamera.aspect, 50f, 5f), Quaternion.identity).transform;
@@ -226,8 +226,8 @@ public class JumperController : MonoBehaviour
 		float height = 2f * gameCamera.orthographicSize;
 		float width = height * gameCamera.aspect;
 		transformSky.localScale = new Vector3(width, height, 1f);
-		matSky.SetColor("_TopColor", skyGradient.Evaluate(((gameCamera.transform.position.y + (float)chunkIndex * repositionDistance - height / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
-		matSky.SetColor("_BottomColor", skyGradient.Evaluate(((gameCamera.transform.position.y + (float)chunkIndex * repositionDistance + height / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
+		matSky.SetColor("_TopColor", skyGradient.Evaluate(((gameCamera.transform.position.y + chunkIndex * repositionDistance - height / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
+		matSky.SetColor("_BottomColor", skyGradient.Evaluate(((gameCamera.transform.position.y + chunkIndex * repositionDistance + height / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
 	}
 
 	private void FixedUpdate()
@@ -262,8 +262,8 @@ public class JumperController : MonoBehaviour
 
 	private void Update()
 	{
-		rectAnimal.anchoredPosition = new Vector2(0f, Mathf.Min(rectProgress.sizeDelta.y, (animal.transform.position.y + (float)chunkIndex * repositionDistance) / (levelDistances[levelDistances.Length - 1] / metric) * rectProgress.sizeDelta.y));
-		if (!checkpointReached && checkpointDistance > 0f && animal.transform.position.y + (float)(chunkIndex + 1) * repositionDistance >= checkpointDistance)
+		rectAnimal.anchoredPosition = new Vector2(0f, Mathf.Min(rectProgress.sizeDelta.y, (animal.transform.position.y + chunkIndex * repositionDistance) / (levelDistances[levelDistances.Length - 1] / metric) * rectProgress.sizeDelta.y));
+		if (!checkpointReached && checkpointDistance > 0f && animal.transform.position.y + (chunkIndex + 1) * repositionDistance >= checkpointDistance)
 		{
 			checkpointReached = true;
 			Object.Instantiate(prefabGiftBox, new Vector2(Random.Range(-10f, 10f), repositionDistance), Quaternion.identity);
@@ -273,7 +273,7 @@ public class JumperController : MonoBehaviour
 			if (checkpoints[i].position.y < 0f)
 			{
 				checkpoints[i].position += Vector3.up * repositionDistance * 2f;
-				checkpoints[i].GetChild(0).GetComponent<TextMesh>().text = Mathf.RoundToInt((float)(chunkIndex + 1) * repositionDistance * metric) + "m";
+				checkpoints[i].GetChild(0).GetComponent<TextMesh>().text = Mathf.RoundToInt((chunkIndex + 1) * repositionDistance * metric) + "m";
 			}
 		}
 		if (goBack || retry)
@@ -291,16 +291,16 @@ public class JumperController : MonoBehaviour
 			animal.Jump(jumperImpulse);
 			textStartGame.SetActive(value: false);
 		}
-		textScore.text = (jumperY + (float)chunkIndex * repositionDistance).ToString("0");
+		textScore.text = (jumperY + chunkIndex * repositionDistance).ToString("0");
 		if (fade > 0f)
 		{
 			fade -= Time.deltaTime * 2f;
 		}
 		imgFade.color = new Color(0f, 0f, 0f, fade);
-		if (platformPresets[presetIndex].transform.position.y + (float)(presetCount - 5) * platformDistance <= gameCamera.transform.position.y)
+		if (platformPresets[presetIndex].transform.position.y + (presetCount - 5) * platformDistance <= gameCamera.transform.position.y)
 		{
 			Object.Destroy(platformPresets[presetIndex]);
-			CreatePlatformPreset(platformPresets[presetIndex].transform.position.y + platformDistance * (float)presetCount);
+			CreatePlatformPreset(platformPresets[presetIndex].transform.position.y + platformDistance * presetCount);
 		}
 		float cameraY = animal.transform.position.y + jumperCamOffset;
 		if (cameraY > jumperY)
