@@ -29,14 +29,14 @@ public class JumperGameOver : MonoBehaviour
 	private void Start()
 	{
 		textCoins.text = JumperController.instance.coinsCollected.ToString();
-		double num = (double)JumperController.instance.jumperY + JumperController.instance.realJumperY;
-		textScore.text = num.ToString("0");
+		double score = JumperController.instance.jumperY + JumperController.instance.realJumperY;
+		textScore.text = score.ToString("0");
 		textBestScore.text = "Best: " + PlayerPrefs.GetInt("JumperHighscore", 0);
 		giftGO.SetActive(JumperController.instance.giftCollected);
 		purpleLight.gameObject.SetActive(JumperController.instance.giftCollected);
-		if (num > (double)PlayerPrefs.GetInt("JumperHighscore", 0))
+		if (score > PlayerPrefs.GetInt("JumperHighscore", 0))
 		{
-			PlayerPrefs.SetInt("JumperHighscore", (int)num);
+			PlayerPrefs.SetInt("JumperHighscore", (int)score);
 		}
 	}
 
