@@ -26,28 +26,28 @@ public class MoreGameButtonShake : MonoBehaviour {
         int infiniteLoop = 1;
         float angle = 1f;
         float time = 1f;
-        int n3 = 4;
-        float n5 = 5f;
+        int swingLoops = 4;
+        float pauseTime = 5f;
         // Kills any tween already holding this string id before a new inner sequence is built.
         DOTween.Kill (gameObject.GetHashCode() + "PlayTipEx", false);
         Sequence sequence = DOTween.Sequence();
         sequence.SetId(gameObject.GetHashCode() + "PlayTipEx");
-        float n11 = 0f;
+        float baseAngle = 0f;
         // LocalAxisAdd adds to the current rotation, so each step is relative to the previous one.
-        sequence.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, n11 - 16f * angle), 0.11f * time, RotateMode.LocalAxisAdd));
-        sequence.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, n11 + 16f * angle), 0.11f * time, RotateMode.LocalAxisAdd));
-        sequence.SetLoops(n3);
-        Sequence s = DOTween.Sequence();
-        s.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, n11 + 8f * angle), 0.06f * time, RotateMode.LocalAxisAdd));
-        s.Append(sequence);
-        s.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, n11 - 8f * angle), 0.06f * time, RotateMode.LocalAxisAdd));
-        s.AppendInterval(n5);
+        sequence.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, baseAngle - 16f * angle), 0.11f * time, RotateMode.LocalAxisAdd));
+        sequence.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, baseAngle + 16f * angle), 0.11f * time, RotateMode.LocalAxisAdd));
+        sequence.SetLoops(swingLoops);
+        Sequence cycle = DOTween.Sequence();
+        cycle.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, baseAngle + 8f * angle), 0.06f * time, RotateMode.LocalAxisAdd));
+        cycle.Append(sequence);
+        cycle.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, baseAngle - 8f * angle), 0.06f * time, RotateMode.LocalAxisAdd));
+        cycle.AppendInterval(pauseTime);
         // The outer sequence is identified by the game object itself, and -1 loops make it repeat
         // forever.
-        s.SetId(gameObject);
+        cycle.SetId(gameObject);
         if (infiniteLoop != 0)
         {
-            s.SetLoops(-1);
+            cycle.SetLoops(-1);
         }
     }
 }
