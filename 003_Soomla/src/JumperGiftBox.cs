@@ -24,10 +24,10 @@ public class JumperGiftBox : MonoBehaviour
 
 	private void AddGift()
 	{
-		GiftList fromJson = PlayerDataManager.Instance.GetFromJson<GiftList>("GiftList");
-		GiftData item = new GiftData(0f, 0f, 1, 0, (byte)PlayerPrefs.GetInt("ToyGiftIndex", 0));
-		fromJson.list.Add(item);
-		PlayerDataManager.Instance.SetAsJson("GiftList", fromJson);
+		GiftList giftList = PlayerDataManager.Instance.GetFromJson<GiftList>("GiftList");
+		GiftData gift = new GiftData(0f, 0f, 1, 0, (byte)PlayerPrefs.GetInt("ToyGiftIndex", 0));
+		giftList.list.Add(gift);
+		PlayerDataManager.Instance.SetAsJson("GiftList", giftList);
 		PlayerPrefs.SetInt("ToyGiftIndex", PlayerPrefs.GetInt("ToyGiftIndex", 0) + 1);
 		PlayerDataManager.Instance.BumpMinigameLevel();
 		JumperController.instance.giftCollected = true;
