@@ -42,9 +42,9 @@ public class Machine : MonoBehaviour, ITouchable {
 
 	}
 	void Start() {
-		Vector3 p = transform.position;
-		p.y = 0f;
-		transform.position = p;
+		Vector3 position = transform.position;
+		position.y = 0f;
+		transform.position = position;
 		result = MachineResults.Waiting;
 		machineSpineObj.Initialize(false);
 		InitAnimations();
@@ -279,8 +279,8 @@ public class Machine : MonoBehaviour, ITouchable {
 		PlayerPrefs.SetInt(matchingResult + "Number", World.instance.animalId);
 		data.id = World.instance.animalId++;
 		PlayerPrefs.SetInt("AnimalId", World.instance.animalId);
-		GameObject o = Instantiate(World.instance.prefabAnimalBaby, pos, Quaternion.identity, World.instance.gameParent);
-		AnimalBabyBehaviour animal = o.GetComponent<AnimalBabyBehaviour>();
+		GameObject egg = Instantiate(World.instance.prefabAnimalBaby, pos, Quaternion.identity, World.instance.gameParent);
+		AnimalBabyBehaviour animal = egg.GetComponent<AnimalBabyBehaviour>();
 		animal.SetAnimalData(data);
 		working = false;
 		SetMachineIdleAnim();
