@@ -52,29 +52,29 @@ public class MountainGenerator : MonoBehaviour
 
     void RepositionChunks()
     {
-        float tran = vertSize * resolution;
+        float shift = vertSize * resolution;
         for (int i = 0; i < chunkCount; ++i)
         {
             Vector3[] vertices = meshes[i].vertices;
             for (int v = 0, vertexCount = vertices.Length; v < vertexCount; ++v)
             {
-                vertices[v].x -= tran;
+                vertices[v].x -= shift;
             }
             meshes[i].vertices = vertices;
             meshes[i].RecalculateBounds();
 
             for (int j = 0; j < resolution; ++j)
             {
-                points[i][j].x -= tran;
+                points[i][j].x -= shift;
             }
             chunks[i].GetComponent<EdgeCollider2D>().points = points[i];
         }
-        tPlayer.position += Vector3.left * tran;
-        player.bodyTransform.position += Vector3.left * tran;
-        player.previousPosition.x -= tran;
-        pos.x -= tran;
+        tPlayer.position += Vector3.left * shift;
+        player.bodyTransform.position += Vector3.left * shift;
+        player.previousPosition.x -= shift;
+        pos.x -= shift;
 
-        score += Mathf.FloorToInt(tran);
+        score += Mathf.FloorToInt(shift);
     }
 
     void Start()
@@ -132,11 +132,11 @@ public class MountainGenerator : MonoBehaviour
         {
             meshes[chunkIndex] = new Mesh();
 
-            GameObject o = new GameObject("Chunk");
-            o.AddComponent<EdgeCollider2D>().points = points[chunkIndex];
-            o.AddComponent<MeshRenderer>().sharedMaterial = matMountain;
-            o.AddComponent<MeshFilter>().mesh = meshes[chunkIndex];
-            chunks[chunkIndex] = o;
+            GameObject chunk = new GameObject("Chunk");
+            chunk.AddComponent<EdgeCollider2D>().points = points[chunkIndex];
+            chunk.AddComponent<MeshRenderer>().sharedMaterial = matMountain;
+            chunk.AddComponent<MeshFilter>().mesh = meshes[chunkIndex];
+            chunks[chunkIndex] = chunk;
         }
         else
             chunks[chunkIndex].GetComponent<EdgeCollider2D>().points = points[chunkIndex];
