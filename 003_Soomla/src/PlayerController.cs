@@ -58,8 +58,8 @@ public class PlayerController : MonoBehaviour
 
     void Update()
     {
-        float amt = (Time.time - Time.fixedTime) / Time.fixedDeltaTime;
-        bodyTransform.position = Vector3.Lerp(previousPosition, transform.position, amt);
+        float interpolation = (Time.time - Time.fixedTime) / Time.fixedDeltaTime;
+        bodyTransform.position = Vector3.Lerp(previousPosition, transform.position, interpolation);
         
         if (gameOver)
         {
@@ -72,12 +72,12 @@ public class PlayerController : MonoBehaviour
 
         MountainGenerator.instance.textScore.text = MountainGenerator.instance.score.ToString("0");
 
-        Vector3 v = bodyTransform.position;
-        v.z = -10f;
-        v.y += camOffset;
-        v.y /= 1.6f;
+        Vector3 camPosition = bodyTransform.position;
+        camPosition.z = -10f;
+        camPosition.y += camOffset;
+        camPosition.y /= 1.6f;
         cam.orthographicSize = Mathf.Max(5f, bodyTransform.position.y-camOffset)/1.6f;
-        v.x += cam.orthographicSize * cam.aspect * 0.8f;
-        cam.transform.position = v;
+        camPosition.x += cam.orthographicSize * cam.aspect * 0.8f;
+        cam.transform.position = camPosition;
     }
 }
