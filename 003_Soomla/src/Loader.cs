@@ -54,8 +54,7 @@ public class Loader : MonoBehaviour
 
         while (!asyncOperation.isDone)
         {
-            float progress = Mathf.Clamp01(asyncOperation.progress / 0.9f);
-            progressValue = progress;
+            progressValue = Mathf.Clamp01(asyncOperation.progress / 0.9f);
 
             if (asyncOperation.progress < 0.9f)
             {
