@@ -355,10 +355,10 @@ public class PlayerDataManager
     /// </summary>
     public T GetFromJson<T>(string _key) where T : class, new()
     {
-        var result = PlayerPrefs.GetString(_key);
-        if (!string.IsNullOrWhiteSpace(result))
+        var json = PlayerPrefs.GetString(_key);
+        if (!string.IsNullOrWhiteSpace(json))
         {
-            return JsonConvert.DeserializeObject<T>(result);
+            return JsonConvert.DeserializeObject<T>(json);
         }
 
         return new T();
