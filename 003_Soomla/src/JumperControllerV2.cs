@@ -823,14 +823,14 @@ public class JumperControllerV2 : MonoBehaviour
                     {
                         Vector3 worldTouchPos = gameCamera.ScreenToWorldPoint(touch.position);
 
-                        PointerEventData ped = new PointerEventData(uiEventSystem);
-                        ped.position = touch.position;
-                        List<RaycastResult> graphicRaycasters = new List<RaycastResult>();
-                        uiRaycaster.Raycast(ped, graphicRaycasters);
+                        PointerEventData pointerData = new PointerEventData(uiEventSystem);
+                        pointerData.position = touch.position;
+                        List<RaycastResult> raycastResults = new List<RaycastResult>();
+                        uiRaycaster.Raycast(pointerData, raycastResults);
 
-                        if (graphicRaycasters.Count > 0)
+                        if (raycastResults.Count > 0)
                         {
-                            if (graphicRaycasters[0].gameObject.CompareTag("Right"))
+                            if (raycastResults[0].gameObject.CompareTag("Right"))
                             {
                                 goRight = true;
 
@@ -841,7 +841,7 @@ public class JumperControllerV2 : MonoBehaviour
 
                                 continue;
                             }
-                            else if (graphicRaycasters[0].gameObject.CompareTag("Left"))
+                            else if (raycastResults[0].gameObject.CompareTag("Left"))
                             {
                                 goLeft = true;
 
@@ -883,10 +883,10 @@ public class JumperControllerV2 : MonoBehaviour
 
                 imgFade.color = new Color(0, 0, 0, fade);
 
-                float delta = animal.position.y + jumperCamOffset;
-                if (delta > jumperY)
+                float cameraY = animal.position.y + jumperCamOffset;
+                if (cameraY > jumperY)
                 {
-                    jumperY = delta;
+                    jumperY = cameraY;
                 }
 
                 Vector3 targetPosition = animal.position;
