@@ -960,7 +960,7 @@ public class JumperControllerV2 : MonoBehaviour
     {
         UpdatePortalGameData();
         Common.ShowChartBoostOutGame();
-        SceneManager.LoadScene(retry ? SceneManager.GetActiveScene().buildIndex : 1);
+        SceneManager.LoadScene(retry ? SceneManager.GetActiveScene().buildIndex : (int)Scenes.Game);
     }
 
     private RewardData CreateRewardData()
