@@ -194,8 +194,8 @@ public class LerpScale : MonoBehaviour
                         float evaluation = selectedCurve.Evaluate(animationTime);
                         transform.localScale -= Vector3.one * lastScale;
 
-                        float t = evaluation * amplitude;
-                        scale = Mathf.SmoothDamp(scale, t, ref scaleVelocity, 0.02f);
+                        float targetScale = evaluation * amplitude;
+                        scale = Mathf.SmoothDamp(scale, targetScale, ref scaleVelocity, 0.02f);
 
                         transform.localScale += Vector3.one * scale;
 
@@ -222,8 +222,8 @@ public class LerpScale : MonoBehaviour
                         float evaluation = selectedCurve.Evaluate(animationTime);
                         transform.localScale -= Vector3.one * lastScale;
 
-                        float t = evaluation * amplitude;
-                        scale = Mathf.SmoothDamp(scale, t, ref scaleVelocity, 0.02f);
+                        float targetScale = evaluation * amplitude;
+                        scale = Mathf.SmoothDamp(scale, targetScale, ref scaleVelocity, 0.02f);
 
                         transform.localScale += Vector3.one * scale;
 
