@@ -95,8 +95,8 @@ public class MountainGenerator : MonoBehaviour
         float dir = Random.Range(0, 2) == 0 ? -turnSpeed : turnSpeed;
         Vector3[] verts = new Vector3[resolution * 2];
         int[] tris = new int[resolution * 6];
-        int pt = 0;
-        int ti = 0;
+        int vertexIndex = 0;
+        int trisIndex = 0;
         for (int j = 0; j < resolution; ++j)
         {
             if (j > 0)
@@ -116,16 +116,16 @@ public class MountainGenerator : MonoBehaviour
 
             if (j < resolution - 1)
             {
-                tris[ti++] = pt;
-                tris[ti++] = pt + 2;
-                tris[ti++] = pt + 1;
-                tris[ti++] = pt + 1;
-                tris[ti++] = pt + 2;
-                tris[ti++] = pt + 3;
+                tris[trisIndex++] = vertexIndex;
+                tris[trisIndex++] = vertexIndex + 2;
+                tris[trisIndex++] = vertexIndex + 1;
+                tris[trisIndex++] = vertexIndex + 1;
+                tris[trisIndex++] = vertexIndex + 2;
+                tris[trisIndex++] = vertexIndex + 3;
             }
 
-            verts[pt++] = pos;
-            verts[pt++] = new Vector3(pos.x, 0f, 0f);
+            verts[vertexIndex++] = pos;
+            verts[vertexIndex++] = new Vector3(pos.x, 0f, 0f);
         }
 
         if (chunks[chunkIndex] == null)
