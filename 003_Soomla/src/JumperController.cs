@@ -280,7 +280,7 @@ public class JumperController : MonoBehaviour
 		{
 			if (FadeOut())
 			{
-				SceneManager.LoadScene(retry ? 1 : 1);
+				SceneManager.LoadScene(retry ? (int)Scenes.Game : (int)Scenes.Game);
 			}
 			return;
 		}
