@@ -174,18 +174,18 @@ public class JumperController : MonoBehaviour
 
 	private void Start()
 	{
-		int num = prefabPlatformPresets.Length;
-		presetStartChunks = new int[num];
-		presetEndChunks = new int[num];
-		for (int i = 0; i < num; i++)
+		int presetPrefabCount = prefabPlatformPresets.Length;
+		presetStartChunks = new int[presetPrefabCount];
+		presetEndChunks = new int[presetPrefabCount];
+		for (int i = 0; i < presetPrefabCount; i++)
 		{
-			JumperPreset component = prefabPlatformPresets[i].GetComponent<JumperPreset>();
-			presetStartChunks[i] = component.startChunk;
-			presetEndChunks[i] = component.endChunk;
+			JumperPreset preset = prefabPlatformPresets[i].GetComponent<JumperPreset>();
+			presetStartChunks[i] = preset.startChunk;
+			presetEndChunks[i] = preset.endChunk;
 		}
 		for (int j = 0; j < presetCount; j++)
 		{
-			CreatePlatformPreset(firstOffset + platformDistance * (float)j);
+			CreatePlatformPreset(firstOffset + platformDistance * j);
 		}
 		checkpoints = new Transform[2];
 		checkpoints[0] = Object.Instantiate(prefabCheckpoint, new Vector3((0f - gameCamera.orthographicSize) * gameCamera.aspect, 50f, 5f), Quaternion.identity).transform;
@@ -209,25 +209,25 @@ public class JumperController : MonoBehaviour
 
 	private void CreatePlatformPreset(float pos)
 	{
-		int num = prefabPlatformPresets.Length;
-		int num2 = Random.Range(0, num);
-		while (chunkIndex < presetStartChunks[num2] || (presetEndChunks[num2] >= 0 && chunkIndex > presetEndChunks[num2]))
+		int prefabCount = prefabPlatformPresets.Length;
+		int prefabIndex = Random.Range(0, prefabCount);
+		while (chunkIndex < presetStartChunks[prefabIndex] || (presetEndChunks[prefabIndex] >= 0 && chunkIndex > presetEndChunks[prefabIndex]))
 		{
-			num2 = Random.Range(0, num);
+			prefabIndex = Random.Range(0, prefabCount);
 		}
-		GameObject gameObject = Object.Instantiate(prefabPlatformPresets[num2], Vector3.up * pos, Quaternion.identity);
-		Object.Destroy(gameObject.transform.GetChild(0).gameObject);
-		platformPresets[presetIndex++] = gameObject;
+		GameObject platformPreset = Object.Instantiate(prefabPlatformPresets[prefabIndex], Vector3.up * pos, Quaternion.identity);
+		Object.Destroy(platformPreset.transform.GetChild(0).gameObject);
+		platformPresets[presetIndex++] = platformPreset;
 		presetIndex %= presetCount;
 	}
 
 	private void LateUpdate()
 	{
-		float num = 2f * gameCamera.orthographicSize;
-		float x = num * gameCamera.aspect;
-		transformSky.localScale = new Vector3(x, num, 1f);
-		matSky.SetColor("_TopColor", skyGradient.Evaluate(((gameCamera.transform.position.y + (float)chunkIndex * repositionDistance - num / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
-		matSky.SetColor("_BottomColor", skyGradient.Evaluate(((gameCamera.transform.position.y + (float)chunkIndex * repositionDistance + num / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
+		float height = 2f * gameCamera.orthographicSize;
+		float width = height * gameCamera.aspect;
+		transformSky.localScale = new Vector3(width, height, 1f);
+		matSky.SetColor("_TopColor", skyGradient.Evaluate(((gameCamera.transform.position.y + chunkIndex * repositionDistance - height / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
+		matSky.SetColor("_BottomColor", skyGradient.Evaluate(((gameCamera.transform.position.y + chunkIndex * repositionDistance + height / 2f * skyHeightMultiplier) * skyGradientMultiplier)));
 	}
 
 	private void FixedUpdate()
@@ -262,8 +262,8 @@ public class JumperController : MonoBehaviour
 
 	private void Update()
 	{
-		rectAnimal.anchoredPosition = new Vector2(0f, Mathf.Min(rectProgress.sizeDelta.y, (animal.transform.position.y + (float)chunkIndex * repositionDistance) / (levelDistances[levelDistances.Length - 1] / metric) * rectProgress.sizeDelta.y));
-		if (!checkpointReached && checkpointDistance > 0f && animal.transform.position.y + (float)(chunkIndex + 1) * repositionDistance >= checkpointDistance)
+		rectAnimal.anchoredPosition = new Vector2(0f, Mathf.Min(rectProgress.sizeDelta.y, (animal.transform.position.y + chunkIndex * repositionDistance) / (levelDistances[levelDistances.Length - 1] / metric) * rectProgress.sizeDelta.y));
+		if (!checkpointReached && checkpointDistance > 0f && animal.transform.position.y + (chunkIndex + 1) * repositionDistance >= checkpointDistance)
 		{
 			checkpointReached = true;
 			Object.Instantiate(prefabGiftBox, new Vector2(Random.Range(-10f, 10f), repositionDistance), Quaternion.identity);
@@ -273,14 +273,14 @@ public class JumperController : MonoBehaviour
 			if (checkpoints[i].position.y < 0f)
 			{
 				checkpoints[i].position += Vector3.up * repositionDistance * 2f;
-				checkpoints[i].GetChild(0).GetComponent<TextMesh>().text = Mathf.RoundToInt((float)(chunkIndex + 1) * repositionDistance * metric) + "m";
+				checkpoints[i].GetChild(0).GetComponent<TextMesh>().text = Mathf.RoundToInt((chunkIndex + 1) * repositionDistance * metric) + "m";
 			}
 		}
 		if (goBack || retry)
 		{
 			if (FadeOut())
 			{
-				SceneManager.LoadScene(retry ? 1 : 1);
+				SceneManager.LoadScene(retry ? (int)Scenes.Game : (int)Scenes.Game);
 			}
 			return;
 		}
@@ -291,21 +291,21 @@ public class JumperController : MonoBehaviour
 			animal.Jump(jumperImpulse);
 			textStartGame.SetActive(value: false);
 		}
-		textScore.text = (jumperY + (float)chunkIndex * repositionDistance).ToString("0");
+		textScore.text = (jumperY + chunkIndex * repositionDistance).ToString("0");
 		if (fade > 0f)
 		{
 			fade -= Time.deltaTime * 2f;
 		}
 		imgFade.color = new Color(0f, 0f, 0f, fade);
-		if (platformPresets[presetIndex].transform.position.y + (float)(presetCount - 5) * platformDistance <= gameCamera.transform.position.y)
+		if (platformPresets[presetIndex].transform.position.y + (presetCount - 5) * platformDistance <= gameCamera.transform.position.y)
 		{
 			Object.Destroy(platformPresets[presetIndex]);
-			CreatePlatformPreset(platformPresets[presetIndex].transform.position.y + platformDistance * (float)presetCount);
+			CreatePlatformPreset(platformPresets[presetIndex].transform.position.y + platformDistance * presetCount);
 		}
-		float num = animal.transform.position.y + jumperCamOffset;
-		if (num > jumperY)
+		float cameraY = animal.transform.position.y + jumperCamOffset;
+		if (cameraY > jumperY)
 		{
-			jumperY = num;
+			jumperY = cameraY;
 		}
 		Vector3 position = animal.transform.position;
 		position.x = 0f;

@@ -52,29 +52,29 @@ public class MountainGenerator : MonoBehaviour
 
     void RepositionChunks()
     {
-        float tran = vertSize * resolution;
+        float shift = vertSize * resolution;
         for (int i = 0; i < chunkCount; ++i)
         {
             Vector3[] vertices = meshes[i].vertices;
             for (int v = 0, vertexCount = vertices.Length; v < vertexCount; ++v)
             {
-                vertices[v].x -= tran;
+                vertices[v].x -= shift;
             }
             meshes[i].vertices = vertices;
             meshes[i].RecalculateBounds();
 
             for (int j = 0; j < resolution; ++j)
             {
-                points[i][j].x -= tran;
+                points[i][j].x -= shift;
             }
             chunks[i].GetComponent<EdgeCollider2D>().points = points[i];
         }
-        tPlayer.position += Vector3.left * tran;
-        player.bodyTransform.position += Vector3.left * tran;
-        player.previousPosition.x -= tran;
-        pos.x -= tran;
+        tPlayer.position += Vector3.left * shift;
+        player.bodyTransform.position += Vector3.left * shift;
+        player.previousPosition.x -= shift;
+        pos.x -= shift;
 
-        score += Mathf.FloorToInt(tran);
+        score += Mathf.FloorToInt(shift);
     }
 
     void Start()
@@ -95,8 +95,8 @@ public class MountainGenerator : MonoBehaviour
         float dir = Random.Range(0, 2) == 0 ? -turnSpeed : turnSpeed;
         Vector3[] verts = new Vector3[resolution * 2];
         int[] tris = new int[resolution * 6];
-        int pt = 0;
-        int ti = 0;
+        int vertexIndex = 0;
+        int trisIndex = 0;
         for (int j = 0; j < resolution; ++j)
         {
             if (j > 0)
@@ -116,27 +116,27 @@ public class MountainGenerator : MonoBehaviour
 
             if (j < resolution - 1)
             {
-                tris[ti++] = pt;
-                tris[ti++] = pt + 2;
-                tris[ti++] = pt + 1;
-                tris[ti++] = pt + 1;
-                tris[ti++] = pt + 2;
-                tris[ti++] = pt + 3;
+                tris[trisIndex++] = vertexIndex;
+                tris[trisIndex++] = vertexIndex + 2;
+                tris[trisIndex++] = vertexIndex + 1;
+                tris[trisIndex++] = vertexIndex + 1;
+                tris[trisIndex++] = vertexIndex + 2;
+                tris[trisIndex++] = vertexIndex + 3;
             }
 
-            verts[pt++] = pos;
-            verts[pt++] = new Vector3(pos.x, 0f, 0f);
+            verts[vertexIndex++] = pos;
+            verts[vertexIndex++] = new Vector3(pos.x, 0f, 0f);
         }
 
         if (chunks[chunkIndex] == null)
         {
             meshes[chunkIndex] = new Mesh();
 
-            GameObject o = new GameObject("Chunk");
-            o.AddComponent<EdgeCollider2D>().points = points[chunkIndex];
-            o.AddComponent<MeshRenderer>().sharedMaterial = matMountain;
-            o.AddComponent<MeshFilter>().mesh = meshes[chunkIndex];
-            chunks[chunkIndex] = o;
+            GameObject chunk = new GameObject("Chunk");
+            chunk.AddComponent<EdgeCollider2D>().points = points[chunkIndex];
+            chunk.AddComponent<MeshRenderer>().sharedMaterial = matMountain;
+            chunk.AddComponent<MeshFilter>().mesh = meshes[chunkIndex];
+            chunks[chunkIndex] = chunk;
         }
         else
             chunks[chunkIndex].GetComponent<EdgeCollider2D>().points = points[chunkIndex];
