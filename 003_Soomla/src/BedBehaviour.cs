@@ -119,27 +119,27 @@ public class BedBehaviour : MonoBehaviour, ITouchable
 
     public void OnTriggerEnter(Collider other)
     {
-        AnimalBehaviour a = other.gameObject.GetComponent<AnimalBehaviour>();
+        AnimalBehaviour animal = other.gameObject.GetComponent<AnimalBehaviour>();
 
-        if (a == null)
+        if (animal == null)
         {
             return;
         }
 
         // Ignores animals that are busy with food or a toy, flung by a strong swipe, being
         // dragged, or still cooling down from this bed.
-        if (a.state == AnimalState.WaitingForFood || a.state == AnimalState.InToy)
+        if (animal.state == AnimalState.WaitingForFood || animal.state == AnimalState.InToy)
         {
             return;
         }
 
-        if (a.interact_type == InteractionTypes.StrongSwipe
-            || a.state == AnimalState.Dragging)
+        if (animal.interact_type == InteractionTypes.StrongSwipe
+            || animal.state == AnimalState.Dragging)
         {
             return;
         }
 
-        if (!a.coolDownTimer.IsCoolDownCompleteForObject(gameObject))
+        if (!animal.coolDownTimer.IsCoolDownCompleteForObject(gameObject))
         {
             return;
         }
@@ -150,8 +150,8 @@ public class BedBehaviour : MonoBehaviour, ITouchable
         {
             if (IsSeatEmpty(i))
             {
-                a.InitBedSeatData(i, true, true);
-                BeginEquip(a);
+                animal.InitBedSeatData(i, true, true);
+                BeginEquip(animal);
                 break;
             }
         }
