@@ -60,34 +60,34 @@ public class InputManager : MonoBehaviour {
                     uiRaycaster.Raycast(touchData, results);
                     if(results.Count > 0) {
 
-                        TouchInfo tut = new TouchInfo(touch,gameCamera);
-                        if(matchObject(results[0].gameObject,tut)) {
-                            touches.Add(tut);
+                        TouchInfo touchInfo = new TouchInfo(touch,gameCamera);
+                        if(matchObject(results[0].gameObject,touchInfo)) {
+                            touches.Add(touchInfo);
                         }
 
                         
                     } else {
                         Collider2D coll;
                         if(raycast(touch.position,out coll)) {
-                            TouchInfo tut = new TouchInfo(touch,gameCamera);
+                            TouchInfo touchInfo = new TouchInfo(touch,gameCamera);
                             if(coll.GetComponent<Collideable>() != null) {
                                 if(camMov != null) {
-                                    camMov.BeginDragging(tut);
+                                    camMov.BeginDragging(touchInfo);
                                 }
 
                                 ITouchable touchable = RaycastAll(touch.position);
                                 if(touchable != null) {
-                                    touchable.OnTouch(tut);
+                                    touchable.OnTouch(touchInfo);
                                 }
-                                touches.Add(tut);
+                                touches.Add(touchInfo);
                             } else {
-                                if(matchObject(coll.gameObject,tut)) 
-                                    touches.Add(tut);
+                                if(matchObject(coll.gameObject,touchInfo)) 
+                                    touches.Add(touchInfo);
                             }
                         } else if(camMov != null) {
-                            TouchInfo tut = new TouchInfo(touch,gameCamera);
-                            camMov.BeginDragging(tut);
-                            touches.Add(tut);
+                            TouchInfo touchInfo = new TouchInfo(touch,gameCamera);
+                            camMov.BeginDragging(touchInfo);
+                            touches.Add(touchInfo);
                         }
                     }
 
@@ -100,24 +100,24 @@ public class InputManager : MonoBehaviour {
 
         for(int i= 0;i < touches.Count;i++) {
 
-            TouchInfo tut = touches[i];
-            Touch t = tut.touch;
+            TouchInfo touchInfo = touches[i];
+            Touch lastTouch = touchInfo.touch;
             foreach(Touch touch in Input.touches) {
-                if(t.fingerId == touch.fingerId) {
+                if(lastTouch.fingerId == touch.fingerId) {
 
-                    tut.touch = touch;
-                    tut.updatePos();
+                    touchInfo.touch = touch;
+                    touchInfo.updatePos();
 
                 }
             }
 
-            if(!tut.active) {
+            if(!touchInfo.active) {
                 touches.RemoveAt(i);
                 i--;
             } else {
 
-                if(tut.touch.phase == TouchPhase.Ended) {
-                    tut.active = false;
+                if(touchInfo.touch.phase == TouchPhase.Ended) {
+                    touchInfo.active = false;
                 }
 
             }
