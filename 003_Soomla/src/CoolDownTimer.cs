@@ -67,20 +67,20 @@ public class CoolDownTimer : MonoBehaviour
     /// </summary>
     public bool IsCoolDownCompleteForObject(GameObject _obj)
     {
-        bool cooldown = true;
+        bool isComplete = true;
 
         if (this.timerObject == null)
         {
-            return cooldown;
+            return isComplete;
         }
 
         ToyBase toy = this.timerObject.GetComponent<ToyBase>();
         if (toy != null)
         {
-            ToyBase toyB = _obj.GetComponent<ToyBase>();
-            if (toyB != null && toy.toy_type == toyB.toy_type)
+            ToyBase otherToy = _obj.GetComponent<ToyBase>();
+            if (otherToy != null && toy.toy_type == otherToy.toy_type)
             {
-                cooldown = false;
+                isComplete = false;
             }
         }
         // Beds, ball pits and toy boxes block any object of the same component type, whatever its
@@ -89,24 +89,24 @@ public class CoolDownTimer : MonoBehaviour
         {
             if (_obj.GetComponent<BedBehaviour>() != null)
             {
-                cooldown = false;
+                isComplete = false;
             }
         }
         if (this.timerObject.GetComponent<ToyBallPit>() != null)
         {
             if (_obj.GetComponent<ToyBallPit>() != null)
             {
-                cooldown = false;
+                isComplete = false;
             }
         }
         if (this.timerObject.GetComponent<ToyBox>() != null)
         {
             if (_obj.GetComponent<ToyBox>() != null)
             {
-                cooldown = false;
+                isComplete = false;
             }
         }
-        return cooldown;
+        return isComplete;
     }
 
     void Update()
