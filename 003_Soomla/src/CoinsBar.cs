@@ -40,7 +40,7 @@ public class CoinsBar : MonoBehaviour {
 
 				SoundController.instance.PlaySound(Sounds.EarnCoin);
 
-				PlayerPrefs.SetInt("Coins", (int)value);
+				PlayerPrefs.SetInt("Coins", value);
 
 				if (World.instance != null)
 				{
@@ -65,7 +65,7 @@ public class CoinsBar : MonoBehaviour {
 		value -= amount;
 		text.text = value.ToString();
 
-		PlayerPrefs.SetInt("Coins", (int)value);
+		PlayerPrefs.SetInt("Coins", value);
 	}
 
 	public void CoinsNotEnough()
@@ -80,7 +80,7 @@ public class CoinsBar : MonoBehaviour {
 
 		if(JumperControllerV2.instance != null)
         {
-			GameObject go = Instantiate(JumperControllerV2.instance.prefabFXCoin, screenPos, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(JumperControllerV2.instance.prefabFXCoin, screenPos, Quaternion.identity);
 			go.transform.SetParent(JumperControllerV2.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
 			Coin c = go.GetComponent(typeof(Coin)) as Coin;
@@ -93,7 +93,7 @@ public class CoinsBar : MonoBehaviour {
 
 		if (SequenceController.instance != null)
 		{
-			GameObject go = Instantiate(SequenceController.instance.prefabCoin,screenPos, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(SequenceController.instance.prefabCoin,screenPos, Quaternion.identity);
 			go.transform.SetParent(SequenceController.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
 			Coin c = go.GetComponent(typeof(Coin)) as Coin;
@@ -106,7 +106,7 @@ public class CoinsBar : MonoBehaviour {
 
 		if (World.instance != null)
 		{
-			GameObject go = Instantiate(World.instance.prefabCoin,screenPos, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(World.instance.prefabCoin,screenPos, Quaternion.identity);
 			go.transform.SetParent(World.uiContainer.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
 			Coin c = go.GetComponent(typeof(Coin)) as Coin;
@@ -119,7 +119,7 @@ public class CoinsBar : MonoBehaviour {
 		if(BasketballGameController.instance != null)
         {
 			screenPos = pos;
-			GameObject go = Instantiate(BasketballGameController.instance.prefabCoin, screenPos,Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(BasketballGameController.instance.prefabCoin, screenPos,Quaternion.identity);
 			go.transform.SetParent(BasketballGameController.instance.canvas.transform,true);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
 			Coin c = go.GetComponent(typeof(Coin)) as Coin;
@@ -132,7 +132,7 @@ public class CoinsBar : MonoBehaviour {
 		if (PostcardController.instance != null)
 		{
 			screenPos = pos;
-			GameObject go = Instantiate(PostcardController.instance.prefabCoin, screenPos, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(PostcardController.instance.prefabCoin, screenPos, Quaternion.identity);
 			go.transform.SetParent(PostcardController.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
 			Coin c = go.GetComponent(typeof(Coin)) as Coin;
