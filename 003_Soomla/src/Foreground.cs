@@ -121,7 +121,7 @@ public class Foreground : MonoBehaviour {
         verts[0] = new Vector3(frontPos.x, 0f, frontPos.y);
         verts[1] = new Vector3(backPos.x, 0f, backPos.y);
 
-        float stackFrac = 1.0f / (float)stackHeight;
+        float stackFrac = 1.0f / stackHeight;
 
         for(int i = 0; i < stackHeight; i++) {
             verts[2 + 2*i] = new Vector3(frontPos.x, frontHeight * stackFrac * (i+1), frontPos.y);
@@ -154,8 +154,8 @@ public class Foreground : MonoBehaviour {
         
 
         for(int i = 0; i < stackHeight; i++) {
-            uvs[2 + i*2] = new Vector2(0f,(float)stackFrac * (i + 1));
-            uvs[3 + i*2] = new Vector2(1f,(float)stackFrac * (i + 1));
+            uvs[2 + i*2] = new Vector2(0f,stackFrac * (i + 1));
+            uvs[3 + i*2] = new Vector2(1f,stackFrac * (i + 1));
         }
 
         if(flip) {
