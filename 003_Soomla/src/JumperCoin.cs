@@ -11,7 +11,7 @@ public class JumperCoin : MonoBehaviour
 		{
 			Object.Destroy(base.gameObject);
 		}
-		if (JumperController.instance.jumperLevel < World.toyCount && base.transform.position.y + (float)JumperController.instance.chunkIndex * JumperController.instance.repositionDistance > JumperController.instance.checkpointDistance)
+		if (JumperController.instance.jumperLevel < World.toyCount && base.transform.position.y + JumperController.instance.chunkIndex * JumperController.instance.repositionDistance > JumperController.instance.checkpointDistance)
 		{
 			Object.Destroy(base.gameObject);
 		}
