@@ -58,9 +58,9 @@ public class CameraMovement : MonoBehaviour
         float x = c.transform.position.x + _x;
         // Half the visible width. With size 5 and aspect 2 it is 10, so the camera x stays between
         // -roomWidthLeft + 10 and roomWidthRight - 10.
-        float size = (2f * c.orthographicSize * c.aspect) / 2;
+        float halfWidth = (2f * c.orthographicSize * c.aspect) / 2;
 
-        x = Mathf.Clamp(x, -World.instance.roomWidthLeft + size, World.instance.roomWidthRight - size);
+        x = Mathf.Clamp(x, -World.instance.roomWidthLeft + halfWidth, World.instance.roomWidthRight - halfWidth);
         c.transform.position = new Vector3(x, c.transform.position.y, c.transform.position.z);
 
         // Returns the requested offset, not the clamped movement.
@@ -77,10 +77,10 @@ public class CameraMovement : MonoBehaviour
 
         // Duration scales with the share of the wall-to-wall distance covered, measured from this
         // object's x. For example, 10 units in a 40-unit room with _time 2 takes 0.5 seconds.
-        float __time = Mathf.Abs(transform.position.x - _x) / Vector3.Distance(World.instance.rightWall.position, World.instance.leftWall.position) * _time;
+        float duration = Mathf.Abs(transform.position.x - _x) / Vector3.Distance(World.instance.rightWall.position, World.instance.leftWall.position) * _time;
 
         isMovingTransition = true;
-        World.instance.gameCamera.gameObject.LeanMoveLocalX(_x, __time).setOnComplete(() =>
+        World.instance.gameCamera.gameObject.LeanMoveLocalX(_x, duration).setOnComplete(() =>
         {
             isMovingTransition = false;
             _onComplete?.Invoke();
