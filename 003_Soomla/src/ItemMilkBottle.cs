@@ -49,7 +49,7 @@ public class ItemMilkBottle : ItemBehaviour {
 
     public void PlayAttentionEffect()
     {
-        GameObject starExplode = Instantiate(World.instance.prefabStarExplode, World.instance.gameCamera.ScreenToWorldPoint(this.transform.position) + Vector3.forward*5, Quaternion.identity, World.instance.gameCamera.transform);
+        Instantiate(World.instance.prefabStarExplode, World.instance.gameCamera.ScreenToWorldPoint(this.transform.position) + Vector3.forward*5, Quaternion.identity, World.instance.gameCamera.transform);
     }
 
     public void Hide()
