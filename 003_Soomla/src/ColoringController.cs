@@ -220,9 +220,9 @@ public class ColoringController : MonoBehaviour
 
 		save.drawCanvas = pictureCanvases[pictureIndex].transform;
 
-		Texture2D tt = save.drawCanvas.GetComponent<ColoringPart>().texture;
-		save.imageWidth = tt.width;
-		save.imageHeight = tt.height;
+		Texture2D pictureTexture = save.drawCanvas.GetComponent<ColoringPart>().texture;
+		save.imageWidth = pictureTexture.width;
+		save.imageHeight = pictureTexture.height;
 		save.CameraSetup();
 
 		btnSave.SetActive(false);
@@ -408,13 +408,13 @@ public class ColoringController : MonoBehaviour
 
 			if (wasDrawing)
 			{
-				float dist2 = 1 / drawTextureSize * Vector2.Distance(clickPosition, lastDrawPos) * 100;
+				float segmentLength = 1 / drawTextureSize * Vector2.Distance(clickPosition, lastDrawPos) * 100;
 
-				GameObject point2 = Instantiate(prefabDrawRect, lastDrawPos, Quaternion.identity);
-				point2.transform.localScale = new Vector3(dist2, realSize, 1);
-				point2.transform.right = (clickPosition - lastDrawPos).normalized;
-				point2.GetComponent<SpriteRenderer>().color = drawColor;
-				Destroy(point2, 0.1f);
+				GameObject segment = Instantiate(prefabDrawRect, lastDrawPos, Quaternion.identity);
+				segment.transform.localScale = new Vector3(segmentLength, realSize, 1);
+				segment.transform.right = (clickPosition - lastDrawPos).normalized;
+				segment.GetComponent<SpriteRenderer>().color = drawColor;
+				Destroy(segment, 0.1f);
 			}
 
 			lastDrawPos = clickPosition;
