@@ -469,7 +469,7 @@ public class ColoringController : MonoBehaviour
 			if (FadeOut())
 			{
 				Common.ShowChartBoostOutGame();
-				SceneManager.LoadScene(1);
+				SceneManager.LoadScene((int)Scenes.Game);
 			}
 			return;
 		}
