@@ -21,20 +21,20 @@ public class ItemsDisplay : MonoBehaviour
 
     GameObject GiveNextInLine(int _level)
     {
-        GameObject tempInLine = null;
+        GameObject nextInLine = null;
         _level += 1;
         if (_level <= sortedObjects.Length - 1)
         {
             if (PlayerPrefs.GetInt("SortedItemUnlocked" + _level, 0) == 0)
             {
-                tempInLine = sortedObjects[_level];
+                nextInLine = sortedObjects[_level];
             }
             else
             {
-                tempInLine = GiveNextInLine(_level);
+                nextInLine = GiveNextInLine(_level);
             }
         }
-        return tempInLine;
+        return nextInLine;
     }
     
     public GameObject GetDisplayItemByLevel(int _level)
