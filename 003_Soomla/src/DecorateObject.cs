@@ -20,14 +20,14 @@ public class DecorateObject : MonoBehaviour, ITouchable
 	void Update ()
 	{
 		if (dragging) {
-			Vector3 mp = World.instance.gameCamera.ScreenToWorldPoint (Input.mousePosition);
+			Vector3 mousePos = World.instance.gameCamera.ScreenToWorldPoint (Input.mousePosition);
 			// Screen up/down becomes floor depth, and y is zeroed just as it is for startMousePos.
-			mp.z = mp.y;
-			mp.y = 0;
+			mousePos.z = mousePos.y;
+			mousePos.y = 0;
             
 			// Only the offset from the start is added, so the object keeps its grab point instead
 			// of jumping to the finger.
-			Vector3 pos = startPos + (mp - startMousePos);
+			Vector3 pos = startPos + (mousePos - startMousePos);
 			pos.x = Mathf.Clamp (pos.x, -World.instance.roomWidthLeft, World.instance.roomWidthRight);
 			pos.z = Mathf.Clamp (pos.z, 0.4f, 2.8f);
 			pos.y = World.instance.GetYFromZ (pos.z);
