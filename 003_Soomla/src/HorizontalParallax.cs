@@ -12,20 +12,20 @@ public class HorizontalParallax : MonoBehaviour
     public float rate;
 
     private Transform objTransform;
-    private float m_targetLastX;
+    private float m_startX;
 
     private void Awake()
     {
         objTransform = this.transform;
         // Captures this object's own starting x, not the target's.
-        m_targetLastX = objTransform.localPosition.x;
+        m_startX = objTransform.localPosition.x;
     }
 
     private void LateUpdate()
     {
         float worldOffset = target.localPosition.x * rate;
         // Example: start 2, target x 10, rate 0.5 gives x 7.
-        objTransform.localPosition = new Vector3(m_targetLastX + worldOffset, objTransform.localPosition.y, objTransform.localPosition.z);
+        objTransform.localPosition = new Vector3(m_startX + worldOffset, objTransform.localPosition.y, objTransform.localPosition.z);
     }
 
 }
