@@ -47,16 +47,16 @@ public class FakeAnimal : MonoBehaviour
         }
 
         anims = new List<SpineAni>();
-		var anim1 = animController.AddRef(animsRef[0]);
-		var anim2 = animController.AddRef(animsRef[1]);
-		var anim3 = animController.AddRef(animsRef[2]);
-		anims.Add(anim1);
-		anims.Add(anim2);
-		anims.Add(anim3);
+		var pawLeftAnim = animController.AddRef(animsRef[0]);
+		var pawCenterAnim = animController.AddRef(animsRef[1]);
+		var pawRightAnim = animController.AddRef(animsRef[2]);
+		anims.Add(pawLeftAnim);
+		anims.Add(pawCenterAnim);
+		anims.Add(pawRightAnim);
 
 		idleAnims = new List<SpineAni>();
-		var anim0 = animController.AddRef(idleAnimsRef[0]);
-		idleAnims.Add(anim0);
+		var idleAnim = animController.AddRef(idleAnimsRef[0]);
+		idleAnims.Add(idleAnim);
 	}
 
 	void PlayIdleAnimations()
