@@ -55,8 +55,7 @@ public class FakeAnimal : MonoBehaviour
 		anims.Add(pawRightAnim);
 
 		idleAnims = new List<SpineAni>();
-		var idleAnim = animController.AddRef(idleAnimsRef[0]);
-		idleAnims.Add(idleAnim);
+		idleAnims.Add(animController.AddRef(idleAnimsRef[0]));
 	}
 
 	void PlayIdleAnimations()
