@@ -28,8 +28,8 @@ public class CollectableStarsController : MonoBehaviour
             return Vector2.zero;
         }
 
-        var cords = starSpots.Where((_o, _i) => PlayerDataManager.Instance.AvailableStars.Contains(_i)).Select((_s) => _s.transform.position.x).ToList();
-        return new Vector2(cords.Min(), cords.Max());
+        var starXs = starSpots.Where((_o, _i) => PlayerDataManager.Instance.AvailableStars.Contains(_i)).Select((_s) => _s.transform.position.x).ToList();
+        return new Vector2(starXs.Min(), starXs.Max());
     }
 
     public void Init()
