@@ -83,11 +83,11 @@ public class CoinsBar : MonoBehaviour {
 			GameObject go = Instantiate(JumperControllerV2.instance.prefabFXCoin, screenPos, Quaternion.identity);
 			go.transform.SetParent(JumperControllerV2.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 			return;
 		}
 
@@ -96,11 +96,11 @@ public class CoinsBar : MonoBehaviour {
 			GameObject go = Instantiate(SequenceController.instance.prefabCoin,screenPos, Quaternion.identity);
 			go.transform.SetParent(SequenceController.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 			return;
 		}
 
@@ -109,11 +109,11 @@ public class CoinsBar : MonoBehaviour {
 			GameObject go = Instantiate(World.instance.prefabCoin,screenPos, Quaternion.identity);
 			go.transform.SetParent(World.uiContainer.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 		}
 
 		if(BasketballGameController.instance != null)
@@ -122,11 +122,11 @@ public class CoinsBar : MonoBehaviour {
 			GameObject go = Instantiate(BasketballGameController.instance.prefabCoin, screenPos,Quaternion.identity);
 			go.transform.SetParent(BasketballGameController.instance.canvas.transform,true);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 		}
 
 		if (PostcardController.instance != null)
@@ -135,11 +135,11 @@ public class CoinsBar : MonoBehaviour {
 			GameObject go = Instantiate(PostcardController.instance.prefabCoin, screenPos, Quaternion.identity);
 			go.transform.SetParent(PostcardController.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 		}
 
 	}
