@@ -143,9 +143,9 @@ public class ColoringController : MonoBehaviour
 		int countOfColors = colorsList.Length;
 		for (int i = 0; i < countOfColors; i++)
 		{
-			ColoringPalette cp = Instantiate(prefabColor, colors).GetComponent<ColoringPalette>();
-			cp.color = colorsList[i];
-			cp.index = i;
+			ColoringPalette palette = Instantiate(prefabColor, colors).GetComponent<ColoringPalette>();
+			palette.color = colorsList[i];
+			palette.index = i;
 		}
 
 		countOfColors = pictureButtons.Length;
@@ -200,9 +200,9 @@ public class ColoringController : MonoBehaviour
 			}
 		}
 
-		foreach (int s in PlayerDataManager.Instance.AvailableDrawingStars)
+		foreach (int starIndex in PlayerDataManager.Instance.AvailableDrawingStars)
         {
-			starIcons[s].gameObject.SetActive(true);
+			starIcons[starIndex].gameObject.SetActive(true);
 		}
 	}
 
@@ -315,12 +315,12 @@ public class ColoringController : MonoBehaviour
 		}
 	}
 
-	public void SetupCamera(ColoringPart cp)
+	public void SetupCamera(ColoringPart part)
 	{
-		drawCamera.transform.localPosition = cp.transform.position + Vector3.back * 10;
-		drawCamera.targetTexture = cp.rt;
+		drawCamera.transform.localPosition = part.transform.position + Vector3.back * 10;
+		drawCamera.targetTexture = part.rt;
 
-		drawCamera.orthographicSize = cp.texture.height / 100.0f / 2f;
+		drawCamera.orthographicSize = part.texture.height / 100.0f / 2f;
 	}
 
     private void CollectStar()
