@@ -40,7 +40,7 @@ public class CoinsBar : MonoBehaviour {
 
 				SoundController.instance.PlaySound(Sounds.EarnCoin);
 
-				PlayerPrefs.SetInt("Coins", (int)value);
+				PlayerPrefs.SetInt("Coins", value);
 
 				if (World.instance != null)
 				{
@@ -65,7 +65,7 @@ public class CoinsBar : MonoBehaviour {
 		value -= amount;
 		text.text = value.ToString();
 
-		PlayerPrefs.SetInt("Coins", (int)value);
+		PlayerPrefs.SetInt("Coins", value);
 	}
 
 	public void CoinsNotEnough()
@@ -80,66 +80,66 @@ public class CoinsBar : MonoBehaviour {
 
 		if(JumperControllerV2.instance != null)
         {
-			GameObject go = Instantiate(JumperControllerV2.instance.prefabFXCoin, screenPos, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(JumperControllerV2.instance.prefabFXCoin, screenPos, Quaternion.identity);
 			go.transform.SetParent(JumperControllerV2.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 			return;
 		}
 
 		if (SequenceController.instance != null)
 		{
-			GameObject go = Instantiate(SequenceController.instance.prefabCoin,screenPos, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(SequenceController.instance.prefabCoin,screenPos, Quaternion.identity);
 			go.transform.SetParent(SequenceController.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 			return;
 		}
 
 		if (World.instance != null)
 		{
-			GameObject go = Instantiate(World.instance.prefabCoin,screenPos, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(World.instance.prefabCoin,screenPos, Quaternion.identity);
 			go.transform.SetParent(World.uiContainer.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 		}
 
 		if(BasketballGameController.instance != null)
         {
 			screenPos = pos;
-			GameObject go = Instantiate(BasketballGameController.instance.prefabCoin, screenPos,Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(BasketballGameController.instance.prefabCoin, screenPos,Quaternion.identity);
 			go.transform.SetParent(BasketballGameController.instance.canvas.transform,true);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 		}
 
 		if (PostcardController.instance != null)
 		{
 			screenPos = pos;
-			GameObject go = Instantiate(PostcardController.instance.prefabCoin, screenPos, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(PostcardController.instance.prefabCoin, screenPos, Quaternion.identity);
 			go.transform.SetParent(PostcardController.instance.canvas.transform);
 			go.transform.localScale = new Vector3(1F, 1F, 1F);
-			Coin c = go.GetComponent(typeof(Coin)) as Coin;
-			c.amount = amount;
-			c.origin = go.transform.position;
-			c.time = Time.time;
-			coins.Add(c);
+			Coin coin = go.GetComponent(typeof(Coin)) as Coin;
+			coin.amount = amount;
+			coin.origin = go.transform.position;
+			coin.time = Time.time;
+			coins.Add(coin);
 		}
 
 	}

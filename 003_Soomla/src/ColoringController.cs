@@ -143,9 +143,9 @@ public class ColoringController : MonoBehaviour
 		int countOfColors = colorsList.Length;
 		for (int i = 0; i < countOfColors; i++)
 		{
-			ColoringPalette cp = Instantiate(prefabColor, colors).GetComponent<ColoringPalette>();
-			cp.color = colorsList[i];
-			cp.index = i;
+			ColoringPalette palette = Instantiate(prefabColor, colors).GetComponent<ColoringPalette>();
+			palette.color = colorsList[i];
+			palette.index = i;
 		}
 
 		countOfColors = pictureButtons.Length;
@@ -200,9 +200,9 @@ public class ColoringController : MonoBehaviour
 			}
 		}
 
-		foreach (int s in PlayerDataManager.Instance.AvailableDrawingStars)
+		foreach (int starIndex in PlayerDataManager.Instance.AvailableDrawingStars)
         {
-			starIcons[s].gameObject.SetActive(true);
+			starIcons[starIndex].gameObject.SetActive(true);
 		}
 	}
 
@@ -220,9 +220,9 @@ public class ColoringController : MonoBehaviour
 
 		save.drawCanvas = pictureCanvases[pictureIndex].transform;
 
-		Texture2D tt = save.drawCanvas.GetComponent<ColoringPart>().texture;
-		save.imageWidth = tt.width;
-		save.imageHeight = tt.height;
+		Texture2D pictureTexture = save.drawCanvas.GetComponent<ColoringPart>().texture;
+		save.imageWidth = pictureTexture.width;
+		save.imageHeight = pictureTexture.height;
 		save.CameraSetup();
 
 		btnSave.SetActive(false);
@@ -315,12 +315,12 @@ public class ColoringController : MonoBehaviour
 		}
 	}
 
-	public void SetupCamera(ColoringPart cp)
+	public void SetupCamera(ColoringPart part)
 	{
-		drawCamera.transform.localPosition = cp.transform.position + Vector3.back * 10;
-		drawCamera.targetTexture = cp.rt;
+		drawCamera.transform.localPosition = part.transform.position + Vector3.back * 10;
+		drawCamera.targetTexture = part.rt;
 
-		drawCamera.orthographicSize = cp.texture.height / 100.0f / 2f;
+		drawCamera.orthographicSize = part.texture.height / 100.0f / 2f;
 	}
 
     private void CollectStar()
@@ -408,13 +408,13 @@ public class ColoringController : MonoBehaviour
 
 			if (wasDrawing)
 			{
-				float dist2 = 1 / drawTextureSize * Vector2.Distance(clickPosition, lastDrawPos) * 100;
+				float segmentLength = 1 / drawTextureSize * Vector2.Distance(clickPosition, lastDrawPos) * 100;
 
-				GameObject point2 = Instantiate(prefabDrawRect, lastDrawPos, Quaternion.identity);
-				point2.transform.localScale = new Vector3(dist2, realSize, 1);
-				point2.transform.right = (clickPosition - lastDrawPos).normalized;
-				point2.GetComponent<SpriteRenderer>().color = drawColor;
-				Destroy(point2, 0.1f);
+				GameObject segment = Instantiate(prefabDrawRect, lastDrawPos, Quaternion.identity);
+				segment.transform.localScale = new Vector3(segmentLength, realSize, 1);
+				segment.transform.right = (clickPosition - lastDrawPos).normalized;
+				segment.GetComponent<SpriteRenderer>().color = drawColor;
+				Destroy(segment, 0.1f);
 			}
 
 			lastDrawPos = clickPosition;
@@ -469,7 +469,7 @@ public class ColoringController : MonoBehaviour
 			if (FadeOut())
 			{
 				Common.ShowChartBoostOutGame();
-				SceneManager.LoadScene(1);
+				SceneManager.LoadScene((int)Scenes.Game);
 			}
 			return;
 		}
