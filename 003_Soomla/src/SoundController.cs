@@ -32,23 +32,23 @@ public class SoundController : MonoBehaviour
 
 	public void StopLoopSound(Sounds sound)
 	{
-		string s = sound.ToString();
-		CustomAudioSource s1 = null;
+		string soundName = sound.ToString();
+		CustomAudioSource stoppedSource = null;
 
-		foreach (CustomAudioSource s2 in loopingSounds)
+		foreach (CustomAudioSource loopingSound in loopingSounds)
 		{
-			if (s2.identifier == s)
+			if (loopingSound.identifier == soundName)
 			{
-				loopingSounds.Remove(s2);
-				s1 = s2;
+				loopingSounds.Remove(loopingSound);
+				stoppedSource = loopingSound;
 				break;
 			}
 		}
 
-		if (s1 != null)
+		if (stoppedSource != null)
 		{
-			Destroy(s1.src.gameObject);
-			Destroy(s1.gameObject);
+			Destroy(stoppedSource.src.gameObject);
+			Destroy(stoppedSource.gameObject);
 		}
 	}
 
@@ -59,24 +59,24 @@ public class SoundController : MonoBehaviour
 
 	public void StopLoopSound(AudioSource src)
 	{
-		CustomAudioSource s1 = null;
+		CustomAudioSource stoppedSource = null;
 
-		foreach (CustomAudioSource s2 in loopingSounds)
+		foreach (CustomAudioSource loopingSound in loopingSounds)
 		{
-			if (s2.src == src)
+			if (loopingSound.src == src)
 			{
-				loopingSounds.Remove(s2);
+				loopingSounds.Remove(loopingSound);
 				src.Stop();
 				src.volume = 0.0f;
-				s1 = s2;
+				stoppedSource = loopingSound;
 				break;
 			}
 		}
 
-		if (s1 != null)
+		if (stoppedSource != null)
 		{
-			Destroy(s1.src.gameObject);
-			Destroy(s1.gameObject);
+			Destroy(stoppedSource.src.gameObject);
+			Destroy(stoppedSource.gameObject);
 		}
 	}
 
@@ -94,12 +94,12 @@ public class SoundController : MonoBehaviour
 		source.loop = true;
 		source.volume = _volume;
 
-		CustomAudioSource a = new CustomAudioSource();
+		CustomAudioSource loopingSource = new CustomAudioSource();
 		
-		a.src = source;
-		a.identifier = sound.ToString();
+		loopingSource.src = source;
+		loopingSource.identifier = sound.ToString();
 		
-		loopingSounds.Add(a);
+		loopingSounds.Add(loopingSource);
 
 		return source;
 	}
@@ -120,19 +120,19 @@ public class SoundController : MonoBehaviour
 
 	public void PlaySoundCustomPitch(AudioClip clip, float _customPitch, float delay = 0.0f, float positionX = 0.0f)
 	{
-		AudioSource s = Instantiate(prefabSound, new Vector3(positionX, 2.2f, -6.0f), Quaternion.identity).GetComponent<AudioSource>();
+		AudioSource audioSource = Instantiate(prefabSound, new Vector3(positionX, 2.2f, -6.0f), Quaternion.identity).GetComponent<AudioSource>();
 
-		s.pitch = _customPitch;
-		s.clip = clip;
+		audioSource.pitch = _customPitch;
+		audioSource.clip = clip;
 
 		if (delay > 0.0f)
 		{
-			s.PlayDelayed(delay);
+			audioSource.PlayDelayed(delay);
 		}
 		else
 		{
-			s.Play();
-			s.GetComponent<SoundSource>().canDestroy = true;
+			audioSource.Play();
+			audioSource.GetComponent<SoundSource>().canDestroy = true;
 		}
 	}
 
@@ -147,22 +147,22 @@ public class SoundController : MonoBehaviour
 	{
 		if (isSpatial)
 		{
-			AudioSource s = Instantiate(prefabSound, new Vector3(positionX, 2.2f, -6.0f), Quaternion.identity)
+			AudioSource spatialSource = Instantiate(prefabSound, new Vector3(positionX, 2.2f, -6.0f), Quaternion.identity)
 				.GetComponent<AudioSource>();
-			s.pitch = Random.Range(0.95f, 1.05f);
-			s.clip = sounds[(int) sound].clips[Random.Range(0, sounds[(int) sound].clips.Length)];
+			spatialSource.pitch = Random.Range(0.95f, 1.05f);
+			spatialSource.clip = sounds[(int) sound].clips[Random.Range(0, sounds[(int) sound].clips.Length)];
 
 			if (delay > 0.0f)
 			{
-				s.PlayDelayed(delay);
+				spatialSource.PlayDelayed(delay);
 			}
 			else
 			{
-				s.Play();
-				s.GetComponent<SoundSource>().canDestroy = true;
+				spatialSource.Play();
+				spatialSource.GetComponent<SoundSource>().canDestroy = true;
 			}
 
-			return s;
+			return spatialSource;
 		}
 		else
 		{
