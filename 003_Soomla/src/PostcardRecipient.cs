@@ -17,11 +17,11 @@ public class PostcardRecipient : MonoBehaviour
 
 	private void Start()
 	{
-		AnimalLifeTypes _ALT = World.instance.GetAnimalLifeType(type);
+		AnimalLifeTypes _lifeType = World.instance.GetAnimalLifeType(type);
 		transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
-		if (_ALT != AnimalLifeTypes.Null)
+		if (_lifeType != AnimalLifeTypes.Null)
 		{
-			if (_ALT == AnimalLifeTypes.Adult)
+			if (_lifeType == AnimalLifeTypes.Adult)
 			{
 				img.sprite = spriteAdult;
 				img.SetNativeSize();
