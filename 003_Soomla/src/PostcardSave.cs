@@ -45,14 +45,14 @@ public class PostcardSave : MonoBehaviour
         // the crop sits in the centre of the render.
         int finalW = imageWidth / scaleFactor, finalH = imageHeight / scaleFactor;
         int reductionX = imageWidth - finalW, reductionY = imageHeight - finalH;
-        Texture2D doc = new Texture2D(finalW, finalH);//Create a new texture2d with the hat size.
-        doc.ReadPixels(new Rect(reductionX / 2, reductionY / 2, finalW, finalH), 0, 0, false);
-        doc.Apply();
+        Texture2D texture = new Texture2D(finalW, finalH);//Create a new texture2d with the hat size.
+        texture.ReadPixels(new Rect(reductionX / 2, reductionY / 2, finalW, finalH), 0, 0, false);
+        texture.Apply();
 
         string path = Application.persistentDataPath + "/Hat" + animalID + ".png";
 
-        byte[] _bytes = doc.EncodeToPNG();
+        byte[] _bytes = texture.EncodeToPNG();
         System.IO.File.WriteAllBytes(path, _bytes);
-        Destroy(doc);
+        Destroy(texture);
     }
 }
