@@ -66,10 +66,10 @@ public class StarsBar : MonoBehaviour
         for (var i = 0; i < 2; i++)
         {
             var _time = 0.5f;
-            var _falfTime = _time / 2;
+            var _halfTime = _time / 2;
             while (_time > 0)
             {
-                if (_time > _falfTime)
+                if (_time > _halfTime)
                     starsBar.color = Color.Lerp(starsBar.color, flashColor, Time.deltaTime * 4);
                 else
                     starsBar.color = Color.Lerp(starsBar.color, _orgColor, Time.deltaTime * 4);
