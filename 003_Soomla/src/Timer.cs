@@ -107,8 +107,8 @@ public class Timer : MonoBehaviour, ITouchable
 		{
 			if ((targetTime  - startTime).TotalSeconds > 0)
 			{
-				double progrss = (now - startTime).TotalSeconds / (targetTime - startTime).TotalSeconds;
-				progressBar.localScale = new Vector3((float)progrss, 1, 1);
+				double progress = (now - startTime).TotalSeconds / (targetTime - startTime).TotalSeconds;
+				progressBar.localScale = new Vector3((float)progress, 1, 1);
 			}
 		}
     }
