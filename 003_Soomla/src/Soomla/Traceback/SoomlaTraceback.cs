@@ -101,10 +101,10 @@ namespace Soomla.Traceback {
 		{
 			UnitySingleton.GetSynchronousCodeGeneratedInstance<SoomlaTraceback>();
 
-			var traceback = soomlaGameObject.AddComponent<SoomlaInitCallbackWrapper>();
-			traceback.InitCallback = initCallback;
-			var soomlaTraceback = soomlaGameObject.AddComponent<SoomlaSdkConfigCallbackWrapper>();
-			soomlaTraceback.SdkConfigCallback = sdkConfigCallback;
+			var initCallbackWrapper = soomlaGameObject.AddComponent<SoomlaInitCallbackWrapper>();
+			initCallbackWrapper.InitCallback = initCallback;
+			var sdkConfigCallbackWrapper = soomlaGameObject.AddComponent<SoomlaSdkConfigCallbackWrapper>();
+			sdkConfigCallbackWrapper.SdkConfigCallback = sdkConfigCallback;
 
 			AndroidJNI.PushLocalFrame (100);
 			using (var soomla = new AndroidJavaClass ("com.soomla.traceback.LogUtils")) {
