@@ -24,8 +24,8 @@ public class ShopController : MonoBehaviour
 			}
 			else
 			{
-				AnimalSpawnlData dta = _data[ i ];
-				AddButtonListener( dta , button );
+				AnimalSpawnlData animalData = _data[ i ];
+				AddButtonListener( animalData , button );
 				button.gameObject.SetActive( true );
 				button.SetAnimalData( _data[ i ] , false );
 			}
