@@ -38,10 +38,10 @@ public class SpeedUpTimer : MonoBehaviour
 			hours += 1;
         }
 
-		string auxTime = hours > 9 ? "" : "0";
-		auxTime += hours.ToString("0") + ":";
+		string hoursText = hours > 9 ? "" : "0";
+		hoursText += hours.ToString("0") + ":";
 
-		timer.timeLeft.text = (hours > 0 ? auxTime : "") + (minutes > 9 ? "" : "0") + minutes.ToString("0") + ":" + (seconds < 10 ? "0" : "") + seconds;
+		timer.timeLeft.text = (hours > 0 ? hoursText : "") + (minutes > 9 ? "" : "0") + minutes.ToString("0") + ":" + (seconds < 10 ? "0" : "") + seconds;
 
 		// ------------ Speed Up Timer -----------
 
@@ -61,26 +61,26 @@ public class SpeedUpTimer : MonoBehaviour
 
 		if(finalTimeSpan.TotalSeconds > 0)
         {
-			int hours2 = 0;
-			int minutes2 = (int)(finalTimeSpan.TotalSeconds / 60);
-			int seconds2 = (int)Math.Ceiling(finalTimeSpan.TotalSeconds % 60);
+			int speedUpHours = 0;
+			int speedUpMinutes = (int)(finalTimeSpan.TotalSeconds / 60);
+			int speedUpSeconds = (int)Math.Ceiling(finalTimeSpan.TotalSeconds % 60);
 
-			if (seconds2 == 60)
+			if (speedUpSeconds == 60)
 			{
-				seconds2 = 0;
-				minutes2 += 1;
+				speedUpSeconds = 0;
+				speedUpMinutes += 1;
 			}
 
-			while (minutes2 >= 60)
+			while (speedUpMinutes >= 60)
 			{
-				minutes2 -= 60;
-				hours2 += 1;
+				speedUpMinutes -= 60;
+				speedUpHours += 1;
 			}
 
-			auxTime = hours2 > 9 ? "" : "0";
-			auxTime += hours2.ToString("0") + ":";
+			hoursText = speedUpHours > 9 ? "" : "0";
+			hoursText += speedUpHours.ToString("0") + ":";
 
-			timerSpeedUp.timeLeft.text = (hours2 > 0 ? auxTime : "") + (minutes2 > 9 ? "" : "0") + minutes2.ToString("0") + ":" + (seconds2 < 10 ? "0" : "") + seconds2;
+			timerSpeedUp.timeLeft.text = (speedUpHours > 0 ? hoursText : "") + (speedUpMinutes > 9 ? "" : "0") + speedUpMinutes.ToString("0") + ":" + (speedUpSeconds < 10 ? "0" : "") + speedUpSeconds;
 
 			double progressSpeedUp = ((DateTime.Now.AddMinutes(_timer.skipMinutes + 20) - _timer.startTime).TotalSeconds) / fullTimeSpan.TotalSeconds;
 			timerSpeedUp.maskedProgress.localPosition = new Vector3(-158 + (float)(316 / 2 * progressSpeedUp), 0, 0);
