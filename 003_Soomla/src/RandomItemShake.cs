@@ -21,12 +21,10 @@ public class RandomItemShake : MonoBehaviour {
         }
         
         beginPos = new Vector3[objList.Length];
-        Vector3 fromPos;
         int id = 0;
         foreach(RectTransform rect in objList)
         {
-            fromPos = rect.localPosition;
-            beginPos[id] = fromPos;
+            beginPos[id] = rect.localPosition;
             id++;
         }
 
