@@ -52,23 +52,23 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 			{
 				if (posNow.y > targetY) 
 				{
-					float tmpY = posNow.y - moveV;
+					float nextY = posNow.y - moveV;
 					// Clamping keeps a step from passing the target, so the posNow.y != targetY
 					// check ends the movement.
-					if (tmpY < targetY) 
+					if (nextY < targetY) 
 					{
-						tmpY = targetY;
+						nextY = targetY;
 					}
-					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, tmpY);
+					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, nextY);
 				} 
 				else if (posNow.y < targetY) 
 				{
-					float tmpY = posNow.y + moveV;
-					if (tmpY > targetY) 
+					float nextY = posNow.y + moveV;
+					if (nextY > targetY) 
 					{
-						tmpY = targetY;
+						nextY = targetY;
 					}
-					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, tmpY);
+					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, nextY);
 				}
 			}
 		} 
@@ -86,21 +86,21 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 			{
 				if (posNow.y > targetY) 
 				{
-					float tmpY = posNow.y - moveV;
-					if (tmpY < targetY) 
+					float nextY = posNow.y - moveV;
+					if (nextY < targetY) 
 					{
-						tmpY = targetY;
+						nextY = targetY;
 					}
-					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, tmpY);
+					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, nextY);
 				} 
 				else if (posNow.y < targetY) 
 				{
-					float tmpY = posNow.y + moveV;
-					if (tmpY > targetY) 
+					float nextY = posNow.y + moveV;
+					if (nextY > targetY) 
 					{
-						tmpY = targetY;
+						nextY = targetY;
 					}
-					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, tmpY);
+					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, nextY);
 				}
 			}
 		}
