@@ -37,9 +37,9 @@ public class StoreTemplate
     {
         Dic();
         string key = "";
-        foreach (object obj in keys)
+        foreach (object keyPart in keys)
 		{
-			key += obj.ToString() + ":";
+			key += keyPart.ToString() + ":";
 		}
         List<StoreTemplate> list = new List<StoreTemplate>();
 		foreach (var kv in msData)
@@ -83,10 +83,10 @@ public class StoreTemplate
 				key.Append(":").Append(keys[i].ToString());
 			}
 		}
-		StoreTemplate tm;
-		if(msData.TryGetValue(key.ToString(),out tm))
+		StoreTemplate entry;
+		if(msData.TryGetValue(key.ToString(),out entry))
 		{
-			return tm;
+			return entry;
 		}
 		return null;    
 	}

@@ -38,9 +38,9 @@ public class StringsTemplate
     {
         Dic();
         string key = "";
-        foreach (object obj in keys)
+        foreach (object keyPart in keys)
 		{
-			key += obj.ToString() + ":";
+			key += keyPart.ToString() + ":";
 		}
         List<StringsTemplate> list = new List<StringsTemplate>();
 		foreach (var kv in msData)
@@ -302,10 +302,10 @@ public class StringsTemplate
 				key.Append(":").Append(keys[i].ToString());
 			}
 		}
-		StringsTemplate tm;
-		if(msData.TryGetValue(key.ToString(),out tm))
+		StringsTemplate entry;
+		if(msData.TryGetValue(key.ToString(),out entry))
 		{
-			return tm;
+			return entry;
 		}
 		return null;    
 	}
