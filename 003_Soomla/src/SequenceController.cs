@@ -191,8 +191,8 @@ public class SequenceController : MonoBehaviour {
 		
 		if (giftLevel < giftLevels.Length - 1) {
 			rectAnimal.anchoredPosition = new Vector2(0.0f, Mathf.MoveTowards(rectAnimal.anchoredPosition.y,
-				Mathf.Min(rectProgress.sizeDelta.y, ((float)levelIndex / (float)giftLevels[giftLevel]) * rectProgress.sizeDelta.y), Time.deltaTime * 100.0f));
-			imgProgress.fillAmount = Mathf.MoveTowards(imgProgress.fillAmount, ((float)levelIndex / (float)giftLevels[giftLevel]), Time.deltaTime * 0.1f);
+				Mathf.Min(rectProgress.sizeDelta.y, ((float)levelIndex / giftLevels[giftLevel]) * rectProgress.sizeDelta.y), Time.deltaTime * 100.0f));
+			imgProgress.fillAmount = Mathf.MoveTowards(imgProgress.fillAmount, ((float)levelIndex / giftLevels[giftLevel]), Time.deltaTime * 0.1f);
 		}
 
 		if (state == SequenceState.PlayingSequence) {
