@@ -624,7 +624,7 @@ public class PostcardController : MonoBehaviour
             if (FadeOut())
             {
                 Common.ShowChartBoostOutGame();
-                SceneManager.LoadScene(1);
+                SceneManager.LoadScene((int)Scenes.Game);
             }
         }
         else

@@ -127,7 +127,7 @@ public class SequenceController : MonoBehaviour {
 
 	private void AddGift() {
 		var giftList = PlayerDataManager.Instance.GetFromJson<GiftList>("GiftList");
-		GiftData gift = new GiftData(0.0f, 0.0f, 1, 0, (byte)PlayerPrefs.GetInt("ToyGiftIndex", 0));
+		GiftData gift = new GiftData(0.0f, 0.0f, (byte)GiftboxType.ItemLevel, 0, (byte)PlayerPrefs.GetInt("ToyGiftIndex", 0));
 		giftList.list.Add(gift);
 		PlayerDataManager.Instance.SetAsJson<GiftList>("GiftList", giftList);
 		PlayerPrefs.SetInt("ToyGiftIndex", PlayerPrefs.GetInt("ToyGiftIndex", 0) + 1);
@@ -153,7 +153,7 @@ public class SequenceController : MonoBehaviour {
 		
 		if (goBack || retry) {
 			if (FadeOut()) {
-				SceneManager.LoadScene(1);
+				SceneManager.LoadScene((int)Scenes.Game);
 			}
 
 			return;
