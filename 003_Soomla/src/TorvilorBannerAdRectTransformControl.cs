@@ -35,7 +35,7 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 		// Speed chosen so the full banner height is covered in 0.2 s. A 100-unit banner at 60 fps
 		// moves about 8.3 units per frame. The banner size is used as-is, without BannerLogic's
 		// canvas scaling.
-		float moveV = size.y / moveTime * Time.deltaTime;
+		float moveStep = size.y / moveTime * Time.deltaTime;
 
 
 		Vector2 posNow = m_rectTransform.anchoredPosition;
@@ -52,7 +52,7 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 			{
 				if (posNow.y > targetY) 
 				{
-					float nextY = posNow.y - moveV;
+					float nextY = posNow.y - moveStep;
 					// Clamping keeps a step from passing the target, so the posNow.y != targetY
 					// check ends the movement.
 					if (nextY < targetY) 
@@ -63,7 +63,7 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 				} 
 				else if (posNow.y < targetY) 
 				{
-					float nextY = posNow.y + moveV;
+					float nextY = posNow.y + moveStep;
 					if (nextY > targetY) 
 					{
 						nextY = targetY;
@@ -86,7 +86,7 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 			{
 				if (posNow.y > targetY) 
 				{
-					float nextY = posNow.y - moveV;
+					float nextY = posNow.y - moveStep;
 					if (nextY < targetY) 
 					{
 						nextY = targetY;
@@ -95,7 +95,7 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 				} 
 				else if (posNow.y < targetY) 
 				{
-					float nextY = posNow.y + moveV;
+					float nextY = posNow.y + moveStep;
 					if (nextY > targetY) 
 					{
 						nextY = targetY;
