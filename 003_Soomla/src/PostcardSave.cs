@@ -51,8 +51,7 @@ public class PostcardSave : MonoBehaviour
 
         string path = Application.persistentDataPath + "/Hat" + animalID + ".png";
 
-        byte[] _bytes = texture.EncodeToPNG();
-        System.IO.File.WriteAllBytes(path, _bytes);
+        System.IO.File.WriteAllBytes(path, texture.EncodeToPNG());
         Destroy(texture);
     }
 }

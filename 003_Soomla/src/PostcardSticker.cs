@@ -77,8 +77,7 @@ public class PostcardSticker : MonoBehaviour, ITouchable
                 {
                     if (diffX < maxDiff && diffY < maxDiff)
                     {
-                        Vector3 _pos = new Vector3(Screen.width / 2, Screen.height / 2, -6);
-                        PostcardController.instance.CreateStamp(index, _pos);
+                        PostcardController.instance.CreateStamp(index, new Vector3(Screen.width / 2, Screen.height / 2, -6));
                     }
                     touch = null;
                 }

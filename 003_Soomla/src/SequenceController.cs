@@ -127,8 +127,7 @@ public class SequenceController : MonoBehaviour {
 
 	private void AddGift() {
 		var giftList = PlayerDataManager.Instance.GetFromJson<GiftList>("GiftList");
-		GiftData gift = new GiftData(0.0f, 0.0f, (byte)GiftboxType.ItemLevel, 0, (byte)PlayerPrefs.GetInt("ToyGiftIndex", 0));
-		giftList.list.Add(gift);
+		giftList.list.Add(new GiftData(0.0f, 0.0f, (byte)GiftboxType.ItemLevel, 0, (byte)PlayerPrefs.GetInt("ToyGiftIndex", 0)));
 		PlayerDataManager.Instance.SetAsJson<GiftList>("GiftList", giftList);
 		PlayerPrefs.SetInt("ToyGiftIndex", PlayerPrefs.GetInt("ToyGiftIndex", 0) + 1);
 		PlayerDataManager.Instance.BumpMinigameLevel();

@@ -33,8 +33,7 @@ public class ToyBallPit : ToyBase
             spawnPos.x += width * ballScale - 1f;
             spawnPos.y += height * ballScale * 2;
             spawnPos.z += 0.6f;
-            GameObject go = Instantiate(prefabBall, spawnPos, Quaternion.identity, World.instance.gameParent);
-            balls[i] = go.GetComponent<BallPitBall>();
+            balls[i] = Instantiate(prefabBall, spawnPos, Quaternion.identity, World.instance.gameParent).GetComponent<BallPitBall>();
             balls[i].pit = transform;
 
             width++;
