@@ -42,15 +42,15 @@ namespace Soomla.Traceback
                 // result, while extra crosses as JSON text and is parsed again.
                 int adTypeResult = adType.Call<int>("getValue");
                 JSONObject extraResult = new JSONObject(extra.Call<string>("toString"));
-                JSONObject ret = this.adsCustomDataCallback.getImpressionCustomData(adNetwork, adTypeResult, extraResult);
+                JSONObject customData = this.adsCustomDataCallback.getImpressionCustomData(adNetwork, adTypeResult, extraResult);
 
                 // An empty object stands in for a null result, so Java always receives a
                 // JSONObject.
-                if (ret == null) {
-                    ret = new JSONObject(JSONObject.Type.OBJECT);
+                if (customData == null) {
+                    customData = new JSONObject(JSONObject.Type.OBJECT);
                 }
 
-                return new AndroidJavaObject("org.json.JSONObject", ret.ToString());
+                return new AndroidJavaObject("org.json.JSONObject", customData.ToString());
             }
             public void setAdsCustomData(ISoomlaAdsCustomData callback) {
                 this.adsCustomDataCallback = callback;
