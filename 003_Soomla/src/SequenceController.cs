@@ -127,8 +127,7 @@ public class SequenceController : MonoBehaviour {
 
 	private void AddGift() {
 		var giftList = PlayerDataManager.Instance.GetFromJson<GiftList>("GiftList");
-		GiftData gift = new GiftData(0.0f, 0.0f, 1, 0, (byte)PlayerPrefs.GetInt("ToyGiftIndex", 0));
-		giftList.list.Add(gift);
+		giftList.list.Add(new GiftData(0.0f, 0.0f, (byte)GiftboxType.ItemLevel, 0, (byte)PlayerPrefs.GetInt("ToyGiftIndex", 0)));
 		PlayerDataManager.Instance.SetAsJson<GiftList>("GiftList", giftList);
 		PlayerPrefs.SetInt("ToyGiftIndex", PlayerPrefs.GetInt("ToyGiftIndex", 0) + 1);
 		PlayerDataManager.Instance.BumpMinigameLevel();
@@ -153,7 +152,7 @@ public class SequenceController : MonoBehaviour {
 		
 		if (goBack || retry) {
 			if (FadeOut()) {
-				SceneManager.LoadScene(1);
+				SceneManager.LoadScene((int)Scenes.Game);
 			}
 
 			return;
@@ -191,8 +190,8 @@ public class SequenceController : MonoBehaviour {
 		
 		if (giftLevel < giftLevels.Length - 1) {
 			rectAnimal.anchoredPosition = new Vector2(0.0f, Mathf.MoveTowards(rectAnimal.anchoredPosition.y,
-				Mathf.Min(rectProgress.sizeDelta.y, ((float)levelIndex / (float)giftLevels[giftLevel]) * rectProgress.sizeDelta.y), Time.deltaTime * 100.0f));
-			imgProgress.fillAmount = Mathf.MoveTowards(imgProgress.fillAmount, ((float)levelIndex / (float)giftLevels[giftLevel]), Time.deltaTime * 0.1f);
+				Mathf.Min(rectProgress.sizeDelta.y, ((float)levelIndex / giftLevels[giftLevel]) * rectProgress.sizeDelta.y), Time.deltaTime * 100.0f));
+			imgProgress.fillAmount = Mathf.MoveTowards(imgProgress.fillAmount, ((float)levelIndex / giftLevels[giftLevel]), Time.deltaTime * 0.1f);
 		}
 
 		if (state == SequenceState.PlayingSequence) {

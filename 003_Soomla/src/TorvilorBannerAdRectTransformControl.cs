@@ -35,7 +35,7 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 		// Speed chosen so the full banner height is covered in 0.2 s. A 100-unit banner at 60 fps
 		// moves about 8.3 units per frame. The banner size is used as-is, without BannerLogic's
 		// canvas scaling.
-		float moveV = size.y / moveTime * Time.deltaTime;
+		float moveStep = size.y / moveTime * Time.deltaTime;
 
 
 		Vector2 posNow = m_rectTransform.anchoredPosition;
@@ -52,23 +52,23 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 			{
 				if (posNow.y > targetY) 
 				{
-					float tmpY = posNow.y - moveV;
+					float nextY = posNow.y - moveStep;
 					// Clamping keeps a step from passing the target, so the posNow.y != targetY
 					// check ends the movement.
-					if (tmpY < targetY) 
+					if (nextY < targetY) 
 					{
-						tmpY = targetY;
+						nextY = targetY;
 					}
-					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, tmpY);
+					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, nextY);
 				} 
 				else if (posNow.y < targetY) 
 				{
-					float tmpY = posNow.y + moveV;
-					if (tmpY > targetY) 
+					float nextY = posNow.y + moveStep;
+					if (nextY > targetY) 
 					{
-						tmpY = targetY;
+						nextY = targetY;
 					}
-					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, tmpY);
+					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, nextY);
 				}
 			}
 		} 
@@ -86,21 +86,21 @@ public class TorvilorBannerAdRectTransformControl : MonoBehaviour
 			{
 				if (posNow.y > targetY) 
 				{
-					float tmpY = posNow.y - moveV;
-					if (tmpY < targetY) 
+					float nextY = posNow.y - moveStep;
+					if (nextY < targetY) 
 					{
-						tmpY = targetY;
+						nextY = targetY;
 					}
-					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, tmpY);
+					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, nextY);
 				} 
 				else if (posNow.y < targetY) 
 				{
-					float tmpY = posNow.y + moveV;
-					if (tmpY > targetY) 
+					float nextY = posNow.y + moveStep;
+					if (nextY > targetY) 
 					{
-						tmpY = targetY;
+						nextY = targetY;
 					}
-					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, tmpY);
+					m_rectTransform.anchoredPosition = new Vector2(m_oldPos.x, nextY);
 				}
 			}
 		}
