@@ -823,25 +823,25 @@ public class World : MonoBehaviour
 		int count = listTrash.list.Count;
 		for (int i = 0; i < count; i++)
 		{
-			Vector3 zero = Vector3.zero;
-			zero.x = listTrash.list[i].x;
-			zero.z = listTrash.list[i].z;
+			Vector3 trashPosition = Vector3.zero;
+			trashPosition.x = listTrash.list[i].x;
+			trashPosition.z = listTrash.list[i].z;
 			if (listTrash.list[i].type != 3)
 			{
-				zero.y = GetYFromZ(zero.z);
+				trashPosition.y = GetYFromZ(trashPosition.z);
 			}
 			else
 			{
-				zero.y = listTrash.list[i].y;
+				trashPosition.y = listTrash.list[i].y;
 			}
-			if (zero.x >= -60f && zero.x <= -40f)
+			if (trashPosition.x >= -60f && trashPosition.x <= -40f)
 			{
-				zero.y = UnityEngine.Random.Range(0.24f, 1.25f);
-				zero.z = instance.GetYFromZ(zero.z);
+				trashPosition.y = UnityEngine.Random.Range(0.24f, 1.25f);
+				trashPosition.z = instance.GetYFromZ(trashPosition.z);
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(prefabsTrash[listTrash.list[i].type], zero, Quaternion.identity, gameParent);
-			gameObject.GetComponent<TrashBehaviour>().trashData = listTrash.list[i];
-			listTrash.list[i].go = gameObject;
+			GameObject trashObject = UnityEngine.Object.Instantiate(prefabsTrash[listTrash.list[i].type], trashPosition, Quaternion.identity, gameParent);
+			trashObject.GetComponent<TrashBehaviour>().trashData = listTrash.list[i];
+			listTrash.list[i].go = trashObject;
 		}
 		ItemsDisplay.instance.DisplayItems();
 		if (newPainting > -1)
@@ -849,8 +849,8 @@ public class World : MonoBehaviour
 			Vector3 zero2 = Vector3.zero;
 			zero2.x = paintings[newPainting].transform.position.x;
 		}
-		int count2 = decorations.Count;
-		for (int j = 0; j < count2; j++)
+		int decorationCount = decorations.Count;
+		for (int j = 0; j < decorationCount; j++)
 		{
 			if ((bool)decorations[j])
 			{
@@ -861,16 +861,16 @@ public class World : MonoBehaviour
 		count = listGifts.list.Count;
 		for (int k = 0; k < count; k++)
 		{
-			Vector3 zero3 = Vector3.zero;
-			zero3.x = listGifts.list[k].x;
-			zero3.z = listGifts.list[k].z;
-			zero3.y = GetYFromZ(zero3.z);
+			Vector3 giftPosition = Vector3.zero;
+			giftPosition.x = listGifts.list[k].x;
+			giftPosition.z = listGifts.list[k].z;
+			giftPosition.y = GetYFromZ(giftPosition.z);
 			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(listGifts.list[k].giftIndex);
 			if ((bool)displayItemByLevel && listGifts.list[k].type == 1)
 			{
-				zero3.x = displayItemByLevel.transform.GetChild(0).position.x;
-				zero3.z = displayItemByLevel.transform.GetChild(0).position.z;
-				zero3.y = displayItemByLevel.transform.GetChild(0).position.y;
+				giftPosition.x = displayItemByLevel.transform.GetChild(0).position.x;
+				giftPosition.z = displayItemByLevel.transform.GetChild(0).position.z;
+				giftPosition.y = displayItemByLevel.transform.GetChild(0).position.y;
 				if (ItemsDisplay.instance.sort)
 				{
 					listGifts.list[k].giftIndex = (byte)ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
@@ -878,24 +878,24 @@ public class World : MonoBehaviour
 			}
 			else if (listGifts.list[k].type == 2)
 			{
-				zero3.x = 0f;
-				zero3.z = 3f;
-				zero3.y = GetYFromZ(zero3.z);
+				giftPosition.x = 0f;
+				giftPosition.z = 3f;
+				giftPosition.y = GetYFromZ(giftPosition.z);
 			}
-			else if (zero3.x == 0f && (bool)displayItemByLevel)
+			else if (giftPosition.x == 0f && (bool)displayItemByLevel)
 			{
-				zero3.x = displayItemByLevel.transform.GetChild(0).position.x;
-				zero3.z = displayItemByLevel.transform.GetChild(0).position.z;
-				zero3.y = displayItemByLevel.transform.GetChild(0).position.y + GetYFromZ(displayItemByLevel.transform.position.z);
+				giftPosition.x = displayItemByLevel.transform.GetChild(0).position.x;
+				giftPosition.z = displayItemByLevel.transform.GetChild(0).position.z;
+				giftPosition.y = displayItemByLevel.transform.GetChild(0).position.y + GetYFromZ(displayItemByLevel.transform.position.z);
 			}
-			GameObject obj = UnityEngine.Object.Instantiate(prefabGiftCoins, zero3, Quaternion.identity, gameParent);
-			Giftbox component = obj.GetComponent<Giftbox>();
-			component.type = (GiftboxType)listGifts.list[k].type;
-			component.giftCoinsAmount = listGifts.list[k].coinAmount;
-			component.giftData = listGifts.list[k];
-			listGifts.list[k].go = obj;
+			GameObject giftObject = UnityEngine.Object.Instantiate(prefabGiftCoins, giftPosition, Quaternion.identity, gameParent);
+			Giftbox giftbox = giftObject.GetComponent<Giftbox>();
+			giftbox.type = (GiftboxType)listGifts.list[k].type;
+			giftbox.giftCoinsAmount = listGifts.list[k].coinAmount;
+			giftbox.giftData = listGifts.list[k];
+			listGifts.list[k].go = giftObject;
 			ExtendRoom();
-			SetCameraX(zero3.x);
+			SetCameraX(giftPosition.x);
 		}
 		animalId = PlayerPrefs.GetInt("AnimalId");
 		uiGames.SetActive(PlayerPrefs.GetInt("GamesUnlocked") == 1);
@@ -914,8 +914,8 @@ public class World : MonoBehaviour
 		}
 		coinsBar.value = PlayerPrefs.GetInt("Coins");
 		coinsBar.text.text = coinsBar.value.ToString();
-		int length = Enum.GetNames(typeof(AnimalTypes)).Length;
-		for (int l = 0; l < length; l++)
+		int animalTypeCount = Enum.GetNames(typeof(AnimalTypes)).Length;
+		for (int l = 0; l < animalTypeCount; l++)
 		{
 			SpawnSingleAnimal((AnimalTypes)l);
 		}
@@ -926,43 +926,43 @@ public class World : MonoBehaviour
 			Vector3 position = GetPosition("MatchingMachine");
 			position.z = 2f;
 			position.y = GetYFromZ(position.z);
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(prefabMatchingMachine, position, Quaternion.identity, gameParent);
-			machine = gameObject2.GetComponent<Machine>();
-			Saveable saveable = gameObject2.AddComponent<Saveable>();
+			GameObject machineObject = UnityEngine.Object.Instantiate(prefabMatchingMachine, position, Quaternion.identity, gameParent);
+			machine = machineObject.GetComponent<Machine>();
+			Saveable saveable = machineObject.AddComponent<Saveable>();
 			saveable.key = "MatchingMachine";
 		}
-		DateTime d = PlayerPrefs.HasKey("LastTime") ? PlayerDataManager.Instance.GetDateTimeSetting("LastTime") : DateTime.Now;
-		int num = 5;
+		DateTime lastTime = PlayerPrefs.HasKey("LastTime") ? PlayerDataManager.Instance.GetDateTimeSetting("LastTime") : DateTime.Now;
+		int trashLimit = 5;
 		if (animals.Count == 2)
 		{
-			num = 8;
+			trashLimit = 8;
 		}
 		else if (animals.Count == 3)
 		{
-			num = 10;
+			trashLimit = 10;
 		}
 		else if (animals.Count >= 4)
 		{
-			num = animals.Count + 8;
+			trashLimit = animals.Count + 8;
 		}
-		int num2 = Mathf.Min(num, Mathf.FloorToInt((float)(DateTime.Now.Subtract(d).TotalSeconds / 300.0)) * animals.Count) - listTrash.list.Count;
-		for (int m = 0; m < num2; m++)
+		int trashToSpawn = Mathf.Min(trashLimit, Mathf.FloorToInt((float)(DateTime.Now.Subtract(lastTime).TotalSeconds / 300.0)) * animals.Count) - listTrash.list.Count;
+		for (int m = 0; m < trashToSpawn; m++)
 		{
-			int num3 = UnityEngine.Random.Range(0, prefabsTrash.Length - 1);
-			if (num3 >= 3)
+			int trashType = UnityEngine.Random.Range(0, prefabsTrash.Length - 1);
+			if (trashType >= 3)
 			{
-				num3++;
+				trashType++;
 			}
-			Vector3 position2 = new Vector3(UnityEngine.Random.Range(0f - roomWidthLeft + 1f, roomWidthRight - 1f), 0f, UnityEngine.Random.Range(-4f, 1f));
-			position2.y = GetYFromZ(position2.z);
-			if (position2.x >= -60f && position2.x <= -40f)
+			Vector3 trashPosition = new Vector3(UnityEngine.Random.Range(0f - roomWidthLeft + 1f, roomWidthRight - 1f), 0f, UnityEngine.Random.Range(-4f, 1f));
+			trashPosition.y = GetYFromZ(trashPosition.z);
+			if (trashPosition.x >= -60f && trashPosition.x <= -40f)
 			{
-				position2.y = UnityEngine.Random.Range(0.24f, 1.25f);
-				position2.z = instance.GetYFromZ(position2.z);
+				trashPosition.y = UnityEngine.Random.Range(0.24f, 1.25f);
+				trashPosition.z = instance.GetYFromZ(trashPosition.z);
 			}
-			GameObject gameObject3 = UnityEngine.Object.Instantiate(prefabsTrash[num3], position2, Quaternion.identity, gameParent);
-			TrashData trashData = new TrashData(gameObject3.transform.position.x, gameObject3.transform.position.z, (byte)num3);
-			gameObject3.GetComponent<TrashBehaviour>().trashData = trashData;
+			GameObject trashObject = UnityEngine.Object.Instantiate(prefabsTrash[trashType], trashPosition, Quaternion.identity, gameParent);
+			TrashData trashData = new TrashData(trashObject.transform.position.x, trashObject.transform.position.z, (byte)trashType);
+			trashObject.GetComponent<TrashBehaviour>().trashData = trashData;
 			listTrash.list.Add(trashData);
 			SaveTrash();
 		}
@@ -993,24 +993,24 @@ public class World : MonoBehaviour
 			if (animalLifeType >= AnimalLifeTypes.Baby)
 			{
 				Vector2 roomWidth = GetRoomWidth();
-				GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimal, new Vector3(Mathf.Clamp(position.x, 0f - roomWidth.x, roomWidth.y), position.y, position.z), Quaternion.identity, gameParent);
-				Saveable saveable = gameObject.AddComponent<Saveable>();
+				GameObject animalObject = UnityEngine.Object.Instantiate(prefabAnimal, new Vector3(Mathf.Clamp(position.x, 0f - roomWidth.x, roomWidth.y), position.y, position.z), Quaternion.identity, gameParent);
+				Saveable saveable = animalObject.AddComponent<Saveable>();
 				saveable.key = animalType.ToString();
-				AnimalBehaviour component = gameObject.GetComponent<AnimalBehaviour>();
-				component.forceInit = true;
-                component.initAs = animalType;
-                component.lifeType = animalLifeType;
-                component.InitStart();
-                AddNewAnimal(component);
+				AnimalBehaviour animal = animalObject.GetComponent<AnimalBehaviour>();
+				animal.forceInit = true;
+                animal.initAs = animalType;
+                animal.lifeType = animalLifeType;
+                animal.InitStart();
+                AddNewAnimal(animal);
                 ExtendRoom();
                 if (recipientAnimal == (int)animalType)
                 {
-                    float num = gameCamera.orthographicSize * gameCamera.aspect;
-                    Vector3 position2 = gameCamera.transform.position;
-                    position2.x = Mathf.Clamp(position.x, 0f - roomWidthLeft + num, roomWidthRight - num);
-                    gameCamera.transform.position = position2;
+                    float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
+                    Vector3 cameraPosition = gameCamera.transform.position;
+                    cameraPosition.x = Mathf.Clamp(position.x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
+                    gameCamera.transform.position = cameraPosition;
                     recipientAnimal = -1;
-                    component.ShowHatReceiveFX();
+                    animal.ShowHatReceiveFX();
                 }
             }
             else
@@ -1018,10 +1018,10 @@ public class World : MonoBehaviour
 				AnimalData animalData = new AnimalData();
 				animalData.Init(animalType, animalLifeType);
 				animalData.id = PlayerPrefs.GetInt(animalType + "Number");
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(prefabAnimalBaby, position, Quaternion.identity, gameParent);
-				gameObject2.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
-				Saveable saveable2 = gameObject2.AddComponent<Saveable>();
-				saveable2.key = animalType.ToString();
+				GameObject eggObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, position, Quaternion.identity, gameParent);
+				eggObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+				Saveable eggSaveable = eggObject.AddComponent<Saveable>();
+				eggSaveable.key = animalType.ToString();
 			}
 		}
 	}
@@ -1234,19 +1234,19 @@ public class World : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("gameLaunched", 1);
 		}
-		Vector3 zero = Vector3.zero;
-		zero.x = gameCamera.transform.position.x;
-		zero.z = 0f;
-		zero.y = GetYFromZ(zero.z);
+		Vector3 eggPosition = Vector3.zero;
+		eggPosition.x = gameCamera.transform.position.x;
+		eggPosition.z = 0f;
+		eggPosition.y = GetYFromZ(eggPosition.z);
 		uiMenu.SetActive(value: false);
 		uiGame.SetActive(value: true);
 		trophies.InitTrophies();
 		if (PlayerPrefs.GetInt("scrollToTrophy", 0) == 1)
 		{
-			float num = gameCamera.orthographicSize * gameCamera.aspect;
-			Vector3 position = gameCamera.transform.position;
-			position.x = Mathf.Clamp(trophies.trophies[trophies.trophieLevel - 1].transform.position.x, 0f - roomWidthLeft + num, roomWidthRight - num);
-			gameCamera.transform.position = position;
+			float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
+			Vector3 cameraPosition = gameCamera.transform.position;
+			cameraPosition.x = Mathf.Clamp(trophies.trophies[trophies.trophieLevel - 1].transform.position.x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
+			gameCamera.transform.position = cameraPosition;
 			UnityEngine.Object.Instantiate(prefabFXStars, trophies.trophies[trophies.trophieLevel - 1].transform.position, Quaternion.identity);
 			PlayerPrefs.SetInt("scrollToTrophy", 0);
 			SoundController.instance.PlaySound(Sounds.BoxOpen);
@@ -1260,17 +1260,17 @@ public class World : MonoBehaviour
 		TryCreateCoinRewardGift();
 		if (newPainting > -1)
 		{
-			float num2 = gameCamera.orthographicSize * gameCamera.aspect;
-			Vector3 position2 = gameCamera.transform.position;
-			position2.x = Mathf.Clamp(paintings[newPainting].transform.position.x, 0f - roomWidthLeft + num2, roomWidthRight - num2);
-			gameCamera.transform.position = position2;
+			float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
+			Vector3 cameraPosition = gameCamera.transform.position;
+			cameraPosition.x = Mathf.Clamp(paintings[newPainting].transform.position.x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
+			gameCamera.transform.position = cameraPosition;
 			UnityEngine.Object.Instantiate(prefabFXStars, new Vector3(paintings[newPainting].transform.position.x, 3.4f, 6f), Quaternion.identity);
 			newPainting = -1;
 			SoundController.instance.PlaySound(Sounds.BoxOpen);
 		}
 		if (babyAnimals.Count == 0 && animals.Count == 0)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, zero, Quaternion.identity, gameParent);
+			GameObject eggObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, eggPosition, Quaternion.identity, gameParent);
 			AnimalData animalData = new AnimalData();
 			animalData.Init(AnimalTypes.PinkyHeart, AnimalLifeTypes.Egg);
 			PlayerPrefs.SetInt("catNumber", animalId);
@@ -1280,7 +1280,7 @@ public class World : MonoBehaviour
 			world.animalId = num3 + 1;
 			animalData2.id = num3;
 			PlayerPrefs.SetInt("AnimalId", animalId);
-			gameObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+			eggObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
 		}
 		portalController.Init();
 	}
