@@ -337,20 +337,20 @@ public class World : MonoBehaviour
 		{
 			return eggPositions[_index];
 		}
-		int num = eggPositions.Length;
-		for (int i = 0; i < num; i++)
+		int eggCount = eggPositions.Length;
+		for (int i = 0; i < eggCount; i++)
 		{
-			bool flag = true;
-			int num2 = newborns.Count;
-			for (int j = 0; j < num2; j++)
+			bool isFree = true;
+			int newbornCount = newborns.Count;
+			for (int j = 0; j < newbornCount; j++)
 			{
 				if (Mathf.Abs(eggPositions[i] - newborns[j].transform.position.x) < 1f)
 				{
-					flag = false;
+					isFree = false;
 					break;
 				}
 			}
-			if (flag)
+			if (isFree)
 			{
 				return eggPositions[i];
 			}
@@ -501,12 +501,12 @@ public class World : MonoBehaviour
 
 	public bool AnimalExists(AnimalTypes _skin)
 	{
-		bool flag = false;
+		bool exists = false;
 		foreach (AnimalBehaviour animal in animals)
 		{
 			if (animal.animalData != null && animal.animalData.type == _skin)
 			{
-				flag = true;
+				exists = true;
 				break;
 			}
 		}
@@ -514,11 +514,11 @@ public class World : MonoBehaviour
 		{
 			if (babyAnimal.animalData.type == _skin)
 			{
-				flag = true;
+				exists = true;
 				break;
 			}
 		}
-		return flag;
+		return exists;
 	}
 
 	public bool IsSkinActive(string _skin)
@@ -542,10 +542,10 @@ public class World : MonoBehaviour
 		{
 			position.x = gameCamera.transform.position.x;
 		}
-		int num = PlayerPrefs.GetInt("ToyGiftIndex");
+		int toyGiftIndex = PlayerPrefs.GetInt("ToyGiftIndex");
 		if (type == GiftboxType.ItemLevel)
 		{
-			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(num - 1);
+			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(toyGiftIndex - 1);
 			if ((bool)displayItemByLevel)
 			{
 				position.x = displayItemByLevel.transform.GetChild(0).position.x;
@@ -554,8 +554,8 @@ public class World : MonoBehaviour
 				ExtendRoom();
 				if (ItemsDisplay.instance.sort)
 				{
-					num = ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
-					num++;
+					toyGiftIndex = ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
+					toyGiftIndex++;
 				}
 			}
 			else
@@ -578,8 +578,8 @@ public class World : MonoBehaviour
 			position.z = -0.5f;
 			position.y = GetYFromZ(position.z);
 		}
-		GameObject obj = UnityEngine.Object.Instantiate(prefabGiftCoins, position, Quaternion.identity, gameParent);
-		GiftData giftData = new GiftData(position.x, position.z, (byte)type, (byte)((type == GiftboxType.Coins) ? 10 : 0), (byte)(num - 1));
+		GameObject giftObject = UnityEngine.Object.Instantiate(prefabGiftCoins, position, Quaternion.identity, gameParent);
+		GiftData giftData = new GiftData(position.x, position.z, (byte)type, (byte)((type == GiftboxType.Coins) ? 10 : 0), (byte)(toyGiftIndex - 1));
 		switch (type)
 		{
 		case GiftboxType.Portal:
@@ -591,30 +591,30 @@ public class World : MonoBehaviour
 		}
 		listGifts.list.Add(giftData);
 		SaveGifts();
-		Giftbox component = obj.GetComponent<Giftbox>();
-		component.type = type;
-		component.giftData = giftData;
-		component.giftCoinsAmount = 10;
+		Giftbox giftbox = giftObject.GetComponent<Giftbox>();
+		giftbox.type = type;
+		giftbox.giftData = giftData;
+		giftbox.giftCoinsAmount = 10;
 		SoundController.instance.PlaySound(Sounds.GiftAppear);
 		ExtendRoom();
 	}
 
 	public void SpawnAnimal(AnimalTypes _animalType, bool _specialSpawn = false)
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 spawnPosition = Vector3.zero;
 		if (_specialSpawn)
 		{
 			SoundController.instance.PlaySound(Sounds.AnimalEggAppear);
-			zero = GetSpecialSpawnPosition();
+			spawnPosition = GetSpecialSpawnPosition();
 		}
 		else
 		{
             SoundController.instance.PlaySound(Sounds.Buy);
-            zero.x = gameCamera.transform.position.x;
-			zero.x = GetEggXPos();
-			zero.z = UnityEngine.Random.Range(-3f, -1f);
+            spawnPosition.x = gameCamera.transform.position.x;
+			spawnPosition.x = GetEggXPos();
+			spawnPosition.z = UnityEngine.Random.Range(-3f, -1f);
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, zero, Quaternion.identity, gameParent);
+		GameObject eggObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, spawnPosition, Quaternion.identity, gameParent);
 		AnimalData animalData = new AnimalData();
 		animalData.Init(_animalType, AnimalLifeTypes.Egg);
 		if (_specialSpawn)
@@ -626,21 +626,21 @@ public class World : MonoBehaviour
 			PlayerPrefs.SetInt(_animalType + "Number", animalId);
 			animalData.id = animalId++;
 			PlayerPrefs.SetInt("AnimalId", animalId);
-			float num = gameCamera.orthographicSize * gameCamera.aspect;
+			float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
 			Vector3 position = gameCamera.transform.position;
-			position.x = Mathf.Clamp(zero.x, 0f - roomWidthLeft + num, roomWidthRight - num);
+			position.x = Mathf.Clamp(spawnPosition.x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
 			gameCamera.transform.position = position;
 		}
-		gameObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+		eggObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
 	}
 
 	public Vector3 GetSpecialSpawnPosition()
 	{
-		Vector3 zero = Vector3.zero;
-		zero.x = gameCamera.transform.position.x;
-		zero.x = GetEggXPos(18);
-		zero.z = -2f;
-		return zero;
+		Vector3 position = Vector3.zero;
+		position.x = gameCamera.transform.position.x;
+		position.x = GetEggXPos(18);
+		position.z = -2f;
+		return position;
 	}
 
 	public float GetYFromZ(float z)
@@ -701,120 +701,120 @@ public class World : MonoBehaviour
 	public void ExtendRoomWidth(float x)
 	{
 		ExtendRoom();
-		float num = 6f;
-		if (x - num < 0f - roomWidthLeft)
+		float margin = 6f;
+		if (x - margin < 0f - roomWidthLeft)
 		{
-			roomWidthLeft = 0f - x + num;
+			roomWidthLeft = 0f - x + margin;
 			leftWall.localPosition = new Vector3(0f - roomWidthLeft + 1f, 2.1f, 5f);
 		}
-		else if (x + num > roomWidthRight)
+		else if (x + margin > roomWidthRight)
 		{
-			roomWidthRight = x + num;
+			roomWidthRight = x + margin;
 			rightWall.localPosition = new Vector3(roomWidthRight - 1f, 2.1f, 5f);
 		}
 	}
 
 	public void SetCameraX(float _x)
 	{
-		float num = gameCamera.orthographicSize * gameCamera.aspect;
+		float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
 		Vector3 position = gameCamera.transform.position;
-		position.x = Mathf.Clamp(_x, 0f - roomWidthLeft + num, roomWidthRight - num);
+		position.x = Mathf.Clamp(_x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
 		gameCamera.transform.position = position;
 	}
 
 	public void ExtendRoom()
 	{
-		float num = 6f;
+		float margin = 6f;
 		Vector2 roomWidth = GetRoomWidth();
-		roomWidthLeft = roomWidth.x + num;
-		roomWidthRight = roomWidth.y + num;
+		roomWidthLeft = roomWidth.x + margin;
+		roomWidthRight = roomWidth.y + margin;
 		leftWall.localPosition = new Vector3(0f - roomWidthLeft + 1f, 2.1f, 5f);
 		rightWall.localPosition = new Vector3(roomWidthRight - 1f, 2.1f, 5f);
 	}
 
 	private Vector2 GetPaintingsMinMax()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float min = 0f;
+		float max = 0f;
 		Painting[] array = paintings;
 		foreach (Painting painting in array)
 		{
 			if ((bool)painting && !painting.willDestroy)
 			{
-				if (painting.transform.position.x < num)
+				if (painting.transform.position.x < min)
 				{
-					num = painting.transform.position.x;
+					min = painting.transform.position.x;
 				}
-				if (painting.transform.position.x > num2)
+				if (painting.transform.position.x > max)
 				{
-					num2 = painting.transform.position.x;
+					max = painting.transform.position.x;
 				}
 			}
 		}
-		return new Vector2(num, num2);
+		return new Vector2(min, max);
 	}
 
 	private Vector2 GetClothingRackMinMax()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float min = 0f;
+		float max = 0f;
 		if (ClothesRack.activeSelf)
 		{
-			num = ClothesRack.transform.position.x;
+			min = ClothesRack.transform.position.x;
 		}
-		return new Vector2(num, num2);
+		return new Vector2(min, max);
 	}
 
 	private Vector2 GetGiftsMinMax()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float min = 0f;
+		float max = 0f;
 		foreach (GiftData gift in listGifts.list)
 		{
 			if ((bool)gift.go)
 			{
-				if (gift.go.transform.position.x < num)
+				if (gift.go.transform.position.x < min)
 				{
-					num = gift.go.transform.position.x;
+					min = gift.go.transform.position.x;
 				}
-				if (gift.go.transform.position.x > num2)
+				if (gift.go.transform.position.x > max)
 				{
-					num2 = gift.go.transform.position.x;
+					max = gift.go.transform.position.x;
 				}
 			}
 		}
-		return new Vector2(num, num2);
+		return new Vector2(min, max);
 	}
 
 	private Vector2 GetRoomWidth()
 	{
-		Vector2 minMax = ItemsDisplay.instance.GetMinMax();
-		Vector2 minMax2 = trophies.GetMinMax();
+		Vector2 itemsMinMax = ItemsDisplay.instance.GetMinMax();
+		Vector2 trophiesMinMax = trophies.GetMinMax();
 		Vector2 paintingsMinMax = GetPaintingsMinMax();
 		Vector2 giftsMinMax = GetGiftsMinMax();
 		Vector2 clothingRackMinMax = GetClothingRackMinMax();
 		Vector2 minMaxPosition = portalController.GetMinMaxPosition();
-		int[] source = new int[7]
+		int[] minValues = new int[7]
 		{
 			(int)minMaxPosition.x,
-			(int)minMax.x,
-			(int)minMax2.x,
+			(int)itemsMinMax.x,
+			(int)trophiesMinMax.x,
 			(int)paintingsMinMax.x,
 			(int)giftsMinMax.x,
 			(int)clothingRackMinMax.x,
 			-12
 		};
-		int[] source2 = new int[7]
+		int[] maxValues = new int[7]
 		{
 			(int)minMaxPosition.y,
-			(int)minMax.y,
-			(int)minMax2.y,
+			(int)itemsMinMax.y,
+			(int)trophiesMinMax.y,
 			(int)paintingsMinMax.y,
 			(int)giftsMinMax.y,
 			(int)clothingRackMinMax.y,
 			8
 		};
-		return new Vector2(Mathf.Abs(source.Min()), Mathf.Abs(source2.Max()));
+		return new Vector2(Mathf.Abs(minValues.Min()), Mathf.Abs(maxValues.Max()));
 	}
 
 	private void LoadData()
@@ -1057,14 +1057,14 @@ public class World : MonoBehaviour
 
 	public GameObject CreateCoinInstance(Vector3 pos)
 	{
-		int num = 3;
-		GameObject obj = UnityEngine.Object.Instantiate(prefabsTrash[num], pos, Quaternion.identity, gameParent);
-		TrashData trashData = new TrashData(obj.transform.position.x, obj.transform.position.z, (byte)num);
+		int coinTrashType = 3;
+		GameObject coin = UnityEngine.Object.Instantiate(prefabsTrash[coinTrashType], pos, Quaternion.identity, gameParent);
+		TrashData trashData = new TrashData(coin.transform.position.x, coin.transform.position.z, (byte)coinTrashType);
 		trashData.y = pos.y;
-		obj.GetComponent<TrashBehaviour>().trashData = trashData;
+		coin.GetComponent<TrashBehaviour>().trashData = trashData;
 		listTrash.list.Add(trashData);
 		SaveTrash();
-		return obj;
+		return coin;
 	}
 
 	public void DebugExit()
@@ -1156,17 +1156,17 @@ public class World : MonoBehaviour
 
 	private void InitializeAnimationSkeletons()
 	{
-		SkeletonData[] array = new SkeletonData[3]
+		SkeletonData[] skeletonDatas = new SkeletonData[3]
 		{
 			smallSkeletonData.GetSkeletonData(quiet: true),
 			tallSkeletonData.GetSkeletonData(quiet: true),
 			flyingSkeletonData.GetSkeletonData(quiet: true)
 		};
-		int num = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
-		skeletons = new Skeleton[num];
-		for (int i = 0; i < num; i++)
+		int skeletonCount = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
+		skeletons = new Skeleton[skeletonCount];
+		for (int i = 0; i < skeletonCount; i++)
 		{
-			skeletons[i] = new Skeleton(array[(int)AnimalData.GetUnicornTypeFromAnimalType((AnimalTypes)(i + 1))]);
+			skeletons[i] = new Skeleton(skeletonDatas[(int)AnimalData.GetUnicornTypeFromAnimalType((AnimalTypes)(i + 1))]);
 		}
 	}
 
@@ -1175,8 +1175,8 @@ public class World : MonoBehaviour
 		int childCount = gameParent.childCount;
 		for (int i = 0; i < childCount; i++)
 		{
-			Giftbox component = gameParent.GetChild(i).GetComponent<Giftbox>();
-			if ((bool)component && component.type == GiftboxType.Coins && PlayerPrefs.GetInt("CoinGiftActive") != 1)
+			Giftbox giftbox = gameParent.GetChild(i).GetComponent<Giftbox>();
+			if ((bool)giftbox && giftbox.type == GiftboxType.Coins && PlayerPrefs.GetInt("CoinGiftActive") != 1)
 			{
 				PlayerPrefs.SetInt("CoinGiftActive", 1);
 			}
@@ -1201,10 +1201,10 @@ public class World : MonoBehaviour
 		PlayerPrefs.DeleteAll();
 		for (int i = 0; i < 4; i++)
 		{
-			string text = Application.persistentDataPath + "/Picture" + i + ".png";
-			if (File.Exists(text))
+			string path = Application.persistentDataPath + "/Picture" + i + ".png";
+			if (File.Exists(path))
 			{
-				File.Delete(text);
+				File.Delete(path);
 			}
 		}
 	}
@@ -1289,8 +1289,8 @@ public class World : MonoBehaviour
 	{
 		CheckIfGiftExists();
 		int time = GetTime();
-		int num = PlayerPrefs.GetInt("appExitTime", time);
-		if (time - num >= 3600 && PlayerPrefs.GetInt("CoinGiftActive") != 1)
+		int exitTime = PlayerPrefs.GetInt("appExitTime", time);
+		if (time - exitTime >= 3600 && PlayerPrefs.GetInt("CoinGiftActive") != 1)
 		{
 			CreateGift(GiftboxType.Coins, isCustomPos: false, Vector3.zero);
 			PlayerPrefs.SetInt("appExitTime", GetTime());
@@ -1379,24 +1379,24 @@ public class World : MonoBehaviour
 
 	private void AddHatchNotification()
 	{
-		bool flag = false;
-		TimeSpan value = default;
+		bool hasEggTimer = false;
+		TimeSpan shortestTimeLeft = default;
 		int count = newborns.Count;
 		for (int i = 0; i < count; i++)
 		{
 			if (newborns[i].timer.showing)
 			{
-				TimeSpan timeSpan = newborns[i].timer.targetTime - DateTime.Now;
-				if (timeSpan < value || !flag)
+				TimeSpan timeLeft = newborns[i].timer.targetTime - DateTime.Now;
+				if (timeLeft < shortestTimeLeft || !hasEggTimer)
 				{
-					flag = true;
-					value = timeSpan;
+					hasEggTimer = true;
+					shortestTimeLeft = timeLeft;
 				}
 			}
 		}
-		if (flag)
+		if (hasEggTimer)
 		{
-			LocalNotification.SendNotification(value, "Fluvsies", "Egg is ready!");
+			LocalNotification.SendNotification(shortestTimeLeft, "Fluvsies", "Egg is ready!");
 		}
 	}
 
@@ -1415,18 +1415,18 @@ public class World : MonoBehaviour
 		{
 			transformPlayButton.localScale = Vector3.one * (1f + Mathf.Sin(Time.time * 4f) * 0.1f);
 		}
-		int length = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
-		int num = 0;
-		bool flag;
-		for (int i = 0; i < length; i++)
+		int animalTypeCount = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
+		int missingTypeCount = 0;
+		bool canUnlockMachine;
+		for (int i = 0; i < animalTypeCount; i++)
 		{
 			if (!AnimalExists((AnimalTypes)(i + 1)))
 			{
-				num++;
+				missingTypeCount++;
 			}
 		}
-		flag = animals.Count >= 2 && num > 0;
-		if (!matchingMachineUnlocked && flag)
+		canUnlockMachine = animals.Count >= 2 && missingTypeCount > 0;
+		if (!matchingMachineUnlocked && canUnlockMachine)
 		{
 			matchingMachineUnlocked = true;
 			PlayerPrefs.SetInt("MatchingMachineUnlocked", 1);
@@ -1494,8 +1494,8 @@ public class World : MonoBehaviour
 
 	public static bool ObjIsInCameraArea(GameObject obj)
 	{
-		float num = Camera.main.orthographicSize * Camera.main.aspect;
-		return (obj.transform.position.x >= Camera.main.transform.position.x - num && obj.transform.position.x <= Camera.main.transform.position.x + num) ? true : false;
+		float cameraHalfWidth = Camera.main.orthographicSize * Camera.main.aspect;
+		return (obj.transform.position.x >= Camera.main.transform.position.x - cameraHalfWidth && obj.transform.position.x <= Camera.main.transform.position.x + cameraHalfWidth) ? true : false;
 	}
 
 	public static Vector2 newDestinationForAnimal(AnimalBehaviour animal)
@@ -1509,8 +1509,8 @@ public class World : MonoBehaviour
 
 	public static Vector3 Parabola(Vector3 start, Vector3 end, float height, float t)
 	{
-		Vector3 vector = Vector3.Lerp(start, end, t);
-		return new Vector3(vector.x, ParabolaHelper(t, height) + Mathf.Lerp(start.y, end.y, t), vector.z);
+		Vector3 position = Vector3.Lerp(start, end, t);
+		return new Vector3(position.x, ParabolaHelper(t, height) + Mathf.Lerp(start.y, end.y, t), position.z);
 	}
 
 	private static float ParabolaHelper(float x, float height)
@@ -1579,8 +1579,8 @@ public class World : MonoBehaviour
 		BedBehaviour bed = _collidable.bed;
 		if ((bool)bed)
 		{
-			int num = bed.timers.Length;
-			for (int i = 0; i < num; i++)
+			int seatCount = bed.timers.Length;
+			for (int i = 0; i < seatCount; i++)
 			{
 				if (bed.IsSeatEmpty(i))
 				{
@@ -1599,16 +1599,16 @@ public class World : MonoBehaviour
 		{
 			return;
 		}
-		ToyBase x = _touchable as ToyBase;
-		if ((bool)x)
+		ToyBase toy = _touchable as ToyBase;
+		if ((bool)toy)
 		{
 			((ToyBase)_touchable).EquipToy(_animal);
 		}
-		BedBehaviour x2 = _touchable as BedBehaviour;
-		if ((bool)x2)
+		BedBehaviour bed = _touchable as BedBehaviour;
+		if ((bool)bed)
 		{
-			int num = ((BedBehaviour)_touchable).timers.Length;
-			for (int i = 0; i < num; i++)
+			int seatCount = ((BedBehaviour)_touchable).timers.Length;
+			for (int i = 0; i < seatCount; i++)
 			{
 				if (((BedBehaviour)_touchable).IsSeatEmpty(i))
 				{
