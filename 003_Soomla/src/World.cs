@@ -736,8 +736,7 @@ public class World : MonoBehaviour
 	{
 		float min = 0f;
 		float max = 0f;
-		Painting[] array = paintings;
-		foreach (Painting painting in array)
+		foreach (Painting painting in paintings)
 		{
 			if ((bool)painting && !painting.willDestroy)
 			{
@@ -900,8 +899,7 @@ public class World : MonoBehaviour
 		animalId = PlayerPrefs.GetInt("AnimalId");
 		uiGames.SetActive(PlayerPrefs.GetInt("GamesUnlocked") == 1);
 		shopController.RefreshShop(animalsData);
-		ShopItemData[] array = instance.selectedShopItems;
-		foreach (ShopItemData shopItemData in array)
+		foreach (ShopItemData shopItemData in instance.selectedShopItems)
 		{
 			if (PlayerPrefs.GetInt("Shop" + shopItemData.name) == 1)
 			{
@@ -1088,12 +1086,10 @@ public class World : MonoBehaviour
 		{
 			timersEggHatch[i] = 0f;
 		}
-		Array values = Enum.GetValues(typeof(AnimalTypes));
-		foreach (int item in values)
+		foreach (int item in Enum.GetValues(typeof(AnimalTypes)))
 		{
 			string key = "Egg" + item;
-			DateTime minValue = DateTime.MinValue;
-			PlayerPrefs.SetString(key, minValue.ToString(CultureInfo.InvariantCulture));
+			PlayerPrefs.SetString(key, DateTime.MinValue.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 
@@ -1251,8 +1247,7 @@ public class World : MonoBehaviour
 			PlayerPrefs.SetInt("scrollToTrophy", 0);
 			SoundController.instance.PlaySound(Sounds.BoxOpen);
 		}
-		Painting[] array = paintings;
-		foreach (Painting painting in array)
+		foreach (Painting painting in paintings)
 		{
 			painting.InitPainting();
 		}
@@ -1274,11 +1269,7 @@ public class World : MonoBehaviour
 			AnimalData animalData = new AnimalData();
 			animalData.Init(AnimalTypes.PinkyHeart, AnimalLifeTypes.Egg);
 			PlayerPrefs.SetInt("catNumber", animalId);
-			AnimalData animalData2 = animalData;
-			World world = this;
-			int num3 = animalId;
-			world.animalId = num3 + 1;
-			animalData2.id = num3;
+			animalData.id = animalId++;
 			PlayerPrefs.SetInt("AnimalId", animalId);
 			eggObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
 		}
@@ -1602,18 +1593,18 @@ public class World : MonoBehaviour
 		ToyBase toy = _touchable as ToyBase;
 		if ((bool)toy)
 		{
-			((ToyBase)_touchable).EquipToy(_animal);
+			toy.EquipToy(_animal);
 		}
 		BedBehaviour bed = _touchable as BedBehaviour;
 		if ((bool)bed)
 		{
-			int seatCount = ((BedBehaviour)_touchable).timers.Length;
+			int seatCount = bed.timers.Length;
 			for (int i = 0; i < seatCount; i++)
 			{
-				if (((BedBehaviour)_touchable).IsSeatEmpty(i))
+				if (bed.IsSeatEmpty(i))
 				{
 					_animal.InitBedSeatData(i, true, false);
-					((BedBehaviour)_touchable).BeginEquip(_animal);
+					bed.BeginEquip(_animal);
 					break;
 				}
 			}
