@@ -865,7 +865,7 @@ public class World : MonoBehaviour
 			giftPosition.z = listGifts.list[k].z;
 			giftPosition.y = GetYFromZ(giftPosition.z);
 			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(listGifts.list[k].giftIndex);
-			if ((bool)displayItemByLevel && listGifts.list[k].type == 1)
+			if ((bool)displayItemByLevel && listGifts.list[k].type == (int)GiftboxType.ItemLevel)
 			{
 				giftPosition.x = displayItemByLevel.transform.GetChild(0).position.x;
 				giftPosition.z = displayItemByLevel.transform.GetChild(0).position.z;
@@ -875,7 +875,7 @@ public class World : MonoBehaviour
 					listGifts.list[k].giftIndex = (byte)ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
 				}
 			}
-			else if (listGifts.list[k].type == 2)
+			else if (listGifts.list[k].type == (int)GiftboxType.MatchingMachine)
 			{
 				giftPosition.x = 0f;
 				giftPosition.z = 3f;
@@ -1048,7 +1048,7 @@ public class World : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("ClothesRackUnlocked", 1);
 			CreateGift(GiftboxType.ClothesRack, true, ClothesRack.transform.GetChild(0).position);
-			GiftData giftData = listGifts.list.Find((GiftData c) => c.type == 3);
+			GiftData giftData = listGifts.list.Find((GiftData c) => c.type == (int)GiftboxType.ClothesRack);
 			SetCameraX(giftData.go.transform.position.x);
 		}
 	}
@@ -1281,7 +1281,7 @@ public class World : MonoBehaviour
 		CheckIfGiftExists();
 		int time = GetTime();
 		int exitTime = PlayerPrefs.GetInt("appExitTime", time);
-		if (time - exitTime >= 3600 && PlayerPrefs.GetInt("CoinGiftActive") != 1)
+		if (time - exitTime >= COIN_REWARD_AFTER_TIME && PlayerPrefs.GetInt("CoinGiftActive") != 1)
 		{
 			CreateGift(GiftboxType.Coins, isCustomPos: false, Vector3.zero);
 			PlayerPrefs.SetInt("appExitTime", GetTime());
