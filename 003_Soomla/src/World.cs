@@ -1486,7 +1486,7 @@ public class World : MonoBehaviour
 	public static bool ObjIsInCameraArea(GameObject obj)
 	{
 		float cameraHalfWidth = Camera.main.orthographicSize * Camera.main.aspect;
-		return (obj.transform.position.x >= Camera.main.transform.position.x - cameraHalfWidth && obj.transform.position.x <= Camera.main.transform.position.x + cameraHalfWidth) ? true : false;
+		return obj.transform.position.x >= Camera.main.transform.position.x - cameraHalfWidth && obj.transform.position.x <= Camera.main.transform.position.x + cameraHalfWidth;
 	}
 
 	public static Vector2 newDestinationForAnimal(AnimalBehaviour animal)
