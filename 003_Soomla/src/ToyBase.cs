@@ -72,11 +72,11 @@ public class ToyBase : MonoBehaviour, ITouchable
 		this.animalGameObject = obj;
 		this.animalGameObject.transform.rotation = Quaternion.identity;
 		this.animalGameObject.GetComponent<Rigidbody>().isKinematic = true;
-		AnimalBehaviour component = this.animalGameObject.GetComponent<AnimalBehaviour>();
-		if (component != null)
+		AnimalBehaviour equippedAnimal = this.animalGameObject.GetComponent<AnimalBehaviour>();
+		if (equippedAnimal != null)
 		{
-			component.DisableRagdoll();
-			component.activeToy = this;
+			equippedAnimal.DisableRagdoll();
+			equippedAnimal.activeToy = this;
 		}
 		this.beginPos = obj.transform.position;
 		this.beginPos.z = Mathf.Clamp(this.beginPos.z, -4f, 1.5f);
@@ -105,8 +105,8 @@ public class ToyBase : MonoBehaviour, ITouchable
 	// Token: 0x0600268A RID: 9866 RVA: 0x00134C88 File Offset: 0x00132E88
 	public void Equiping()
 	{
-		AnimalJumpState num = this.jumpState;
-		if (num == AnimalJumpState.Start)
+		AnimalJumpState currentJumpState = this.jumpState;
+		if (currentJumpState == AnimalJumpState.Start)
 		{
 			if (this.animationTrack != null)
 			{
@@ -125,7 +125,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 			}
 			return;
 		}
-		if (num == AnimalJumpState.InAir)
+		if (currentJumpState == AnimalJumpState.InAir)
 		{
 			Vector3 position = this.toySnapPosition.position;
 			if (this.playEquipLand && this.animationTrack == null && this.jumpTime >= 0.85f)
@@ -140,7 +140,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 			}
 			return;
 		}
-		if (num == AnimalJumpState.End)
+		if (currentJumpState == AnimalJumpState.End)
 		{
 			if (this.animationTrack != null && this.animationTrack.Animation != null && this.animationTrack.Animation.Name != "<none>")
 			{
@@ -211,8 +211,8 @@ public class ToyBase : MonoBehaviour, ITouchable
 	// Token: 0x0600268E RID: 9870 RVA: 0x001350F4 File Offset: 0x001332F4
 	public virtual void Removing()
 	{
-		AnimalJumpState num = this.jumpState;
-		if (num == AnimalJumpState.Start)
+		AnimalJumpState currentJumpState = this.jumpState;
+		if (currentJumpState == AnimalJumpState.Start)
 		{
 			if (this.animationTrack != null)
 			{
@@ -230,7 +230,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 			}
 			return;
 		}
-		if (num == AnimalJumpState.InAir)
+		if (currentJumpState == AnimalJumpState.InAir)
 		{
 			if (this.animationTrack == null && this.jumpTime >= 0.85f)
 			{
@@ -243,7 +243,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 			}
 			return;
 		}
-		if (num != AnimalJumpState.End)
+		if (currentJumpState != AnimalJumpState.End)
 		{
 			return;
 		}
@@ -337,10 +337,10 @@ public class ToyBase : MonoBehaviour, ITouchable
 	{
 		if (this.animal != null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(World.instance.toyInteractFX);
+			GameObject interactFX = UnityEngine.Object.Instantiate<GameObject>(World.instance.toyInteractFX);
 			Vector3 position = this.animal.transform.position;
 			position.y += 0.6f;
-			gameObject.transform.position = position;
+			interactFX.transform.position = position;
 			return;
 		}
 		this.hoverFeedback.hoverTouch = _touch;
@@ -351,32 +351,32 @@ public class ToyBase : MonoBehaviour, ITouchable
 	// Token: 0x06002695 RID: 9877 RVA: 0x00135448 File Offset: 0x00133648
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		AnimalBehaviour component = other.gameObject.GetComponent<AnimalBehaviour>();
-		if (component == null)
+		AnimalBehaviour animal = other.gameObject.GetComponent<AnimalBehaviour>();
+		if (animal == null)
 		{
 			return;
 		}
-		if (component.state == AnimalState.InToy || component.state == AnimalState.InBed)
+		if (animal.state == AnimalState.InToy || animal.state == AnimalState.InBed)
 		{
 			return;
 		}
-		if (component.state == AnimalState.InPod)
+		if (animal.state == AnimalState.InPod)
 		{
 			return;
 		}
-		if (component.state == AnimalState.WaitingForFood)
+		if (animal.state == AnimalState.WaitingForFood)
 		{
 			return;
 		}
-		if (component.coolDownTimer.timerObject == base.gameObject && component.coolDownTimer.time > 0f)
+		if (animal.coolDownTimer.timerObject == base.gameObject && animal.coolDownTimer.time > 0f)
 		{
 			return;
 		}
-		if (component.interact_type == InteractionTypes.StrongSwipe)
+		if (animal.interact_type == InteractionTypes.StrongSwipe)
 		{
 			return;
 		}
-		if (component.state == AnimalState.Dragging)
+		if (animal.state == AnimalState.Dragging)
 		{
 			return;
 		}
@@ -384,7 +384,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 		{
 			return;
 		}
-		if (component.state == AnimalState.GetBackUp)
+		if (animal.state == AnimalState.GetBackUp)
 		{
 			this.jump = false;
 		}
@@ -392,7 +392,7 @@ public class ToyBase : MonoBehaviour, ITouchable
 		{
 			this.jump = true;
 		}
-		this.EquipToy(component, true);
+		this.EquipToy(animal, true);
 	}
 
 	// Token: 0x06002696 RID: 9878 RVA: 0x0000D6B6 File Offset: 0x0000B8B6
