@@ -26,9 +26,9 @@ public class ToyBox : MonoBehaviour, ITouchable
 	{
 		if (this.onAnimal)
 		{
-			float num = UnityEngine.Random.Range(1.5f, 2.5f);
-			this.animal.runForce = this.animal.moveForce * num;
-			this.animal.animList.TrackMovement.setTimeScale(num * 1.2f);
+			float speedFactor = UnityEngine.Random.Range(1.5f, 2.5f);
+			this.animal.runForce = this.animal.moveForce * speedFactor;
+			this.animal.animList.TrackMovement.setTimeScale(speedFactor * 1.2f);
 			return;
 		}
 		this.touch = _touch;
@@ -60,20 +60,20 @@ public class ToyBox : MonoBehaviour, ITouchable
 		}
 		if (collision.gameObject.CompareTag("Animal"))
 		{
-			AnimalBehaviour component = collision.gameObject.GetComponent<AnimalBehaviour>();
-			if (!component.CanUseObject(base.gameObject))
+			AnimalBehaviour animal = collision.gameObject.GetComponent<AnimalBehaviour>();
+			if (!animal.CanUseObject(base.gameObject))
 			{
 				return;
 			}
-			if (component.state == AnimalState.Walking)
+			if (animal.state == AnimalState.Walking)
 			{
 				this.onAnimal = true;
-				this.animal = component;
+				this.animal = animal;
 				this.onTimer = 5f;
 				this.rb.isKinematic = true;
 				this.rb.useGravity = false;
 				this.toyBoxCollider.enabled = false;
-				component.coolDownTimer.StartTimer(base.gameObject, 60f);
+				animal.coolDownTimer.StartTimer(base.gameObject, 60f);
 				this.startPos = base.transform.position;
 			}
 		}
@@ -143,13 +143,13 @@ public class ToyBox : MonoBehaviour, ITouchable
 		}
 		if (this.touch.touch.position.x > (float)Screen.width - 128f)
 		{
-			float num = (this.touch.touch.position.x - ((float)Screen.width - 128f)) / 128f;
-			World.instance.camMovement.MovePosition(Time.deltaTime * 16f * num);
+			float edgeFactor = (this.touch.touch.position.x - ((float)Screen.width - 128f)) / 128f;
+			World.instance.camMovement.MovePosition(Time.deltaTime * 16f * edgeFactor);
 		}
 		else if (this.touch.touch.position.x < 128f)
 		{
-			float num2 = (128f - this.touch.touch.position.x) / 128f;
-			World.instance.camMovement.MovePosition(-Time.deltaTime * 16f * num2);
+			float edgeFactor = (128f - this.touch.touch.position.x) / 128f;
+			World.instance.camMovement.MovePosition(-Time.deltaTime * 16f * edgeFactor);
 		}
 		if (this.touch.touch.phase == TouchPhase.Ended || this.touch.touch.phase == TouchPhase.Canceled)
 		{
