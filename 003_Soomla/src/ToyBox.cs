@@ -141,9 +141,9 @@ public class ToyBox : MonoBehaviour, ITouchable
 			this.animController.PlayAnimation(this.animList.OnAnimal, true, Direction.Neutral);
 			this.currentlyPlaying = this.animList.OnAnimal;
 		}
-		if (this.touch.touch.position.x > (float)Screen.width - 128f)
+		if (this.touch.touch.position.x > Screen.width - 128f)
 		{
-			float edgeFactor = (this.touch.touch.position.x - ((float)Screen.width - 128f)) / 128f;
+			float edgeFactor = (this.touch.touch.position.x - (Screen.width - 128f)) / 128f;
 			World.instance.camMovement.MovePosition(Time.deltaTime * 16f * edgeFactor);
 		}
 		else if (this.touch.touch.position.x < 128f)
@@ -168,8 +168,7 @@ public class ToyBox : MonoBehaviour, ITouchable
 		}
 		Vector3 pos = this.touch.pos;
 		pos.z = base.transform.position.z;
-		Vector3 a = pos - base.transform.position;
-		this.rb.velocity = a * 20f;
+		this.rb.velocity = (pos - base.transform.position) * 20f;
 	}
 
 	// Token: 0x04002B78 RID: 11128

@@ -89,8 +89,7 @@ public class ToyOwl : MonoBehaviour, ITouchable
 		}
 		Vector3 pos = this.touch.pos;
 		pos.z = base.transform.position.z;
-		Vector3 a = pos - base.transform.position;
-		this.rb.velocity = a * 20f;
+		this.rb.velocity = (pos - base.transform.position) * 20f;
 	}
 
 	// Token: 0x04002BB8 RID: 11192
