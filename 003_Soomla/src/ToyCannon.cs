@@ -27,14 +27,14 @@ public class ToyCannon : ToyBase
 		this.animal.SetState(AnimalState.MidAir);
 		this.animal.coolDownTimer.StartTimer(base.gameObject, this.coolDownTime);
 		this.animalGameObject.GetComponent<SphereCollider>().enabled = true;
-		Rigidbody component = this.animalGameObject.GetComponent<Rigidbody>();
-		component.useGravity = true;
-		component.isKinematic = false;
+		Rigidbody animalBody = this.animalGameObject.GetComponent<Rigidbody>();
+		animalBody.useGravity = true;
+		animalBody.isKinematic = false;
 		if (this.pivotRotTransform.eulerAngles.z == 0f)
 		{
 			this.pivotRotTransform.eulerAngles = new Vector3(0f, 0f, 0.5f);
 		}
-		component.AddForce(this.pivotRotTransform.up * this.shootForce - Vector3.forward * 2f, ForceMode.Impulse);
+		animalBody.AddForce(this.pivotRotTransform.up * this.shootForce - Vector3.forward * 2f, ForceMode.Impulse);
 		this.animalGameObject = null;
 		this.animal = null;
 		SoundController.instance.PlaySound(Sounds.CannonShoot, 1f, false, 0f, 0f);
@@ -91,9 +91,9 @@ public class ToyCannon : ToyBase
 			this.EndRemove();
 			return;
 		}
-		Vector2 vector = this.touch.pos - this.pivotRotTransform.position;
-		Vector2 vector2 = new Vector2(Mathf.Clamp(vector.x, -1f, 0.4f), Mathf.Clamp(vector.y, 0.8f, 5f));
-		this.fakePivot.up = vector2;
+		Vector2 toTouch = this.touch.pos - this.pivotRotTransform.position;
+		Vector2 aimDirection = new Vector2(Mathf.Clamp(toTouch.x, -1f, 0.4f), Mathf.Clamp(toTouch.y, 0.8f, 5f));
+		this.fakePivot.up = aimDirection;
 		this.pivotRotTransform.eulerAngles = new Vector3(0f, 0f, Mathf.SmoothDampAngle(this.pivotRotTransform.eulerAngles.z, this.fakePivot.eulerAngles.z, ref this.rotationVelocity, this.smoothTime));
 		this.animalGameObject.transform.position = this.toySnapPosition.position;
 		this.animalGameObject.transform.rotation = this.toySnapPosition.rotation;
