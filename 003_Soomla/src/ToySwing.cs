@@ -84,14 +84,14 @@ public class ToySwing : ToyBase{
 					touch = null;
 				}else{
 					if(touch.gesture == TouchGesture.Swipe){
-                        float sqrt = touch.swipeDistance;
-                        float minSqrt = 1.5f;
+                        float swipeDistance = touch.swipeDistance;
+                        float minSwipeDistance = 1.5f;
 
-                        if(sqrt < minSqrt){
-                            sqrt = minSqrt;
+                        if(swipeDistance < minSwipeDistance){
+                            swipeDistance = minSwipeDistance;
                         }
                         
-                        Vector3 vel = (swingSeat.transform.rotation * touch.swipeDirection) * sqrt * force;
+                        Vector3 vel = (swingSeat.transform.rotation * touch.swipeDirection) * swipeDistance * force;
 						Vector3 pos = swingSeat.transform.position - swingSeat.transform.up * 2.5f;
 
 						rb.AddForceAtPosition(-vel, pos, ForceMode2D.Impulse);
