@@ -248,12 +248,12 @@ public class ToyTreadmill : ToyBase{
                 equipType = EquipType.Force;
 			}
 
-			float value = (float) (clickCounter / 10.0f);
+			float pitchOffset = clickCounter / 10.0f;
 
-            SoundController.instance.PlaySoundCustomPitch(Sounds.TreadmillTurnOn, 1.0f + value);
+            SoundController.instance.PlaySoundCustomPitch(Sounds.TreadmillTurnOn, 1.0f + pitchOffset);
 
 			if (treadmillIdle != null) {
-				treadmillIdle.pitch = 1.0f + value;
+				treadmillIdle.pitch = 1.0f + pitchOffset;
 			}
 
             IncreaseSpeed();
