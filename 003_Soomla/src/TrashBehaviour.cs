@@ -8,15 +8,15 @@ public class TrashBehaviour : MonoBehaviour, ITouchable
     public void OnTouch(TouchInfo _touch)
     {
         World.coinsBar.AddCoins(trashData.coinAmount , transform.position);
-        if ((int)trashData.type == 1 || (int)trashData.type == 6)
+        if (trashData.type == 1 || trashData.type == 6)
             SoundController.instance.PlaySound(Sounds.PickUpPaperTrash);
         else
             SoundController.instance.PlaySound(Sounds.PickUpWetTrash);
         World.instance.listTrash.list.Remove(trashData);
         World.instance.SaveTrash();
 
-        GameObject go = (GameObject)Instantiate(World.instance.poofFX);
-        go.transform.position = gameObject.transform.position;
+        GameObject poof = Instantiate(World.instance.poofFX);
+        poof.transform.position = gameObject.transform.position;
         Destroy(gameObject);
     }
 }
