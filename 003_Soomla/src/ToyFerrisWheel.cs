@@ -148,21 +148,21 @@ public class ToyFerrisWheel : MonoBehaviour, ITouchable
         {
             // Example: dragDistance 100, swipingSpeed 0.1 and a 0.02 s frame give 0.2 degrees.
             // With damping 2, momentum drops by 0.4 to 99.6, so it decays smoothly over time.
-            float dis = dragDistance * swipingSpeed * Time.deltaTime;
+            float degrees = dragDistance * swipingSpeed * Time.deltaTime;
 
-            while (dis >= 360)
+            while (degrees >= 360)
             {
-                dis -= 360;
+                degrees -= 360;
             }
 
-            while (dis <= -360)
+            while (degrees <= -360)
             {
-                dis += 360;
+                degrees += 360;
             }
-            transformToRotate.Rotate(new Vector3(0, 0, dis), Space.Self);
+            transformToRotate.Rotate(new Vector3(0, 0, degrees), Space.Self);
 
-            dragDistance -= dis * damping;
-            if (Mathf.Abs(dragDistance) <= dis * damping)
+            dragDistance -= degrees * damping;
+            if (Mathf.Abs(dragDistance) <= degrees * damping)
                 dragDistance = 0;
         }
     }
