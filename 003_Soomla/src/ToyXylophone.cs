@@ -181,7 +181,7 @@ public class ToyXylophone : ToyBase
 
     public bool IsTouchOnInstrument(Vector3 pos)
     {
-        bool isAnimalTouch = false;
+        bool isOnNote = false;
 
         Collider2D[] coll = Physics2D.OverlapPointAll(gameCamera.ScreenToWorldPoint(pos));
         foreach (Collider2D c in coll)
@@ -190,13 +190,13 @@ public class ToyXylophone : ToyBase
             {
                 if (c == n.myCollider)
                 {
-                    isAnimalTouch = true;
+                    isOnNote = true;
                     break;
                 }
             }
         }
 
-        return isAnimalTouch;
+        return isOnNote;
     }
 
     public bool raycast(Vector3 pos, out Collider2D coll, Collider2D _colliderToFind)
