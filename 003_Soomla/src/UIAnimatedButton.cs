@@ -55,8 +55,8 @@ public class UIAnimatedButton : MonoBehaviour
             evaluation = (1f - selectedCurve.Evaluate(1f - animationTime));
         transform.localScale -= Vector3.one * lastScale;
 
-        float t = evaluation * amplitude;
-        scale = Mathf.SmoothDamp(scale, t, ref scaleVelocity, 0.02f);
+        float targetScale = evaluation * amplitude;
+        scale = Mathf.SmoothDamp(scale, targetScale, ref scaleVelocity, 0.02f);
 
         transform.localScale += Vector3.one * scale;
 

@@ -8,15 +8,15 @@ public class UIAnimatedButtonEventTrigger : EventTrigger
     {
         base.OnPointerClick(eventData);
         
-        Button b = transform.parent.GetComponent<Button>();
-        if (b != null)
+        Button button = transform.parent.GetComponent<Button>();
+        if (button != null)
         {
-            b.onClick.Invoke();
+            button.onClick.Invoke();
         }
-        Toggle t = transform.parent.GetComponent<Toggle>();
-        if (t != null)
+        Toggle toggle = transform.parent.GetComponent<Toggle>();
+        if (toggle != null)
         {
-            t.isOn = !t.isOn;
+            toggle.isOn = !toggle.isOn;
         }
     }
     public override void OnPointerDown(PointerEventData eventData)
