@@ -1181,8 +1181,8 @@ public class World : MonoBehaviour
 
 	private int GetTime()
 	{
-		DateTime d = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		return (int)(DateTime.UtcNow - d).TotalSeconds;
+		DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		return (int)(DateTime.UtcNow - epoch).TotalSeconds;
 	}
 
 	private void OnApplicationQuit()
