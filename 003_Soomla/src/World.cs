@@ -337,20 +337,20 @@ public class World : MonoBehaviour
 		{
 			return eggPositions[_index];
 		}
-		int num = eggPositions.Length;
-		for (int i = 0; i < num; i++)
+		int eggCount = eggPositions.Length;
+		for (int i = 0; i < eggCount; i++)
 		{
-			bool flag = true;
-			int num2 = newborns.Count;
-			for (int j = 0; j < num2; j++)
+			bool isFree = true;
+			int newbornCount = newborns.Count;
+			for (int j = 0; j < newbornCount; j++)
 			{
 				if (Mathf.Abs(eggPositions[i] - newborns[j].transform.position.x) < 1f)
 				{
-					flag = false;
+					isFree = false;
 					break;
 				}
 			}
-			if (flag)
+			if (isFree)
 			{
 				return eggPositions[i];
 			}
@@ -501,12 +501,12 @@ public class World : MonoBehaviour
 
 	public bool AnimalExists(AnimalTypes _skin)
 	{
-		bool flag = false;
+		bool exists = false;
 		foreach (AnimalBehaviour animal in animals)
 		{
 			if (animal.animalData != null && animal.animalData.type == _skin)
 			{
-				flag = true;
+				exists = true;
 				break;
 			}
 		}
@@ -514,11 +514,11 @@ public class World : MonoBehaviour
 		{
 			if (babyAnimal.animalData.type == _skin)
 			{
-				flag = true;
+				exists = true;
 				break;
 			}
 		}
-		return flag;
+		return exists;
 	}
 
 	public bool IsSkinActive(string _skin)
@@ -542,10 +542,10 @@ public class World : MonoBehaviour
 		{
 			position.x = gameCamera.transform.position.x;
 		}
-		int num = PlayerPrefs.GetInt("ToyGiftIndex");
+		int toyGiftIndex = PlayerPrefs.GetInt("ToyGiftIndex");
 		if (type == GiftboxType.ItemLevel)
 		{
-			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(num - 1);
+			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(toyGiftIndex - 1);
 			if ((bool)displayItemByLevel)
 			{
 				position.x = displayItemByLevel.transform.GetChild(0).position.x;
@@ -554,8 +554,8 @@ public class World : MonoBehaviour
 				ExtendRoom();
 				if (ItemsDisplay.instance.sort)
 				{
-					num = ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
-					num++;
+					toyGiftIndex = ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
+					toyGiftIndex++;
 				}
 			}
 			else
@@ -578,8 +578,8 @@ public class World : MonoBehaviour
 			position.z = -0.5f;
 			position.y = GetYFromZ(position.z);
 		}
-		GameObject obj = UnityEngine.Object.Instantiate(prefabGiftCoins, position, Quaternion.identity, gameParent);
-		GiftData giftData = new GiftData(position.x, position.z, (byte)type, (byte)((type == GiftboxType.Coins) ? 10 : 0), (byte)(num - 1));
+		GameObject giftObject = UnityEngine.Object.Instantiate(prefabGiftCoins, position, Quaternion.identity, gameParent);
+		GiftData giftData = new GiftData(position.x, position.z, (byte)type, (byte)((type == GiftboxType.Coins) ? 10 : 0), (byte)(toyGiftIndex - 1));
 		switch (type)
 		{
 		case GiftboxType.Portal:
@@ -591,30 +591,30 @@ public class World : MonoBehaviour
 		}
 		listGifts.list.Add(giftData);
 		SaveGifts();
-		Giftbox component = obj.GetComponent<Giftbox>();
-		component.type = type;
-		component.giftData = giftData;
-		component.giftCoinsAmount = 10;
+		Giftbox giftbox = giftObject.GetComponent<Giftbox>();
+		giftbox.type = type;
+		giftbox.giftData = giftData;
+		giftbox.giftCoinsAmount = 10;
 		SoundController.instance.PlaySound(Sounds.GiftAppear);
 		ExtendRoom();
 	}
 
 	public void SpawnAnimal(AnimalTypes _animalType, bool _specialSpawn = false)
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 spawnPosition = Vector3.zero;
 		if (_specialSpawn)
 		{
 			SoundController.instance.PlaySound(Sounds.AnimalEggAppear);
-			zero = GetSpecialSpawnPosition();
+			spawnPosition = GetSpecialSpawnPosition();
 		}
 		else
 		{
             SoundController.instance.PlaySound(Sounds.Buy);
-            zero.x = gameCamera.transform.position.x;
-			zero.x = GetEggXPos();
-			zero.z = UnityEngine.Random.Range(-3f, -1f);
+            spawnPosition.x = gameCamera.transform.position.x;
+			spawnPosition.x = GetEggXPos();
+			spawnPosition.z = UnityEngine.Random.Range(-3f, -1f);
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, zero, Quaternion.identity, gameParent);
+		GameObject eggObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, spawnPosition, Quaternion.identity, gameParent);
 		AnimalData animalData = new AnimalData();
 		animalData.Init(_animalType, AnimalLifeTypes.Egg);
 		if (_specialSpawn)
@@ -626,21 +626,21 @@ public class World : MonoBehaviour
 			PlayerPrefs.SetInt(_animalType + "Number", animalId);
 			animalData.id = animalId++;
 			PlayerPrefs.SetInt("AnimalId", animalId);
-			float num = gameCamera.orthographicSize * gameCamera.aspect;
+			float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
 			Vector3 position = gameCamera.transform.position;
-			position.x = Mathf.Clamp(zero.x, 0f - roomWidthLeft + num, roomWidthRight - num);
+			position.x = Mathf.Clamp(spawnPosition.x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
 			gameCamera.transform.position = position;
 		}
-		gameObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+		eggObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
 	}
 
 	public Vector3 GetSpecialSpawnPosition()
 	{
-		Vector3 zero = Vector3.zero;
-		zero.x = gameCamera.transform.position.x;
-		zero.x = GetEggXPos(18);
-		zero.z = -2f;
-		return zero;
+		Vector3 position = Vector3.zero;
+		position.x = gameCamera.transform.position.x;
+		position.x = GetEggXPos(18);
+		position.z = -2f;
+		return position;
 	}
 
 	public float GetYFromZ(float z)
@@ -701,120 +701,119 @@ public class World : MonoBehaviour
 	public void ExtendRoomWidth(float x)
 	{
 		ExtendRoom();
-		float num = 6f;
-		if (x - num < 0f - roomWidthLeft)
+		float margin = 6f;
+		if (x - margin < 0f - roomWidthLeft)
 		{
-			roomWidthLeft = 0f - x + num;
+			roomWidthLeft = 0f - x + margin;
 			leftWall.localPosition = new Vector3(0f - roomWidthLeft + 1f, 2.1f, 5f);
 		}
-		else if (x + num > roomWidthRight)
+		else if (x + margin > roomWidthRight)
 		{
-			roomWidthRight = x + num;
+			roomWidthRight = x + margin;
 			rightWall.localPosition = new Vector3(roomWidthRight - 1f, 2.1f, 5f);
 		}
 	}
 
 	public void SetCameraX(float _x)
 	{
-		float num = gameCamera.orthographicSize * gameCamera.aspect;
+		float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
 		Vector3 position = gameCamera.transform.position;
-		position.x = Mathf.Clamp(_x, 0f - roomWidthLeft + num, roomWidthRight - num);
+		position.x = Mathf.Clamp(_x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
 		gameCamera.transform.position = position;
 	}
 
 	public void ExtendRoom()
 	{
-		float num = 6f;
+		float margin = 6f;
 		Vector2 roomWidth = GetRoomWidth();
-		roomWidthLeft = roomWidth.x + num;
-		roomWidthRight = roomWidth.y + num;
+		roomWidthLeft = roomWidth.x + margin;
+		roomWidthRight = roomWidth.y + margin;
 		leftWall.localPosition = new Vector3(0f - roomWidthLeft + 1f, 2.1f, 5f);
 		rightWall.localPosition = new Vector3(roomWidthRight - 1f, 2.1f, 5f);
 	}
 
 	private Vector2 GetPaintingsMinMax()
 	{
-		float num = 0f;
-		float num2 = 0f;
-		Painting[] array = paintings;
-		foreach (Painting painting in array)
+		float min = 0f;
+		float max = 0f;
+		foreach (Painting painting in paintings)
 		{
 			if ((bool)painting && !painting.willDestroy)
 			{
-				if (painting.transform.position.x < num)
+				if (painting.transform.position.x < min)
 				{
-					num = painting.transform.position.x;
+					min = painting.transform.position.x;
 				}
-				if (painting.transform.position.x > num2)
+				if (painting.transform.position.x > max)
 				{
-					num2 = painting.transform.position.x;
+					max = painting.transform.position.x;
 				}
 			}
 		}
-		return new Vector2(num, num2);
+		return new Vector2(min, max);
 	}
 
 	private Vector2 GetClothingRackMinMax()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float min = 0f;
+		float max = 0f;
 		if (ClothesRack.activeSelf)
 		{
-			num = ClothesRack.transform.position.x;
+			min = ClothesRack.transform.position.x;
 		}
-		return new Vector2(num, num2);
+		return new Vector2(min, max);
 	}
 
 	private Vector2 GetGiftsMinMax()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float min = 0f;
+		float max = 0f;
 		foreach (GiftData gift in listGifts.list)
 		{
 			if ((bool)gift.go)
 			{
-				if (gift.go.transform.position.x < num)
+				if (gift.go.transform.position.x < min)
 				{
-					num = gift.go.transform.position.x;
+					min = gift.go.transform.position.x;
 				}
-				if (gift.go.transform.position.x > num2)
+				if (gift.go.transform.position.x > max)
 				{
-					num2 = gift.go.transform.position.x;
+					max = gift.go.transform.position.x;
 				}
 			}
 		}
-		return new Vector2(num, num2);
+		return new Vector2(min, max);
 	}
 
 	private Vector2 GetRoomWidth()
 	{
-		Vector2 minMax = ItemsDisplay.instance.GetMinMax();
-		Vector2 minMax2 = trophies.GetMinMax();
+		Vector2 itemsMinMax = ItemsDisplay.instance.GetMinMax();
+		Vector2 trophiesMinMax = trophies.GetMinMax();
 		Vector2 paintingsMinMax = GetPaintingsMinMax();
 		Vector2 giftsMinMax = GetGiftsMinMax();
 		Vector2 clothingRackMinMax = GetClothingRackMinMax();
 		Vector2 minMaxPosition = portalController.GetMinMaxPosition();
-		int[] source = new int[7]
+		int[] minValues = new int[7]
 		{
 			(int)minMaxPosition.x,
-			(int)minMax.x,
-			(int)minMax2.x,
+			(int)itemsMinMax.x,
+			(int)trophiesMinMax.x,
 			(int)paintingsMinMax.x,
 			(int)giftsMinMax.x,
 			(int)clothingRackMinMax.x,
 			-12
 		};
-		int[] source2 = new int[7]
+		int[] maxValues = new int[7]
 		{
 			(int)minMaxPosition.y,
-			(int)minMax.y,
-			(int)minMax2.y,
+			(int)itemsMinMax.y,
+			(int)trophiesMinMax.y,
 			(int)paintingsMinMax.y,
 			(int)giftsMinMax.y,
 			(int)clothingRackMinMax.y,
 			8
 		};
-		return new Vector2(Mathf.Abs(source.Min()), Mathf.Abs(source2.Max()));
+		return new Vector2(Mathf.Abs(minValues.Min()), Mathf.Abs(maxValues.Max()));
 	}
 
 	private void LoadData()
@@ -823,25 +822,25 @@ public class World : MonoBehaviour
 		int count = listTrash.list.Count;
 		for (int i = 0; i < count; i++)
 		{
-			Vector3 zero = Vector3.zero;
-			zero.x = listTrash.list[i].x;
-			zero.z = listTrash.list[i].z;
+			Vector3 trashPosition = Vector3.zero;
+			trashPosition.x = listTrash.list[i].x;
+			trashPosition.z = listTrash.list[i].z;
 			if (listTrash.list[i].type != 3)
 			{
-				zero.y = GetYFromZ(zero.z);
+				trashPosition.y = GetYFromZ(trashPosition.z);
 			}
 			else
 			{
-				zero.y = listTrash.list[i].y;
+				trashPosition.y = listTrash.list[i].y;
 			}
-			if (zero.x >= -60f && zero.x <= -40f)
+			if (trashPosition.x >= -60f && trashPosition.x <= -40f)
 			{
-				zero.y = UnityEngine.Random.Range(0.24f, 1.25f);
-				zero.z = instance.GetYFromZ(zero.z);
+				trashPosition.y = UnityEngine.Random.Range(0.24f, 1.25f);
+				trashPosition.z = instance.GetYFromZ(trashPosition.z);
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(prefabsTrash[listTrash.list[i].type], zero, Quaternion.identity, gameParent);
-			gameObject.GetComponent<TrashBehaviour>().trashData = listTrash.list[i];
-			listTrash.list[i].go = gameObject;
+			GameObject trashObject = UnityEngine.Object.Instantiate(prefabsTrash[listTrash.list[i].type], trashPosition, Quaternion.identity, gameParent);
+			trashObject.GetComponent<TrashBehaviour>().trashData = listTrash.list[i];
+			listTrash.list[i].go = trashObject;
 		}
 		ItemsDisplay.instance.DisplayItems();
 		if (newPainting > -1)
@@ -849,8 +848,8 @@ public class World : MonoBehaviour
 			Vector3 zero2 = Vector3.zero;
 			zero2.x = paintings[newPainting].transform.position.x;
 		}
-		int count2 = decorations.Count;
-		for (int j = 0; j < count2; j++)
+		int decorationCount = decorations.Count;
+		for (int j = 0; j < decorationCount; j++)
 		{
 			if ((bool)decorations[j])
 			{
@@ -861,47 +860,46 @@ public class World : MonoBehaviour
 		count = listGifts.list.Count;
 		for (int k = 0; k < count; k++)
 		{
-			Vector3 zero3 = Vector3.zero;
-			zero3.x = listGifts.list[k].x;
-			zero3.z = listGifts.list[k].z;
-			zero3.y = GetYFromZ(zero3.z);
+			Vector3 giftPosition = Vector3.zero;
+			giftPosition.x = listGifts.list[k].x;
+			giftPosition.z = listGifts.list[k].z;
+			giftPosition.y = GetYFromZ(giftPosition.z);
 			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(listGifts.list[k].giftIndex);
-			if ((bool)displayItemByLevel && listGifts.list[k].type == 1)
+			if ((bool)displayItemByLevel && listGifts.list[k].type == (int)GiftboxType.ItemLevel)
 			{
-				zero3.x = displayItemByLevel.transform.GetChild(0).position.x;
-				zero3.z = displayItemByLevel.transform.GetChild(0).position.z;
-				zero3.y = displayItemByLevel.transform.GetChild(0).position.y;
+				giftPosition.x = displayItemByLevel.transform.GetChild(0).position.x;
+				giftPosition.z = displayItemByLevel.transform.GetChild(0).position.z;
+				giftPosition.y = displayItemByLevel.transform.GetChild(0).position.y;
 				if (ItemsDisplay.instance.sort)
 				{
 					listGifts.list[k].giftIndex = (byte)ItemsDisplay.instance.GetToyGiftIndexByItem(displayItemByLevel);
 				}
 			}
-			else if (listGifts.list[k].type == 2)
+			else if (listGifts.list[k].type == (int)GiftboxType.MatchingMachine)
 			{
-				zero3.x = 0f;
-				zero3.z = 3f;
-				zero3.y = GetYFromZ(zero3.z);
+				giftPosition.x = 0f;
+				giftPosition.z = 3f;
+				giftPosition.y = GetYFromZ(giftPosition.z);
 			}
-			else if (zero3.x == 0f && (bool)displayItemByLevel)
+			else if (giftPosition.x == 0f && (bool)displayItemByLevel)
 			{
-				zero3.x = displayItemByLevel.transform.GetChild(0).position.x;
-				zero3.z = displayItemByLevel.transform.GetChild(0).position.z;
-				zero3.y = displayItemByLevel.transform.GetChild(0).position.y + GetYFromZ(displayItemByLevel.transform.position.z);
+				giftPosition.x = displayItemByLevel.transform.GetChild(0).position.x;
+				giftPosition.z = displayItemByLevel.transform.GetChild(0).position.z;
+				giftPosition.y = displayItemByLevel.transform.GetChild(0).position.y + GetYFromZ(displayItemByLevel.transform.position.z);
 			}
-			GameObject obj = UnityEngine.Object.Instantiate(prefabGiftCoins, zero3, Quaternion.identity, gameParent);
-			Giftbox component = obj.GetComponent<Giftbox>();
-			component.type = (GiftboxType)listGifts.list[k].type;
-			component.giftCoinsAmount = listGifts.list[k].coinAmount;
-			component.giftData = listGifts.list[k];
-			listGifts.list[k].go = obj;
+			GameObject giftObject = UnityEngine.Object.Instantiate(prefabGiftCoins, giftPosition, Quaternion.identity, gameParent);
+			Giftbox giftbox = giftObject.GetComponent<Giftbox>();
+			giftbox.type = (GiftboxType)listGifts.list[k].type;
+			giftbox.giftCoinsAmount = listGifts.list[k].coinAmount;
+			giftbox.giftData = listGifts.list[k];
+			listGifts.list[k].go = giftObject;
 			ExtendRoom();
-			SetCameraX(zero3.x);
+			SetCameraX(giftPosition.x);
 		}
 		animalId = PlayerPrefs.GetInt("AnimalId");
 		uiGames.SetActive(PlayerPrefs.GetInt("GamesUnlocked") == 1);
 		shopController.RefreshShop(animalsData);
-		ShopItemData[] array = instance.selectedShopItems;
-		foreach (ShopItemData shopItemData in array)
+		foreach (ShopItemData shopItemData in instance.selectedShopItems)
 		{
 			if (PlayerPrefs.GetInt("Shop" + shopItemData.name) == 1)
 			{
@@ -914,8 +912,8 @@ public class World : MonoBehaviour
 		}
 		coinsBar.value = PlayerPrefs.GetInt("Coins");
 		coinsBar.text.text = coinsBar.value.ToString();
-		int length = Enum.GetNames(typeof(AnimalTypes)).Length;
-		for (int l = 0; l < length; l++)
+		int animalTypeCount = Enum.GetNames(typeof(AnimalTypes)).Length;
+		for (int l = 0; l < animalTypeCount; l++)
 		{
 			SpawnSingleAnimal((AnimalTypes)l);
 		}
@@ -926,43 +924,43 @@ public class World : MonoBehaviour
 			Vector3 position = GetPosition("MatchingMachine");
 			position.z = 2f;
 			position.y = GetYFromZ(position.z);
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(prefabMatchingMachine, position, Quaternion.identity, gameParent);
-			machine = gameObject2.GetComponent<Machine>();
-			Saveable saveable = gameObject2.AddComponent<Saveable>();
+			GameObject machineObject = UnityEngine.Object.Instantiate(prefabMatchingMachine, position, Quaternion.identity, gameParent);
+			machine = machineObject.GetComponent<Machine>();
+			Saveable saveable = machineObject.AddComponent<Saveable>();
 			saveable.key = "MatchingMachine";
 		}
-		DateTime d = PlayerPrefs.HasKey("LastTime") ? PlayerDataManager.Instance.GetDateTimeSetting("LastTime") : DateTime.Now;
-		int num = 5;
+		DateTime lastTime = PlayerPrefs.HasKey("LastTime") ? PlayerDataManager.Instance.GetDateTimeSetting("LastTime") : DateTime.Now;
+		int trashLimit = 5;
 		if (animals.Count == 2)
 		{
-			num = 8;
+			trashLimit = 8;
 		}
 		else if (animals.Count == 3)
 		{
-			num = 10;
+			trashLimit = 10;
 		}
 		else if (animals.Count >= 4)
 		{
-			num = animals.Count + 8;
+			trashLimit = animals.Count + 8;
 		}
-		int num2 = Mathf.Min(num, Mathf.FloorToInt((float)(DateTime.Now.Subtract(d).TotalSeconds / 300.0)) * animals.Count) - listTrash.list.Count;
-		for (int m = 0; m < num2; m++)
+		int trashToSpawn = Mathf.Min(trashLimit, Mathf.FloorToInt((float)(DateTime.Now.Subtract(lastTime).TotalSeconds / 300.0)) * animals.Count) - listTrash.list.Count;
+		for (int m = 0; m < trashToSpawn; m++)
 		{
-			int num3 = UnityEngine.Random.Range(0, prefabsTrash.Length - 1);
-			if (num3 >= 3)
+			int trashType = UnityEngine.Random.Range(0, prefabsTrash.Length - 1);
+			if (trashType >= 3)
 			{
-				num3++;
+				trashType++;
 			}
-			Vector3 position2 = new Vector3(UnityEngine.Random.Range(0f - roomWidthLeft + 1f, roomWidthRight - 1f), 0f, UnityEngine.Random.Range(-4f, 1f));
-			position2.y = GetYFromZ(position2.z);
-			if (position2.x >= -60f && position2.x <= -40f)
+			Vector3 trashPosition = new Vector3(UnityEngine.Random.Range(0f - roomWidthLeft + 1f, roomWidthRight - 1f), 0f, UnityEngine.Random.Range(-4f, 1f));
+			trashPosition.y = GetYFromZ(trashPosition.z);
+			if (trashPosition.x >= -60f && trashPosition.x <= -40f)
 			{
-				position2.y = UnityEngine.Random.Range(0.24f, 1.25f);
-				position2.z = instance.GetYFromZ(position2.z);
+				trashPosition.y = UnityEngine.Random.Range(0.24f, 1.25f);
+				trashPosition.z = instance.GetYFromZ(trashPosition.z);
 			}
-			GameObject gameObject3 = UnityEngine.Object.Instantiate(prefabsTrash[num3], position2, Quaternion.identity, gameParent);
-			TrashData trashData = new TrashData(gameObject3.transform.position.x, gameObject3.transform.position.z, (byte)num3);
-			gameObject3.GetComponent<TrashBehaviour>().trashData = trashData;
+			GameObject trashObject = UnityEngine.Object.Instantiate(prefabsTrash[trashType], trashPosition, Quaternion.identity, gameParent);
+			TrashData trashData = new TrashData(trashObject.transform.position.x, trashObject.transform.position.z, (byte)trashType);
+			trashObject.GetComponent<TrashBehaviour>().trashData = trashData;
 			listTrash.list.Add(trashData);
 			SaveTrash();
 		}
@@ -993,24 +991,24 @@ public class World : MonoBehaviour
 			if (animalLifeType >= AnimalLifeTypes.Baby)
 			{
 				Vector2 roomWidth = GetRoomWidth();
-				GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimal, new Vector3(Mathf.Clamp(position.x, 0f - roomWidth.x, roomWidth.y), position.y, position.z), Quaternion.identity, gameParent);
-				Saveable saveable = gameObject.AddComponent<Saveable>();
+				GameObject animalObject = UnityEngine.Object.Instantiate(prefabAnimal, new Vector3(Mathf.Clamp(position.x, 0f - roomWidth.x, roomWidth.y), position.y, position.z), Quaternion.identity, gameParent);
+				Saveable saveable = animalObject.AddComponent<Saveable>();
 				saveable.key = animalType.ToString();
-				AnimalBehaviour component = gameObject.GetComponent<AnimalBehaviour>();
-				component.forceInit = true;
-                component.initAs = animalType;
-                component.lifeType = animalLifeType;
-                component.InitStart();
-                AddNewAnimal(component);
+				AnimalBehaviour animal = animalObject.GetComponent<AnimalBehaviour>();
+				animal.forceInit = true;
+                animal.initAs = animalType;
+                animal.lifeType = animalLifeType;
+                animal.InitStart();
+                AddNewAnimal(animal);
                 ExtendRoom();
                 if (recipientAnimal == (int)animalType)
                 {
-                    float num = gameCamera.orthographicSize * gameCamera.aspect;
-                    Vector3 position2 = gameCamera.transform.position;
-                    position2.x = Mathf.Clamp(position.x, 0f - roomWidthLeft + num, roomWidthRight - num);
-                    gameCamera.transform.position = position2;
+                    float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
+                    Vector3 cameraPosition = gameCamera.transform.position;
+                    cameraPosition.x = Mathf.Clamp(position.x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
+                    gameCamera.transform.position = cameraPosition;
                     recipientAnimal = -1;
-                    component.ShowHatReceiveFX();
+                    animal.ShowHatReceiveFX();
                 }
             }
             else
@@ -1018,10 +1016,10 @@ public class World : MonoBehaviour
 				AnimalData animalData = new AnimalData();
 				animalData.Init(animalType, animalLifeType);
 				animalData.id = PlayerPrefs.GetInt(animalType + "Number");
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(prefabAnimalBaby, position, Quaternion.identity, gameParent);
-				gameObject2.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
-				Saveable saveable2 = gameObject2.AddComponent<Saveable>();
-				saveable2.key = animalType.ToString();
+				GameObject eggObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, position, Quaternion.identity, gameParent);
+				eggObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+				Saveable eggSaveable = eggObject.AddComponent<Saveable>();
+				eggSaveable.key = animalType.ToString();
 			}
 		}
 	}
@@ -1050,21 +1048,21 @@ public class World : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("ClothesRackUnlocked", 1);
 			CreateGift(GiftboxType.ClothesRack, true, ClothesRack.transform.GetChild(0).position);
-			GiftData giftData = listGifts.list.Find((GiftData c) => c.type == 3);
+			GiftData giftData = listGifts.list.Find((GiftData c) => c.type == (int)GiftboxType.ClothesRack);
 			SetCameraX(giftData.go.transform.position.x);
 		}
 	}
 
 	public GameObject CreateCoinInstance(Vector3 pos)
 	{
-		int num = 3;
-		GameObject obj = UnityEngine.Object.Instantiate(prefabsTrash[num], pos, Quaternion.identity, gameParent);
-		TrashData trashData = new TrashData(obj.transform.position.x, obj.transform.position.z, (byte)num);
+		int coinTrashType = 3;
+		GameObject coin = UnityEngine.Object.Instantiate(prefabsTrash[coinTrashType], pos, Quaternion.identity, gameParent);
+		TrashData trashData = new TrashData(coin.transform.position.x, coin.transform.position.z, (byte)coinTrashType);
 		trashData.y = pos.y;
-		obj.GetComponent<TrashBehaviour>().trashData = trashData;
+		coin.GetComponent<TrashBehaviour>().trashData = trashData;
 		listTrash.list.Add(trashData);
 		SaveTrash();
-		return obj;
+		return coin;
 	}
 
 	public void DebugExit()
@@ -1088,12 +1086,10 @@ public class World : MonoBehaviour
 		{
 			timersEggHatch[i] = 0f;
 		}
-		Array values = Enum.GetValues(typeof(AnimalTypes));
-		foreach (int item in values)
+		foreach (int item in Enum.GetValues(typeof(AnimalTypes)))
 		{
 			string key = "Egg" + item;
-			DateTime minValue = DateTime.MinValue;
-			PlayerPrefs.SetString(key, minValue.ToString(CultureInfo.InvariantCulture));
+			PlayerPrefs.SetString(key, DateTime.MinValue.ToString(CultureInfo.InvariantCulture));
 		}
 	}
 
@@ -1156,17 +1152,17 @@ public class World : MonoBehaviour
 
 	private void InitializeAnimationSkeletons()
 	{
-		SkeletonData[] array = new SkeletonData[3]
+		SkeletonData[] skeletonDatas = new SkeletonData[3]
 		{
 			smallSkeletonData.GetSkeletonData(quiet: true),
 			tallSkeletonData.GetSkeletonData(quiet: true),
 			flyingSkeletonData.GetSkeletonData(quiet: true)
 		};
-		int num = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
-		skeletons = new Skeleton[num];
-		for (int i = 0; i < num; i++)
+		int skeletonCount = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
+		skeletons = new Skeleton[skeletonCount];
+		for (int i = 0; i < skeletonCount; i++)
 		{
-			skeletons[i] = new Skeleton(array[(int)AnimalData.GetUnicornTypeFromAnimalType((AnimalTypes)(i + 1))]);
+			skeletons[i] = new Skeleton(skeletonDatas[(int)AnimalData.GetUnicornTypeFromAnimalType((AnimalTypes)(i + 1))]);
 		}
 	}
 
@@ -1175,8 +1171,8 @@ public class World : MonoBehaviour
 		int childCount = gameParent.childCount;
 		for (int i = 0; i < childCount; i++)
 		{
-			Giftbox component = gameParent.GetChild(i).GetComponent<Giftbox>();
-			if ((bool)component && component.type == GiftboxType.Coins && PlayerPrefs.GetInt("CoinGiftActive") != 1)
+			Giftbox giftbox = gameParent.GetChild(i).GetComponent<Giftbox>();
+			if ((bool)giftbox && giftbox.type == GiftboxType.Coins && PlayerPrefs.GetInt("CoinGiftActive") != 1)
 			{
 				PlayerPrefs.SetInt("CoinGiftActive", 1);
 			}
@@ -1185,8 +1181,8 @@ public class World : MonoBehaviour
 
 	private int GetTime()
 	{
-		DateTime d = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		return (int)(DateTime.UtcNow - d).TotalSeconds;
+		DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		return (int)(DateTime.UtcNow - epoch).TotalSeconds;
 	}
 
 	private void OnApplicationQuit()
@@ -1201,10 +1197,10 @@ public class World : MonoBehaviour
 		PlayerPrefs.DeleteAll();
 		for (int i = 0; i < 4; i++)
 		{
-			string text = Application.persistentDataPath + "/Picture" + i + ".png";
-			if (File.Exists(text))
+			string path = Application.persistentDataPath + "/Picture" + i + ".png";
+			if (File.Exists(path))
 			{
-				File.Delete(text);
+				File.Delete(path);
 			}
 		}
 	}
@@ -1234,25 +1230,24 @@ public class World : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("gameLaunched", 1);
 		}
-		Vector3 zero = Vector3.zero;
-		zero.x = gameCamera.transform.position.x;
-		zero.z = 0f;
-		zero.y = GetYFromZ(zero.z);
+		Vector3 eggPosition = Vector3.zero;
+		eggPosition.x = gameCamera.transform.position.x;
+		eggPosition.z = 0f;
+		eggPosition.y = GetYFromZ(eggPosition.z);
 		uiMenu.SetActive(value: false);
 		uiGame.SetActive(value: true);
 		trophies.InitTrophies();
 		if (PlayerPrefs.GetInt("scrollToTrophy", 0) == 1)
 		{
-			float num = gameCamera.orthographicSize * gameCamera.aspect;
-			Vector3 position = gameCamera.transform.position;
-			position.x = Mathf.Clamp(trophies.trophies[trophies.trophieLevel - 1].transform.position.x, 0f - roomWidthLeft + num, roomWidthRight - num);
-			gameCamera.transform.position = position;
+			float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
+			Vector3 cameraPosition = gameCamera.transform.position;
+			cameraPosition.x = Mathf.Clamp(trophies.trophies[trophies.trophieLevel - 1].transform.position.x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
+			gameCamera.transform.position = cameraPosition;
 			UnityEngine.Object.Instantiate(prefabFXStars, trophies.trophies[trophies.trophieLevel - 1].transform.position, Quaternion.identity);
 			PlayerPrefs.SetInt("scrollToTrophy", 0);
 			SoundController.instance.PlaySound(Sounds.BoxOpen);
 		}
-		Painting[] array = paintings;
-		foreach (Painting painting in array)
+		foreach (Painting painting in paintings)
 		{
 			painting.InitPainting();
 		}
@@ -1260,27 +1255,23 @@ public class World : MonoBehaviour
 		TryCreateCoinRewardGift();
 		if (newPainting > -1)
 		{
-			float num2 = gameCamera.orthographicSize * gameCamera.aspect;
-			Vector3 position2 = gameCamera.transform.position;
-			position2.x = Mathf.Clamp(paintings[newPainting].transform.position.x, 0f - roomWidthLeft + num2, roomWidthRight - num2);
-			gameCamera.transform.position = position2;
+			float cameraHalfWidth = gameCamera.orthographicSize * gameCamera.aspect;
+			Vector3 cameraPosition = gameCamera.transform.position;
+			cameraPosition.x = Mathf.Clamp(paintings[newPainting].transform.position.x, 0f - roomWidthLeft + cameraHalfWidth, roomWidthRight - cameraHalfWidth);
+			gameCamera.transform.position = cameraPosition;
 			UnityEngine.Object.Instantiate(prefabFXStars, new Vector3(paintings[newPainting].transform.position.x, 3.4f, 6f), Quaternion.identity);
 			newPainting = -1;
 			SoundController.instance.PlaySound(Sounds.BoxOpen);
 		}
 		if (babyAnimals.Count == 0 && animals.Count == 0)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, zero, Quaternion.identity, gameParent);
+			GameObject eggObject = UnityEngine.Object.Instantiate(prefabAnimalBaby, eggPosition, Quaternion.identity, gameParent);
 			AnimalData animalData = new AnimalData();
 			animalData.Init(AnimalTypes.PinkyHeart, AnimalLifeTypes.Egg);
 			PlayerPrefs.SetInt("catNumber", animalId);
-			AnimalData animalData2 = animalData;
-			World world = this;
-			int num3 = animalId;
-			world.animalId = num3 + 1;
-			animalData2.id = num3;
+			animalData.id = animalId++;
 			PlayerPrefs.SetInt("AnimalId", animalId);
-			gameObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
+			eggObject.GetComponent<AnimalBabyBehaviour>().SetAnimalData(animalData);
 		}
 		portalController.Init();
 	}
@@ -1289,8 +1280,8 @@ public class World : MonoBehaviour
 	{
 		CheckIfGiftExists();
 		int time = GetTime();
-		int num = PlayerPrefs.GetInt("appExitTime", time);
-		if (time - num >= 3600 && PlayerPrefs.GetInt("CoinGiftActive") != 1)
+		int exitTime = PlayerPrefs.GetInt("appExitTime", time);
+		if (time - exitTime >= COIN_REWARD_AFTER_TIME && PlayerPrefs.GetInt("CoinGiftActive") != 1)
 		{
 			CreateGift(GiftboxType.Coins, isCustomPos: false, Vector3.zero);
 			PlayerPrefs.SetInt("appExitTime", GetTime());
@@ -1379,24 +1370,24 @@ public class World : MonoBehaviour
 
 	private void AddHatchNotification()
 	{
-		bool flag = false;
-		TimeSpan value = default;
+		bool hasEggTimer = false;
+		TimeSpan shortestTimeLeft = default;
 		int count = newborns.Count;
 		for (int i = 0; i < count; i++)
 		{
 			if (newborns[i].timer.showing)
 			{
-				TimeSpan timeSpan = newborns[i].timer.targetTime - DateTime.Now;
-				if (timeSpan < value || !flag)
+				TimeSpan timeLeft = newborns[i].timer.targetTime - DateTime.Now;
+				if (timeLeft < shortestTimeLeft || !hasEggTimer)
 				{
-					flag = true;
-					value = timeSpan;
+					hasEggTimer = true;
+					shortestTimeLeft = timeLeft;
 				}
 			}
 		}
-		if (flag)
+		if (hasEggTimer)
 		{
-			LocalNotification.SendNotification(value, "Fluvsies", "Egg is ready!");
+			LocalNotification.SendNotification(shortestTimeLeft, "Fluvsies", "Egg is ready!");
 		}
 	}
 
@@ -1415,18 +1406,18 @@ public class World : MonoBehaviour
 		{
 			transformPlayButton.localScale = Vector3.one * (1f + Mathf.Sin(Time.time * 4f) * 0.1f);
 		}
-		int length = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
-		int num = 0;
-		bool flag;
-		for (int i = 0; i < length; i++)
+		int animalTypeCount = Enum.GetNames(typeof(AnimalTypes)).Length - 1;
+		int missingTypeCount = 0;
+		bool canUnlockMachine;
+		for (int i = 0; i < animalTypeCount; i++)
 		{
 			if (!AnimalExists((AnimalTypes)(i + 1)))
 			{
-				num++;
+				missingTypeCount++;
 			}
 		}
-		flag = animals.Count >= 2 && num > 0;
-		if (!matchingMachineUnlocked && flag)
+		canUnlockMachine = animals.Count >= 2 && missingTypeCount > 0;
+		if (!matchingMachineUnlocked && canUnlockMachine)
 		{
 			matchingMachineUnlocked = true;
 			PlayerPrefs.SetInt("MatchingMachineUnlocked", 1);
@@ -1494,8 +1485,8 @@ public class World : MonoBehaviour
 
 	public static bool ObjIsInCameraArea(GameObject obj)
 	{
-		float num = Camera.main.orthographicSize * Camera.main.aspect;
-		return (obj.transform.position.x >= Camera.main.transform.position.x - num && obj.transform.position.x <= Camera.main.transform.position.x + num) ? true : false;
+		float cameraHalfWidth = Camera.main.orthographicSize * Camera.main.aspect;
+		return obj.transform.position.x >= Camera.main.transform.position.x - cameraHalfWidth && obj.transform.position.x <= Camera.main.transform.position.x + cameraHalfWidth;
 	}
 
 	public static Vector2 newDestinationForAnimal(AnimalBehaviour animal)
@@ -1509,8 +1500,8 @@ public class World : MonoBehaviour
 
 	public static Vector3 Parabola(Vector3 start, Vector3 end, float height, float t)
 	{
-		Vector3 vector = Vector3.Lerp(start, end, t);
-		return new Vector3(vector.x, ParabolaHelper(t, height) + Mathf.Lerp(start.y, end.y, t), vector.z);
+		Vector3 position = Vector3.Lerp(start, end, t);
+		return new Vector3(position.x, ParabolaHelper(t, height) + Mathf.Lerp(start.y, end.y, t), position.z);
 	}
 
 	private static float ParabolaHelper(float x, float height)
@@ -1579,8 +1570,8 @@ public class World : MonoBehaviour
 		BedBehaviour bed = _collidable.bed;
 		if ((bool)bed)
 		{
-			int num = bed.timers.Length;
-			for (int i = 0; i < num; i++)
+			int seatCount = bed.timers.Length;
+			for (int i = 0; i < seatCount; i++)
 			{
 				if (bed.IsSeatEmpty(i))
 				{
@@ -1599,21 +1590,21 @@ public class World : MonoBehaviour
 		{
 			return;
 		}
-		ToyBase x = _touchable as ToyBase;
-		if ((bool)x)
+		ToyBase toy = _touchable as ToyBase;
+		if ((bool)toy)
 		{
-			((ToyBase)_touchable).EquipToy(_animal);
+			toy.EquipToy(_animal);
 		}
-		BedBehaviour x2 = _touchable as BedBehaviour;
-		if ((bool)x2)
+		BedBehaviour bed = _touchable as BedBehaviour;
+		if ((bool)bed)
 		{
-			int num = ((BedBehaviour)_touchable).timers.Length;
-			for (int i = 0; i < num; i++)
+			int seatCount = bed.timers.Length;
+			for (int i = 0; i < seatCount; i++)
 			{
-				if (((BedBehaviour)_touchable).IsSeatEmpty(i))
+				if (bed.IsSeatEmpty(i))
 				{
 					_animal.InitBedSeatData(i, true, false);
-					((BedBehaviour)_touchable).BeginEquip(_animal);
+					bed.BeginEquip(_animal);
 					break;
 				}
 			}
