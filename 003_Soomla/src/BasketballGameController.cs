@@ -562,7 +562,7 @@ public class BasketballGameController : MonoBehaviour
                 if (FadeOut())
                 {
                     Common.ShowChartBoostOutGame();
-                    SceneManager.LoadScene(1);
+                    SceneManager.LoadScene((int)Scenes.Game);
                     return;
                 }
                 return;

@@ -1219,7 +1219,7 @@ public class World : MonoBehaviour
 		uiMenu.SetActive(value: true);
 		uiGame.SetActive(value: false);
 		SoundController.instance.StopSourceSound();
-		SceneManager.LoadScene(1);
+		SceneManager.LoadScene((int)Scenes.Game);
 	}
 
 	private void GameStarted()
