@@ -546,7 +546,7 @@ public class World : MonoBehaviour
 		if (type == GiftboxType.ItemLevel)
 		{
 			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(toyGiftIndex - 1);
-			if ((bool)displayItemByLevel)
+			if (displayItemByLevel)
 			{
 				position.x = displayItemByLevel.transform.GetChild(0).position.x;
 				position.z = displayItemByLevel.transform.GetChild(0).position.z;
@@ -670,7 +670,7 @@ public class World : MonoBehaviour
 		instance.animals.Add(_animal);
 		instance.shopController.CanPurchaseNewEgg();
 		instance.gamesManager.TryShowNotification();
-		if ((bool)instance.machine)
+		if (instance.machine)
 		{
 			instance.machine.matchingHint.TryShowHint();
 			instance.machine.SetMachineIdleAnim();
@@ -738,7 +738,7 @@ public class World : MonoBehaviour
 		float max = 0f;
 		foreach (Painting painting in paintings)
 		{
-			if ((bool)painting && !painting.willDestroy)
+			if (painting && !painting.willDestroy)
 			{
 				if (painting.transform.position.x < min)
 				{
@@ -770,7 +770,7 @@ public class World : MonoBehaviour
 		float max = 0f;
 		foreach (GiftData gift in listGifts.list)
 		{
-			if ((bool)gift.go)
+			if (gift.go)
 			{
 				if (gift.go.transform.position.x < min)
 				{
@@ -851,7 +851,7 @@ public class World : MonoBehaviour
 		int decorationCount = decorations.Count;
 		for (int j = 0; j < decorationCount; j++)
 		{
-			if ((bool)decorations[j])
+			if (decorations[j])
 			{
 				decorations[j].Init();
 			}
@@ -865,7 +865,7 @@ public class World : MonoBehaviour
 			giftPosition.z = listGifts.list[k].z;
 			giftPosition.y = GetYFromZ(giftPosition.z);
 			GameObject displayItemByLevel = ItemsDisplay.instance.GetDisplayItemByLevel(listGifts.list[k].giftIndex);
-			if ((bool)displayItemByLevel && listGifts.list[k].type == (int)GiftboxType.ItemLevel)
+			if (displayItemByLevel && listGifts.list[k].type == (int)GiftboxType.ItemLevel)
 			{
 				giftPosition.x = displayItemByLevel.transform.GetChild(0).position.x;
 				giftPosition.z = displayItemByLevel.transform.GetChild(0).position.z;
@@ -881,7 +881,7 @@ public class World : MonoBehaviour
 				giftPosition.z = 3f;
 				giftPosition.y = GetYFromZ(giftPosition.z);
 			}
-			else if (giftPosition.x == 0f && (bool)displayItemByLevel)
+			else if (giftPosition.x == 0f && displayItemByLevel)
 			{
 				giftPosition.x = displayItemByLevel.transform.GetChild(0).position.x;
 				giftPosition.z = displayItemByLevel.transform.GetChild(0).position.z;
@@ -903,7 +903,7 @@ public class World : MonoBehaviour
 		{
 			if (PlayerPrefs.GetInt("Shop" + shopItemData.name) == 1)
 			{
-				if ((bool)shopItemData.priceButton)
+				if (shopItemData.priceButton)
 				{
 					shopItemData.priceButton.gameObject.SetActive(false);
 				}
@@ -1172,7 +1172,7 @@ public class World : MonoBehaviour
 		for (int i = 0; i < childCount; i++)
 		{
 			Giftbox giftbox = gameParent.GetChild(i).GetComponent<Giftbox>();
-			if ((bool)giftbox && giftbox.type == GiftboxType.Coins && PlayerPrefs.GetInt("CoinGiftActive") != 1)
+			if (giftbox && giftbox.type == GiftboxType.Coins && PlayerPrefs.GetInt("CoinGiftActive") != 1)
 			{
 				PlayerPrefs.SetInt("CoinGiftActive", 1);
 			}
@@ -1361,7 +1361,7 @@ public class World : MonoBehaviour
 		foreach (AnimalBabyBehaviour babyAnimal in instance.babyAnimals)
 		{
 			CircleCollider2D componentInChildren = babyAnimal.GetComponentInChildren<CircleCollider2D>();
-			if ((bool)componentInChildren)
+			if (componentInChildren)
 			{
 				componentInChildren.enabled = _value;
 			}
@@ -1491,7 +1491,7 @@ public class World : MonoBehaviour
 
 	public static Vector2 newDestinationForAnimal(AnimalBehaviour animal)
 	{
-		if ((bool)instance.ball && instance.ball.interestTimer > 0f && Vector3.Distance(instance.ball.transform.position, animal.transform.position) < 4f)
+		if (instance.ball && instance.ball.interestTimer > 0f && Vector3.Distance(instance.ball.transform.position, animal.transform.position) < 4f)
 		{
 			return new Vector2(instance.ball.transform.position.x, instance.ball.transform.position.z);
 		}
@@ -1522,7 +1522,7 @@ public class World : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)instance.machine && instance.machine.gameObject.activeSelf && collisionObject.CompareTag("MachinePod") && animal.lifeType == AnimalLifeTypes.Adult)
+		if (instance.machine && instance.machine.gameObject.activeSelf && collisionObject.CompareTag("MachinePod") && animal.lifeType == AnimalLifeTypes.Adult)
 		{
 			if (collisionObject.name == "pod1_snap")
 			{
@@ -1536,7 +1536,7 @@ public class World : MonoBehaviour
 				instance.machine.putAnimalInPod2(animal);
 			}
 		}
-		if ((bool)instance.demaskingMachine && instance.demaskingMachine.gameObject.activeSelf && collisionObject.CompareTag("MachinePod") && animal.lifeType == AnimalLifeTypes.Adult && collisionObject.name == "pod_snap" && !instance.demaskingMachine.IsPodOcupied())
+		if (instance.demaskingMachine && instance.demaskingMachine.gameObject.activeSelf && collisionObject.CompareTag("MachinePod") && animal.lifeType == AnimalLifeTypes.Adult && collisionObject.name == "pod_snap" && !instance.demaskingMachine.IsPodOcupied())
 		{
 			instance.demaskingMachine.PutAnimalInPod(animal);
 		}
@@ -1563,12 +1563,12 @@ public class World : MonoBehaviour
 			return false;
 		}
 		ToyBase toy = _collidable.toy;
-		if ((bool)toy)
+		if (toy)
 		{
 			return toy.EquipToy(_animal);
 		}
 		BedBehaviour bed = _collidable.bed;
-		if ((bool)bed)
+		if (bed)
 		{
 			int seatCount = bed.timers.Length;
 			for (int i = 0; i < seatCount; i++)
@@ -1591,12 +1591,12 @@ public class World : MonoBehaviour
 			return;
 		}
 		ToyBase toy = _touchable as ToyBase;
-		if ((bool)toy)
+		if (toy)
 		{
 			toy.EquipToy(_animal);
 		}
 		BedBehaviour bed = _touchable as BedBehaviour;
-		if ((bool)bed)
+		if (bed)
 		{
 			int seatCount = bed.timers.Length;
 			for (int i = 0; i < seatCount; i++)
