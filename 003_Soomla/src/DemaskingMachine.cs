@@ -52,14 +52,7 @@ public class DemaskingMachine : MonoBehaviour
                 animal.hat.SetActive(true);
             }
             animal.transform.position = newpos;
-            animal.machinePod.GetComponent<BoxCollider2D>().enabled = true;
-            animal.touchableCollider.enabled = true;
-            animal.SetState (AnimalState.Walking);
-            animal.sphereCollider.enabled = true;
-            animal.rb.useGravity = true;
-            animal.rb.isKinematic = false;
-            animal.machinePod = null;
-            animal = null;
+            ReleaseAnimal();
             working = false;
         }
     }
@@ -224,6 +217,12 @@ public class DemaskingMachine : MonoBehaviour
             yield return frame;
         }
 
+        ReleaseAnimal();
+    }
+
+    // Gives the animal back to the room: its pod and colliders on, walking under physics again.
+    void ReleaseAnimal()
+    {
         animal.machinePod.GetComponent<BoxCollider2D>().enabled = true;
         animal.touchableCollider.enabled = true;
         animal.SetState (AnimalState.Walking);
