@@ -253,8 +253,7 @@ public static class LeanTweenExt
     public static LTDescr LeanMoveLocalX(this GameObject gameObject, float to, float time) => LeanTween.moveLocal(gameObject, 0, to, time);
     public static LTDescr LeanMoveLocalY(this GameObject gameObject, float to, float time) => LeanTween.moveLocal(gameObject, 1, to, time);
     public static LTDescr LeanRotateAroundLocal(this GameObject gameObject, Vector3 axis, float add, float time) => LeanTween.rotateAroundLocal(gameObject, axis, add, time);
-    public static void LeanCancel(this GameObject gameObject) => LeanTween.cancel(gameObject);
-    public static void LeanCancel(this GameObject gameObject, bool callOnComplete) => LeanTween.cancel(gameObject, callOnComplete);
+    public static void LeanCancel(this GameObject gameObject, bool callOnComplete = false) => LeanTween.cancel(gameObject, callOnComplete);
 
     public static LTDescr LeanScale(this Transform transform, Vector3 to, float time) => LeanTween.scale(transform.gameObject, to, time);
     public static LTDescr LeanMoveLocalX(this Transform transform, float to, float time) => LeanTween.moveLocal(transform.gameObject, 0, to, time);
